@@ -1,0 +1,15 @@
+internal abstract partial class AsyncValueReader : ViewComponent
+{
+  /// <summary>
+  /// Returns the handler only when it agrees it can run in this context; otherwise null, so callers
+  /// must treat null as "command not available".
+  /// </summary>
+  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(
+    UiJob A_0,
+    CommandContext A_1)
+  {
+    if (await AsyncBridge.Wrap<bool>(A_0, this.handler.CanExecuteAsync(A_0, A_1)))
+      return this.handler;
+    return (GridHandler) null;
+  }
+}

@@ -1,0 +1,58 @@
+internal class DeviceScale
+{
+	private readonly SheetCommandBase command;
+
+	private 欷 mode;
+
+	private 满 layout;
+
+	private double scaleX;
+
+	private double scaleY;
+
+	internal DeviceScale(SheetCommandBase A_0)
+	{
+		command = A_0;
+		mode = 欷.鯾;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 满 Layout()
+	{
+		return layout;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal 欷 Mode()
+	{
+		return mode;
+	}
+
+	internal void Reset()
+	{
+		layout = null;
+		mode = 欷.鯾;
+	}
+
+	internal void Set(满 A_0, 欷 A_1)
+	{
+		layout = A_0;
+		mode = A_1;
+		// 1440 twips make an inch. With 96 units per inch the factor is 96 / 1440, so 720 twips
+		// scale to 48.
+		scaleX = A_0.ꂙ() / 1440.0;
+		scaleY = A_0.ꀖ() / 1440.0;
+	}
+
+	internal int ScaleX(int A_0)
+	{
+		// Math.Round uses banker's rounding, so halves go to the even value. Before any Set the
+		// factor is 0, so every result is 0; Reset does not clear it.
+		return (int)System.Math.Round((double)A_0 * scaleX);
+	}
+
+	internal int ScaleY(int A_0)
+	{
+		return (int)System.Math.Round((double)A_0 * scaleY);
+	}
+}

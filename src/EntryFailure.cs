@@ -1,0 +1,128 @@
+using System;
+
+/// <summary>
+/// Base for an entry that breaks a rule; derived types supply the dialog title, icon, buttons and
+/// default result used to report it.
+/// </summary>
+internal abstract class EntryFailure : Exception
+{
+	#region Member Variables
+
+	/// <summary>
+	/// Stays null until SetTag is called.
+	/// </summary>
+	ꭘ tag = null;
+
+	#endregion Member Variables
+
+	#region Existential methods
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal abstract string GetTitle();
+	[System.Runtime.CompilerServices.SpecialName]
+	internal abstract 걞 GetIcon();
+	[System.Runtime.CompilerServices.SpecialName]
+	internal abstract 暜 GetButtons();
+	[System.Runtime.CompilerServices.SpecialName]
+	internal abstract 期 GetDefaultResult();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal ꭘ GetTag()
+	{
+		return tag;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal void SetTag(ꭘ value)
+	{
+		tag = value;
+	}
+
+	protected EntryFailure()
+	{
+	}
+
+	#endregion
+
+	internal class ValidationFailure
+		: EntryFailure
+	{
+		SpreadsheetGear.IValidation validation = null;
+
+		internal ValidationFailure(SpreadsheetGear.IValidation validation)
+		{
+			this.validation = validation;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override string GetTitle()
+		{
+			string text = validation.ErrorTitle;
+			// An empty rule title falls back to the fixed product name.
+			if (text.Length > 0)
+				return text;
+			return "SpreadsheetGear";
+		}
+		public override string Message
+		{
+			get
+			{
+				string text = validation.ErrorMessage;
+				// An empty rule message falls back to a generic text.
+				if (text.Length == 0)
+					text = "Entry does not meet user defined data validation rules.";
+				// Only warnings ask a question, so only they get the prompt appended after a blank
+				// line.
+				if (validation.AlertStyle == SpreadsheetGear.ValidationAlertStyle.Warning)
+					text += "\r\n\r\nContinue?";
+				return text;
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override 걞 GetIcon()
+		{
+			switch (validation.AlertStyle)
+			{
+				case SpreadsheetGear.ValidationAlertStyle.Information:
+					return 걞.Information;
+				case SpreadsheetGear.ValidationAlertStyle.Warning:
+					return 걞.Warning;
+				case SpreadsheetGear.ValidationAlertStyle.Stop:
+				// Any unlisted alert style is treated like Stop.
+				default:
+					return 걞.Error;
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override 暜 GetButtons()
+		{
+			switch (validation.AlertStyle)
+			{
+				// Warning alone gets different buttons, since it asks whether to continue.
+				case SpreadsheetGear.ValidationAlertStyle.Warning:
+					return 暜.鲁;
+				case SpreadsheetGear.ValidationAlertStyle.Stop:
+				case SpreadsheetGear.ValidationAlertStyle.Information:
+				default:
+					return 暜.鯾;
+			}
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override 期 GetDefaultResult()
+		{
+			switch (validation.AlertStyle)
+			{
+				case SpreadsheetGear.ValidationAlertStyle.Information:
+					return 期.龓;
+				case SpreadsheetGear.ValidationAlertStyle.Warning:
+					return 期.麍;
+				case SpreadsheetGear.ValidationAlertStyle.Stop:
+				default:
+					return 期.鲁;
+			}
+		}
+	}
+}

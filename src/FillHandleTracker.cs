@@ -1,0 +1,358 @@
+using System;
+using System.Threading.Tasks;
+using SpreadsheetGear;
+using SpreadsheetGear.Advanced.Cells;
+using SpreadsheetGear.Commands;
+using SpreadsheetGear.Commands.CommandRange;
+using CellValueType = SpreadsheetGear.Advanced.Cells.ValueType;
+
+internal abstract class FillHandleTracker : SelectionTracker
+{
+	private bool isDragging;
+	private bool fillVertically;
+
+	internal FillHandleTracker(ViewContext context, Document document) : base(context, document)
+	{
+	}
+
+	internal override bool IsExclusive => false;
+
+	internal override TrackerCursor GetCursor(MouseState state)
+	{
+		if (state.Expanded2())
+		{
+			if (!fillVertically)
+				return TrackerCursor.InsertColumns;
+			return TrackerCursor.InsertRows;
+		}
+		return TrackerCursor.FillHandle;
+	}
+
+	internal override TrackerCursor GetCursor(MouseState state, TrackerKeys keys)
+	{
+		return GetCursor(state);
+	}
+
+	internal override Task<bool> HitTestAsync(UiJob job, MouseState state)
+	{
+		return AsyncBridge.Wrap(Parent().FillTracker().HitTestAsync(state.X(), state.Y()));
+	}
+
+	internal override async Task<MouseTracker> ActivateSelectionAsync(UiJob job, MouseState state)
+	{
+		MouseTracker result = await AsyncBridge.Track(job, base.ActivateSelectionAsync(job, state));
+		if (!AllowsDragFill() && !AllowsCellDrag())
+			return result;
+		// Dragging starts only if any open cell edit can be ended. Otherwise isDragging stays
+		// false and later moves are ignored.
+		bool cancelled = CellEditor().IsLocked();
+		if (!cancelled)
+			cancelled = !await AsyncBridge.Track(job, CellEditor().TryEndEditAsync(job));
+		if (cancelled)
+			return result;
+		isDragging = true;
+		ResetPanes();
+		return result;
+	}
+
+	internal override async Task ExtendSelectionAsync(UiJob job, MouseState state, int ticks)
+	{
+		if (!isDragging || ticks < 5)
+			return;
+		await AsyncBridge.Track(job, Host().AutoScrollAsync(job, state, true, true));
+		UpdateFillRange(ToSheetPoint(state));
+	}
+
+	internal override Task MoveSelectionAsync(UiJob job, MouseState state)
+	{
+		if (isDragging)
+		{
+			return ActionScope.For(job).Run(() =>
+			{
+				Host().TrackPointer(state);
+				UpdateFillRange(ToSheetPoint(state));
+			});
+		}
+		return AsyncBridge.Completed;
+	}
+
+	internal override bool CanStop(MouseState state)
+	{
+		return !isDragging || InputState().IsIdle();
+	}
+
+	internal override async Task<MouseTracker> CommitSelectionAsync(UiJob job, MouseState state)
+	{
+		MouseTracker result = await AsyncBridge.Track(job, base.CommitSelectionAsync(job, state));
+		if (isDragging)
+		{
+			FillRangeTracker tracker = FillTracker;
+			RangeArea source = tracker.Source();
+			RangeArea target = tracker.Target();
+			// Clears the drag preview before running the command, so it is not left drawn if the
+			// command fails.
+			ResetPanes();
+			Invalidate(RedrawArea.Panes, RedrawFlags.FillRange);
+			bool applied = await ShiftRangeAsync(job, source, target);
+			if (applied)
+				applied = await AsyncBridge.Track(job, ApplyRangeCommandAsync(job, source, target, state.Ready2(), state.Expanded2()));
+			if (applied)
+			{
+				IRange range = NameValidator.RangeFor(Sheet(), target);
+				IWorksheetWindowInfo windowInfo = Host().WindowInfo();
+				windowInfo.SetSelection(range, windowInfo.ActiveCell, windowInfo.ActiveCellAreaIndex);
+				Events().RaiseSelectionChanged();
+				Invalidate(RedrawArea.All, RedrawFlags.FillRange);
+			}
+			// Cleared whether or not the fill was applied.
+			isDragging = false;
+			state.SetHandled(true);
+		}
+		Host().EndTracking();
+		return result;
+	}
+
+	internal override bool CanShowHint(MouseState state)
+	{
+		return !isDragging || FillTracker.IsTargetVisible();
+	}
+
+	internal override async Task FinishEditAsync(UiJob job, bool commit)
+	{
+		if (isDragging)
+		{
+			await AsyncBridge.Track(job, job.WaitForAsync(UiJob.Stage.Exclusive));
+			try
+			{
+				ResetPanes();
+			}
+			finally
+			{
+				// Released in finally so the exclusive stage is not held if the reset throws.
+				await AsyncBridge.Track(job, job.ReleaseAsync());
+			}
+			isDragging = false;
+		}
+		Host().EndTracking();
+	}
+
+	private FillRangeTracker FillTracker => CachedCell().FillTracker();
+
+	private async Task<bool> ShiftRangeAsync(UiJob job, RangeArea source, RangeArea target)
+	{
+		bool allowed = false;
+		try
+		{
+			// Trims the target to only the newly covered cells before the permission check.
+			// Sharing the top-left corner means growth went down or right, and sharing the
+			// bottom-right means up or left. For example, source rows 2–3 dragged to rows 2–6
+			// checks rows 4–6.
+			if (source.TopRow() == target.TopRow() && source.LeftColumn() == target.LeftColumn())
+			{
+				if (target.BottomRow() > source.BottomRow())
+					target.SetTopRow(source.BottomRow() + 1);
+				else if (target.BottomRow() == source.BottomRow() && target.RightColumn() > source.RightColumn())
+					target.SetLeftColumn(source.RightColumn() + 1);
+			}
+			else if (source.BottomRow() == target.BottomRow() && source.RightColumn() == target.RightColumn())
+			{
+				if (target.TopRow() < source.TopRow())
+					target.SetBottomRow(source.TopRow() - 1);
+				else if (target.TopRow() == source.TopRow() && target.LeftColumn() < source.LeftColumn())
+					target.SetRightColumn(source.LeftColumn() - 1);
+			}
+			allowed = Guard().CanChangeCells(target.TopRow(), target.LeftColumn(), target.BottomRow(), target.RightColumn(), true);
+		}
+		catch (Exception ex)
+		{
+			// Errors are reported and yield false, so no command runs.
+			await AsyncBridge.Track(job, ErrorSink().ReportAsync(job, ex));
+		}
+		return allowed;
+	}
+
+	private async Task<bool> ApplyRangeCommandAsync(UiJob job, RangeArea source, RangeArea target, bool copyModifier, bool insertModifier)
+	{
+		// A drag that ends back on the source runs nothing and leaves the selection unchanged.
+		if (source.SameAs(target))
+			return false;
+		ViewSnapshot snapshot = await AsyncBridge.Track(job, AcquireSnapshotAsync(job));
+		Command command = null;
+		if (snapshot.UsesFillCommands())
+		{
+			// When fill commands are in use, the insert modifier produces no command, so nothing
+			// is applied.
+			if (!insertModifier)
+			{
+				IRange range = NameValidator.RangeFor(Sheet(), target);
+				if (fillVertically)
+					command = new GridCommands.FillDownCommand(range);
+				else
+					command = new GridCommands.FillRightCommand(range);
+			}
+		}
+		else if (insertModifier)
+		{
+			RangeArea area = target;
+			InsertShiftDirection direction;
+			if (fillVertically)
+			{
+				// The insert area excludes the source, and cells always shift down or right, even
+				// for upward or leftward drags.
+				if (area.TopRow() == source.TopRow())
+					area.SetTopRow(source.BottomRow() + 1);
+				else
+					area.SetBottomRow(source.TopRow() - 1);
+				direction = InsertShiftDirection.Down;
+			}
+			else
+			{
+				if (area.LeftColumn() == source.LeftColumn())
+					area.SetLeftColumn(source.RightColumn() + 1);
+				else
+					area.SetRightColumn(source.LeftColumn() - 1);
+				direction = InsertShiftDirection.Right;
+			}
+			command = new Insert(NameValidator.RangeFor(Sheet(), area), direction);
+		}
+		else
+		{
+			IRange sourceRange = NameValidator.RangeFor(Sheet(), source);
+			IRange targetRange = NameValidator.RangeFor(Sheet(), target);
+			AutoFillType fillType;
+			if (copyModifier)
+			{
+				fillType = AutoFillType.FillCopy;
+				// With the copy modifier, a single plain number continues a series. Formulas and
+				// other values are copied.
+				if (sourceRange.CellCount == 1L)
+				{
+					IValue value = NameValidator.ValueOf(sourceRange);
+					if (value != null && !value.HasFormula && value.Type == CellValueType.Number)
+						fillType = AutoFillType.FillSeries;
+				}
+			}
+			else
+			{
+				fillType = AutoFillType.FillDefault;
+			}
+			command = new GridCommands.AutoFillCommand(sourceRange, targetRange, fillType);
+		}
+		if (command == null)
+			return false;
+		return await ExecuteCommandAsync(job, command, false);
+	}
+
+	private void UpdateFillRange(MouseState state)
+	{
+		BorderStyle layout = Book().Layout();
+		FillRangeTracker tracker = FillTracker;
+		RangeArea source = tracker.Source();
+		RangeArea target = source;
+		int x = state.X();
+		int y = state.Y();
+		PixelRect cellBounds;
+		CellPosition cell = layout.HitTestCell(x, y, out cellBounds);
+		int row = cell.Row();
+		int column = cell.Column();
+		if (cellBounds.Height() > 0)
+		{
+			// A cell beyond the source joins the fill only once the pointer passes its midpoint
+			// toward the far side. For a cell spanning y 100–120, the middle is 110, so y=115
+			// above the source does not yet include it.
+			int middle = (cellBounds.Y() + cellBounds.Bottom()) / 2;
+			if (row < source.TopRow())
+			{
+				if (y > middle)
+					row++;
+			}
+			else if (row > source.BottomRow() && y < middle)
+			{
+				row--;
+			}
+		}
+		if (cellBounds.Width() > 0)
+		{
+			int center = (cellBounds.X() + cellBounds.Right()) / 2;
+			if (column < source.LeftColumn())
+			{
+				if (x > center)
+					column++;
+			}
+			else if (column > source.RightColumn() && x < center)
+			{
+				column--;
+			}
+		}
+		PixelRect sourceBounds = tracker.SourceBounds();
+		if (!sourceBounds.IsEmpty())
+		{
+			int left = sourceBounds.Left();
+			int top = sourceBounds.Top();
+			int right = sourceBounds.Right();
+			int bottom = sourceBounds.Bottom();
+			// A pointer within the source's column span forces a vertical fill, and a pointer
+			// within its row span forces a horizontal one.
+			if (x >= left && x <= right)
+			{
+				fillVertically = true;
+			}
+			else if (y >= top && y <= bottom)
+			{
+				fillVertically = false;
+			}
+			else
+			{
+				fillVertically = true;
+				// The pointer is diagonally outside the source, so the axis with the larger gap
+				// wins. Pointer 30px right and 10px below gives 10/30 < 1, which fills
+				// horizontally.
+				double dx = Numeric.Abs((x < left ? left : right) - x);
+				if (dx > 0d)
+				{
+					if (Numeric.Abs((y < top ? top : bottom) - y) / dx < 1d)
+						fillVertically = false;
+				}
+			}
+		}
+		// The target grows along one axis only. A pointer inside the current target leaves it
+		// equal to the source, which means no fill.
+		if (!target.Contains(row, column))
+		{
+			if (fillVertically)
+			{
+				target.SetTopRow(Math.Min(target.TopRow(), row));
+				target.SetBottomRow(Math.Max(target.BottomRow(), row));
+			}
+			else
+			{
+				target.SetLeftColumn(Math.Min(target.LeftColumn(), column));
+				target.SetRightColumn(Math.Max(target.RightColumn(), column));
+			}
+		}
+		if (SetTargetOnPanes(target))
+			Invalidate(RedrawArea.All, RedrawFlags.FillRange);
+	}
+
+	private void ResetPanes()
+	{
+		Pane.PaneList panes = Host().Panes();
+		for (int i = 0; i < panes.Count; i++)
+			panes[i].FillTracker().Reset();
+	}
+
+	private bool SetTargetOnPanes(RangeArea target)
+	{
+		bool changed = false;
+		bool allPanes = Host().LinksAllPanes();
+		Pane.PaneList panes = Host().Panes();
+		for (int i = 0; i < panes.Count; i++)
+		{
+			FillRangeTracker tracker = panes[i].FillTracker();
+			// Linked panes all show the target, and otherwise only this pane does.
+			if (allPanes || ReferenceEquals(tracker, FillTracker))
+				changed |= tracker.SetTarget(target);
+		}
+		return changed;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A single Refresh hook for objects that redraw themselves.
+/// </summary>
+internal interface IRefreshable
+{
+	void Refresh();
+}

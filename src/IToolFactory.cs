@@ -1,0 +1,8 @@
+/// <summary>
+/// Creates tool windows and panes for the host platform.
+/// </summary>
+internal interface IToolFactory
+{
+	ToolWindow CreateToolWindow();
+	ToolPane CreateToolPane();
+}

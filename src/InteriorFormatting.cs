@@ -1,0 +1,147 @@
+using System.Runtime.CompilerServices;
+using SpreadsheetGear;
+using SpreadsheetGear.Commands;
+
+internal abstract class InteriorFormatting
+{
+
+	protected InteriorFormatting()
+	{
+	}
+
+	/// <summary>
+	/// Each interior target exposes the interior to show and the undoable command that applies
+	/// interior changes.
+	/// </summary>
+	internal abstract class InteriorTarget
+	{
+
+		private WorkbookCloser context;
+
+		[SpecialName]
+		internal abstract bool HasTarget();
+
+		[SpecialName]
+		internal abstract bool CanApply();
+
+		[SpecialName]
+		internal abstract IInterior GetInterior();
+
+		internal abstract void CreateCommand(out Command A_0, out 㰸 A_1);
+
+		internal InteriorTarget(WorkbookCloser A_0)
+		{
+			context = A_0;
+		}
+
+		[SpecialName]
+		internal 亏 GetValidator()
+		{
+			return this.GetCommandManager().ActiveValidator;
+		}
+
+		[SpecialName]
+		internal IColors GetColors()
+		{
+			return this.GetValidator().ꎫ();
+		}
+
+		[SpecialName]
+		internal CommandManager GetCommandManager()
+		{
+			return this.GetContext().늂();
+		}
+
+		[SpecialName]
+		internal WorkbookCloser GetContext()
+		{
+			return context;
+		}
+
+		internal class ConditionInteriorTarget : InteriorFormatting.InteriorTarget
+		{
+			private IFormatCondition condition;
+
+			internal ConditionInteriorTarget(WorkbookCloser A_0, IFormatCondition A_1) : 
+				base(A_0)
+			{
+				condition = A_1;
+			}
+
+			[SpecialName]
+			internal override bool HasTarget()
+			{
+				// The condition is fixed when the target is built; a null condition means there is
+				// no target, and GetInterior would then fail.
+				return condition != null;
+			}
+
+			[SpecialName]
+			internal override bool CanApply()
+			{
+				return this.GetValidator().쁓();
+			}
+
+			[SpecialName]
+			internal override IInterior GetInterior()
+			{
+				return condition.Interior;
+			}
+
+			internal override void CreateCommand(out Command A_0, out 㰸 A_1)
+			{
+				倘.굤 e = new 倘.굤(this.GetRange(), condition);
+				A_0 = e;
+				A_1 = e.鯾();
+			}
+
+			[SpecialName]
+			private IRange GetRange()
+			{
+				return this.GetValidator().걞();
+			}
+		}
+
+		internal class ShapeInteriorTarget : InteriorFormatting.InteriorTarget
+		{
+
+			internal ShapeInteriorTarget(WorkbookCloser A_0) : 
+				base(A_0)
+			{
+			}
+
+			[SpecialName]
+			internal override bool HasTarget()
+			{
+				// Despite the shape name, this target reads and writes the selected range's
+				// interior and depends on a range being selected.
+				return this.GetValidator().렣();
+			}
+
+			[SpecialName]
+			internal override bool CanApply()
+			{
+				return this.GetValidator().쁓();
+			}
+
+			[SpecialName]
+			internal override IInterior GetInterior()
+			{
+				return this.GetRange().Interior;
+			}
+
+			internal override void CreateCommand(out Command A_0, out 㰸 A_1)
+			{
+				倘.꽰 e = new 倘.꽰(this.GetRange());
+				A_0 = e;
+				A_1 = e.鯾();
+			}
+
+			[SpecialName]
+			private IRange GetRange()
+			{
+				return this.GetValidator().걞();
+			}
+		}
+	}
+}

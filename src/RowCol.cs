@@ -1,0 +1,175 @@
+#nullable enable
+
+using System.Threading.Tasks;
+
+internal abstract class RowCol : AbstractAction
+{
+	internal RowCol(AbstractManager manager, Document document, bool isColumn)
+		: base(manager, document)
+	{ this.isColumn = isColumn; }
+
+	internal bool UpdateUndoRange
+	{
+		get => updateUndoRange; 
+		set => updateUndoRange = value;
+	}
+
+	internal bool SaveState
+	{
+		get => saveState; 
+		set => saveState = value;
+	}
+
+	internal int CalcWidthHeightCanFreeze
+	{
+		get => calcWidthHeightCanFreeze;
+		set => calcWidthHeightCanFreeze = value;
+	}
+
+	internal override async Task<bool> CanEditAsync(UiJob job, UiTransition transition)
+	{
+		renderResult = CanFormat
+			? await AsyncBridge.Run(job, RenderAsync(job, transition))
+			: null;
+		// Editing proceeds only when formatting is allowed and rendering yields a result.
+		return renderResult is not null;
+	}
+
+	internal override async Task<IUiState> ApplyRowsAsync(UiJob job, UiTransition transition)
+	{
+		IUiState next = await AsyncBridge.Run(job, base.ApplyRowsAsync(job, transition));
+		UpdateUndoRange = false;
+
+		if (((IUiState)this).IsActive && CanFormat)
+		{
+			// A double-click sizes to fit at once and returns without starting a drag, so
+			// UpdateUndoRange stays false.
+			if (transition.ClickCount == 2)
+			{
+				await AsyncBridge.Run(job, ResizeAsync(job, true));
+				return next;
+			}
+
+			UpdateUndoRange = true;
+			UpdateMarks();
+			RepaintMarks();
+		}
+
+		// No drag started, so control goes back to the host's default state.
+		if (!UpdateUndoRange)
+			next = Host.DefaultState;
+
+		return next;
+	}
+
+	internal override Task RefreshAsync(UiJob job, UiTransition transition)
+	{
+		if (UpdateUndoRange)
+		{
+			HeaderMark oldFirst = firstMark;
+			HeaderMark oldSecond = secondMark;
+			UpdateMarks();
+			// Repaint only when a mark moved, first at the old marks and then at the current ones.
+			if (HeaderMark.Differs(oldFirst, firstMark) || HeaderMark.Differs(oldSecond, secondMark))
+			{
+				RepaintMarks(oldFirst, oldSecond);
+				RepaintMarks();
+			}
+		}
+		return AsyncBridge.Completed;
+	}
+
+	internal override bool CanSkip(UiTransition transition)
+	{
+		return !UpdateUndoRange || ((IUiState)this).Selection.IsEmpty;
+	}
+
+	internal override async Task<IUiState> ApplyColumnsAsync(UiJob job, UiTransition transition)
+	{
+		IUiState next = await AsyncBridge.Run(job, base.ApplyColumnsAsync(job, transition));
+
+		if (UpdateUndoRange)
+		{
+			// Cleared before RepaintMarks so that call clears the guide marks instead of painting
+			// them again.
+			UpdateUndoRange = false;
+			RepaintMarks();
+			transition.SetHandled(true);
+			if (CanFormat)
+				await AsyncBridge.Run(job, ResizeAsync(job, false));
+		}
+
+		return next;
+	}
+
+	internal override Task EndAsync(UiJob job, bool keep)
+	{
+		if (!keep)
+		{
+			UpdateUndoRange = false;
+		}
+		// Marks are cleared whether or not the state is kept.
+		ClearMarks();
+		return AsyncBridge.Completed;
+	}
+
+	/// <summary>
+	/// Returns true if the rows or columns may be formatted.
+	/// </summary>
+	bool CanFormat
+	{
+		get
+		{
+			if (((IUiState)this).Context.IsReadOnly)
+				return false;
+
+			// An unprotected sheet allows resizing; a protected one defers to the row or column
+			// permission.
+			if (!Worksheet.ProtectContents)
+				return true;
+
+			return isColumn
+				? Worksheet.Protection.AllowFormattingColumns
+				: Worksheet.Protection.AllowFormattingRows;
+		}
+	}
+
+	void RepaintMarks(HeaderMark first, HeaderMark second)
+	{
+		// Marks are painted only while a drag is active; otherwise the overlay is cleared.
+		if (UpdateUndoRange)
+		{
+			PaintMarks(first, second);
+			return;
+		}
+		ClearMarks();
+	}
+
+	void RepaintMarks()
+	{
+		RepaintMarks(firstMark, secondMark);
+	}
+
+	void ClearMarks()
+	{
+		PaintMarks(HeaderMark.None, HeaderMark.None);
+	}
+
+	void PaintMarks(HeaderMark first, HeaderMark second)
+	{
+		if (Host.Overlay.Update(first, second, this.Target, this.Options))
+			((IUiState)this).Invalidate(ChangeKind.View, ChangeFlags.Overlay);
+	}
+
+	#region impl details for row width works
+
+	RenderResult? renderResult;
+	HeaderMark firstMark;
+	HeaderMark secondMark;
+	bool isColumn;
+	bool updateUndoRange;
+	bool saveState;
+	int calcWidthHeightCanFreeze;
+
+	#endregion
+}

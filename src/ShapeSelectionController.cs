@@ -1,0 +1,212 @@
+internal abstract partial class ShapeSelectionController : 缬 {
+    internal ShapeSelectionController(SheetCommandBase context, 蓍 owner) {
+        this.context = context;
+        azr = owner;
+        shapeState = this.CreateShapeState();
+        defaultState = this.CreateState(榮.鯾);
+        lockedState = this.CreateState(榮.鲁);
+        hoverState = this.CreateState(榮.鴄);
+        dragState = this.CreateState(榮.鶇);
+        resizeState = this.CreateState(榮.鸊);
+        selectionRecord = new 菜();
+        dragKind = 檴.鯾;
+        selectionFlags = 樱.鯾;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 䴆 GetCache() {
+        if (dataCache == null)
+            dataCache = this.__n9f1952de93d6589b13e54d89();
+        return dataCache;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 菜 GetSelectionRecord() {
+        this.SyncSelection();
+        return selectionRecord;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal SpreadsheetGear.Commands.CommandManager GetCommandManager() => this.GetWorkbookEnv().늂();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 癹 GetActionPanel() => this.GetWorkbookEnv().bep();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool HasCache() => null != dataCache;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool IsMoveable() => (selectionFlags & 樱.鲁) != 0;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool IsResizable() => (selectionFlags & 樱.鴄) != 0;
+    /// <summary>
+    /// A refresh is due while a drag is in progress, or when the cache has pending changes.
+    /// </summary>
+    [System.Runtime.CompilerServices.SpecialName]
+    internal bool NeedsRefresh() => dragKind != 檴.鯾 || (this.HasCache() && this.GetCache().龓());
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 豺 GetViewSettings() => this.GetSheetView().__ncfee57a700f0a5512b277489();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 驋 GetViewLayout() => this.GetSheetView().__na48dc44462fd08e483dd3f1a();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 醘 GetDefaultState() => defaultState;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 锭 GetLockedState() => lockedState as 锭;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 鐧 GetDragState() => (鐧)this.dragState;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 蕥.鯾 GetPendingAction() => pendingAction;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal string GetDisplayText() {
+        // While the cache has pending changes, the text comes back empty so stale record text is
+        // not shown.
+        if (this.HasCache() && this.GetCache().HasStateChange())
+            return "";
+        return this.GetSelectionRecord().鼐();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal string GetDisplayName() {
+        // The name comes from the cached item while changes are pending, and from the record
+        // otherwise.
+        if (this.HasCache() && this.GetCache().HasStateChange()) {
+            雋 item = this.GetCache().鯾(null);
+            if (null != item)
+                return __n3c0a566a46d696aec32ea1ff.鯾(item.鶇());
+        }
+        return this.GetSelectionRecord().麍();
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 菜 GetRecordCopy() => selectionRecord;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal void SetRecord(菜 record) => selectionRecord = record;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 蓍 GetOwner() => azr;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal SpreadsheetGear.Shapes.IShapes GetShapes() => this.GetOwner().鼐();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal ShapeHelpers.ShapeImpl.鲁 GetShapeImpl() {
+        return this.GetShapes() as ShapeHelpers.ShapeImpl.鲁;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal SpreadsheetGear.Shapes.IShapeRange GetShapeRange2() => this.GetOwner().龓();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal SheetCommandBase GetContext() => this.context;
+    [System.Runtime.CompilerServices.SpecialName]
+    internal WorkbookCloser GetWorkbookEnv() => this.GetContext().GetWorkbook();
+    [System.Runtime.CompilerServices.SpecialName]
+    internal 衢 GetSheetView() => this.GetContext().GetContext();
+    internal void SyncSelection() {
+        // The record is rebuilt only when the sync flag is set, and never in the middle of a drag
+        // or with pending changes; the flag is cleared in either case, so one request leads to at
+        // most one rebuild.
+        if (this.GetContext().GetOptions().ꊥ()) {
+            if (!this.NeedsRefresh()) {
+                this.selectionRecord.鯾(false);
+                SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetShapeRange2();
+                if (null != shapeRange)
+                    this.selectionRecord.鯾(shapeRange);
+            }
+            this.GetContext().GetOptions().鲁((깪)32);
+        }
+    }
+    internal System.Threading.Tasks.Task<System.Tuple<蕥, 魑>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool flag) {
+        // The canvas is disposed as soon as the task has been created, so the owner has to be done
+        // using it synchronously.
+        using (满 canvas = this.GetContext().CreateAction())
+            return this.GetOwner().鸊(job, canvas, shape, flag);
+    }
+    internal void ResetDragState() {
+        this.dragKind = 檴.鯾;
+        this.selectionFlags = 樱.鯾;
+    }
+    /// <summary>
+    /// Both rectangles keep their size; only their top-left corners are moved by the owner, using
+    /// the shape index.
+    /// </summary>
+    internal void GetShapeBounds(int index, 蕥 shape, out 眑 outerBounds, out 眑 innerBounds) {
+        outerBounds = shape.깪();
+        innerBounds = shape.ꎫ().鯾(悍.鯾);
+        int x = outerBounds.ꀖ();
+        int y = outerBounds.龓();
+        this.GetOwner().鸊(shape, index, ref x, ref y);
+        outerBounds.麍(x);
+        outerBounds.鸊(y);
+        x = innerBounds.ꀖ();
+        y = innerBounds.龓();
+        this.GetOwner().鸊(shape, index, ref x, ref y);
+        innerBounds.麍(x);
+        innerBounds.鸊(y);
+    }
+    internal 浘 GetShapeLayer() => this.GetOwner().麍();
+    internal void RefreshOwner() => this.GetOwner().ꀖ();
+    internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape) => this.GetSelectionRecord().鲁(shape);
+    /// <summary>
+    /// This is true only when a drag has begun and it tracks exactly as many shapes as the record
+    /// holds.
+    /// </summary>
+    internal bool AllShapesTracked() => this.selectedShapes != null && this.selectedShapes.Count == this.GetSelectionRecord().ꈢ();
+    internal bool IsOwnerSelected() => this.GetSelectionRecord().鯾(this.GetOwner());
+    /// <summary>
+    /// The shapes captured here are the starting point that UpdateShapeDrag compares against, so
+    /// this has to run before any update.
+    /// </summary>
+    internal void BeginShapeDrag() {
+        SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
+        this.selectedShapes = this.GetOwner().鸊(shapeRange);
+        this.lastShapeRange = null;
+        this.GetShapeImpl().鼐();
+    }
+    internal void UpdateShapeDrag(int startX, int startY, int endX, int endY, 稣 mode) {
+        SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
+        // The view is redrawn, and the range remembered, only when the owner reports a change.
+        if (this.GetOwner().鸊(shapeRange, this.selectedShapes, startX, startY, endX, endY, mode)) {
+            this.lastShapeRange = shapeRange;
+            this.GetSheetView().딑(眑.鸊, 撐.鲁, (곡)2);
+        }
+    }
+    private bool TryGetChartShape(蕥 shape, out 衷 view, out 翄 chart) {
+        // A chart is returned only when the shape has a view of the right type and that view holds
+        // a chart.
+        view = shape != null ? shape.ꌨ() as 衷 : null;
+        chart = view != null ? view.ꯛ() as 翄 : null;
+        return view != null && chart != null;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    private SpreadsheetGear.Shapes.IShapeRange GetSelectedShapeRange() {
+        System.Collections.Generic.List<SpreadsheetGear.Shapes.IShape> list = this.GetSelectionRecord().鸊();
+        // With no shapes selected this returns null, and an empty range is never built.
+        if (list.Count > 0)
+            return this.GetShapes().GetShapeRange(list.ToArray());
+        return null;
+    }
+    System.Threading.Tasks.Task 缬.ꀖ(UiJob job) => this.GetOwner().鸊(job);
+    System.Threading.Tasks.Task<bool> 缬.ꂙ(UiJob job) {
+        return this.SetShapeVisibilityAsync(job, null, 檴.鸊, 樱.鴄, (곡)0);
+    }
+    System.Threading.Tasks.Task 缬.ꆟ(UiJob job) => AsyncBridge.鲁<bool>(job, this.ValidateAndApplyAsync(job));
+    System.Threading.Tasks.Task 缬.ꄜ(UiJob job) => AsyncBridge.鴄(job, this.RunUpdateAsync(job));
+    衷 缬.ꀖ(UiJob job, int index) {
+        蕥 shape = this.GetOwner().鸊(job, index);
+        // The cast is made only after checking the shape type is Chart; any other shape gives
+        // null.
+        if (shape != null && shape.ꈢ() == SpreadsheetGear.Shapes.ShapeType.Chart)
+            return (shape as 翄).鴄();
+        return null;
+    }
+    SpreadsheetGear.Shapes.IShapeRange 缬.ꂙ() => this.GetShapeRange2();
+    void 缬.ꀖ(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().麍(shapeRange);
+    浘 缬.ꀖ() => this.GetShapeLayer();
+    void 缬.ꄜ() => this.RefreshOwner();
+    唶 缬.ꀖ(唶 target) => this.GetOwner().鸊(target);
+    System.Threading.Tasks.Task 缬.ꀖ(UiJob job, 곡 mode) => this.GetOwner().鸊(job, mode);
+    bool 缬.ꂙ(唶 target) => this.GetOwner().麍(target);
+    private readonly SheetCommandBase context;
+    private 觫 shapeState;
+    private 醘 defaultState;
+    private 醘 lockedState;
+    private 醘 hoverState;
+    private 醘 dragState;
+    private 醘 resizeState;
+    private 蕥.鯾 pendingAction;
+    private 菜 selectionRecord;
+    private 檴 dragKind;
+    private 樱 selectionFlags;
+    private System.Collections.Generic.List<蓢> selectedShapes;
+    private SpreadsheetGear.Shapes.IShapeRange lastShapeRange;
+    internal abstract 觫 CreateShapeState();
+    internal abstract 醘 CreateState(榮 kind);
+}

@@ -1,0 +1,123 @@
+internal abstract class SplitterDragState : 醘
+{
+	internal SplitterDragState(GridInteraction A_0) : base(A_0)
+	{
+	}
+
+	internal 뇿.鴄 Primary()
+	{
+		return ((뇿)Selection()).鲁();
+	}
+
+	internal GridSelection Selection()
+	{
+		return base.鯾().__n08480ab8f3de50c4f25a2960();
+	}
+
+	internal 뇿.鲁 Secondary()
+	{
+		return ((뇿)Selection()).鴄();
+	}
+
+	/// <summary>
+	/// The primary handle is checked first, so where both handles match the point, SplitHandle
+	/// wins; a miss on both gives the default value.
+	/// </summary>
+	internal override 巩 珪(唶 A_0)
+	{
+		if (Primary().鴄(A_0.鲁(), A_0.鯾()))
+		{
+			return 巩.SplitHandle;
+		}
+		if (Secondary().鯾(A_0.鲁(), A_0.鯾()))
+		{
+			return 巩.ꐮ;
+		}
+		return 巩.鴄;
+	}
+
+	internal override System.Threading.Tasks.Task<bool> 瑭(UiJob A_0, 唶 A_1)
+	{
+		return AsyncBridge.鯾(Selection().IsEditing() && Selection().脸().鴄(A_1.鲁(), A_1.鯾()));
+	}
+
+	internal override System.Threading.Tasks.Task 碅(UiJob A_0, 唶 A_1, int A_2)
+	{
+		// The primary handle only follows the point once A_2 reaches 5; smaller values leave it in
+		// place.
+		if (A_2 >= 5)
+		{
+			Primary().鲁(A_1.鲁(), A_1.鯾());
+		}
+		return AsyncBridge.鯾;
+	}
+
+	internal override void 税(System.EventArgs A_0)
+	{
+		base.税(A_0);
+		Primary().鯾();
+	}
+
+	internal override System.Threading.Tasks.Task 窑(UiJob A_0, 唶 A_1)
+	{
+		Primary().鯾(A_1.鲁(), A_1.鯾());
+		return AsyncBridge.鯾;
+	}
+
+	internal override System.Threading.Tasks.Task<醘> 畳(UiJob A_0, 唶 A_1)
+	{
+		// The base result is taken before the primary is reset and moved to the final point, and
+		// the point is flagged only after that.
+		System.Threading.Tasks.Task<醘> e = AsyncBridge.鲁<醘>(base.畳(A_0, A_1));
+		Primary().鯾();
+		Primary().鯾(A_1.鲁(), A_1.鯾());
+		A_1.鯾(true);
+		return e;
+	}
+
+	internal override System.Threading.Tasks.Task 痶(UiJob A_0, bool A_1)
+	{
+		Primary().鯾();
+		return AsyncBridge.鯾;
+	}
+
+	internal abstract class GuardedTransitionState : SplitterDragState
+	{
+		internal GuardedTransitionState(GridInteraction A_0) : base(A_0)
+		{
+		}
+
+		internal override 巩 珪(唶 A_0)
+		{
+			return 巩.鴄;
+		}
+
+		/// <summary>
+		/// Only Confirm jobs reach the base handling; every other job ends with 醘.ass.
+		/// </summary>
+		internal override System.Threading.Tasks.Task<醘> 瓰(UiJob A_0, 唶 A_1)
+		{
+			if (A_1.麍() == UiJob.鯾.Confirm)
+			{
+				return base.瓰(A_0, A_1);
+			}
+			return 醘.ass;
+		}
+
+		internal override System.Threading.Tasks.Task<醘> 畳(UiJob A_0, 唶 A_1)
+		{
+			System.Threading.Tasks.Task<醘> e;
+			if (A_1.麍() == UiJob.鯾.Confirm)
+			{
+				e = base.畳(A_0, A_1);
+			}
+			else
+			{
+				e = 醘.ass;
+			}
+			// The primary is reset on both branches, so a cancelled drag leaves nothing pending.
+			Primary().鯾();
+			return e;
+		}
+	}
+}

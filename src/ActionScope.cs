@@ -1,3 +1,7 @@
+using JobManager = WorkbookCloser;
+using SheetWindow = CellFormat;
+using TaskObserver = AsyncBridge;
+
 /// <summary>
 /// A UI job tied either to a sheet window or to a closer; one of Format and Manager is null
 /// depending on the constructor.

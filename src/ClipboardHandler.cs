@@ -2,15 +2,16 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using SpreadsheetGear;
+using WorkbookViewBase = CellFormat;
 
-internal partial class ClipboardHandler
+internal partial class CommandClipboard
 {
     /// <summary>
     /// Tries three sources in order: a clipboard range, then a data stream in the stream format,
     /// then plain text. Throws InvalidOperationException when there is no command manager delegate
     /// or the clipboard content cannot be pasted.
     /// </summary>
-    internal static async Task PasteAsync(UiJob job, object source, IRange destination, PasteType pasteType, PasteOperation operation, bool skipBlanks, WorkbookViewBase view)
+    internal static async Task PasteAsync(UiJob job, object source, IRange destination, PasteType pasteType, PasteOperation operation, bool skipBlanks, bool transpose, WorkbookViewBase view)
     {
         PasteContext context = new PasteContext();
         context.Source = source;
@@ -18,6 +19,7 @@ internal partial class ClipboardHandler
         context.PasteType = pasteType;
         context.Operation = operation;
         context.SkipBlanks = skipBlanks;
+        context.Transpose = transpose;
         context.View = view;
 
         var clipboard = context.View.CommandManagerDelegate;
@@ -26,10 +28,10 @@ internal partial class ClipboardHandler
         {
             // The finally block closes the clipboard even if a paste step throws, so it is never
             // left open.
-            clipboard.OpenClipboard();
+            clipboard.Reset();
             try
             {
-                pasted = await AsyncBridge.Await(job, CanPasteAsync(clipboard, context.Source));
+                pasted = await AsyncBridge.Await(job, CanPasteAsync(clipboard, context.Destination));
                 if (pasted)
                 {
                     if (clipboardRange is not null)
@@ -44,7 +46,7 @@ internal partial class ClipboardHandler
                         // destination, options and view.
                         PasteStreamContext streamContext = new PasteStreamContext();
                         streamContext.Parent = context;
-                        object data = await AsyncBridge.Await(job, clipboard.GetDataAsync(streamFormat));
+                        object data = await AsyncBridge.Await(job, clipboard.ReadDataAsync(BiffType));
                         streamContext.Stream = data as Stream;
                         if (streamContext.Stream != null)
                         {
@@ -54,7 +56,7 @@ internal partial class ClipboardHandler
                         {
                             PasteTextContext textContext = new PasteTextContext();
                             textContext.Parent = streamContext;
-                            textContext.Text = await AsyncBridge.Await(job, clipboard.GetTextAsync());
+                            textContext.Text = await AsyncBridge.Await(job, clipboard.ReadTextAsync());
                             // When neither a stream nor text is available nothing is pasted, yet
                             // no exception follows because pasted is already true.
                             if (textContext.Text != null)
@@ -67,7 +69,7 @@ internal partial class ClipboardHandler
             }
             finally
             {
-                clipboard.CloseClipboard();
+                clipboard.Flush();
             }
         }
         if (!pasted)

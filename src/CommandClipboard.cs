@@ -3,14 +3,15 @@ using System.IO;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
-using SpreadsheetGear.Commands.CommandRange;
+using static SpreadsheetGear.Commands.CommandRange;
 using SpreadsheetGear.Shapes;
+using CommandManagerDelegate = IPlatformServices;
 
 /// <summary>
 /// Process-wide clipboard state: one copied range, one pending cut source, and the tokens that tie
 /// them to the current OS clipboard.
 /// </summary>
-internal class CommandClipboard
+internal partial class CommandClipboard
 {
     /// <summary>
     /// Lives in a hidden workbook set owned by this class; Clear disposes that set.
@@ -62,7 +63,7 @@ internal class CommandClipboard
           {
             // The id stored with the data must equal this process's ClipboardEscId; anything else
             // means another copy replaced ours.
-            string id = cmd.GetData(SGIdType) as string;
+            string id = cmd.ReadData(SGIdType) as string;
             if (id == null || id != ClipboardEscId)
               Clear();
           }
@@ -267,7 +268,7 @@ internal class CommandClipboard
     {
       // Only acts while a PasteSpecial command runs; it saves the destination state for that
       // command.
-      PasteSpecial executingCommand = WorkbookCloser.Get(eventsSuppress.GetWorkbookSet(), true).GetExecutableCodeService().ExecutingCommand as PasteSpecial;
+      PasteSpecial executingCommand = WorkbookCloser.Get(eventsSuppress.GetWorkbookSet(), true).GetCommandManager().ExecutingCommand as PasteSpecial;
       if (executingCommand == null)
         return;
       executingCommand.SaveRangeStateForPaste(eventsSuppress, CommandClipboard.clipboardRange, CommandClipboard.cutRange);
@@ -350,7 +351,8 @@ internal class CommandClipboard
       // CanPasteAsync reports nothing to paste.
       return () =>
       {
-        manager.SetClipboard(ms, token, ClipboardEscId);
+        manager.WriteData(ms, BiffType, token);
+        manager.WriteData(ClipboardEscId, SGIdType, token);
         clipboardRange = copyRange;
         if (!isAppClipboard)
           clipboardToken = token;

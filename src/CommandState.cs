@@ -3,6 +3,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Printing;
 using SpreadsheetGear.Shapes;
+using ClipboardSession = IPlatformServices;
 
 /// <summary>
 /// Stores the workbook, sheet, selection, shape, chart and protection state read from the owner's
@@ -150,14 +151,14 @@ class CommandState
           // Priority order is the in-cell editor first, then selected shapes, then the cell range.
           // A shape selection never falls through to the range check.
           if (IsEditing()) return Editor().CanCut();
-          if (this.ShapeRange() != null) return !shapesProtected && ClipboardHelper.CanCutShapes(this.ShapeRange());
-          return IsSelectionAllowed() && ClipboardHelper.CanCutRange(Clipboard(), this.Selection());
+          if (this.ShapeRange() != null) return !shapesProtected && CommandClipboard.CanCut(this.ShapeRange());
+          return IsSelectionAllowed() && CommandClipboard.CanCut(Clipboard(), this.Selection());
      }
      internal bool CanCopy()
      {
           if (IsEditing()) return Editor().CanCopy();
-          if (this.ShapeRange() != null) return !shapesProtected && ClipboardHelper.CanCopyShapes(this.ShapeRange());
-          return IsSelectionAllowed() && ClipboardHelper.CanCopyRange(Clipboard(), this.Selection());
+          if (this.ShapeRange() != null) return !shapesProtected && CommandClipboard.CanCopy(this.ShapeRange());
+          return IsSelectionAllowed() && CommandClipboard.CanCopy(Clipboard(), this.Selection());
      }
      internal bool CanPaste()
      {
@@ -176,9 +177,9 @@ class CommandState
                {
                     if (IsEditing()) return Editor().CanPaste();
                     IShapeRange selectedShapes = this.ShapeRange();
-                    if (selectedShapes != null) return !shapesProtected && ClipboardHelper.CanPasteShapes(selectedShapes);
+                    if (selectedShapes != null) return !shapesProtected && CommandClipboard.CanPaste(selectedShapes);
                     if (IsSelectionAllowed())
-                         result = await AsyncBridge.Run<bool>(clipboard.Context(), ClipboardHelper.CanPasteRangeAsync(clipboard, this.Selection()));
+                         result = await AsyncBridge.Run<bool>(clipboard.GetDispatcher(), CommandClipboard.CanPasteAsync(clipboard, this.Selection()));
                }
                finally { clipboard.Flush(); }
           }
@@ -198,7 +199,7 @@ class CommandState
           if (clipboard != null && IsSelectionAllowed())
           {
                clipboard.Reset();
-               try { return await AsyncBridge.Run<bool>(clipboard.Context(), ClipboardHelper.CanPasteRangeAsync(clipboard, this.Selection())); }
+               try { return await AsyncBridge.Run<bool>(clipboard.GetDispatcher(), CommandClipboard.CanPasteAsync(clipboard, this.Selection())); }
                finally { clipboard.Flush(); }
           }
           return false;
@@ -670,7 +671,7 @@ class CommandState
           }
           return false;
      }
-     private SelectionEditorBase Editor()
+     internal SelectionEditorBase Editor()
      {
           return Owner().Editor();
      }
@@ -693,7 +694,7 @@ class CommandState
      /// Editing state is read live from the owner on every call and is never stored, so it is
      /// current even while the rest of the state is stale.
      /// </summary>
-     private bool IsEditing()
+     internal bool IsEditing()
      {
           return ((IWorkbookLock)Owner()).IsEditing();
      }

@@ -126,3 +126,39 @@ internal abstract class EntryFailure : Exception
 		}
 	}
 }
+
+/// <summary>
+/// The icon a failure is shown with.
+/// </summary>
+internal enum 걞
+{
+	Information,
+	Warning,
+	Error,
+}
+
+/// <summary>
+/// The buttons a failure is shown with: 鲁 asks whether to continue, 鯾 only reports.
+/// </summary>
+internal enum 暜
+{
+	鲁,
+	鯾,
+}
+
+/// <summary>
+/// The answer a failure's message box starts on.
+/// </summary>
+internal enum 期
+{
+	龓,
+	麍,
+	鲁,
+}
+
+/// <summary>
+/// What a failure is tagged with by whoever shows it.
+/// </summary>
+internal sealed class ꭘ
+{
+}

@@ -1,5 +1,8 @@
 using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
+using DialogOutcome = MessageResult;
+using DialogRequest = EntryFailure;
+using MessageKind = WorkbookControllerBase.MessageButtons;
 
 /// <summary>
 /// Dialogs and messages, each offered both blocking and as a task.
@@ -12,4 +15,15 @@ internal interface IDialogService
 	DialogOutcome ShowMessage(string message, MessageKind kind);
 	void ShowError(string message);
 	DialogOutcome ShowDialog(DialogRequest request);
+
+	/// <summary>
+	/// Asks the user to type a text, hidden when it is a password; null when the user cancels.
+	/// </summary>
+	Task<string> PromptForTextAsync(string prompt, bool password);
+
+	/// <summary>
+	/// Lets the user pick a file to open, starting from the request's file name, and puts the
+	/// chosen path in the request.
+	/// </summary>
+	Task<DialogOutcome> ShowOpenDialogAsync(OpenFileRequest request);
 }

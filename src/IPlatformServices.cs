@@ -20,6 +20,13 @@ internal interface IPlatformServices
 	Command CreatePrintCommand(ISheet sheet, PrintWhat printWhat, bool printPreview, bool showPrintDialog);
 	Command CreatePrintCommand(ICollection<IPrintable> printables, bool printPreview, bool showPrintDialog);
 
+	/// <summary>
+	/// True inside the running application, whose clipboard keeps our own formats; false in a host
+	/// that shares the clipboard as text only.
+	/// </summary>
+	bool IsApp();
+	object GetDispatcher();
+
 	void Reset();
 	void Flush();
 

@@ -25,3 +25,10 @@ internal interface IWindow
 	void SetOwner(object owner);
 	void OnModeChanged(object sender, ModeChangedEventArgs e);
 }
+
+internal enum WindowMode
+{
+	Normal,
+	Minimized,
+	Maximized,
+}

@@ -41,3 +41,12 @@ internal class ModeChangedEventArgs : EventArgs
 		return name;
 	}
 }
+
+/// <summary>
+/// Whether a named mode is in force.
+/// </summary>
+internal enum Undoing
+{
+	None,
+	Active,
+}

@@ -8,3 +8,10 @@ internal struct TextSegment
 	internal float Height;
 	internal SegmentKind Kind;
 }
+
+internal enum SegmentKind
+{
+	Text,
+	Space,
+	LineBreak,
+}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using SpreadsheetGear;
+using ValidatorContext = CommandState;
 
 internal sealed partial class WorkbookCloser : WorkbookControllerBase
 {
@@ -192,7 +193,7 @@ internal sealed partial class WorkbookCloser : WorkbookControllerBase
     {
         List<string> names = new List<string>();
         ValidatorContext validator = await GetCommandService().GetActiveValidatorAsync(job);
-        IWorksheet sheet = validator.GetSheet();
+        IWorksheet sheet = validator.Worksheet();
         if (sheet != null)
         {
             if (includeTrackedRanges)
@@ -254,7 +255,7 @@ internal sealed partial class WorkbookCloser : WorkbookControllerBase
         if (range == null)
             throw new ArgumentException("Invalid range reference or defined name.");
         if (validator.IsEditing())
-            CommitEdit(validator.GetEditor());
+            CommitEdit(validator.Editor());
         WorkbookWindow window = await AsyncBridge.Run<WorkbookWindow>(job, GetWindowAsync(job, range.Worksheet.Workbook, true));
         if (window != null)
         {

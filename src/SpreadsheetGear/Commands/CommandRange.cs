@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using RangeState = RangeAdapter.AreaCursor.RangeState;
+using WorkbookSet = WorkbookSetImpl;
 using RangeStateFlags = RangeAdapter.AreaCursor.RangeState.RangeStateFlags;
 
 namespace SpreadsheetGear.Commands
@@ -305,7 +306,7 @@ namespace SpreadsheetGear.Commands
 				Action? uiAction = null;
 				// Copy and Cut build their clipboard action inside the data lock through
 				// RunOrInvokeAsync, then call it here outside that lock.
-				await AsyncBridge.AwaitJob(uiJob, WorkbookSet.RunOrInvokeAsync(uiJob, () => uiAction = Globals.CommandRangeCopy(this, Range)));
+				await AsyncBridge.AwaitJob(uiJob, WorkbookSet.RunOrInvokeAsync(uiJob, () => uiAction = CommandClipboard.Copy(this, Range)));
 				uiAction!();
 				return true;
 			}
@@ -350,7 +351,7 @@ namespace SpreadsheetGear.Commands
 				CheckSingleRange();
 				// We need to ensure that this is executed within the UIThread, but it must also be done within a data lock.
 				Action? uiAction = null;
-				await AsyncBridge.AwaitJob(uiJob, WorkbookSet.RunOrInvokeAsync(uiJob, () => uiAction = Globals.CommandRangeCut(this, Range)));
+				await AsyncBridge.AwaitJob(uiJob, WorkbookSet.RunOrInvokeAsync(uiJob, () => uiAction = CommandClipboard.Cut(this, Range)));
 				uiAction!();
 				return true;
 			}
@@ -567,7 +568,7 @@ namespace SpreadsheetGear.Commands
 			async Task<bool> _DoWorkAsync(UiJob uiJob)
 			{
 				CheckSingleRange();
-				try { await AsyncBridge.AwaitJob(uiJob, Globals.CommandRangePasteSpecialAsync(uiJob, this, Range, _pasteType, _pasteOperation, _skipBlanks, _transpose)); }
+				try { await AsyncBridge.AwaitJob(uiJob, CommandClipboard.PasteAsync(uiJob, this, Range, _pasteType, _pasteOperation, _skipBlanks, _transpose, await UIManager.GetWindowAsync(uiJob, Range.Worksheet.Workbook, true))); }
 				finally
 				{
 					WorkbookSet workbookSet = (WorkbookSet)Range.WorkbookSet;
@@ -585,11 +586,11 @@ namespace SpreadsheetGear.Commands
 				// cleared and false is returned, because replaying the paste would use other
 				// contents.
 				base.Undo ();
-				if (_clipboardRange != null && _clipboardRange == Globals.GetClipboardRange())
+				if (_clipboardRange != null && _clipboardRange == CommandClipboard.Range)
 				{
 					// Passes the cut source, which may be null when the clipboard came from a
 					// copy.
-					Globals.CommandRangePasteSpecialUndoClip(_cutRange);
+					CommandClipboard.CutRange = _cutRange;
 					return true;
 				}
 				CommandManager.ClearCommandsRedos();

@@ -1,0 +1,47 @@
+using System;
+using System.Diagnostics;
+using System.Threading.Tasks;
+
+/// <summary>
+/// Joins the tasks of UI jobs. Everything runs on the calling thread, so awaiting a task under a
+/// job is awaiting it, and blocking on it is safe once its delegate has run.
+/// </summary>
+internal static class AsyncBridge
+{
+    internal static Task AwaitJob(UiJob job, Task task) => task;
+    internal static Task Await(UiJob job, Task task) => task;
+    internal static Task<T> Await<T>(UiJob job, Task<T> task) => task;
+    internal static T Wait<T>(UiJob job, Task<T> task) => Block(task);
+    internal static Task<T> InvokeFuncAsync<T>(object dispatcher, Task<T> task) => task;
+    internal static Task Run(UiJob job, Task task) => task;
+    internal static Task<T> Run<T>(UiJob job, Task<T> task) => task;
+    internal static Task<T> Run<T>(object context, Task<T> task) => task;
+    internal static T Run<T>(Task<T> task) => Block(task);
+    internal static Task CompletedTask => Task.CompletedTask;
+
+    /// <summary>
+    /// The message of the exception that was really thrown, under any wrapping.
+    /// </summary>
+    internal static string GetMessage(Exception exception)
+    {
+        while ((exception is AggregateException || exception is System.Reflection.TargetInvocationException) && exception.InnerException != null)
+            exception = exception.InnerException;
+        return exception.Message;
+    }
+
+    /// <summary>
+    /// Blocks until the task ends and returns its result, rethrowing its own exception.
+    /// </summary>
+    internal static T Block<T>(Task<T> task)
+    {
+        return task.GetAwaiter().GetResult();
+    }
+
+    /// <summary>
+    /// Watches a task that nobody awaits, so that its failure is reported rather than lost.
+    /// </summary>
+    internal static void Observe(Task task)
+    {
+        task.ContinueWith(t => Trace.TraceError(t.Exception.ToString()), TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+    }
+}

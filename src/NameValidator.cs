@@ -1,0 +1,65 @@
+using System.IO;
+using SpreadsheetGear;
+
+/// <summary>
+/// Helpers for references, defined names and file names typed by the user.
+/// </summary>
+internal static class NameValidator
+{
+    /// <summary>
+    /// The range a reference or defined name stands for on the sheet, or null.
+    /// </summary>
+    internal static IRange ResolveRange(ISheet sheet, string reference)
+    {
+        IWorksheet worksheet = sheet as IWorksheet;
+        return worksheet == null || string.IsNullOrWhiteSpace(reference) ? null : worksheet.EvaluateRange(reference.Trim());
+    }
+
+    /// <summary>
+    /// True for a name that belongs to one sheet ("Sheet1!Total") rather than to the workbook.
+    /// </summary>
+    internal static bool IsRangeName(IName name)
+    {
+        return name.Name.IndexOf('!') >= 0;
+    }
+
+    internal static bool RefersToSheet(IName name, ISheet sheet)
+    {
+        string sheetName = name.Name.Substring(0, name.Name.LastIndexOf('!')).Trim('\'');
+        return string.Equals(sheetName, sheet.Name, System.StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>
+    /// The name as it is typed on its own sheet, without the sheet.
+    /// </summary>
+    internal static string GetReference(IName name)
+    {
+        return name.Name.Substring(name.Name.LastIndexOf('!') + 1);
+    }
+
+    /// <summary>
+    /// The hyperlink on the cell, or null.
+    /// </summary>
+    internal static IHyperlink FindPrimary(IRange cell)
+    {
+        IHyperlinks links = cell.Hyperlinks;
+        return links.Count > 0 ? links[0] : null;
+    }
+
+    /// <summary>
+    /// The cell's HYPERLINK formula, or null.
+    /// </summary>
+    internal static string FindSecondary(IRange cell)
+    {
+        string formula = cell.Formula;
+        return formula != null && formula.StartsWith("=HYPERLINK(", System.StringComparison.OrdinalIgnoreCase) ? formula : null;
+    }
+
+    /// <summary>
+    /// True for the path of an existing file.
+    /// </summary>
+    internal static bool IsValidFileName(string path)
+    {
+        return !string.IsNullOrWhiteSpace(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0 && File.Exists(path);
+    }
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// The editor of the text in a cell or shape. This base is the editor when no text is being
+/// edited: it has nothing to cut, copy, paste, format or commit.
+/// </summary>
+internal class SelectionEditorBase
+{
+    internal virtual bool IsEditing() { return false; }
+    internal virtual bool CanCut() { return IsEditing(); }
+    internal virtual bool CanCopy() { return IsEditing(); }
+    internal virtual bool CanPaste() { return IsEditing(); }
+    internal virtual bool CanFormatText() { return IsEditing(); }
+    internal virtual void Commit() { }
+}

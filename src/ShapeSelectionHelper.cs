@@ -1,0 +1,26 @@
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// What kinds of shapes a shape selection holds.
+/// </summary>
+internal static class ShapeSelectionHelper
+{
+    internal static ShapeSelectionKind GetKind(IShapeRange shapes)
+    {
+        ShapeSelectionKind kind = ShapeSelectionKind.None;
+        for (int index = 0; index < shapes.Count; index++)
+            kind |= shapes[index].HasChart ? ShapeSelectionKind.Chart : ShapeSelectionKind.Lined;
+        return kind;
+    }
+}
+
+/// <summary>
+/// Lined marks shapes drawn with a line format (every shape but a chart).
+/// </summary>
+[System.Flags]
+internal enum ShapeSelectionKind
+{
+    None = 0,
+    Chart = 1,
+    Lined = 4096,
+}

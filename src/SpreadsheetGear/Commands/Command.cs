@@ -1,0 +1,134 @@
+using System;
+using System.Threading.Tasks;
+using RangeState = RangeAdapter.AreaCursor.RangeState;
+
+namespace SpreadsheetGear.Commands
+{
+	/// <summary>
+	/// Base class of every command that the command manager executes, undoes and redoes.
+	/// Executing runs BeforeExecuteAsync, then DoWorkAsync (by default Execute); undoing runs
+	/// BeforeUndoAsync, then Undo.
+	/// </summary>
+	public abstract class Command : IDisposable
+	{
+		IWorkbook _workbook;
+
+		/// <summary>
+		/// The range state a range command saved for its undo.
+		/// </summary>
+		internal RangeState _rangeState;
+
+		/// <summary>
+		/// Constructor for commands that call Init once they know their workbook.
+		/// </summary>
+		protected Command()
+		{
+		}
+
+		/// <summary>
+		/// Constructor that binds the command to a workbook.
+		/// </summary>
+		protected Command(IWorkbook workbook)
+		{
+			Init(workbook);
+		}
+
+		/// <summary>
+		/// Binds the command to the workbook it works on.
+		/// </summary>
+		protected internal void Init(IWorkbook workbook)
+		{
+			_workbook = workbook;
+		}
+
+		/// <summary>
+		/// Gets the workbook the command works on.
+		/// </summary>
+		public IWorkbook Workbook
+		{
+			get { return _workbook; }
+		}
+
+		/// <summary>
+		/// The "Document Undo" text string that is displayed in the Edit | Undo menu.
+		/// </summary>
+		public abstract string DisplayText { get; }
+
+		/// <summary>
+		/// Gets the type of undo support of this command.
+		/// </summary>
+		public virtual CommandUndoSupport UndoSupport
+		{
+			get { return CommandUndoSupport.Full; }
+		}
+
+		/// <summary>
+		/// Cleans up this object.
+		/// </summary>
+		public virtual void Dispose()
+		{
+		}
+
+		internal IWorkbookSet WorkbookSet
+		{
+			get { return _workbook.WorkbookSet; }
+		}
+
+		internal WorkbookCloser UIManager
+		{
+			get { return WorkbookCloser.Get(WorkbookSet, true); }
+		}
+
+		internal CommandManager CommandManager
+		{
+			get { return UIManager.GetCommandManager(); }
+		}
+
+		internal IPlatformServices CommandManagerDelegate
+		{
+			get { return CommandManager.CommandManagerDelegate; }
+		}
+
+		internal virtual bool HasValidUndoState
+		{
+			get { return UndoSupport == CommandUndoSupport.Full; }
+		}
+
+		/// <summary>
+		/// Does the command's work; returns true when it was done. Commands whose work is
+		/// asynchronous override DoWorkAsync instead, and this reports that nothing was done.
+		/// </summary>
+		protected virtual bool Execute()
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Reverses the command's work; returns true when the command may be redone.
+		/// </summary>
+		protected virtual bool Undo()
+		{
+			return false;
+		}
+
+		internal virtual Task BeforeExecuteAsync(UiJob uiJob, bool redo)
+		{
+			return Task.CompletedTask;
+		}
+
+		internal virtual Task BeforeUndoAsync(UiJob uiJob)
+		{
+			return Task.CompletedTask;
+		}
+
+		internal virtual Task<bool> DoWorkAsync(UiJob uiJob, bool redo)
+		{
+			return Task.FromResult(Execute());
+		}
+
+		internal bool RunUndo()
+		{
+			return Undo();
+		}
+	}
+}

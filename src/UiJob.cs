@@ -1,0 +1,109 @@
+using System.Threading.Tasks;
+
+/// <summary>
+/// One unit of UI work: the window it runs for (may be null), the controller that runs it, how
+/// deeply it is entered and whether it runs modally. Everything runs on the calling thread.
+/// </summary>
+internal class UiJob
+{
+    internal enum UIPriority { Normal, High }
+
+    internal enum Kind { Normal, Modal }
+
+    internal enum LockMode { Shared, Exclusive }
+
+    /// <summary>
+    /// Outermost starts the job only on the entry that makes the depth 1; Always on every entry.
+    /// </summary>
+    internal enum EnterMode { Outermost, Always }
+
+    private readonly CellFormat format;
+    private readonly WorkbookCloser manager;
+    private bool modal;
+    private int modalDepth;
+
+    internal UiJob(bool modal, CellFormat format, WorkbookCloser manager)
+    {
+        this.modal = modal;
+        this.format = format;
+        this.manager = manager;
+    }
+
+    internal CellFormat Format { get { return format; } }
+
+    internal bool IsModal { get { return modal || modalDepth > 0; } }
+
+    /// <summary>
+    /// How many scopes of this job are entered.
+    /// </summary>
+    internal int Depth { get; set; }
+
+    internal WorkbookCloser Manager()
+    {
+        return manager ?? format?.Controller;
+    }
+
+    /// <summary>
+    /// The window the job runs for.
+    /// </summary>
+    internal Task<CellFormat> RunAsync()
+    {
+        return Task.FromResult(format ?? Manager()?.ActiveWindow);
+    }
+
+    internal Task EnterAsync(Kind kind)
+    {
+        if (kind == Kind.Modal)
+            modalDepth++;
+        return Task.CompletedTask;
+    }
+
+    internal Task ExitAsync()
+    {
+        if (modalDepth > 0)
+            modalDepth--;
+        return Task.CompletedTask;
+    }
+
+    internal virtual Task BeginAsync(EnterMode mode)
+    {
+        if (++Depth == 1 || mode == EnterMode.Always)
+            return Manager().RunAsync(this);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Takes the controller's workbook lock for the job's scope.
+    /// </summary>
+    internal Task BeginAsync(LockMode mode)
+    {
+        Manager().EnterLock();
+        Depth++;
+        locked++;
+        return Task.CompletedTask;
+    }
+
+    internal virtual async Task EndAsync()
+    {
+        if (Depth == 1)
+            await Manager().CompleteAsync(this, true, false);
+        Leave(false);
+    }
+
+    /// <summary>
+    /// Leaves one scope; with complete, the outermost scope ends the job with the controller.
+    /// </summary>
+    internal void Leave(bool complete)
+    {
+        if (complete && Depth == 1)
+            AsyncBridge.Observe(Manager().CompleteAsync(this, true, false));
+        Depth--;
+        if (locked > 0)
+        {
+            locked--;
+            Manager().ExitLock();
+        }
+    }
+
+    private int locked;
+}

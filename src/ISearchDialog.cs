@@ -10,3 +10,23 @@ internal interface ISearchDialog
 	void Close();
 	void Show(SearchScope scope, SearchOptions options, string findWhat, string replaceWith, int startRow, int startColumn, int sheetIndex, bool replaceMode);
 }
+
+/// <summary>
+/// Where a search looks.
+/// </summary>
+internal enum SearchScope
+{
+	Sheet,
+	Workbook,
+}
+
+/// <summary>
+/// How a search compares cell text with what it looks for.
+/// </summary>
+[System.Flags]
+internal enum SearchOptions
+{
+	None = 0,
+	MatchCase = 1,
+	MatchEntireCell = 2,
+}

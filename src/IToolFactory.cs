@@ -1,3 +1,6 @@
+using ToolPane = IPaneWindow;
+using ToolWindow = IWindow;
+
 /// <summary>
 /// Creates tool windows and panes for the host platform.
 /// </summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 /// <summary>
@@ -19,8 +20,9 @@ internal class UiJob
 
     private readonly CellFormat format;
     private readonly WorkbookCloser manager;
-    private bool modal;
+    private readonly bool modal;
     private int modalDepth;
+    private readonly Stack<int> lockDepths = new Stack<int>();
 
     internal UiJob(bool modal, CellFormat format, WorkbookCloser manager)
     {
@@ -78,8 +80,7 @@ internal class UiJob
     internal Task BeginAsync(LockMode mode)
     {
         Manager().EnterLock();
-        Depth++;
-        locked++;
+        lockDepths.Push(++Depth);
         return Task.CompletedTask;
     }
 
@@ -91,19 +92,18 @@ internal class UiJob
     }
 
     /// <summary>
-    /// Leaves one scope; with complete, the outermost scope ends the job with the controller.
+    /// Leaves one scope, releasing the lock its BeginAsync took; with complete, the outermost scope
+    /// ends the job with the controller.
     /// </summary>
     internal void Leave(bool complete)
     {
         if (complete && Depth == 1)
             AsyncBridge.Observe(Manager().CompleteAsync(this, true, false));
-        Depth--;
-        if (locked > 0)
+        if (lockDepths.Count > 0 && lockDepths.Peek() == Depth)
         {
-            locked--;
+            lockDepths.Pop();
             Manager().ExitLock();
         }
+        Depth--;
     }
-
-    private int locked;
 }

@@ -212,8 +212,6 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
         return create ? await ((WorkbookCloser)this).ApplyResultAsync(job, workbook, true) : null;
     }
 
-    internal IReadOnlyList<CellFormat> GetWindows() { return windows; }
-
     /// <summary>
     /// Marks the validator for reloading after a change of window, selection or contents.
     /// </summary>

@@ -46,6 +46,19 @@ public class RangeCommandTests
     }
 
     [Fact]
+    public async Task ACommandWithoutUndoEndsTheHistory()
+    {
+        var s = new TestSession();
+        IWorkbook other = s.Workbook.WorkbookSet.Workbooks.Add();
+        await s.Run(new CommandRange.ClearContents(s["A1"]));
+        await s.Run(new CommandRange.Copy(s["A1"]));
+        Assert.True(s.Commands.UndoEnabled);
+        await s.Run(new WorkbookCommands.CloseWorkbook(other));
+        Assert.False(s.Commands.UndoEnabled);
+        Assert.False(await s.Commands.UndoAsync(s.Job));
+    }
+
+    [Fact]
     public async Task InsertAndDeleteShiftCellsAndUndoRestoresThem()
     {
         var s = new TestSession();

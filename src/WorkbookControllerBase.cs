@@ -132,7 +132,7 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
     }
 
     /// <summary>
-    /// Saves the workbook if it has changes; false when writing failed.
+    /// Saves the workbook if it has changes; true when it needed no save or was written.
     /// </summary>
     internal async Task<bool> SaveWorkbookAsync(UiJob job, IWorkbook workbook, bool saveAs, bool silent)
     {

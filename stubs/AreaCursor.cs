@@ -368,6 +368,7 @@ public partial class RangeAdapter
 
     internal void RemoveCells(CellRange a, bool vertical)
     {
+        DeletedReferences.Mend(Xl, a, vertical);
         if (vertical && a.IsEntireRows) Xl.Rows(a.GetRow1() + 1, a.GetRow2() + 1).Delete();
         else if (!vertical && a.IsEntireColumns) Xl.Columns(a.GetColumn1() + 1, a.GetColumn2() + 1).Delete();
         else XlRange(a).Delete(vertical ? XLShiftDeletedCells.ShiftCellsUp : XLShiftDeletedCells.ShiftCellsLeft);

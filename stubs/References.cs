@@ -29,7 +29,7 @@ internal static class References
         return close >= 0 ? sheet.Substring(close + 1) : sheet;
     }
 
-    // Parses one area ("A1", "$A$1:$B$2", "A:C", "3:5"); null if it is not a valid A1 area.
+    // Parses one area ("A1", "$A$1:$B$2", "A:C", "3:5"); null if it is not a valid A1 area (a bare "A" or "3" is not).
     public static CellRange ParseArea(string text)
     {
         string[] ends = text.Trim().Split(':');
@@ -37,7 +37,7 @@ internal static class References
         if (!ParseEnd(ends[0], out int r1, out int c1)) return null;
         int r2 = r1, c2 = c1;
         if (ends.Length == 2 && !ParseEnd(ends[1], out r2, out c2)) return null;
-        if ((r1 < 0) != (r2 < 0) || (c1 < 0) != (c2 < 0)) return null;
+        if ((r1 < 0) != (r2 < 0) || (c1 < 0) != (c2 < 0) || (ends.Length == 1 && (r1 < 0 || c1 < 0))) return null;
         if (r1 < 0) { r1 = 0; r2 = CellRange.MaxRow; }
         if (c1 < 0) { c1 = 0; c2 = CellRange.MaxColumn; }
         return new CellRange(r1, c1, r2, c2);

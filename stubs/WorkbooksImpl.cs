@@ -46,17 +46,13 @@ public sealed class WorkbooksImpl : IWorkbooks
 
     public IWorkbook Open(string path, string password)
     {
-        XLWorkbook xl;
-        using (var file = File.OpenRead(path)) xl = Load(file, password, true);
-        return Attach(xl, Path.GetFullPath(path));
+        // The loaded workbook reads its source again when it is first saved, so the source stays open.
+        return Attach(Load(new MemoryStream(File.ReadAllBytes(path)), password, true), Path.GetFullPath(path));
     }
 
     public IWorkbook OpenFromStream(Stream stream) => Attach(Load(stream, null, false), "Book" + (++untitled));
 
-    public IWorkbook OpenFromMemory(byte[] data)
-    {
-        using (var stream = new MemoryStream(data, false)) return OpenFromStream(stream);
-    }
+    public IWorkbook OpenFromMemory(byte[] data) => OpenFromStream(new MemoryStream(data, false));
 
     // A workbook protected with a password opens from a file only with that password.
     static XLWorkbook Load(Stream stream, string password, bool checkPassword)

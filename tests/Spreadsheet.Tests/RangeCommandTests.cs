@@ -95,6 +95,26 @@ public class RangeCommandTests
     }
 
     [Fact]
+    public async Task DeleteShrinksTheReferencesItCutsInto()
+    {
+        var s = new TestSession();
+        s["B1"].Value = 1000.0;
+        s["B2"].Value = 21.0;
+        s["B3"].Value = 22.0;
+        s["B4"].Value = 23.0;
+        s["A6"].Formula = "=SUM(B2:B4)";
+        s["C6"].Formula = "=B3";
+
+        await s.Run(new CommandRange.Delete(s["B2:B3"], DeleteShiftDirection.Up));
+        Assert.Contains(s["A6"].Formula, new[] { "=SUM(B2)", "=SUM(B2:B2)" });
+        Assert.Equal(23.0, s["A6"].Value);
+        Assert.Equal("=#REF!", s["C6"].Formula);
+        await s.Commands.UndoAsync(s.Job);
+        Assert.Equal("=SUM(B2:B4)", s["A6"].Formula);
+        Assert.Equal(66.0, s["A6"].Value);
+    }
+
+    [Fact]
     public async Task CopyCutPasteThroughTheHostClipboard()
     {
         var s = new TestSession();

@@ -45,6 +45,18 @@ public class WorkbookControllerTests : IDisposable
     }
 
     [Fact]
+    public async Task AnOpenedWorkbookSavesAgain()
+    {
+        var s = new TestSession();
+        Saved(s, "opened.xlsx", 1).Close();
+        IWorkbook opened = s.Closer.GetWorkbooks().Open(Path.Combine(folder, "opened.xlsx"));
+        opened.Worksheets[0].Cells["A1"].Value = 2.0;
+        s.Dialogs.Answers.Enqueue(MessageResult.Yes);
+        Assert.True(await s.Closer.CloseWorkbookAsync(s.Job, opened));
+        Assert.Equal(2.0, s.Closer.GetWorkbooks().Open(Path.Combine(folder, "opened.xlsx")).Worksheets[0].Cells["A1"].Value);
+    }
+
+    [Fact]
     public async Task ClosingFromASharedSetWarnsEvenWhenUnmodified()
     {
         var s = new TestSession();
@@ -117,6 +129,16 @@ public class WorkbookControllerTests : IDisposable
         await s.Closer.ValidateRangeAsync(s.Job, s.Sheet, "D4:E5", false);
         Assert.Equal("$D$4:$E$5", s.Sheet.WindowInfo.RangeSelection.Address);
 
+        // A name that reads like a column ("Tax") or a row ("7") is the name; only "A:A" / "7:7" are whole columns / rows.
+        s.Workbook.Worksheets.Add();
+        s.Workbook.Names.Add("Tax", "=Sheet2!$D$7");
+        await s.Closer.ValidateRangeAsync(s.Job, s.Sheet, "Tax", true);
+        Assert.Equal("Sheet2", s.Closer.ActiveWindow.Workbook().ActiveWorksheet.Name);
+        Assert.Equal("$D$7", s.Workbook.Worksheets["Sheet2"].WindowInfo.RangeSelection.Address);
+        await s.Closer.ValidateRangeAsync(s.Job, s.Sheet, "7:7", true);
+        Assert.Equal("$7:$7", s.Sheet.WindowInfo.RangeSelection.Address);
+        await Assert.ThrowsAsync<ArgumentException>(() => s.Closer.ValidateRangeAsync(s.Job, s.Sheet, "7", true));
+
         var bad = await Assert.ThrowsAsync<ArgumentException>(() => s.Closer.ValidateRangeAsync(s.Job, s.Sheet, "no such name", true));
         Assert.Equal("Invalid range reference or defined name.", bad.Message);
     }
@@ -141,5 +163,9 @@ public class WorkbookControllerTests : IDisposable
         Assert.Equal("first", restored.Workbooks[0].Worksheets[0].Cells["A1"].Value);
         Assert.Equal("Second.xlsx", restored.Workbooks[1].FullName);
         Assert.Equal(3.0, restored.Workbooks[1].Worksheets[0].Cells["B2"].Value);
+
+        // A restored set serializes again.
+        IWorkbookSet again = new WorkbookSetSerializer(new WorkbookSetSerializer(restored).Serialize()).WorkbookSet;
+        Assert.Equal("first", again.Workbooks[0].Worksheets[0].Cells["A1"].Value);
     }
 }

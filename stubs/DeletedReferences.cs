@@ -41,7 +41,7 @@ internal sealed class DeletedReferences : CopyVisitor
     bool Shrink(string sheetName, ReferenceArea reference, out ReferenceArea kept)
     {
         kept = reference;
-        RowCol first = reference.First, last = reference.Second;
+        ClosedXML.Parser.RowCol first = reference.First, last = reference.Second;
         ReferenceAxisType along = vertical ? first.RowType : first.ColumnType, across = vertical ? first.ColumnType : first.RowType;
         int from = (vertical ? area.GetRow1() : area.GetColumn1()) + 1, to = (vertical ? area.GetRow2() : area.GetColumn2()) + 1;
         int acrossFrom = (vertical ? area.GetColumn1() : area.GetRow1()) + 1, acrossTo = (vertical ? area.GetColumn2() : area.GetRow2()) + 1;
@@ -55,9 +55,9 @@ internal sealed class DeletedReferences : CopyVisitor
         return true;
     }
 
-    int Along(RowCol end) => vertical ? end.RowValue : end.ColumnValue;
-    int Across(RowCol end) => vertical ? end.ColumnValue : end.RowValue;
-    RowCol Move(RowCol end, int to) => vertical
-        ? new RowCol(end.RowType, to, end.ColumnType, end.ColumnValue, end.Style)
-        : new RowCol(end.RowType, end.RowValue, end.ColumnType, to, end.Style);
+    int Along(ClosedXML.Parser.RowCol end) => vertical ? end.RowValue : end.ColumnValue;
+    int Across(ClosedXML.Parser.RowCol end) => vertical ? end.ColumnValue : end.RowValue;
+    ClosedXML.Parser.RowCol Move(ClosedXML.Parser.RowCol end, int to) => vertical
+        ? new ClosedXML.Parser.RowCol(end.RowType, to, end.ColumnType, end.ColumnValue, end.Style)
+        : new ClosedXML.Parser.RowCol(end.RowType, end.RowValue, end.ColumnType, to, end.Style);
 }

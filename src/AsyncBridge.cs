@@ -18,6 +18,14 @@ internal static class AsyncBridge
     internal static Task<T> Run<T>(object context, Task<T> task) => task;
     internal static T Run<T>(Task<T> task) => Block(task);
     internal static Task CompletedTask => Task.CompletedTask;
+    internal static Task WithOwner(object owner, Task task) => task;
+    internal static Task<T> WithOwner<T>(object owner, Task<T> task) => task;
+
+    /// <summary>
+    /// The job's pending work, which has always run by the time it is asked for.
+    /// </summary>
+    internal static Task Job => Task.CompletedTask;
+    internal static Task DoAsync(this Task task) => task;
 
     /// <summary>
     /// The message of the exception that was really thrown, under any wrapping.

@@ -3,18 +3,20 @@ using SpreadsheetGear;
 using SpreadsheetGear.Commands;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Sources;
+using CommandBaseSheets = SheetCommand;
+using UIJob = UiJob;
 
 //===========================================================================================
-internal abstract class CommandBaseSheets : Command 
+internal abstract partial class SheetCommand : Command 
 {
-	internal CommandBaseSheets(ISheet sheet) : base(sheet.Workbook)
+	internal SheetCommand(ISheet sheet) : base(sheet.Workbook)
 	{
 		this.sheet = sheet;
 	}
     //---------------------------------------------------------------------------------------
     protected new ISheet Sheet { get { return sheet; } }
     //---------------------------------------------------------------------------------------
-    protected IChartSheet ChartSheet { get { return sheet as IChartSheet; } }
+    protected IChartSheet ChartSheet() { return sheet as IChartSheet; }
     //---------------------------------------------------------------------------------------
     protected WorkbookCloser UIM { get { return UIManager; } }
     //---------------------------------------------------------------------------------------
@@ -42,7 +44,7 @@ internal abstract class CommandBaseSheets : Command
 		bool m_before;
 	}
 	//===========================================================================================
-	internal class DeleteSheet : CommandBaseSheets
+	internal partial class DeleteSheet : CommandBaseSheets
 	{
 		internal DeleteSheet(ISheet sheet) : base(sheet)
 		{
@@ -52,6 +54,9 @@ internal abstract class CommandBaseSheets : Command
         public override CommandUndoSupport UndoSupport { get { return CommandUndoSupport.None; } }
         internal async override Task<bool> DoWorkAsync(UIJob uiJob, bool redo)
         {
+            // A first run asks the user through ExecuteAsync; a redo repeats the work directly.
+            if (!redo)
+                return await ExecuteAsync(uiJob);
             void action() => Sheet.Delete();
             // The pending job is awaited first, so the delete only runs once earlier work has
             // finished, and then on the UI thread.
@@ -80,13 +85,13 @@ internal abstract class CommandBaseSheets : Command
 		bool m_before;
 	}
     //===========================================================================================
-    internal class CommandProtectSheet : CommandBaseSheets
+    internal partial class ProtectChartSheet : CommandBaseSheets
 	{
 		/// <summary>
-		/// Despite its display text this command unprotects the chart sheet; it only accepts chart
-		/// sheets.
+		/// Protects the chart sheet, or unprotects it when the options protect nothing; it only
+		/// accepts chart sheets.
 		/// </summary>
-		internal CommandProtectSheet(IChartSheet sheet) : base(sheet)
+		internal ProtectChartSheet(IChartSheet sheet) : base(sheet)
 		{}
 
         public override string DisplayText { get { return "Protect Chart Sheet"; } }
@@ -100,6 +105,10 @@ internal abstract class CommandBaseSheets : Command
 		}
         internal async override Task<bool> DoWorkAsync(UIJob uiJob, bool redo)
         {
+            // A first run protects or unprotects through ExecuteAsync; a redo unprotects through
+            // the password UI.
+            if (!redo)
+                return await ExecuteAsync(uiJob);
             // SetPasswordAndOptions must be called first, because protectionKey is handed on as
             // the UI state here.
             await UpdateUIWorkAsync(uiJob, _updateUIWork, protectionKey);
@@ -109,12 +118,12 @@ internal abstract class CommandBaseSheets : Command
         {
             try
             {
-                ChartSheet.Unprotect(pUi.GetPassword());
+                ChartSheet().Unprotect(pUi.GetPassword());
             }
             catch (System.Exception) { pUi.Cancel = true; }
             return AsyncBridge.Job;
         }
-        string Password { get { return password; } }
+        string Password() { return password; }
         /// <summary>
         /// Each flag tests one bit of the protection options; ProtectContents tests the sign bit
         /// through int.MinValue.
@@ -142,9 +151,9 @@ internal abstract class CommandBaseSheets : Command
 		string m_name;
 	}
 	//===========================================================================================
-	internal class CommandVisibleSheet : CommandBaseSheets
+	internal partial class SetSheetVisibility : CommandBaseSheets
 	{
-		internal CommandVisibleSheet(ISheet Sheet, SheetVisibility visibility) : base(Sheet)
+		internal SetSheetVisibility(ISheet Sheet, SheetVisibility visibility) : base(Sheet)
 		{ this.visibility = visibility; }
 
         public override string DisplayText
@@ -164,6 +173,9 @@ internal abstract class CommandBaseSheets : Command
         public override CommandUndoSupport UndoSupport { get { return CommandUndoSupport.None; } }
         internal async override Task<bool> DoWorkAsync(UIJob uiJob, bool redo)
         {
+            // A first run asks the user through ExecuteAsync; a redo repeats the work directly.
+            if (!redo)
+                return await ExecuteAsync(uiJob);
             // As with delete, the visibility change waits for the pending job and then runs on the
             // UI thread.
             await AsyncBridge.Job.DoAsync();

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
+using PromptResult = MessageResult;
 
 #nullable disable warnings
 

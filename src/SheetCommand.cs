@@ -2,6 +2,9 @@ using System;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
+using ConfirmationKind = WorkbookControllerBase.MessageButtons;
+using PromptResult = MessageResult;
+using TabImpl = RangeAdapter;
 
 #nullable disable warnings
 

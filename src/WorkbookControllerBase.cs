@@ -12,7 +12,11 @@ using SpreadsheetGear.Commands;
 /// </summary>
 internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
 {
-    internal enum MessageButtons { Ok, OkCancel, YesNo, YesNoCancel }
+    /// <summary>
+    /// The buttons of a message; Warning is OK and Cancel under a warning. Confirmations name
+    /// them ConfirmationKind or ConfirmationButtons.
+    /// </summary>
+    internal enum MessageButtons { Ok, OkCancel, YesNo, YesNoCancel, Warning, OKCancel = OkCancel }
 
     private static readonly Dictionary<IWorkbookSet, WorkbookCloser> controllers = new Dictionary<IWorkbookSet, WorkbookCloser>();
 
@@ -332,9 +336,21 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
         }
         commandManager.Dispose();
     }
+
+    /// <summary>
+    /// Asks for a password until the validator accepts it or the user cancels; job is the job
+    /// the prompt runs in, owner the window that owns it.
+    /// </summary>
+    internal Task<Tuple<MessageResult, string>> ShowPasswordAsync(object job, object owner, PasswordValidator validator, string prompt, bool multiline)
+    {
+        return PromptForTextAsync(job as UiJob, owner, validator, prompt, multiline);
+    }
 }
 
-internal enum MessageResult { Ok, Cancel, Yes, No }
+/// <summary>
+/// A dialog's answer; prompts and confirmations name it PromptResult or ConfirmationResult.
+/// </summary>
+internal enum MessageResult { Ok, Cancel, Yes, No, Accepted = Ok, OK = Ok }
 
 /// <summary>
 /// Checks a password typed in a prompt.

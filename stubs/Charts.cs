@@ -23,6 +23,8 @@ namespace SpreadsheetGear
         bool ProtectContents { get; }
         bool ProtectDrawingObjects { get; }
         IChartSheetWindowInfo WindowInfo { get; }
+        void Protect(string password, bool drawingObjects, bool contents, bool userInterfaceOnly);
+        void Unprotect(string password);
     }
 
     public interface IChartSheetWindowInfo

@@ -39,3 +39,11 @@ internal sealed class ValidationImpl : SpreadsheetGear.IValidation
         rule.ErrorStyle == XLErrorStyle.Warning ? SpreadsheetGear.ValidationAlertStyle.Warning :
         rule.ErrorStyle == XLErrorStyle.Information ? SpreadsheetGear.ValidationAlertStyle.Information : SpreadsheetGear.ValidationAlertStyle.Stop;
 }
+
+// A colour as the engine's formats take it: an ARGB value.
+public readonly struct ColorValue
+{
+    readonly int argb;
+    public ColorValue(int argb) { this.argb = argb; }
+    public int ToArgb() => argb;
+}

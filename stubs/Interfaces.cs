@@ -15,6 +15,9 @@ namespace SpreadsheetGear
         bool NeverRecalc { get; set; }
         Task RunAsync(object job, Action action);
         Task RunOrInvokeAsync(object job, Action action);
+        // Sheet commands.
+        Task InvokeAsync(object job, Action action);
+        Task<T> InvokeAsync<T>(object job, Func<T> function);
     }
 
     public interface IWorkbooks
@@ -58,6 +61,12 @@ namespace SpreadsheetGear
         IWorkbook Workbook { get; }
         SheetVisibility Visible { get; set; }
         void Select();
+        // Sheet commands: each copy or move places the sheet next to the given one, in its workbook.
+        void Delete();
+        ISheet CopyBefore(ISheet sheet);
+        ISheet CopyAfter(ISheet sheet);
+        ISheet MoveBefore(ISheet sheet);
+        ISheet MoveAfter(ISheet sheet);
     }
 
     public interface IWorksheet : ISheet
@@ -68,7 +77,7 @@ namespace SpreadsheetGear
         bool ProtectContents { get; }
         bool ProtectDrawingObjects { get; }
         IProtection Protection { get; }
-        EnableSelection EnableSelection { get; }
+        EnableSelection EnableSelection { get; set; }
         IAutoFilter AutoFilter { get; }
         void Protect(string password);
         void Protect(string password, bool drawingObjects, bool contents, bool scenarios, bool userInterfaceOnly,
@@ -77,6 +86,7 @@ namespace SpreadsheetGear
             bool allowSorting, bool allowFiltering, bool allowUsingPivotTables);
         void Unprotect(string password);
         SpreadsheetGear.Shapes.IShapes Shapes { get; }
+        ITab Tab { get; }
     }
 
     public interface IWorksheets

@@ -85,6 +85,12 @@ public partial class RangeAdapter : IWorksheet
             if (allowed.HasFlag(XLSheetProtectionElements.SelectLockedCells)) return EnableSelection.NoRestrictions;
             return allowed.HasFlag(XLSheetProtectionElements.SelectUnlockedCells) ? EnableSelection.UnlockedCells : EnableSelection.NoSelection;
         }
+        set
+        {
+            var select = value == EnableSelection.NoRestrictions ? XLSheetProtectionElements.SelectEverything : value == EnableSelection.UnlockedCells ? XLSheetProtectionElements.SelectUnlockedCells : XLSheetProtectionElements.None;
+            Xl.Protection.AllowedElements = Xl.Protection.AllowedElements & ~XLSheetProtectionElements.SelectEverything | select;
+            book.IsModified = true;
+        }
     }
 
     public void Protect(string password) => Protect(password, XLSheetProtectionElements.SelectEverything);
@@ -96,7 +102,7 @@ public partial class RangeAdapter : IWorksheet
         bool allowInsertingRows, bool allowInsertingHyperlinks, bool allowDeletingColumns, bool allowDeletingRows,
         bool allowSorting, bool allowFiltering, bool allowUsingPivotTables)
     {
-        var allowed = XLSheetProtectionElements.SelectEverything;
+        var allowed = Xl.Protection.AllowedElements & XLSheetProtectionElements.SelectEverything;
         void Allow(bool on, XLSheetProtectionElements element) { if (on) allowed |= element; }
         Allow(!drawingObjects, XLSheetProtectionElements.EditObjects);
         Allow(allowFormattingCells, XLSheetProtectionElements.FormatCells);

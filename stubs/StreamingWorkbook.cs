@@ -8,7 +8,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SpreadsheetGear;
 
-public class StreamingWorkbook : IWorkbook
+public partial class StreamingWorkbook : IWorkbook
 {
     readonly WorkbookSetImpl set;
     readonly Dictionary<IXLWorksheet, RangeAdapter> adapters = new Dictionary<IXLWorksheet, RangeAdapter>();
@@ -36,7 +36,7 @@ public class StreamingWorkbook : IWorkbook
     public string Name => Path.GetFileName(fullName);
     public IWorkbookSet WorkbookSet => set;
     public IWorksheets Worksheets => sheets;
-    public ISheets Sheets => sheets;
+    public ISheets Sheets => new SheetTabs(this);
     public bool IsModified { get; set; }
     public DisplayDrawingObjects DisplayDrawingObjects { get; set; }
     public IColors Colors { get; } = new ColorsImpl();
@@ -52,7 +52,7 @@ public class StreamingWorkbook : IWorkbook
 
     internal List<RangeAdapter> SheetList() => Xl.Worksheets.OrderBy(w => w.Position).Select(Adapter).ToList();
 
-    public ISheet ActiveSheet => ActiveWorksheet;
+    public ISheet ActiveSheet => (ISheet)ActiveChartSheet ?? ActiveWorksheet;
     public IWorksheet ActiveWorksheet
     {
         get
@@ -64,6 +64,7 @@ public class StreamingWorkbook : IWorkbook
 
     internal void Activate(RangeAdapter sheet)
     {
+        ActiveChartSheet = null;
         foreach (IXLWorksheet ws in Xl.Worksheets) ws.TabActive = ws.TabSelected = ws == sheet.Xl;
     }
 

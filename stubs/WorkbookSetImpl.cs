@@ -56,6 +56,15 @@ public class WorkbookSetImpl : IWorkbookSet
 
     public Task RunOrInvokeAsync(object job, Action action) => Run(action);
 
+    public Task InvokeAsync(object job, Action action) => Run(action);
+
+    public Task<T> InvokeAsync<T>(object job, Func<T> function)
+    {
+        T result = default(T);
+        Task run = Run(() => result = function());
+        return run.IsFaulted ? Task.FromException<T>(run.Exception.InnerException) : Task.FromResult(result);
+    }
+
     Task Run(Action action)
     {
         try

@@ -130,5 +130,21 @@ namespace SpreadsheetGear.Commands
 		{
 			return Undo();
 		}
+
+		/// <summary>
+		/// The prompts of the controller, through the host's dialog service.
+		/// </summary>
+		internal WorkbookCloser Prompts()
+		{
+			return UIManager;
+		}
+
+		/// <summary>
+		/// Asks the user to confirm, in the job that owner names.
+		/// </summary>
+		internal Task<MessageResult> ShowConfirmationWithEventAsync(object owner, string text, WorkbookControllerBase.MessageButtons kind)
+		{
+			return UIManager.ShowMessageAsync(owner as UiJob, text, kind);
+		}
 	}
 }

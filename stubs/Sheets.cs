@@ -1,0 +1,68 @@
+// Stand-in for the workbook engine, which can't be had: a worksheet's tab colour, and deleting, copying and moving worksheets (ClosedXML's sheet positions).
+using ClosedXML.Excel;
+using SpreadsheetGear;
+
+namespace SpreadsheetGear
+{
+    // A sheet's tab; its colour is an ARGB value, 0 when it has none.
+    public interface ITab
+    {
+        int Color { get; }
+    }
+}
+
+// The worksheet is also its tab (TabImpl).
+public partial class RangeAdapter : ITab
+{
+    public ITab Tab => this;
+
+    int ITab.Color => Xl.TabColor.HasValue ? Xl.TabColor.Color.ToArgb() : 0;
+
+    public void SetColor(ColorValue color)
+    {
+        Xl.TabColor = XLColor.FromArgb(color.ToArgb());
+        book.IsModified = true;
+    }
+
+    public void Delete()
+    {
+        Xl.Delete();
+        book.IsModified = true;
+    }
+
+    public ISheet CopyBefore(ISheet sheet) => CopyTo(sheet, false);
+    public ISheet CopyAfter(ISheet sheet) => CopyTo(sheet, true);
+    public ISheet MoveBefore(ISheet sheet) => MoveTo(sheet, false);
+    public ISheet MoveAfter(ISheet sheet) => MoveTo(sheet, true);
+
+    // The copy keeps this sheet's name where the workbook has no sheet of that name, else it takes the first free "Name (n)".
+    RangeAdapter CopyTo(ISheet sheet, bool after)
+    {
+        var target = (StreamingWorkbook)sheet.Workbook;
+        RangeAdapter copy = target.Adapter(Xl.CopyTo(target.Xl, target.FreeName(Name)));
+        copy.Place(sheet, after);
+        return copy;
+    }
+
+    // A sheet moved to another workbook is copied there and deleted here.
+    ISheet MoveTo(ISheet sheet, bool after)
+    {
+        if (sheet.Workbook == book)
+        {
+            Place(sheet, after);
+            return this;
+        }
+        RangeAdapter moved = CopyTo(sheet, after);
+        Delete();
+        return moved;
+    }
+
+    // Next to a worksheet, or after the last worksheet when the given sheet is a chart sheet.
+    void Place(ISheet sheet, bool after)
+    {
+        int position = sheet is RangeAdapter next ? next.Xl.Position + (after ? 1 : 0) : book.Xl.Worksheets.Count + 1;
+        if (Xl.Position < position) position--;
+        Xl.Position = position;
+        book.IsModified = true;
+    }
+}

@@ -1,3 +1,4 @@
+using CommandValidator = CommandState;
 internal abstract class DataValidation {
     internal class Settings {
         internal SpreadsheetGear.ValidationType Type;
@@ -34,8 +35,8 @@ internal abstract class DataValidation {
             CommandValidator validator = context.GetCommandManager().ActiveValidator;
             // With no range or no validation on the active cell, the snapshot holds enum defaults,
             // all four flags true and null texts, matching a new-validation dialog.
-            if (validator.HasRange() && validator.GetActiveCell().HasValidation) {
-                SpreadsheetGear.IValidation validation = validator.GetActiveCell().Validation;
+            if (validator.HasSelection() && validator.ActiveCell().HasValidation) {
+                SpreadsheetGear.IValidation validation = validator.ActiveCell().Validation;
                 type = validation.Type;
                 validationOperator = validation.Operator;
                 alertStyle = validation.AlertStyle;
@@ -45,12 +46,12 @@ internal abstract class DataValidation {
                 showError = validation.ShowError;
                 // Strings are normalized the same way on every read, so comparing them later does
                 // not report a change that is only in form.
-                formula1 = DialogStrings.Normalize(validation.Formula1, true);
-                formula2 = DialogStrings.Normalize(validation.Formula2, true);
-                inputTitle = DialogStrings.Normalize(validation.InputTitle, true);
-                inputMessage = DialogStrings.Normalize(validation.InputMessage, true);
-                errorTitle = DialogStrings.Normalize(validation.ErrorTitle, true);
-                errorMessage = DialogStrings.Normalize(validation.ErrorMessage, true);
+                formula1 = UiUtility.EmptyToNull(validation.Formula1, true);
+                formula2 = UiUtility.EmptyToNull(validation.Formula2, true);
+                inputTitle = UiUtility.EmptyToNull(validation.InputTitle, true);
+                inputMessage = UiUtility.EmptyToNull(validation.InputMessage, true);
+                errorTitle = UiUtility.EmptyToNull(validation.ErrorTitle, true);
+                errorMessage = UiUtility.EmptyToNull(validation.ErrorMessage, true);
             } else {
                 type = default(SpreadsheetGear.ValidationType);
                 validationOperator = default(SpreadsheetGear.ValidationOperator);

@@ -44,6 +44,21 @@ internal abstract class EntryFailure : Exception
 
 	#endregion
 
+	MessageResult result;
+
+	/// <summary>
+	/// The answer the user gave when the failure was shown.
+	/// </summary>
+	internal MessageResult GetResult()
+	{
+		return result;
+	}
+
+	internal void SetResult(MessageResult value)
+	{
+		result = value;
+	}
+
 	internal class ValidationFailure
 		: EntryFailure
 	{

@@ -1,3 +1,11 @@
+using __n206dffe318ff077032975b7b = ChartElementRef;
+using __nd4720985abfdcad77011e425 = ColorValue;
+using 亏 = CommandState;
+using 倘 = RangeCommand;
+using 늂 = IWorkbookLock;
+using 癹 = SelectionEditorBase;
+using 㨬 = FontImplBase;
+using 펰 = ChartElementId;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
@@ -40,19 +48,19 @@ internal abstract partial class FontFormatting
 		[SpecialName]
 		internal IColors GetColors()
 		{
-			return this.GetValidator().ꎫ();
+			return this.GetValidator().Colors();
 		}
 
 		[SpecialName]
 		internal CommandManager GetCommandManager()
 		{
-			return this.GetContext().늂();
+			return this.GetContext().GetCommandManager();
 		}
 
 		[SpecialName]
 		internal 癹 GetEditor()
 		{
-			return this.GetContext().bep();
+			return this.GetContext().Editor();
 		}
 
 		[SpecialName]
@@ -72,7 +80,7 @@ internal abstract partial class FontFormatting
 		{
 			// True while in-place text editing is active; cell and shape targets then act on the
 			// editor's font instead of the selection.
-			return ((늂)this.GetContext()).ꀖ();
+			return ((늂)this.GetContext()).IsEditing();
 		}
 
 		[SpecialName]
@@ -84,7 +92,7 @@ internal abstract partial class FontFormatting
 		[SpecialName]
 		internal virtual UnderlineStyle[] GetUnderlineStyles()
 		{
-			return 煛.뮸;
+			return UiUtility.TextUnderlineStyles;
 		}
 
 		internal partial class ChartFontTarget : FontFormatting.FontTarget
@@ -97,7 +105,7 @@ internal abstract partial class FontFormatting
 			}
 
 			internal ChartFontTarget(WorkbookCloser A_0, 펰 A_1) : 
-				this(A_0, __n206dffe318ff077032975b7b.鲁(A_1))
+				this(A_0, __n206dffe318ff077032975b7b.FromId(A_1))
 			{
 			}
 
@@ -112,7 +120,7 @@ internal abstract partial class FontFormatting
 			{
 				// Needs the validator check and a resolved font; GetFont returns null when no
 				// chart is active.
-				return this.GetValidator().쮕() && this.HasTarget();
+				return this.GetValidator().CanFormatChart() && this.HasTarget();
 			}
 
 			[SpecialName]
@@ -122,26 +130,26 @@ internal abstract partial class FontFormatting
 				{
 					return null;
 				}
-				return aon.ꔴ(this.GetChart());
+				return aon.GetFont(this.GetChart());
 			}
 
 			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
 			{
-				伒.ꟃ e = new 伒.ꟃ(this.GetChart(), this.GetFont());
+				ChartCommand.ChartFontCommand e = new ChartCommand.ChartFontCommand(this.GetChart(), this.GetFont());
 				A_0 = e;
-				A_1 = e.鯾();
+				A_1 = e.GetState();
 			}
 
 			[SpecialName]
 			private IChart GetChart()
 			{
-				return this.GetValidator().튿();
+				return this.GetValidator().Chart();
 			}
 
 			[SpecialName]
 			private bool HasChart()
 			{
-				return this.GetValidator().몲();
+				return this.GetValidator().HasChart();
 			}
 
 			[SpecialName]
@@ -170,7 +178,7 @@ internal abstract partial class FontFormatting
 			[SpecialName]
 			internal override bool CanApply()
 			{
-				return this.GetValidator().쁓();
+				return this.GetValidator().CanFormatCells();
 			}
 
 			[SpecialName]
@@ -199,13 +207,13 @@ internal abstract partial class FontFormatting
 			{
 				倘.FormatConditionFontCommand e = new 倘.FormatConditionFontCommand(this.GetRange(), condition);
 				A_0 = e;
-				A_1 = e.鯾();
+				A_1 = e.Logic;
 			}
 
 			[SpecialName]
 			private IRange GetRange()
 			{
-				return this.GetValidator().걞();
+				return this.GetValidator().Selection();
 			}
 		}
 
@@ -253,7 +261,7 @@ internal abstract partial class FontFormatting
 			internal override UnderlineStyle[] GetUnderlineStyles()
 			{
 				// Cells offer their own underline style list instead of the base list.
-				return 煛.묵;
+				return UiUtility.UnderlineStyles;
 			}
 
 			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
@@ -267,33 +275,33 @@ internal abstract partial class FontFormatting
 					A_1 = e.鯾();
 					return;
 				}
-				倘.깪 e2 = new 倘.깪(this.GetRange());
+				倘.FormatFormatConditionFont e2 = new 倘.FormatFormatConditionFont(this.GetRange());
 				A_0 = e2;
-				A_1 = e2.鯾();
+				A_1 = e2.Logic;
 			}
 
 			[SpecialName]
 			private bool IsRangeEditable()
 			{
-				return this.GetValidator().쁓();
+				return this.GetValidator().CanFormatCells();
 			}
 
 			[SpecialName]
 			private bool IsEditorActive()
 			{
-				return this.GetValidator().뿐();
+				return this.GetValidator().CanFormatEditedText();
 			}
 
 			[SpecialName]
 			private bool HasRange()
 			{
-				return this.GetValidator().렣();
+				return this.GetValidator().HasSelection();
 			}
 
 			[SpecialName]
 			private IRange GetRange()
 			{
-				return this.GetValidator().걞();
+				return this.GetValidator().Selection();
 			}
 		}
 
@@ -344,21 +352,21 @@ internal abstract partial class FontFormatting
 					A_1 = e.鯾();
 					return;
 				}
-				儞.鼐 e2 = new 儞.鼐(this.GetShapes());
+				ShapeRangeCommand.FormatFontCommand e2 = new ShapeRangeCommand.FormatFontCommand(this.GetShapes());
 				A_0 = e2;
-				A_1 = e2.鯾();
+				A_1 = e2.GetSettings();
 			}
 
 			[SpecialName]
 			private bool AreShapesEditable()
 			{
-				return this.GetValidator().뽍();
+				return this.GetValidator().CanFormatShapes();
 			}
 
 			[SpecialName]
 			private bool IsEditorActive()
 			{
-				return this.GetValidator().뻊();
+				return this.GetValidator().CanFormatEditedShapeText();
 			}
 
 			[SpecialName]
@@ -366,13 +374,13 @@ internal abstract partial class FontFormatting
 			{
 				// Needs a shape selection with bit 2048 of the selection flags set; other shape
 				// selections have no text target.
-				return this.GetValidator().뜝() && ((int)this.GetValidator().ꟃ() & 2048) != 0;
+				return this.GetValidator().HasShapes() && ((int)this.GetValidator().SelectionKind() & 2048) != 0;
 			}
 
 			[SpecialName]
 			private IShapeRange GetShapes()
 			{
-				return this.GetValidator().Ꝁ();
+				return this.GetValidator().ShapeRange();
 			}
 		}
 	}
@@ -444,7 +452,7 @@ internal abstract partial class FontFormatting
 			}
 			if (this.IsColorSet())
 			{
-				((㨬)(object)A_0).鶇(aow);
+				((㨬)(object)A_0).SetColor(aow);
 			}
 			if (this.IsUnderlineSet())
 			{

@@ -1,3 +1,8 @@
+using ChartTextElement = ChartElementId;
+using ChartTextState = ChartElementRef;
+using FormatCommands = RangeCommand;
+using SelectionValidator = CommandState;
+using ShapeCapabilities = ShapeSelectionKind;
 internal abstract partial class FormatAlignment
 {
   /// <summary>
@@ -52,7 +57,7 @@ internal abstract partial class FormatAlignment
     [System.Runtime.CompilerServices.SpecialName] internal virtual SpreadsheetGear.HAlign GetHorizontalAlignment() { return SpreadsheetGear.HAlign.Center; }
     
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool IsHorizontalAlignmentDefined() { return false; }
-    [System.Runtime.CompilerServices.SpecialName] internal virtual SpreadsheetGear.HAlign[] GetAllowedHorizontalAlignments() => UIConstants.DefaultHorizontalAlignments;
+    [System.Runtime.CompilerServices.SpecialName] internal virtual SpreadsheetGear.HAlign[] GetAllowedHorizontalAlignments() => UiUtility.TextHorizontalAlignments;
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool SupportsAutoSize() { return false; }
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool GetMergeCells() { return false; }
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool IsMergeCellsDefined() { return false; }
@@ -66,7 +71,7 @@ internal abstract partial class FormatAlignment
     /// <summary>
     /// This is not virtual, so every target offers the same vertical alignment choices.
     /// </summary>
-    [System.Runtime.CompilerServices.SpecialName] internal SpreadsheetGear.VAlign[] GetAllowedVerticalAlignments() => UIConstants.VerticalAlignments;
+    [System.Runtime.CompilerServices.SpecialName] internal SpreadsheetGear.VAlign[] GetAllowedVerticalAlignments() => UiUtility.VerticalAlignments;
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool GetWrapText() { return false; }
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool IsWrapTextDefined() { return false; }
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool SupportsWrapText() { return false; }
@@ -84,7 +89,7 @@ internal abstract partial class FormatAlignment
       /// that snapshot against whichever chart is active at the time.
       /// </summary>
       internal ChartAlignmentTarget( WorkbookCloser  context , ChartTextElement  element )
-        : this( context , ChartTextState.FromElement( element ) )
+        : this( context , ChartTextState.FromId( element ) )
       {
       }
 
@@ -129,14 +134,14 @@ internal abstract partial class FormatAlignment
       {
         // The command is built against the chart that is active right now, not a chart stored in
         // this target.
-        ChartCommands.ApplyStateCommand applyCommand = new ChartCommands.ApplyStateCommand( GetChart() , chartState );
+        ChartCommand.ApplyStateCommand applyCommand = new ChartCommand.ApplyStateCommand( GetChart() , chartState );
         
         command = applyCommand;
-        settings = applyCommand.GetSettings();
+        settings = applyCommand.Options;
       }
 
-      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.Charts.IChart GetChart() => GetValidator().GetActiveChart();
-      [System.Runtime.CompilerServices.SpecialName] private bool IsChartSelected() => GetValidator().IsChartActive();
+      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.Charts.IChart GetChart() => GetValidator().Chart();
+      [System.Runtime.CompilerServices.SpecialName] private bool IsChartSelected() => GetValidator().HasChart();
       [System.Runtime.CompilerServices.SpecialName] private bool HasOrientation()
       {
         int orientation;
@@ -172,7 +177,7 @@ internal abstract partial class FormatAlignment
       }
 
       [System.Runtime.CompilerServices.SpecialName] internal override bool SupportsTextAlignment() => true;
-      [System.Runtime.CompilerServices.SpecialName] internal override bool IsAvailable() => GetValidator().IsRangeSelected();
+      [System.Runtime.CompilerServices.SpecialName] internal override bool IsAvailable() => GetValidator().HasSelection();
       [System.Runtime.CompilerServices.SpecialName] internal override bool CanEdit() => GetValidator().CanFormatCells();
 
       [System.Runtime.CompilerServices.SpecialName] internal override SpreadsheetGear.HAlign GetHorizontalAlignment() => this.GetRange().HorizontalAlignment;
@@ -180,7 +185,7 @@ internal abstract partial class FormatAlignment
       /// <summary>
       /// Cells have their own list of horizontal alignments, which replaces the default list.
       /// </summary>
-      [System.Runtime.CompilerServices.SpecialName] internal override SpreadsheetGear.HAlign[] GetAllowedHorizontalAlignments() => UIConstants.CellHorizontalAlignments;
+      [System.Runtime.CompilerServices.SpecialName] internal override SpreadsheetGear.HAlign[] GetAllowedHorizontalAlignments() => UiUtility.HorizontalAlignments;
       [System.Runtime.CompilerServices.SpecialName] internal override bool GetMergeCells() => this.GetRange().MergeCells;
       [System.Runtime.CompilerServices.SpecialName] internal override bool IsMergeCellsDefined() => this.GetRange().MergeCellsDefined;
       [System.Runtime.CompilerServices.SpecialName] internal override bool SupportsMergeCells() => true;
@@ -198,14 +203,14 @@ internal abstract partial class FormatAlignment
         FormatCommands.AlignmentCommand alignmentCommand = new FormatCommands.AlignmentCommand( this.GetRange() );
 
         command = alignmentCommand;
-        settings = alignmentCommand.GetSettings();
+        settings = alignmentCommand.Logic;
       }
 
       /// <summary>
       /// The range is read again on each call. Nothing here checks that a range is selected, so the
       /// callers rely on IsAvailable.
       /// </summary>
-      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.IRange GetRange() => GetValidator().GetSelectedRange();
+      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.IRange GetRange() => GetValidator().Selection();
     }
 
     /// <summary>
@@ -230,7 +235,7 @@ internal abstract partial class FormatAlignment
       /// Shapes must be selected and must have text capability. Other shapes have no text frame for
       /// this dialog to edit.
       /// </summary>
-      [System.Runtime.CompilerServices.SpecialName] internal override bool IsAvailable() => GetValidator().AreShapesSelected() && ( this.GetValidator().GetShapeCapabilities() & ShapeCapabilities.Text ) != 0;
+      [System.Runtime.CompilerServices.SpecialName] internal override bool IsAvailable() => GetValidator().HasShapes() && ( this.GetValidator().SelectionKind() & ShapeCapabilities.Text ) != 0;
       [System.Runtime.CompilerServices.SpecialName] internal override bool CanEdit() => GetValidator().CanEditShapes();
       [System.Runtime.CompilerServices.SpecialName] internal override SpreadsheetGear.HAlign GetHorizontalAlignment() => this.GetShapes().TextFrame.HorizontalAlignment;
       [System.Runtime.CompilerServices.SpecialName] internal override bool IsHorizontalAlignmentDefined() => this.GetShapes().TextFrame.HorizontalAlignmentDefined;
@@ -257,14 +262,14 @@ internal abstract partial class FormatAlignment
 
       internal override void CreateCommand( out SpreadsheetGear.Commands.Command  command , out FormatAlignment.Settings settings )
       {
-        ShapeCommands.ShapeAlignmentCommand shapeCommand = new ShapeCommands.ShapeAlignmentCommand( this.GetShapes() );
+        ShapeRangeCommand.FormatAlignmentCommand shapeCommand = new ShapeRangeCommand.FormatAlignmentCommand( this.GetShapes() );
 
         command = shapeCommand;
         settings = shapeCommand.GetSettings();
       }
 
-      [System.Runtime.CompilerServices.SpecialName] private bool HasShapes() => GetValidator().AreShapesSelected();
-      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.Shapes.IShapeRange GetShapes() => GetValidator().GetSelectedShapes();
+      [System.Runtime.CompilerServices.SpecialName] private bool HasShapes() => GetValidator().HasShapes();
+      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.Shapes.IShapeRange GetShapes() => GetValidator().ShapeRange();
     }
   }
 

@@ -1,3 +1,6 @@
+using BorderColor = ColorValue;
+using FormatCommands = RangeCommand;
+using SelectionValidator = CommandState;
 internal abstract partial class FormatBorders
 {
   /// <summary>
@@ -19,7 +22,7 @@ internal abstract partial class FormatBorders
 
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool SupportsInsideHorizontal() => false;
     [System.Runtime.CompilerServices.SpecialName] internal virtual bool SupportsInsideVertical() => false;
-    [System.Runtime.CompilerServices.SpecialName] internal SpreadsheetGear.IColors GetColors() => GetValidator().GetColors();
+    [System.Runtime.CompilerServices.SpecialName] internal SpreadsheetGear.IColors GetColors() => GetValidator().Colors();
     [System.Runtime.CompilerServices.SpecialName] internal SelectionValidator GetValidator() => this.GetCommandManager().ActiveValidator;
     [System.Runtime.CompilerServices.SpecialName] internal abstract bool IsAvailable();
     [System.Runtime.CompilerServices.SpecialName] internal abstract SpreadsheetGear.IBorders GetBorders();
@@ -58,10 +61,10 @@ internal abstract partial class FormatBorders
         FormatCommands.FormatConditionBordersCommand bordersCommand = new FormatCommands.FormatConditionBordersCommand( this.GetRange() , this.formatCondition );
 
         command = bordersCommand;
-        settings = bordersCommand.GetSettings();
+        settings = bordersCommand.Logic;
       }
 
-      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.IRange GetRange() => GetValidator().GetSelectedRange();
+      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.IRange GetRange() => GetValidator().Selection();
     }
 
     /// <summary>
@@ -89,11 +92,11 @@ internal abstract partial class FormatBorders
         FormatCommands.BordersCommand bordersCommand = new FormatCommands.BordersCommand( this.GetRange() );
 
         command = bordersCommand;
-        settings = bordersCommand.GetSettings();
+        settings = bordersCommand.Logic;
       }
 
-      [System.Runtime.CompilerServices.SpecialName] private bool HasRange() => GetValidator().IsRangeSelected();
-      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.IRange GetRange() => GetValidator().GetSelectedRange();
+      [System.Runtime.CompilerServices.SpecialName] private bool HasRange() => GetValidator().HasSelection();
+      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.IRange GetRange() => GetValidator().Selection();
     }
   }
 

@@ -1,3 +1,5 @@
+using 亏 = CommandState;
+using 倭 = CellRange;
 using SpreadsheetGear;
 
 internal abstract class HyperlinkFormatting
@@ -49,10 +51,10 @@ internal abstract class HyperlinkFormatting
 			string text3 = null;
 			string text4 = null;
 			string text5 = null;
-			亏 activeValidator = A_0.늂().ActiveValidator;
-			if (activeValidator.렣())
+			亏 activeValidator = A_0.GetCommandManager().ActiveValidator;
+			if (activeValidator.HasSelection())
 			{
-				IRange range = activeValidator.걞();
+				IRange range = activeValidator.Selection();
 				IHyperlinks hyperlinks = range.Hyperlinks;
 				int count = hyperlinks.Count;
 				IHyperlink hyperlink = (count > 0) ? hyperlinks[0] : null;
@@ -64,8 +66,8 @@ internal abstract class HyperlinkFormatting
 				}
 				else if (count == 1)
 				{
-					倭 other = NameValidator.鲁(range);
-					storeFlag = NameValidator.鲁(hyperlink.Range).鶇(other);
+					倭 other = NameValidator.GetCellBlock(range);
+					storeFlag = NameValidator.GetCellBlock(hyperlink.Range).Equals(other);
 				}
 				if (storeFlag)
 				{
@@ -74,11 +76,11 @@ internal abstract class HyperlinkFormatting
 					store = 縦.鯾(hyperlink);
 					if (hyperlink != null)
 					{
-						text = 煛.鯾(hyperlink.Address, true);
-						text2 = 煛.鯾(hyperlink.EmailSubject, true);
-						text3 = 煛.鯾(hyperlink.SubAddress, true);
-						text4 = 煛.鯾(hyperlink.ScreenTip, true);
-						text5 = 煛.鯾(hyperlink.TextToDisplay, true);
+						text = UiUtility.EmptyToNull(hyperlink.Address, true);
+						text2 = UiUtility.EmptyToNull(hyperlink.EmailSubject, true);
+						text3 = UiUtility.EmptyToNull(hyperlink.SubAddress, true);
+						text4 = UiUtility.EmptyToNull(hyperlink.ScreenTip, true);
+						text5 = UiUtility.EmptyToNull(hyperlink.TextToDisplay, true);
 					}
 				}
 			}
@@ -104,21 +106,21 @@ internal abstract class HyperlinkFormatting
 		internal void ApplyTo(IRange A_0)
 		{
 			IHyperlinks hyperlinks = A_0.Hyperlinks;
-			倭 other = NameValidator.鲁(A_0);
+			倭 other = NameValidator.GetCellBlock(A_0);
 			IRange range = null;
 			int num = hyperlinks.Count;
 			while (num-- > 0)
 			{
 				IHyperlink hyperlink = hyperlinks[num];
-				倭 other2 = NameValidator.鲁(hyperlink.Range);
-				if (other.鸊(other2))
+				倭 other2 = NameValidator.GetCellBlock(hyperlink.Range);
+				if (other.Intersects(other2))
 				{
 					if (range == null)
 					{
 						// Before the first delete, the range's formats are copied to a scratch
 						// workbook, since removing a hyperlink can change cell formatting; they
 						// are copied back once all deletes are done.
-						range = NameValidator.鲁(Factory.GetWorkbook(A_0.WorkbookSet.Culture).Worksheets[0], other);
+						range = NameValidator.RangeFor(Factory.GetWorkbook(A_0.WorkbookSet.Culture).Worksheets[0], other);
 						A_0.Copy(range, PasteType.Formats, PasteOperation.None, false, false);
 					}
 					hyperlink.Delete();

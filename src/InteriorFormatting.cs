@@ -1,3 +1,5 @@
+using 亏 = CommandState;
+using 倘 = RangeCommand;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
@@ -43,13 +45,13 @@ internal abstract class InteriorFormatting
 		[SpecialName]
 		internal IColors GetColors()
 		{
-			return this.GetValidator().ꎫ();
+			return this.GetValidator().Colors();
 		}
 
 		[SpecialName]
 		internal CommandManager GetCommandManager()
 		{
-			return this.GetContext().늂();
+			return this.GetContext().GetCommandManager();
 		}
 
 		[SpecialName]
@@ -79,7 +81,7 @@ internal abstract class InteriorFormatting
 			[SpecialName]
 			internal override bool CanApply()
 			{
-				return this.GetValidator().쁓();
+				return this.GetValidator().CanFormatCells();
 			}
 
 			[SpecialName]
@@ -90,15 +92,15 @@ internal abstract class InteriorFormatting
 
 			internal override void CreateCommand(out Command A_0, out 㰸 A_1)
 			{
-				倘.굤 e = new 倘.굤(this.GetRange(), condition);
+				倘.FormatFormatConditionInteriorColor e = new 倘.FormatFormatConditionInteriorColor(this.GetRange(), condition);
 				A_0 = e;
-				A_1 = e.鯾();
+				A_1 = e.Logic;
 			}
 
 			[SpecialName]
 			private IRange GetRange()
 			{
-				return this.GetValidator().걞();
+				return this.GetValidator().Selection();
 			}
 		}
 
@@ -115,13 +117,13 @@ internal abstract class InteriorFormatting
 			{
 				// Despite the shape name, this target reads and writes the selected range's
 				// interior and depends on a range being selected.
-				return this.GetValidator().렣();
+				return this.GetValidator().HasSelection();
 			}
 
 			[SpecialName]
 			internal override bool CanApply()
 			{
-				return this.GetValidator().쁓();
+				return this.GetValidator().CanFormatCells();
 			}
 
 			[SpecialName]
@@ -132,15 +134,15 @@ internal abstract class InteriorFormatting
 
 			internal override void CreateCommand(out Command A_0, out 㰸 A_1)
 			{
-				倘.꽰 e = new 倘.꽰(this.GetRange());
+				倘.FormatInterior e = new 倘.FormatInterior(this.GetRange());
 				A_0 = e;
-				A_1 = e.鯾();
+				A_1 = e.Logic;
 			}
 
 			[SpecialName]
 			private IRange GetRange()
 			{
-				return this.GetValidator().걞();
+				return this.GetValidator().Selection();
 			}
 		}
 	}

@@ -62,4 +62,36 @@ internal static class NameValidator
     {
         return !string.IsNullOrWhiteSpace(path) && path.IndexOfAny(Path.GetInvalidPathChars()) < 0 && File.Exists(path);
     }
+
+    /// <summary>
+    /// The block of cells of the range's first area.
+    /// </summary>
+    internal static CellRange GetCellBlock(IRange range)
+    {
+        return new CellRange(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
+    }
+
+    /// <summary>
+    /// The cells of the block on the sheet.
+    /// </summary>
+    internal static IRange RangeFor(IWorksheet sheet, CellRange block)
+    {
+        return sheet.Cells[block.GetRow1(), block.GetColumn1(), block.GetRow2(), block.GetColumn2()];
+    }
+
+    /// <summary>
+    /// Names the range's cells in the workbook set, so settings kept for a range are found again.
+    /// </summary>
+    internal static string GetRangeKey(IRange range)
+    {
+        return range.Worksheet.Workbook.Name + "!" + range.Worksheet.Name + "!" + range.Address;
+    }
+
+    /// <summary>
+    /// The address as the headings show it, without dollar signs.
+    /// </summary>
+    internal static string AddressWithHeadings(IRange range)
+    {
+        return range.GetAddress(false, false, ReferenceStyle.A1, false, null);
+    }
 }

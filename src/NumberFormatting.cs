@@ -1,3 +1,5 @@
+using CommandValidator = CommandState;
+using RangeCommands = RangeCommand;
 internal abstract partial class NumberFormatting {
     internal abstract partial class Source {
         /// <summary>
@@ -38,7 +40,7 @@ internal abstract partial class NumberFormatting {
                 return this.HasFormat();
             }
             internal override bool CanEdit() {
-                return base.GetValidator().CanFormatChartNumbers() && this.IsAvailable();
+                return base.GetValidator().CanFormatChart() && this.IsAvailable();
             }
             internal override bool IsChart() {
                 return true;
@@ -46,9 +48,9 @@ internal abstract partial class NumberFormatting {
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out NumberFormatting.Options options) {
                 // The label command takes the element reference, not a resolved format, and
                 // resolves it against the chart itself.
-                ChartCommands.ApplyLabelCommand labelCommand = new ChartCommands.ApplyLabelCommand(GetChart(), element);
+                ChartCommand.ApplyLabelCommand labelCommand = new ChartCommand.ApplyLabelCommand(GetChart(), element);
                 command = labelCommand;
-                options = labelCommand.GetOptions();
+                options = labelCommand.Options;
             }
             internal override void GetCurrent(out string formatCode, out bool linkedToSource, out bool formatDefined) {
                 // Without an active chart every output is null or false, which makes HasFormat and
@@ -62,10 +64,10 @@ internal abstract partial class NumberFormatting {
                 formatDefined = false;
             }
             private SpreadsheetGear.Charts.IChart GetChart() {
-                return base.GetValidator().GetChart();
+                return base.GetValidator().Chart();
             }
             private bool IsChartActive() {
-                return base.GetValidator().IsChartActive();
+                return base.GetValidator().HasChart();
             }
             private bool HasFormat() {
                 string formatCode;
@@ -91,9 +93,9 @@ internal abstract partial class NumberFormatting {
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out NumberFormatting.Options options) {
                 // The condition is edited together with the current selected range from the
                 // validator, not a range stored here.
-                RangeCommands.FormatConditionNumberFormatCommand formatCommand = new RangeCommands.FormatConditionNumberFormatCommand(this.GetRange(), condition);
+                RangeCommands.FormatFormatConditionNumberFormat formatCommand = new RangeCommands.FormatFormatConditionNumberFormat(this.GetRange(), condition);
                 command = formatCommand;
-                options = formatCommand.GetOptions();
+                options = formatCommand.Logic;
             }
             internal override void GetCurrent(out string formatCode, out bool linkedToSource, out bool formatDefined) {
                 formatCode = condition.NumberFormat;
@@ -102,22 +104,22 @@ internal abstract partial class NumberFormatting {
                 formatDefined = formatCode != null;
             }
             private SpreadsheetGear.IRange GetRange() {
-                return GetValidator().GetRange();
+                return GetValidator().Selection();
             }
         }
         internal class RangeNumberFormatSource : NumberFormatting.Source {
             internal RangeNumberFormatSource(WorkbookCloser context) : base(context) {
             }
             internal override bool IsAvailable() {
-                return GetValidator().HasRange();
+                return GetValidator().HasSelection();
             }
             internal override bool CanEdit() {
                 return GetValidator().CanFormatCells();
             }
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out NumberFormatting.Options options) {
-                RangeCommands.NumberFormatCommand formatCommand = new RangeCommands.NumberFormatCommand(this.GetRange());
+                RangeCommands.FormatNumberFormat formatCommand = new RangeCommands.FormatNumberFormat(this.GetRange());
                 command = formatCommand;
-                options = formatCommand.GetOptions();
+                options = formatCommand.Logic;
             }
             internal override void GetCurrent(out string formatCode, out bool linkedToSource, out bool formatDefined) {
                 formatCode = this.GetRange().NumberFormat;
@@ -125,7 +127,7 @@ internal abstract partial class NumberFormatting {
                 formatDefined = this.GetRange().NumberFormatDefined;
             }
             private SpreadsheetGear.IRange GetRange() {
-                return GetValidator().GetRange();
+                return GetValidator().Selection();
             }
         }
     }

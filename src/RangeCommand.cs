@@ -5,6 +5,19 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
 using SpreadsheetGear.Shapes;
+using BorderSide = BorderPositions;
+using DialogAnswer = MessageResult;
+using DialogRequest = EntryFailure;
+using FormatAlignmentPageLogic = FormatAlignment.Settings;
+using FormatBorderPageLogic = FormatBorders.Settings;
+using FormatFontPageLogic = FontFormatting.FontChanges;
+using FormatHyperlinkPageLogic = HyperlinkFormatting.HyperlinkState;
+using FormatInteriorPageLogic = 㰸;
+using FormatNumberPageLogic = NumberFormatting.Options;
+using FormatValidationPageLogic = DataValidation.Settings;
+using RangeUtil = EscWorksheetEventsSuppress;
+using WorksheetAPI = RangeAdapter.ProtectionImpl;
+using WorksheetCells = RangeAdapter;
 
 abstract partial class RangeCommand : CommandRange
 {
@@ -641,7 +654,7 @@ abstract partial class RangeCommand : CommandRange
 			{
 				// Long entries are cut to 32 characters and line breaks become spaces, so the undo
 				// text stays on one line.
-				string text = UIStrings.TrimLength(this.entryText, 32);
+				string text = UiUtility.Truncate(this.entryText, 32);
 				text = text.Replace("\n", " ");
 				string address = NameValidator.AddressWithHeadings(this.Range);
 				return "Entry '" + text + "' in " + address;
@@ -726,9 +739,9 @@ abstract partial class RangeCommand : CommandRange
 		/// </summary>
 		private void CaptureRangeState(IRange range)
 		{
-			RangeAdapter.AreaCursor area = RangeUtil.GetAddress(range);
+			RangeAdapter.AreaCursor area = RangeUtil.Get(range);
 			bool found;
-			if (area.GetSheet().GetCells().Find(RangeUtil.GetAddress(targetRange), out found) == null)
+			if (area.GetSheet().GetCells().Find(RangeUtil.Get(targetRange), out found) == null)
 				return;
 
 			if (_rangeState != null && area.Contains(_rangeState.GetArea()))
@@ -804,7 +817,7 @@ abstract partial class RangeCommand : CommandRange
 						// disposed or reused later.
 						if (rangeState.GetArea() != null)
 						{
-							rangeState.Restore();
+							rangeState.Undo();
 							if (rangeState == this._rangeState)
 								this._rangeState = null;
 							rangeState = null;
@@ -821,7 +834,7 @@ abstract partial class RangeCommand : CommandRange
 		private void ApplyRichText()
 		{
 			// The sheet may have been closed while the dialog was open.
-			if (RangeUtil.GetAddress(targetRange).GetWorksheet().IsDisposed)
+			if (RangeUtil.Get(targetRange).GetWorksheet().IsDisposed)
 				return;
 
 			RangeAdapter ws = (RangeAdapter)this.targetRange.Worksheet;
@@ -1073,14 +1086,14 @@ abstract partial class RangeCommand : CommandRange
 
 				// Merging can discard the values and hyperlinks of the merged-away cells, so those
 				// are recorded as well.
-				if (Logic.MergeCellsDirty())
+				if (Logic.IsMergeSet())
 					flags |= CommandRangeUndoFlags.Values | CommandRangeUndoFlags.Hyperlinks | CommandRangeUndoFlags.MergeState;
 
 
 				if (Logic.IsHorizontalAlignmentSet()
-					|| Logic.HasVerticalAlignmentChanged()
-					|| Logic.HasTextOrientationChanged()
-					|| Logic.HasWrapTextChagned())
+					|| Logic.IsVerticalAlignmentSet()
+					|| Logic.IsOrientationSet()
+					|| Logic.IsWrapTextSet())
 					flags |= CommandRangeUndoFlags.Formats;
 
 				return flags;
@@ -1091,21 +1104,21 @@ abstract partial class RangeCommand : CommandRange
 		{
 			// Merging is applied first, so the alignment settings that follow land on the merged
 			// result.
-			bool mergeCells = Logic.MergeCellsDirty();
+			bool mergeCells = Logic.IsMergeSet();
 
 			if (mergeCells)
-				Range.MergeCells = Logic.GetMergeCellsValue();
+				Range.MergeCells = Logic.GetMerge();
 
 			if (Logic.IsHorizontalAlignmentSet())
 				Range.HorizontalAlignment = Logic.GetHorizontalAlignment();
 
-			if (Logic.HasVerticalAlignmentChanged())
-				Range.VerticalAlignment = Logic.GetVerticalAlignmentValue();
+			if (Logic.IsVerticalAlignmentSet())
+				Range.VerticalAlignment = Logic.GetVerticalAlignment();
 
-			if (Logic.HasTextOrientationChanged())
-				Range.Orientation = Logic.GetTextOrientationValue();
+			if (Logic.IsOrientationSet())
+				Range.Orientation = Logic.GetOrientation();
 
-			if (Logic.HasWrapTextChagned())
+			if (Logic.IsWrapTextSet())
 				Range.WrapText = Logic.GetWrapText();
 
 			return base.DoWorkAsync(uiJob, redo);
@@ -1125,7 +1138,7 @@ abstract partial class RangeCommand : CommandRange
 
 		public override string DisplayText
 		{
-			get { return Logic.GetOperatorString(); }
+			get { return Logic.GetDisplayName(); }
 		}
 
 		internal FormatBorderPageLogic Logic
@@ -1140,9 +1153,9 @@ abstract partial class RangeCommand : CommandRange
 
 		protected override bool Execute()
 		{
-			Logic.UpdateBorderBySelection(Range.Borders);
+			Logic.ApplyTo(Range.Borders);
 
-			BorderSide sideOperation = Logic.GetBorderSideOperation();
+			BorderSide sideOperation = Logic.GetPositions();
 			// When any outer side is being set, the facing edge of each neighbouring cell is
 			// cleared, so an adjacent opposite border does not compete with the new one.
 			if ((sideOperation & BorderSide.All) != 0)
@@ -1293,7 +1306,7 @@ abstract partial class RangeCommand : CommandRange
 		/// </summary>
 		public override string DisplayText
 		{
-			get { return Logic.GetOperatorString(); }
+			get { return Logic.GetDisplayName(); }
 		}
 
 		internal override IRange ModifiedRange
@@ -1327,7 +1340,7 @@ abstract partial class RangeCommand : CommandRange
 		protected override bool Execute()
 		{
 			this.GetFormatCondition(ref formatCondition);
-			this.Logic.UpdateBorderBySelection(formatCondition.Borders);
+			this.Logic.ApplyTo(formatCondition.Borders);
 			return true;
 		}
 	}
@@ -1391,7 +1404,7 @@ abstract partial class RangeCommand : CommandRange
 		protected override bool Execute()
 		{
 			this.GetFormatCondition(ref formatCondition);
-			this.Logic.ApplyToFormatCondition(formatCondition.Font);
+			this.Logic.ApplyTo(formatCondition.Font);
 			return true;
 		}
 	}
@@ -1436,17 +1449,17 @@ abstract partial class RangeCommand : CommandRange
 				// is unioned into it. Undo then covers the old applies-to range, the copied-from
 				// range and the new applies-to range together.
 				RangeAddress ra = new RangeAddress(16383, 1048575);
-				ra.Union(RangeUtil.GetAddress(range));
+				ra.Union(RangeUtil.Get(range));
 				// The second condition is resolved again in the same way as the first, because it
 				// too may be a stale reference.
 				if (secondFormatCondition != null)
 				{
 					IRange range_from_copy = GetFormatCondition(ref this.secondFormatCondition).AppliesTo;
-					ra.Union(RangeUtil.GetAddress(range_from_copy));
+					ra.Union(RangeUtil.Get(range_from_copy));
 				}
 				if (appliesToRange != null)
 				{
-					ra.Union(RangeUtil.GetAddress(appliesToRange));
+					ra.Union(RangeUtil.Get(appliesToRange));
 				}
 				range = RangeAdapter.AreaCursor.GetRange(ws, ra);
 				return range;
@@ -2763,7 +2776,7 @@ abstract partial class RangeCommand : CommandRange
 
 		public override string DisplayText
 		{
-			get { return Logic.GetOperatorString(); }
+			get { return Logic.GetDisplayName(); }
 		}
 
 		internal override IRange ModifiedRange
@@ -2790,7 +2803,7 @@ abstract partial class RangeCommand : CommandRange
 
 			FormatNumberPageLogic logic = (FormatNumberPageLogic)this.logic;
 			if (logic.HasFormatCode())
-				this.formatCondition.NumberFormat = this.logic.GetNumberFormatSelectionValue();
+				this.formatCondition.NumberFormat = this.logic.GetFormatCode();
 
 			return true;
 		}
@@ -2824,7 +2837,7 @@ abstract partial class RangeCommand : CommandRange
 
 		protected override bool Execute()
 		{
-			this.Logic.ApplyToFormatCondition(Range.Font);
+			this.Logic.ApplyTo(Range.Font);
 			return true;
 		}
 	}
@@ -2943,7 +2956,7 @@ abstract partial class RangeCommand : CommandRange
 		/// </summary>
 		public override string DisplayText
 		{
-			get { return Logic.GetOperatorString(); }
+			get { return Logic.GetDisplayName(); }
 		}
 
 		/// <summary>
@@ -2969,7 +2982,7 @@ abstract partial class RangeCommand : CommandRange
 		protected override bool Execute()
 		{
 			if (this.Logic.HasFormatCode())
-				this.Range.NumberFormat = this.Logic.GetNumberFormatSelectionValue();
+				this.Range.NumberFormat = this.Logic.GetFormatCode();
 
 			return true;
 		}
@@ -3651,7 +3664,7 @@ abstract partial class RangeCommand : CommandRange
 			this.hasHeaderRow = control.HasHeader();
 			// The keys are copied into an array, so later edits to the sort settings do not change
 			// this command.
-			sortKeys = control.GetSortKeyList().ToArray();
+			sortKeys = control.GetSortKeys().ToArray();
 		}
 
 		/// <summary>

@@ -10,4 +10,9 @@ internal class SelectionEditorBase
     internal virtual bool CanPaste() { return IsEditing(); }
     internal virtual bool CanFormatText() { return IsEditing(); }
     internal virtual void Commit() { }
+
+    /// <summary>
+    /// The font of the text being edited; none when nothing is edited.
+    /// </summary>
+    internal virtual SpreadsheetGear.IFont aly() { return null; }
 }

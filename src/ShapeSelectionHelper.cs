@@ -9,18 +9,23 @@ internal static class ShapeSelectionHelper
     {
         ShapeSelectionKind kind = ShapeSelectionKind.None;
         for (int index = 0; index < shapes.Count; index++)
+        {
             kind |= shapes[index].HasChart ? ShapeSelectionKind.Chart : ShapeSelectionKind.Lined;
+            if (shapes[index].ShapeType == ShapeType.AutoShape || shapes[index].ShapeType == ShapeType.TextBox)
+                kind |= ShapeSelectionKind.Text;
+        }
         return kind;
     }
 }
 
 /// <summary>
-/// Lined marks shapes drawn with a line format (every shape but a chart).
+/// Lined marks shapes drawn with a line format (every shape but a chart); Text, shapes that hold text.
 /// </summary>
 [System.Flags]
 internal enum ShapeSelectionKind
 {
     None = 0,
     Chart = 1,
+    Text = 2048,
     Lined = 4096,
 }

@@ -1,3 +1,4 @@
+using CellBlock = CellRange;
 using System.Collections.Generic;
 using SpreadsheetGear;
 

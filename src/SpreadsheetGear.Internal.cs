@@ -206,7 +206,7 @@ internal class TextCancelEventArgs : CancelEventArgs
 		text = value;
 	}
 }
-internal class UiUtility
+internal partial class UiUtility
 {
 	internal const bool ShowDialogs = false;
 	internal const int DefaultDialogWidth = 75;
@@ -267,11 +267,6 @@ internal class UiUtility
 	internal const string OpenFileFilter = "All Files (*.*)|*.*|Microsoft Excel Workbooks (*.xlsx;*.xlsm;*.xls;*.xlt)|*.xlsx;*.xlsm;*.xls;*.xlt|Text Files (*.txt;*.csv)|*.txt;*.csv";
 	internal const string SaveFileFilter = "Microsoft Excel Workbook (*.xlsx)|*.xlsx|Microsoft Excel Macro-Enabled Workbook (*.xlsm)|*.xlsm|Microsoft Excel 97-2003 Workbook (*.xls)|*.xls|Unicode Text (*.txt)|*.txt|CSV (Comma delimited) (*.csv)|*.csv";
 	internal const string PictureFileFilter = "All Files (*.*)|*.*|All Pictures (*.emf;*.wmf;*.jpg;*.jpeg;*.png;*.bmp;*.dib;*.rle;*.gif)|*.emf;*.wmf;*.jpg;*.jpeg;*.png;*.bmp;*.dib;*.rle;*.gif|Windows Metafile (*.emf;*.wmf)|*.emf;*.wmf|JPEG File Interchange Format (*.jpg;*.jpeg)|*.jpg;*.jpeg|Portable Network Graphics (*.png)|*.png|Windows Bitmap (*.bmp;*.dib;*.rle)|*.bmp;*.dib;*.rle|Graphics Interchange Format (*.gif)|*.gif";
-	internal static readonly HAlign[] HorizontalAlignments;
-	internal static readonly HAlign[] TextHorizontalAlignments;
-	internal static readonly UnderlineStyle[] UnderlineStyles;
-	internal static readonly UnderlineStyle[] TextUnderlineStyles;
-	internal static readonly VAlign[] VerticalAlignments;
 	internal static readonly CustomFilterOperator[] FilterOperators;
 	internal static readonly DynamicFilterCriteria[] DynamicFilters;
 	internal static DialogLayout ScaleLayout(TextMetrics metrics, DialogLayout layout)
@@ -649,18 +644,6 @@ internal class UiUtility
 		return minimum;
 	}
 	/// <summary>
-	/// Only the empty string becomes null, and only when convertEmpty is true. Null and non-empty
-	/// text pass through unchanged.
-	/// </summary>
-	internal static string EmptyToNull(string text, bool convertEmpty = true)
-	{
-		if (convertEmpty && text != null && text.Length == 0)
-		{
-			return null;
-		}
-		return text;
-	}
-	/// <summary>
 	/// Items are cast to string, so a non-string entry throws. The comparison is ordinal and
 	/// positional, and lists of different lengths are never equal.
 	/// </summary>
@@ -709,20 +692,6 @@ internal class UiUtility
 	internal static void OpenPurchasePage()
 	{
 		UiUtility.OpenDocument("https://store.example/downloads/purchase.aspx");
-	}
-	/// <summary>
-	/// Longer text is cut and padded with dots to exactly maxLength, so a 10-character text with
-	/// maxLength 6 becomes the first 3 characters plus "...". maxLength must be at least 3, or
-	/// Substring throws.
-	/// </summary>
-	internal static string Truncate(string text, int maxLength)
-	{
-		if (text.Length > maxLength)
-		{
-			text = text.Substring(0, maxLength - 3);
-			text = text.PadRight(maxLength, '.');
-		}
-		return text;
 	}
 }
 internal abstract class WorksheetScrollBarManager : ScrollBarManager

@@ -332,6 +332,20 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
         }
         commandManager.Dispose();
     }
+
+    // ---- Range commands: the sort history and the data validation prompt.
+
+    private SortHistory sortHistory;
+
+    internal SortHistory SortHistory() { return sortHistory ??= new SortHistory((WorkbookCloser)this); }
+
+    /// <summary>
+    /// Shows the failure through the host's dialogs and keeps the answer on it.
+    /// </summary>
+    internal async Task ShowDialogAsync(EntryFailure request)
+    {
+        request.SetResult(await dialogs.ShowDialogAsync(request));
+    }
 }
 
 internal enum MessageResult { Ok, Cancel, Yes, No }

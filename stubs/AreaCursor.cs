@@ -199,7 +199,7 @@ public partial class RangeAdapter
             hasFormulas = XlAreas.Any(a => a.CellsUsed(c => c.HasFormula).Any());
         }
 
-        sealed class HyperlinksImpl : IHyperlinks
+        sealed partial class HyperlinksImpl : IHyperlinks
         {
             readonly AreaCursor range;
             internal HyperlinksImpl(AreaCursor range) { this.range = range; }
@@ -222,7 +222,7 @@ public partial class RangeAdapter
             }
         }
 
-        sealed class HyperlinkImpl : IHyperlink
+        sealed partial class HyperlinkImpl : IHyperlink
         {
             readonly RangeAdapter sheet;
             readonly IXLCell cell;
@@ -241,7 +241,7 @@ public partial class RangeAdapter
             return new CommentImpl(comment);
         }
 
-        public IValidation Validation => TopLeft.HasDataValidation ? new ValidationImpl(TopLeft.GetDataValidation()) : null;
+        public IValidation Validation => new ValidationImpl(this);
 
         public void Clear() => ClearWith(XLClearOptions.All);
         public void ClearContents() => ClearWith(XLClearOptions.Contents);
@@ -331,7 +331,7 @@ public partial class RangeAdapter
             public CutState Snapshot() => new CutState(Sheet, Areas);
         }
 
-        sealed class FontImpl : IFont
+        sealed partial class FontImpl : FontImplBase, IFont
         {
             readonly AreaCursor range;
             internal FontImpl(AreaCursor range) { this.range = range; }
@@ -343,7 +343,7 @@ public partial class RangeAdapter
             public string Name { get => Top.FontName; set => Set(f => f.FontName = value); }
         }
 
-        sealed class InteriorImpl : IInterior
+        sealed partial class InteriorImpl : IInterior
         {
             readonly AreaCursor range;
             internal InteriorImpl(AreaCursor range) { this.range = range; }

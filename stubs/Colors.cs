@@ -1,4 +1,4 @@
-// Stand-in for the workbook engine, which can't be had: the workbook's color palette and cell validation.
+// Stand-in for the workbook engine, which can't be had: the workbook's color palette and the validation alert styles.
 using System.Linq;
 using ClosedXML.Excel;
 
@@ -12,10 +12,10 @@ namespace SpreadsheetGear
 
     public enum ValidationAlertStyle { Stop, Warning, Information }
 
-    public interface IValidation
+    public partial interface IValidation
     {
-        string ErrorTitle { get; }
-        string ErrorMessage { get; }
+        string ErrorTitle { get; set; }
+        string ErrorMessage { get; set; }
         ValidationAlertStyle AlertStyle { get; }
     }
 }
@@ -26,16 +26,4 @@ internal sealed class ColorsImpl : SpreadsheetGear.IColors
     readonly int[] colors = Enumerable.Range(8, 56).Select(i => XLColor.FromIndex(i).Color.ToArgb()).ToArray();
     public int Count => colors.Length;
     public int this[int index] { get => colors[index]; set => colors[index] = value; }
-}
-
-// A cell's data validation rule.
-internal sealed class ValidationImpl : SpreadsheetGear.IValidation
-{
-    readonly IXLDataValidation rule;
-    internal ValidationImpl(IXLDataValidation rule) { this.rule = rule; }
-    public string ErrorTitle => rule.ErrorTitle ?? "";
-    public string ErrorMessage => rule.ErrorMessage ?? "";
-    public SpreadsheetGear.ValidationAlertStyle AlertStyle =>
-        rule.ErrorStyle == XLErrorStyle.Warning ? SpreadsheetGear.ValidationAlertStyle.Warning :
-        rule.ErrorStyle == XLErrorStyle.Information ? SpreadsheetGear.ValidationAlertStyle.Information : SpreadsheetGear.ValidationAlertStyle.Stop;
 }

@@ -30,7 +30,7 @@ namespace SpreadsheetGear
         IWorkbook OpenFromMemory(byte[] data);
     }
 
-    public interface IWorkbook
+    public partial interface IWorkbook
     {
         string FullName { get; set; }
         string Name { get; }
@@ -110,7 +110,7 @@ namespace SpreadsheetGear
     }
 
     // A set of cells on one worksheet: one or more rectangular areas, 0-based.
-    public interface IRange : IPrintable
+    public partial interface IRange : IPrintable
     {
         IWorksheet Worksheet { get; }
         IWorkbookSet WorkbookSet { get; }
@@ -158,7 +158,7 @@ namespace SpreadsheetGear
         void AutoFilter(int field, object criteria1, AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown);
     }
 
-    public interface IFont
+    public partial interface IFont
     {
         bool Bold { get; set; }
         bool Italic { get; set; }
@@ -166,13 +166,13 @@ namespace SpreadsheetGear
         string Name { get; set; }
     }
 
-    public interface IInterior
+    public partial interface IInterior
     {
         int Color { get; set; }
     }
 
     // The hyperlinks of a range's cells.
-    public interface IHyperlinks
+    public partial interface IHyperlinks
     {
         int Count { get; }
         IHyperlink this[int index] { get; }
@@ -180,7 +180,7 @@ namespace SpreadsheetGear
         void Delete();
     }
 
-    public interface IHyperlink
+    public partial interface IHyperlink
     {
         string Address { get; }
         IRange Range { get; }
@@ -217,7 +217,7 @@ namespace SpreadsheetGear
         bool AllowSorting { get; }
     }
 
-    public interface IAutoFilter
+    public partial interface IAutoFilter
     {
         IRange Range { get; }
         IFilters Filters { get; }

@@ -75,7 +75,7 @@ public partial class RangeAdapter : IWorksheet
 
     public bool ProtectContents => Xl.Protection.IsProtected;
     public bool ProtectDrawingObjects => Xl.Protection.IsProtected && !Xl.Protection.AllowedElements.HasFlag(XLSheetProtectionElements.EditObjects);
-    public IProtection Protection => new ProtectionImpl(Xl.Protection.AllowedElements);
+    public IProtection Protection => new ProtectionImpl(this, Xl.Protection.AllowedElements);
 
     public EnableSelection EnableSelection
     {
@@ -171,7 +171,7 @@ public partial class RangeAdapter : IWorksheet
     }
 
     // The sheet's AutoFilter.
-    public sealed class AutoFilterNode : IAutoFilter, IFilters
+    public sealed partial class AutoFilterNode : IAutoFilter, IFilters
     {
         readonly RangeAdapter sheet;
         internal AutoFilterNode(RangeAdapter sheet) { this.sheet = sheet; }
@@ -194,10 +194,11 @@ public partial class RangeAdapter : IWorksheet
         }
     }
 
-    sealed class ProtectionImpl : IProtection
+    public sealed partial class ProtectionImpl : IProtection
     {
+        readonly RangeAdapter sheet;
         readonly XLSheetProtectionElements allowed;
-        internal ProtectionImpl(XLSheetProtectionElements allowed) { this.allowed = allowed; }
+        internal ProtectionImpl(RangeAdapter sheet, XLSheetProtectionElements allowed) { this.sheet = sheet; this.allowed = allowed; }
         public bool AllowDeletingColumns => allowed.HasFlag(XLSheetProtectionElements.DeleteColumns);
         public bool AllowDeletingRows => allowed.HasFlag(XLSheetProtectionElements.DeleteRows);
         public bool AllowFiltering => allowed.HasFlag(XLSheetProtectionElements.AutoFilter);

@@ -9,7 +9,7 @@ public partial class RangeAdapter
 {
     public sealed partial class AreaCursor
     {
-        public sealed class RangeState : IDisposable
+        public sealed partial class RangeState : IDisposable
         {
             [Flags]
             public enum RangeStateFlags : int
@@ -46,6 +46,7 @@ public partial class RangeAdapter
                 this.flags = flags;
                 foreach (CellRange a in cursor.Areas) AddArea(sheet, a);
                 if (Has(RangeStateFlags.FormulaFixups)) RecordFormulaFixups(sheet.Book);
+                SaveConditions(sheet);
                 if (Has(RangeStateFlags.AutoFilters))
                 {
                     autoFilterOn = sheet.Xl.AutoFilter.IsEnabled;
@@ -86,6 +87,7 @@ public partial class RangeAdapter
             {
                 if (!IsValid()) throw new InvalidOperationException("The saved state no longer matches the workbook.");
                 foreach (AreaSnapshot s in snapshots) s.Restore();
+                RestoreConditions(sheet);
                 if (Has(RangeStateFlags.AutoFilters))
                 {
                     if (sheet.Xl.AutoFilter.IsEnabled) sheet.Xl.AutoFilter.Range.SetAutoFilter(false);

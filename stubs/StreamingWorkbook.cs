@@ -8,7 +8,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SpreadsheetGear;
 
-public class StreamingWorkbook : IWorkbook
+public partial class StreamingWorkbook : IWorkbook
 {
     readonly WorkbookSetImpl set;
     readonly Dictionary<IXLWorksheet, RangeAdapter> adapters = new Dictionary<IXLWorksheet, RangeAdapter>();

@@ -95,12 +95,12 @@ namespace SpreadsheetGear.Commands
 		}
 
 		/// <summary>
-		/// Does the command's work; returns true when it was done. Commands whose work is
-		/// asynchronous override DoWorkAsync instead, and this reports that nothing was done.
+		/// Does the command's work; returns true when it was done. A command that does its work in
+		/// DoWorkAsync and then calls the base leaves this as it is: nothing more is left to do.
 		/// </summary>
 		protected virtual bool Execute()
 		{
-			return false;
+			return true;
 		}
 
 		/// <summary>

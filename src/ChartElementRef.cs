@@ -1,0 +1,83 @@
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+
+/// <summary>
+/// A chart element picked by its id, found again on whichever chart is asked, so a dialog's target
+/// keeps working while the active chart changes.
+/// </summary>
+internal sealed class ChartElementRef
+{
+	private readonly ChartElementId id;
+
+	private ChartElementRef(ChartElementId id)
+	{
+		this.id = id;
+	}
+
+	internal static ChartElementRef FromId(ChartElementId id)
+	{
+		return new ChartElementRef(id);
+	}
+
+	/// <summary>
+	/// The element's font; null when the chart does not show the element.
+	/// </summary>
+	internal IFont GetFont(IChart chart)
+	{
+		switch (id)
+		{
+			case ChartElementId.ChartTitle:
+				return chart.HasTitle ? chart.ChartTitle.Font : null;
+			case ChartElementId.Legend:
+				return chart.HasLegend ? chart.Legend.Font : null;
+			default:
+				return TickLabels(chart).Font;
+		}
+	}
+
+	/// <summary>
+	/// The title and the axis labels can turn; false for an element that cannot or is not shown.
+	/// </summary>
+	internal bool TryGetOrientation(IChart chart, out int orientation, out bool defined)
+	{
+		orientation = 0;
+		defined = false;
+		if (id == ChartElementId.Legend || (id == ChartElementId.ChartTitle && !chart.HasTitle))
+			return false;
+		orientation = id == ChartElementId.ChartTitle ? chart.ChartTitle.Orientation : TickLabels(chart).Orientation;
+		defined = true;
+		return true;
+	}
+
+	/// <summary>
+	/// Only the axis labels show numbers; for the other elements the format code is null.
+	/// </summary>
+	internal void GetNumberFormat(IChart chart, out string formatCode, out bool linkedToSource, out bool formatDefined)
+	{
+		formatCode = null;
+		linkedToSource = false;
+		formatDefined = false;
+		if (id == ChartElementId.ChartTitle || id == ChartElementId.Legend)
+			return;
+		ITickLabels labels = TickLabels(chart);
+		formatCode = labels.NumberFormat;
+		linkedToSource = labels.NumberFormatLinked;
+		formatDefined = true;
+	}
+
+	private ITickLabels TickLabels(IChart chart)
+	{
+		return chart.Axes[id == ChartElementId.CategoryAxis ? AxisType.Category : AxisType.Value].TickLabels;
+	}
+}
+
+/// <summary>
+/// The chart elements a format dialog can edit.
+/// </summary>
+internal enum ChartElementId
+{
+	ChartTitle,
+	Legend,
+	CategoryAxis,
+	ValueAxis,
+}

@@ -1,0 +1,18 @@
+using __n206dffe318ff077032975b7b = ChartElementRef;
+using __nd4720985abfdcad77011e425 = ColorValue;
+
+internal abstract partial class FontFormatting
+{
+	internal abstract partial class FontTarget
+	{
+		internal partial class ChartFontTarget
+		{
+			private __n206dffe318ff077032975b7b aon;
+		}
+	}
+
+	internal partial class FontChanges
+	{
+		private __nd4720985abfdcad77011e425 aow;
+	}
+}

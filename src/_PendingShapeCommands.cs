@@ -1,0 +1,20 @@
+// PLACEHOLDER: removed when ChartCommand.cs (issue 10) / ShapeRangeCommand.cs (issue 11) comes in.
+using SpreadsheetGear.Commands;
+using SpreadsheetGear.Shapes;
+
+internal abstract class ShapeRangeCommand : Command
+{
+	internal class FormatFontCommand : ShapeRangeCommand
+	{
+		internal FormatFontCommand(IShapeRange shapes) { }
+		public override string DisplayText => null;
+		internal FontFormatting.FontChanges GetSettings() => null;
+	}
+
+	internal class FormatAlignmentCommand : ShapeRangeCommand
+	{
+		internal FormatAlignmentCommand(IShapeRange shapes) { }
+		public override string DisplayText => null;
+		internal FormatAlignment.Settings GetSettings() => null;
+	}
+}

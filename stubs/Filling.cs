@@ -144,9 +144,9 @@ public partial class RangeAdapter
                 for (int i = 1; i < line.Count; i++)
                 {
                     v = type == DataSeriesType.Growth ? start * Math.Pow(step, i) : type == DataSeriesType.Date ? NextDate(v, dateUnit, step) : start + step * i;
-                    if (i < known && !trend) continue;
                     if (step >= 0 ? v > stop : v < stop) break;
-                    if (i >= known || trend) { line[i].Value = v; line[i].Style.NumberFormat = line[0].Style.NumberFormat; }
+                    line[i].Value = v;
+                    line[i].Style.NumberFormat = line[0].Style.NumberFormat;
                 }
             }
             Touch();

@@ -246,7 +246,7 @@ public partial class RangeAdapter
             public bool Subscript { get => Cell.Subscript; set => Cell.Subscript = value; }
             public UnderlineStyle Underline { get => Cell.Underline; set => Cell.Underline = value; }
             public int Color { get => Cell.Color; set => Cell.Color = value; }
-            XlFont Cell => new XlFont(() => range.XlAreas.Select(r => (IXLFontBase)r.Style.Font), range.Touch);
+            XlFont Cell => new XlFont(() => range.XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(range.TopLeft.Style.Font), range.Touch);
         }
 
         sealed partial class InteriorImpl
@@ -302,9 +302,10 @@ public partial class RangeAdapter
                 }
             }
 
-            (IXLBorder Border, BordersIndex Side) First => Sides().Select(s => ((IXLBorder, BordersIndex)?)s).FirstOrDefault() ?? (range.TopLeft.Style.Border, BordersIndex.EdgeTop);
+            // A range without such a line (inside lines of one cell) reads as no line.
+            (IXLBorder Border, BordersIndex Side)? First => Sides().Select(s => ((IXLBorder, BordersIndex)?)s).FirstOrDefault();
 
-            XLBorderStyleValues FirstStyle { get { var f = First; return GetStyle(f.Border, f.Side); } }
+            XLBorderStyleValues FirstStyle { get { var f = First; return f == null ? XLBorderStyleValues.None : GetStyle(f.Value.Border, f.Value.Side); } }
 
             void Set(Action<IXLBorder, BordersIndex> set) { foreach (var s in Sides().ToList()) set(s.Border, s.Side); range.Touch(); }
 
@@ -368,7 +369,8 @@ public partial class RangeAdapter
             {
                 get
                 {
-                    var f = First;
+                    if (First == null) return 0;
+                    var f = First.Value;
                     XLColor c = f.Side == BordersIndex.EdgeTop ? f.Border.TopBorderColor : f.Side == BordersIndex.EdgeBottom ? f.Border.BottomBorderColor : f.Side == BordersIndex.EdgeLeft ? f.Border.LeftBorderColor : f.Side == BordersIndex.EdgeRight ? f.Border.RightBorderColor : f.Border.DiagonalBorderColor;
                     return c.Color.ToArgb();
                 }

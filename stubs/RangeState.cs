@@ -124,7 +124,7 @@ public partial class RangeAdapter
                 readonly IXLWorksheet copy;
                 readonly List<Cell> cells = new List<Cell>();
                 readonly List<CellRange> merges;
-                readonly List<(int Index, double Size, bool Hidden)> rows = new List<(int, double, bool)>(), columns = new List<(int, double, bool)>();
+                readonly List<(int Index, double Size, bool Hidden, int Level)> rows = new List<(int, double, bool, int)>(), columns = new List<(int, double, bool, int)>();
                 readonly List<IXLDataValidation> validations = new List<IXLDataValidation>();
                 readonly List<IXLConditionalFormat> conditions = new List<IXLConditionalFormat>();
 
@@ -148,13 +148,13 @@ public partial class RangeAdapter
                     {
                         int last = Math.Min(area.GetRow2(), Math.Max(sheet.Xl.LastRowUsed(XLCellsUsedOptions.All)?.RowNumber() ?? 0, area.GetRow1() + 256));
                         for (int r = area.GetRow1() + 1; r <= last + 1; r++)
-                            rows.Add((r, sheet.Xl.Row(r).Height, sheet.Xl.Row(r).IsHidden));
+                            rows.Add((r, sheet.Xl.Row(r).Height, sheet.Xl.Row(r).IsHidden, sheet.Xl.Row(r).OutlineLevel));
                     }
                     if (owner.Has(RangeStateFlags.ColumnInfo))
                     {
                         int last = Math.Min(area.GetColumn2(), Math.Max(sheet.Xl.LastColumnUsed(XLCellsUsedOptions.All)?.ColumnNumber() ?? 0, area.GetColumn1() + 256));
                         for (int c = area.GetColumn1() + 1; c <= last + 1; c++)
-                            columns.Add((c, sheet.Xl.Column(c).Width, sheet.Xl.Column(c).IsHidden));
+                            columns.Add((c, sheet.Xl.Column(c).Width, sheet.Xl.Column(c).IsHidden, sheet.Xl.Column(c).OutlineLevel));
                     }
                     if (owner.Has(RangeStateFlags.Validation))
                         foreach (IXLDataValidation dv in sheet.Xl.DataValidations.Where(v => v.Ranges.Any(r => ToArea(r).Intersects(area))).ToList())
@@ -225,8 +225,8 @@ public partial class RangeAdapter
                         ws.ConditionalFormats.Remove(Touches);
                         foreach (IXLConditionalFormat cf in conditions) cf.CopyTo(ws);
                     }
-                    foreach (var r in rows) { ws.Row(r.Index).Height = r.Size; if (r.Hidden) ws.Row(r.Index).Hide(); else ws.Row(r.Index).Unhide(); }
-                    foreach (var c in columns) { ws.Column(c.Index).Width = c.Size; if (c.Hidden) ws.Column(c.Index).Hide(); else ws.Column(c.Index).Unhide(); }
+                    foreach (var r in rows) { ws.Row(r.Index).Height = r.Size; ws.Row(r.Index).OutlineLevel = r.Level; if (r.Hidden) ws.Row(r.Index).Hide(); else ws.Row(r.Index).Unhide(); }
+                    foreach (var c in columns) { ws.Column(c.Index).Width = c.Size; ws.Column(c.Index).OutlineLevel = c.Level; if (c.Hidden) ws.Column(c.Index).Hide(); else ws.Column(c.Index).Unhide(); }
                     Sheet.Cursor(Area).Touch();
                 }
             }

@@ -51,9 +51,9 @@ public partial class RangeAdapter
             using (var scratch = new XLWorkbook())
             {
                 IXLWorksheet copy = scratch.AddWorksheet("Sort");
-                var saved = records.Select((cells, index) => cells.Select(c =>
+                var saved = records.Select((cells, index) => cells.Select((c, j) =>
                 {
-                    copy.Cell(index + 1, cells.IndexOf(c) + 1).Style = c.Style;
+                    copy.Cell(index + 1, j + 1).Style = c.Style;
                     return (Formula: c.HasFormula ? c.FormulaR1C1 : null, Value: c.Value);
                 }).ToList()).ToList();
                 List<int> order = Enumerable.Range(0, records.Count).ToList();

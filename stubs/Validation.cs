@@ -56,8 +56,8 @@ internal sealed class ValidationImpl : IValidation
     public ValidationType Type => (ValidationType)(int)Rule.AllowedValues;
     public ValidationOperator Operator => (ValidationOperator)Array.IndexOf(Operators, Rule.Operator);
     public ValidationAlertStyle AlertStyle => Rule.ErrorStyle == XLErrorStyle.Warning ? ValidationAlertStyle.Warning : Rule.ErrorStyle == XLErrorStyle.Information ? ValidationAlertStyle.Information : ValidationAlertStyle.Stop;
-    public string Formula1 => Formula(Rule.MinValue);
-    public string Formula2 => Formula(Rule.MaxValue);
+    public string Formula1 => Rule.MinValue ?? "";
+    public string Formula2 => Rule.MaxValue ?? "";
     public string ErrorTitle { get => Rule.ErrorTitle ?? ""; set => Change(r => r.ErrorTitle = value); }
     public string ErrorMessage { get => Rule.ErrorMessage ?? ""; set => Change(r => r.ErrorMessage = value); }
     public string InputTitle { get => Rule.InputTitle ?? ""; set => Change(r => r.InputTitle = value); }
@@ -66,9 +66,6 @@ internal sealed class ValidationImpl : IValidation
     public bool InCellDropdown { get => Rule.InCellDropdown; set => Change(r => r.InCellDropdown = value); }
     public bool ShowInputMessage { get => Rule.ShowInputMessage; set => Change(r => r.ShowInputMessage = value); }
     public bool ShowError { get => Rule.ShowErrorMessage; set => Change(r => r.ShowErrorMessage = value); }
-
-    // A formula with '=', as the dialog shows it; a plain value (a number, a list) as it is.
-    static string Formula(string value) => string.IsNullOrEmpty(value) ? "" : value;
 
     public void Add(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, string formula1, string formula2)
     {

@@ -184,13 +184,16 @@ public partial class RangeAdapter
         public bool NumberFormatDefined => Uniform(s => s.NumberFormat.Format + "#" + s.NumberFormat.NumberFormatId);
         public bool FormulaHidden { get => TopLeft.Style.Protection.Hidden; set => Style(s => s.Protection.Hidden = value); }
 
-        // Merged or not, the same for every cell.
+        // Every cell merged, or none.
         public bool MergeCellsDefined
         {
             get
             {
-                bool first = MergeCells;
-                return XlAreas.All(a => sheet.Xl.MergedRanges.Any(m => m.Contains(a)) == first || (first && a.CellsUsed(XLCellsUsedOptions.All).All(c => c.IsMerged())));
+                List<CellRange> merged = sheet.Xl.MergedRanges.Select(ToArea).ToList();
+                long total = Areas.Sum(a => (long)a.RowCount * a.ColumnCount);
+                long covered = Areas.Sum(a => merged.Where(m => m.Intersects(a)).Sum(m =>
+                    (long)(Math.Min(m.GetRow2(), a.GetRow2()) - Math.Max(m.GetRow1(), a.GetRow1()) + 1) * (Math.Min(m.GetColumn2(), a.GetColumn2()) - Math.Max(m.GetColumn1(), a.GetColumn1()) + 1)));
+                return covered == 0 || covered == total;
             }
         }
 

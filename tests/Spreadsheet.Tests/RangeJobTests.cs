@@ -279,4 +279,21 @@ public class RangeJobTests
         await s.Commands.RedoAsync(s.Job);
         Assert.Equal((5.0, 10.0), (s["C1"].Value, s["D1"].Value));
     }
+
+    [Fact]
+    public async Task BrokenRuleWhileEditingRollsBackSilentlyAndNoAlertAccepts()
+    {
+        var s = new TestSession();
+        s["A1:A2"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+        s["A1"].Validation.ShowError = true;
+        var editing = new RangeCommand.CellEntryCommand(s["A1"], s["A1"], "99", EntryType.Normal) { ExitCellEdit = false };
+        Assert.False(await s.Run(editing));
+        Assert.Null(s["A1"].Value);
+        Assert.False(editing.HasValidationResult);
+
+        s["A2"].Validation.ShowError = false;
+        Assert.True(await s.Run(new RangeCommand.CellEntryCommand(s["A2"], s["A2"], "99", EntryType.Normal)));
+        Assert.Equal(99.0, s["A2"].Value);
+        Assert.Empty(s.Dialogs.Shown);
+    }
 }

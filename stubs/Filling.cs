@@ -78,33 +78,28 @@ public partial class RangeAdapter
             CellRange source = First, target = ((AreaCursor)destination).First;
             bool vertical = target.GetColumn1() == source.GetColumn1() && target.GetColumn2() == source.GetColumn2();
             bool fromEnd = vertical ? target.GetRow1() < source.GetRow1() : target.GetColumn1() < source.GetColumn1();
-            bool inside = vertical ? target.GetRow1() <= source.GetRow1() && target.GetRow2() >= source.GetRow2()
-                : target.GetRow1() == source.GetRow1() && target.GetRow2() == source.GetRow2() && target.GetColumn1() <= source.GetColumn1() && target.GetColumn2() >= source.GetColumn2();
+            bool inside = vertical
+                ? (target.GetRow1() == source.GetRow1() && target.GetRow2() >= source.GetRow2()) || (target.GetRow2() == source.GetRow2() && target.GetRow1() <= source.GetRow1())
+                : target.GetRow1() == source.GetRow1() && target.GetRow2() == source.GetRow2()
+                    && ((target.GetColumn1() == source.GetColumn1() && target.GetColumn2() >= source.GetColumn2()) || (target.GetColumn2() == source.GetColumn2() && target.GetColumn1() <= source.GetColumn1()));
             if (!inside) throw new ArgumentException("The destination must hold the source and extend it in one direction.", nameof(destination));
             int size = vertical ? source.RowCount : source.ColumnCount;
             foreach (List<IXLCell> line in Lines(target, vertical, fromEnd))
-            {
-                List<IXLCell> from = line.Where(c => source.Contains(c.Address.RowNumber - 1, c.Address.ColumnNumber - 1)).ToList();
-                if (fromEnd) from.Reverse();
-                List<IXLCell> to = line.Skip(size).ToList();
-                ExtendLine(from, to, type, fromEnd);
-            }
+                ExtendLine(line.Take(size).ToList(), line.Skip(size).ToList(), type);
             Touch();
         }
 
-        // Numbers continue their straight line (two or more of them, or one when a series is asked for);
-        // anything else is repeated.
-        static void ExtendLine(List<IXLCell> from, List<IXLCell> to, AutoFillType type, bool backwards)
+        // The source cells and the cells to fill, in the order the fill goes. Numbers continue their straight line
+        // (two or more of them, or one when a series is asked for); anything else is repeated.
+        static void ExtendLine(List<IXLCell> from, List<IXLCell> to, AutoFillType type)
         {
             bool numbers = from.All(c => !c.HasFormula && c.Value.IsNumber);
             bool series = numbers && type != AutoFillType.FillCopy && type != AutoFillType.FillFormats && (from.Count > 1 || type == AutoFillType.FillSeries);
             double start = 0, step = 0;
             if (series)
             {
-                List<double> values = (backwards ? from.AsEnumerable().Reverse() : from).Select(c => c.Value.GetNumber()).ToList();
-                Fit(values, out start, out step);
+                Fit(from.Select(c => c.Value.GetNumber()).ToList(), out start, out step);
                 if (from.Count == 1) step = 1;
-                if (backwards) { start += step * (values.Count - 1); step = -step; }
             }
             for (int i = 0; i < to.Count; i++)
             {
@@ -132,7 +127,7 @@ public partial class RangeAdapter
             {
                 int known = trend ? Math.Max(1, line.TakeWhile(c => c.Value.IsNumber).Count()) : 1;
                 if (!line[0].Value.IsNumber && !line[0].Value.IsDateTime) continue;
-                if (type == DataSeriesType.AutoFill) { ExtendLine(line.Take(known).ToList(), line.Skip(known).ToList(), AutoFillType.FillSeries, false); continue; }
+                if (type == DataSeriesType.AutoFill) { ExtendLine(line.Take(known).ToList(), line.Skip(known).ToList(), AutoFillType.FillSeries); continue; }
                 List<double> values = line.Take(known).Select(c => (double)CellValues.ToObject(c.Value)).ToList();
                 double start = values[0];
                 if (trend && known > 1)

@@ -31,6 +31,10 @@ public class RangeJobTests
         Assert.Equal(new object[] { 3.0, 4.0, 5.0 }, new[] { s["G3"].Value, s["G4"].Value, s["G5"].Value });
         await s.Commands.UndoAsync(s.Job);
         Assert.Null(s["G3"].Value);
+        s["I3"].Value = 1.0;
+        s["I4"].Value = 2.0;
+        await s.Run(new RangeCommand.AutoFill(s["I3:I4"], s["I1:I4"], AutoFillType.FillDefault));
+        Assert.Equal(new object[] { -1.0, 0.0 }, new[] { s["I1"].Value, s["I2"].Value });
 
         s["H1"].Value = 2.0;
         await s.Run(new RangeCommand.DataSeriesCommand(s["H1:H5"], DataSeriesType.Linear, DataSeriesDate.Day, true, false, 3, 10));

@@ -44,4 +44,12 @@ internal static class AsyncBridge
     {
         task.ContinueWith(t => Trace.TraceError(t.Exception.ToString()), TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
     }
+
+    // ---- Entries of the views.
+
+    internal static Task Wrap(UiJob job, Task task) => task;
+    internal static Task<T> Wrap<T>(UiJob job, Task<T> task) => task;
+    internal static Task<T> Detach<T>(Task<T> task) => task;
+    internal static Task<T> FromResult<T>(T value) => Task.FromResult(value);
+    internal static void Wait(UiJob job, Task task) => task.GetAwaiter().GetResult();
 }

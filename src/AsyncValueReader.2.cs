@@ -1,3 +1,6 @@
+using GridHandler = 醘;
+using ViewComponent = SheetView;
+
 internal abstract partial class AsyncValueReader : ViewComponent
 {
   /// <summary>
@@ -8,8 +11,8 @@ internal abstract partial class AsyncValueReader : ViewComponent
     UiJob A_0,
     CommandContext A_1)
   {
-    if (await AsyncBridge.Wrap<bool>(A_0, this.handler.CanExecuteAsync(A_0, A_1)))
-      return this.handler;
+    if (await AsyncBridge.Wrap<bool>(A_0, this.defaultState.CanExecuteAsync(A_0, A_1)))
+      return this.defaultState;
     return (GridHandler) null;
   }
 }

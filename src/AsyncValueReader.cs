@@ -1,36 +1,44 @@
-internal abstract class AsyncValueReader : 鿬 {
+using 觫 = Client;
+using 鿬 = SheetView;
+using 髎 = RenderArgs;
+using 뎈 = ViewHost;
+using 眑 = PixelRect;
+using 깪 = RepaintFlags;
+using 满 = Canvas;
+
+internal abstract partial class AsyncValueReader : 鿬 {
     internal AsyncValueReader(SheetCommandBase context)
                  : base(context) {
         this.defaultResult = this.CreateDefaultResult();
         this.defaultState = this.CreateDefaultState();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal override SpreadsheetGear.IWorksheetWindowInfo 㠋() => null;
+    internal override SpreadsheetGear.IWorksheetWindowInfo GetWorksheetWindowInfo() => null;
     [System.Runtime.CompilerServices.SpecialName]
-    internal override bool 㢎() => false;
-    internal override void 㨗(髎 paintArgs) => this.InvalidateRange();
-    internal override void 㪚() {
-        base.㪚();
+    internal override bool IsDirty() => false;
+    internal override void Layout(髎 paintArgs) => this.InvalidateRange();
+    internal override void OnLayout() {
+        base.OnLayout();
         // Dropping the painter makes the next paint build it again, with the new layout.
         this.placeholderPainter = null;
     }
-    internal override System.Threading.Tasks.Task<觫> 㬝(UiJob job) => AsyncBridge.鯾<觫>(this.defaultResult);
-    internal override void 㲦(뎈 target, 眑 bounds) {
-        base.㲦(target, bounds);
+    internal override System.Threading.Tasks.Task<觫> GetKeyHandlerAsync(UiJob job) => AsyncBridge.FromResult<觫>(this.defaultResult);
+    internal override void Attach(뎈 target, 眑 bounds) {
+        base.Attach(target, bounds);
         this.placeholderPainter = null;
     }
-    internal override void 㰣(깪 flags) {
-        this.ActiveRange().鯾(flags);
+    internal override void Invalidate(깪 flags) {
+        this.ActiveRange().Invalidate(flags);
         this.InvalidateRange();
     }
-    internal override void 㶬() => this.㰣((깪)64);
-    internal override System.Threading.Tasks.Task 㼵(UiJob job) => this.Style().鴄(job);
-    internal override void 㾸() { }
-    internal override System.Threading.Tasks.Task 䀻(UiJob job, 髎 paintArgs, bool flag) {
+    internal override void InvalidateAll() => this.Invalidate((깪)64);
+    internal override System.Threading.Tasks.Task CommitAsync(UiJob job) => this.Style().CommitAsync(job);
+    internal override void OnDeactivated() { }
+    internal override System.Threading.Tasks.Task DrawAsync(UiJob job, 髎 paintArgs, bool flag) {
         // Only one paint pass draws the notice; every other pass does nothing and finishes at
         // once.
-        if (paintArgs.鲁() == 欷.鲁) {
-            满 canvas = paintArgs.鴄();
+        if (paintArgs.GetPhase() == DrawPhase.Background) {
+            满 canvas = paintArgs.GetCanvas();
             // With no active sheet, a different background colour is used.
             巾 background = this.ActiveSheet() == null ? canvas.__n566740bf94e7154d70afd76c((昮)6) : canvas.__n566740bf94e7154d70afd76c((昮)15);
             // The painter and style are made once and then reused; the message and layout are set
@@ -42,11 +50,11 @@ internal abstract class AsyncValueReader : 鿬 {
                 this.placeholderStyle = new 깕();
             }
             this.placeholderPainter.鯾(this.GetPlaceholderMessage());
-            this.placeholderPainter.鲁(this.ꭘ(), this.ViewportLeft(), this.ViewportFirstRow(), this.ViewportFirstColumn());
+            this.placeholderPainter.鲁(this.ViewportOriginX(), this.ViewportLeft(), this.ViewportFirstRow(), this.ViewportFirstColumn());
             this.placeholderPainter.鲁(canvas, this.placeholderStyle);
             this.placeholderPainter.䍢(canvas, this.placeholderStyle, background, null);
         }
-        return AsyncBridge.鯾;
+        return AsyncBridge.CompletedTask;
     }
     [System.Runtime.CompilerServices.SpecialName]
     private string GetPlaceholderMessage() {
@@ -66,7 +74,7 @@ internal abstract class AsyncValueReader : 鿬 {
         // general message.
         return "Invalid Workbook or Display Reference";
     }
-    private void InvalidateRange() => this.ActiveRange().鲁((깪)50);
+    private void InvalidateRange() => this.ActiveRange().Update((깪)50);
     private 걉 placeholderPainter;
     private 깕 placeholderStyle;
     private 觫 defaultResult;

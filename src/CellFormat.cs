@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
+using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
@@ -11,7 +13,7 @@ internal class CellFormat
 {
     private readonly WorkbookCloser controller;
     private readonly IWorkbook workbook;
-    private readonly ViewHost host = new ViewHost();
+    private readonly ViewHost host;
     private readonly Thread ownerThread = Thread.CurrentThread;
     private IShapeRange shapeSelection;
 
@@ -19,6 +21,7 @@ internal class CellFormat
     {
         this.controller = controller;
         this.workbook = workbook;
+        host = new ViewHost(this);
     }
 
     internal WorkbookCloser Controller { get { return controller; } }
@@ -72,5 +75,147 @@ internal class CellFormat
     {
         if (Thread.CurrentThread != ownerThread)
             throw new InvalidOperationException("The window was used from another thread.");
+    }
+
+    // ---- The views: their controller, the queue of UI jobs, updates and paints.
+
+    private readonly WindowController input = new WindowController();
+    private readonly ExecutionState execution = new ExecutionState();
+    private readonly ShapeCollection shapes = new ShapeCollection();
+    private readonly DocumentState document = new DocumentState();
+    private readonly Queue<Func<UiJob, Task>> jobs = new Queue<Func<UiJob, Task>>();
+    private SheetCommandBase commands;
+    private IRefreshable display;
+    private bool updateQueued;
+
+    /// <summary>
+    /// Connects the host's controller of the window's views and the display that repaints them;
+    /// both the controller and the window hear of every change to the workbook set.
+    /// </summary>
+    internal void Attach(SheetCommandBase commands, IRefreshable display)
+    {
+        this.commands = commands;
+        this.display = display;
+        WorkbookSetImpl set = (WorkbookSetImpl)WorkbookSet;
+        set.Changed += commands.OnChanged;
+        set.Changed += OnChanged;
+        QueueUpdate();
+    }
+
+    internal SheetCommandBase GetSheetCommand() { return commands; }
+
+    internal SheetView GetSheetView() { return commands.GetActiveTarget(); }
+
+    internal WorkbookCloser GetCloser() { return controller; }
+
+    internal WindowController GetController() { return input; }
+
+    internal ViewHost GetActiveSheetInfo() { return host; }
+
+    internal ShapeCollection GetShapes() { return shapes; }
+
+    internal ExecutionState GetExecution() { return execution; }
+
+    internal DocumentState GetDocument() { return document; }
+
+    internal IColors GetPalette() { return workbook.Colors; }
+
+    internal void Redraw()
+    {
+        display?.Refresh();
+    }
+
+    /// <summary>
+    /// The scroll bars, headers and grid of the window are laid out again.
+    /// </summary>
+    internal void UpdateLayout()
+    {
+        commands.GetOptions().Set(ScrollFlags.All);
+        commands.GetOptions().Set(HeaderFlags.All);
+        commands.GetOptions().Set(GridFlags.All);
+        Redraw();
+    }
+
+    /// <summary>
+    /// Ends the edit under way; false when it could not be ended.
+    /// </summary>
+    internal Task<bool> ConfirmAsync(UiJob job, CancellationToken cancellationToken)
+    {
+        if (controller.Editor().IsEditing())
+            controller.CommitEdit(controller.Editor());
+        return Task.FromResult(!controller.Editor().IsEditing());
+    }
+
+    internal void RequestUpdate(PixelRect viewport, UpdateReason reason, UpdateKind kind)
+    {
+        QueueUpdate();
+    }
+
+    internal void Post(Func<UiJob, Task> job)
+    {
+        jobs.Enqueue(job);
+    }
+
+    /// <summary>
+    /// Runs the queued jobs, each in a UI job of this window, until none is left.
+    /// </summary>
+    internal async Task RunJobsAsync()
+    {
+        while (jobs.Count > 0)
+            await jobs.Dequeue()(new UiJob(false, this, controller));
+    }
+
+    private void QueueUpdate()
+    {
+        if (updateQueued)
+            return;
+        updateQueued = true;
+        Post(UpdateAsync);
+    }
+
+    /// <summary>
+    /// Shows the active sheet in the view that fits it when the target is to be resolved again;
+    /// the controller chooses it while updates are suspended.
+    /// </summary>
+    private Task UpdateAsync(UiJob job)
+    {
+        updateQueued = false;
+        InvalidationState options = commands.GetOptions();
+        if (options.Has(InvalidateFlags.Target))
+        {
+            options.Suspend();
+            try
+            {
+                commands.Commit();
+            }
+            finally
+            {
+                options.Resume();
+            }
+        }
+        Redraw();
+        return Task.CompletedTask;
+    }
+
+    private void OnChanged(object sender, ChangeEventArgs e)
+    {
+        if (e.GetKind() == ChangeKind.Window && e.GetWindowChangeKind() == WindowChangeKind.SheetActivated && e.GetWindow().Worksheet.Workbook == workbook)
+        {
+            commands.GetOptions().Set(InvalidateFlags.Target);
+            QueueUpdate();
+        }
+    }
+
+    /// <summary>
+    /// Paints the active view on the host's canvas: laid out first, then phase by phase; what was
+    /// invalidated is then painted.
+    /// </summary>
+    internal async Task DrawAsync(UiJob job, Canvas canvas)
+    {
+        SheetView view = commands.GetActiveTarget();
+        view.Layout(new RenderArgs(canvas, DrawPhase.Background));
+        foreach (DrawPhase phase in new[] { DrawPhase.Background, DrawPhase.Content, DrawPhase.Overlay })
+            await view.DrawAsync(job, new RenderArgs(canvas, phase), true);
+        commands.GetOptions().Painted();
     }
 }

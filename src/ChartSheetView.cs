@@ -1,3 +1,7 @@
+using EditAction = RefreshArea;
+using LayoutChange = InvalidateFlags;
+using ViewChange = InvalidateFlags;
+
 internal abstract partial class ChartSheetView : SheetView, IChartViewHost, IShapeViewHost {
     private readonly ChartFrame frame;
     private ChartView chartView;
@@ -164,7 +168,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
             amount = -amount;
         }
         if (max > 0) {
-            int newOffset = Utils.Clamp(0, offset + amount, max);
+            int newOffset = System.Math.Clamp(offset + amount, 0, max);
             if (offset != newOffset) {
                 if (vertical) {
                     scrollState.SetVerticalOffset(newOffset);
@@ -336,11 +340,11 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     private SpreadsheetGear.IChartSheet GetChartSheet() {
-        return base.Window().GetChartSheet();
+        return base.Window().ChartSheet();
     }
     [System.Runtime.CompilerServices.SpecialName]
     private SpreadsheetGear.IChartSheetWindowInfo GetChartSheetWindowInfo() {
-        return base.Window().GetChartSheetWindowInfo();
+        return base.Window().ChartSheetWindowInfo();
     }
     [System.Runtime.CompilerServices.SpecialName]
     private ChartWindowHost.WindowInfo GetChartWindow() {

@@ -1,3 +1,6 @@
+using 欷 = DrawPhase;
+using 满 = Canvas;
+
 internal class DeviceScale
 {
 	private readonly SheetCommandBase command;
@@ -13,7 +16,7 @@ internal class DeviceScale
 	internal DeviceScale(SheetCommandBase A_0)
 	{
 		command = A_0;
-		mode = 欷.鯾;
+		mode = 欷.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -31,7 +34,7 @@ internal class DeviceScale
 	internal void Reset()
 	{
 		layout = null;
-		mode = 欷.鯾;
+		mode = 欷.None;
 	}
 
 	internal void Set(满 A_0, 欷 A_1)
@@ -40,8 +43,8 @@ internal class DeviceScale
 		mode = A_1;
 		// 1440 twips make an inch. With 96 units per inch the factor is 96 / 1440, so 720 twips
 		// scale to 48.
-		scaleX = A_0.ꂙ() / 1440.0;
-		scaleY = A_0.ꀖ() / 1440.0;
+		scaleX = A_0.GetDeviceContext().DpiX() / 1440.0;
+		scaleY = A_0.GetDeviceContext().DpiY() / 1440.0;
 	}
 
 	internal int ScaleX(int A_0)

@@ -1,13 +1,18 @@
+using System;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
+using InteractionState = EditTarget;
+using ValueProvider = ShapeTarget;
+using ViewElement = SheetView;
 
-internal abstract partial class EditableElement : ViewElement, IEditTarget, IValueSource
+internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValueSource
 {
     /// <summary>
     /// Tries the job-bound lookup at the current position first; only when it yields null does it
     /// fall back to a detached lookup that takes no job or position.
     /// </summary>
-    internal async Task<ResolvedValue> ResolveValueAsync(UiJob job)
+    internal async Task<ResolvedValue> ResolvePositionValueAsync(UiJob job)
     {
         ResolvedValue value = await AsyncBridge.Await(job, ViewportFirstColumn().ResolveAsync(job, position, ActiveWorkbook()));
         if (value != null)
@@ -25,7 +30,7 @@ internal abstract partial class EditableElement : ViewElement, IEditTarget, IVal
     {
         if (state.IsActive())
         {
-            return activeProvider;
+            return executionTarget;
         }
         // Shape offsets are negated so the lookup works in unscrolled coordinates.
         ValueProvider provider = await AsyncBridge.Await(job, ViewportFirstColumn().FindProviderAsync(job, position, ActiveWorkbook(), state, -Shapes().GetOffsetX(), -Shapes().GetOffsetY()));
@@ -33,9 +38,9 @@ internal abstract partial class EditableElement : ViewElement, IEditTarget, IVal
         {
             return provider;
         }
-        if (await AsyncBridge.Await(job, defaultProvider.CanHandleAsync(job, state)))
+        if (await AsyncBridge.Await(job, defaultTarget.CanHandleAsync(job, state)))
         {
-            return defaultProvider;
+            return defaultTarget;
         }
         return null;
     }
@@ -60,5 +65,122 @@ internal abstract partial class EditableElement : ViewElement, IEditTarget, IVal
         // refreshed state.
         await AsyncBridge.Await(job, HostContext().RefreshAsync(job));
         Invalidate(area, InvalidateFlags.Layout | InvalidateFlags.Selection);
+    }
+
+    // ---- The sheet state, the position looked at, and the state machines of the async members of
+    // ChartSheetView.cs, which run the bodies above.
+
+    private SheetState sheetState;
+    private int position;
+
+    internal abstract SheetState CreateSheetState();
+
+    internal struct ResolveValueStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder<ResolvedValue> builder;
+        internal ChartSheetView owner;
+        internal UiJob job;
+        internal int state;
+        private TaskAwaiter<ResolvedValue> awaiter;
+
+        public void MoveNext()
+        {
+            ChartSheetView view = owner;
+            UiJob run = job;
+            Step(ref this, ref builder, ref awaiter, ref state, () => view.ResolvePositionValueAsync(run));
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+
+    internal struct ResolveOrFallbackStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder<ShapeTarget> builder;
+        internal ChartSheetView owner;
+        internal UiJob job;
+        internal EditTarget target;
+        internal int state;
+        private TaskAwaiter<ShapeTarget> awaiter;
+
+        public void MoveNext()
+        {
+            ChartSheetView view = owner;
+            UiJob run = job;
+            EditTarget aim = target;
+            Step(ref this, ref builder, ref awaiter, ref state, () => view.ResolveOrFallbackAsync(aim, run));
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+
+    internal struct CanEditStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder<bool> builder;
+        internal ChartSheetView owner;
+        internal UiJob job;
+        internal int state;
+        private TaskAwaiter<bool> awaiter;
+
+        public void MoveNext()
+        {
+            ChartSheetView view = owner;
+            UiJob run = job;
+            Step(ref this, ref builder, ref awaiter, ref state, () => view.CanEditAsync(run));
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+
+    internal struct ApplyStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder builder;
+        internal ChartSheetView owner;
+        internal UiJob job;
+        internal RefreshArea action;
+        internal int state;
+        private TaskAwaiter awaiter;
+
+        public void MoveNext()
+        {
+            if (state == -1)
+            {
+                awaiter = owner.RefreshHostAsync(job, action).GetAwaiter();
+                state = 0;
+                if (!awaiter.IsCompleted)
+                {
+                    builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                    return;
+                }
+            }
+            try
+            {
+                awaiter.GetResult();
+                builder.SetResult();
+            }
+            catch (Exception e) { builder.SetException(e); }
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+
+    /// <summary>
+    /// One step of a state machine above: the first starts the body and, while it runs, waits for
+    /// it; the step after it ends completes the builder with its result.
+    /// </summary>
+    private static void Step<TMachine, T>(ref TMachine machine, ref AsyncTaskMethodBuilder<T> builder, ref TaskAwaiter<T> awaiter, ref int state, Func<Task<T>> body)
+        where TMachine : IAsyncStateMachine
+    {
+        if (state == -1)
+        {
+            awaiter = body().GetAwaiter();
+            state = 0;
+            if (!awaiter.IsCompleted)
+            {
+                builder.AwaitUnsafeOnCompleted(ref awaiter, ref machine);
+                return;
+            }
+        }
+        try { builder.SetResult(awaiter.GetResult()); }
+        catch (Exception e) { builder.SetException(e); }
     }
 }

@@ -1,3 +1,5 @@
+using EditState = InvalidationState.EditState;
+
 internal abstract partial class SheetCommandBase
 {
   /// <summary>

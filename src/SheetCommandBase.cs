@@ -1,13 +1,19 @@
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
+using ActiveSheetInfo = ViewHost;
+using EditAction = Canvas;
+using EditorContext = CellFormat;
+using TargetBase = ViewTree.Node;
+using ViewTarget = SheetView;
+using ViewportInfo = PixelRect;
 
 /// <summary>
 /// Turns workbook change notices into redraws of the active view target. Every invalidation helper
 /// first returns early when the options report suspended, and only acts when the notice concerns
 /// the sheet or workbook the active target shows.
 /// </summary>
-internal abstract class SheetCommandBase
+internal abstract partial class SheetCommandBase
 {
 	private EditorContext context;
 
@@ -80,8 +86,8 @@ internal abstract class SheetCommandBase
 	}
 
 	/// <summary>
-	/// Returns ViewportFirstRow of the active target, which SetViewport also compares against the
-	/// requested first row.
+	/// Returns ViewportFirstRow of the active target (its width), which SetViewport also compares
+	/// against the requested width.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetLastRow()
@@ -230,9 +236,9 @@ internal abstract class SheetCommandBase
 	internal void SetViewport(ViewportInfo viewport)
 	{
 		ViewTarget target = GetActiveTarget();
-		// Only a change of first row or first column counts. A viewport that differs only in size
-		// does not reset the target or force a full invalidate.
-		if (target.ViewportFirstRow() != viewport.GetFirstRow() || target.ViewportFirstColumn() != viewport.GetFirstColumn())
+		// Only a change of size counts. A viewport that only moves does not reset the target or
+		// force a full invalidate.
+		if (target.ViewportFirstRow() != viewport.Width() || target.ViewportFirstColumn() != viewport.Height())
 		{
 			target.SetViewport(viewport);
 			OnTargetChanged();
@@ -512,7 +518,7 @@ internal abstract class SheetCommandBase
 				{
 					// Selection-only holds when there is no shape selection, or when exactly one
 					// shape is selected and it is a comment.
-					selectionOnly = selection.Count == 1 && ((ShapeHelpers.ShapeImpl)selection[0]).GetKind() == ShapeHelpers.ShapeImpl.ShapeKind.Comment;
+					selectionOnly = selection.Count == 1 && ((ShapeImpl)selection[0]).GetKind() == ShapeImpl.ShapeKind.Comment;
 				}
 				else
 				{
@@ -1006,5 +1012,51 @@ internal abstract class SheetCommandBase
 		{
 			((TargetBase)target).Transfer(action, ActionMode.Detach);
 		}
+	}
+
+	// ---- Commands of the views, selection changes and the commit of a sheet change.
+
+	/// <summary>
+	/// Runs a command of a view through the controller's command manager, in a job of this window.
+	/// </summary>
+	internal void Execute(SpreadsheetGear.Commands.Command command)
+	{
+		AsyncBridge.Observe(GetWorkbook().GetCommandManager().ExecuteAsync(new UiJob(false, GetContext(), GetWorkbook()), command));
+	}
+
+	/// <summary>
+	/// Runs the command, then hands its arguments to the active view.
+	/// </summary>
+	internal void Execute(SpreadsheetGear.Commands.Command command, CommandArgs args)
+	{
+		Execute(command);
+		GetActiveTarget().OnCommand(args);
+	}
+
+	/// <summary>
+	/// A full change redraws the selection and brings the commands' state up to date.
+	/// </summary>
+	internal void RaiseChanged(SelectionChange change)
+	{
+		if (change == SelectionChange.Full)
+		{
+			InvalidateSelection();
+			GetWorkbook().UpdateState();
+		}
+	}
+
+	/// <summary>
+	/// Updates are suspended while a sheet change is committed; afterwards the whole target is
+	/// redrawn once.
+	/// </summary>
+	protected virtual void BeforeCommit(SheetChange change)
+	{
+		GetOptions().Suspend();
+	}
+
+	protected virtual void AfterCommit(SheetChange change)
+	{
+		GetOptions().Resume();
+		OnTargetChanged();
 	}
 }

@@ -1,6 +1,13 @@
 using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Controls;
+using ApplicationContext = CellFormat;
+using FormatPalette = SpreadsheetGear.IColors;
+using HitTestProvider = ScrollBarManager;
+using RangeSelectionState = InvalidationState;
+using SheetSource = ViewHost;
+using ViewCommand = SpreadsheetGear.Commands.Command;
+using ViewportInfo = PixelRect;
 
 /// <summary>
 /// Base for sheet views. Viewport members need Attach to have run first, because viewport stays
@@ -13,9 +20,9 @@ internal abstract class SheetView : ViewTree.Node
     private ViewportInfo viewport;
     private HitTestProvider hitTester;
 
-    internal abstract IWorksheetWindowInfo WindowInfo { get; }
+    internal abstract IWorksheetWindowInfo GetWorksheetWindowInfo();
 
-    internal abstract bool IsWorksheetView { get; }
+    internal abstract bool IsDirty();
 
     internal abstract void Render(RenderContext context);
 
@@ -31,89 +38,86 @@ internal abstract class SheetView : ViewTree.Node
         hitTester = CreateHitTester();
     }
 
-    internal ViewportInfo Viewport
-    {
-        get { return viewport; }
-        set { viewport = value; }
-    }
+    /// <summary>
+    /// The viewport is the view's rectangle in pixels: ViewportTop and ViewportLeft are its left and
+    /// top, ViewportFirstRow and ViewportFirstColumn its width and height, ViewportVisibleColumns
+    /// and ViewportVisibleRows its right and bottom.
+    /// </summary>
+    internal ViewportInfo Viewport() { return viewport; }
 
-    internal int ViewportTop { get { return viewport.GetTop(); } }
+    internal void SetViewport(ViewportInfo value) { viewport = value; }
 
-    internal int ViewportLeft { get { return viewport.GetLeft(); } }
+    internal int ViewportTop() { return viewport.Left(); }
 
-    internal int ViewportFirstRow { get { return viewport.GetFirstRow(); } }
+    internal int ViewportLeft() { return viewport.Top(); }
 
-    internal int ViewportFirstColumn { get { return viewport.GetFirstColumn(); } }
+    internal int ViewportFirstRow() { return viewport.Width(); }
 
-    internal int ViewportVisibleRows { get { return viewport.GetVisibleRows(); } }
+    internal int ViewportFirstColumn() { return viewport.Height(); }
 
-    internal int ViewportVisibleColumns { get { return viewport.GetVisibleColumns(); } }
+    internal int ViewportVisibleRows() { return viewport.Bottom(); }
 
-    internal ViewStyle Style { get { return HostContext.GetStyle(); } }
+    internal int ViewportVisibleColumns() { return viewport.Right(); }
 
-    internal bool HasSource { get { return Source != null; } }
+    internal ViewStyle Style() { return HostContext().GetStyle(); }
+
+    internal bool HasSource() { return Source() != null; }
 
     /// <summary>
     /// Reference comparison: true only when the host's active target is this same view.
     /// </summary>
-    internal bool IsActive { get { return (object)Host.GetActiveTarget() == this; } }
+    internal bool IsActive() { return (object)Host().GetActiveTarget() == this; }
 
-    internal ShapeCollection Shapes { get { return AppContext.GetShapes(); } }
+    internal ShapeCollection Shapes() { return AppContext().GetShapes(); }
 
-    internal RangeSelectionState ActiveRange { get { return Host.GetOptions(); } }
+    internal RangeSelectionState ActiveRange() { return Host().GetOptions(); }
 
-    internal ExecutionState Execution { get { return AppContext.GetExecution(); } }
+    internal ExecutionState Execution() { return AppContext().GetExecution(); }
 
-    internal HitTestProvider HitTester { get { return hitTester; } }
+    internal HitTestProvider HitTester() { return hitTester; }
 
-    internal DocumentState Document { get { return AppContext.GetDocument(); } }
+    internal DocumentState Document() { return AppContext().GetDocument(); }
 
-    internal virtual string Caption { get { return ""; } }
+    internal virtual string Caption() { return ""; }
 
-    internal virtual string Description { get { return ""; } }
+    internal virtual string Description() { return ""; }
 
     /// <summary>
     /// Null when nothing is attached.
     /// </summary>
-    internal ISheet ActiveSheet
+    internal ISheet ActiveSheet()
     {
-        get
-        {
-            if (!HasSource)
-                return null;
-            return Source.GetSheet();
-        }
+        if (!HasSource())
+            return null;
+        return Source().GetSheet();
     }
 
-    internal SheetCommandBase Host { get { return host; } }
+    internal SheetCommandBase Host() { return host; }
 
-    internal WorkbookCloser HostContext { get { return Host.GetWorkbook(); } }
+    internal WorkbookCloser HostContext() { return Host().GetWorkbook(); }
 
-    internal IWorkbook ActiveWorkbook
+    internal IWorkbook ActiveWorkbook()
     {
-        get
-        {
-            if (!HasSource)
-                return null;
-            return Source.GetWorkbook();
-        }
+        if (!HasSource())
+            return null;
+        return Source().GetWorkbook();
     }
 
-    internal ApplicationContext AppContext { get { return Host.GetContext(); } }
+    internal ApplicationContext AppContext() { return Host().GetContext(); }
 
-    internal SheetSource Source { get { return source; } }
+    internal SheetSource Source() { return source; }
 
     /// <summary>
     /// Both clamps rely on ViewHelpers.Clamp and the viewport set by Attach.
     /// </summary>
     internal int ClampColumn(int column)
     {
-        return ViewHelpers.Clamp(ViewportTop, column, ViewportVisibleColumns);
+        return Math.Clamp(column, ViewportTop(), ViewportVisibleColumns());
     }
 
     internal int ClampRow(int row)
     {
-        return ViewHelpers.Clamp(ViewportLeft, row, ViewportVisibleRows);
+        return Math.Clamp(row, ViewportLeft(), ViewportVisibleRows());
     }
 
     internal virtual void OnLayout()
@@ -122,7 +126,7 @@ internal abstract class SheetView : ViewTree.Node
 
     internal FormatPalette GetFormatPalette()
     {
-        return ((CellFormat)AppContext).GetPalette();
+        return ((CellFormat)AppContext()).GetPalette();
     }
 
     internal void Suspend()
@@ -131,7 +135,7 @@ internal abstract class SheetView : ViewTree.Node
 
     internal void Redraw()
     {
-        AppContext.Redraw();
+        AppContext().Redraw();
     }
 
     internal virtual IRange GetSelectedRange(out bool includesRows, out bool includesColumns)
@@ -150,19 +154,19 @@ internal abstract class SheetView : ViewTree.Node
     /// </summary>
     internal virtual void Attach(SheetSource source, ViewportInfo viewport)
     {
-        Execution.Reset();
+        Execution().Reset();
         this.source = source;
         this.viewport = viewport;
     }
 
     internal void Execute(ViewCommand command)
     {
-        Host.Execute(command);
+        Host().Execute(command);
     }
 
     internal void Execute(ViewCommand command, CommandArgs args)
     {
-        Host.Execute(command, args);
+        Host().Execute(command, args);
     }
 
     internal virtual void OnCommand(CommandArgs args)
@@ -177,7 +181,7 @@ internal abstract class SheetView : ViewTree.Node
     {
     }
 
-    internal virtual void OnDeactivate()
+    internal virtual void OnDeactivated()
     {
     }
 
@@ -189,8 +193,9 @@ internal abstract class SheetView : ViewTree.Node
     {
     }
 
-    internal virtual void Invalidate(int row1, int column1, int row2, int column2, bool includeHeaders, bool immediate)
+    internal virtual void InvalidateCells(int row1, int column1, int row2, int column2, bool includeHeaders, bool immediate)
     {
+        ActiveRange().Include(row1, column1, row2, column2);
     }
 
     internal virtual bool TryHit(int x, int y, out bool handled)
@@ -223,6 +228,133 @@ internal abstract class SheetView : ViewTree.Node
 
     internal void UpdateLayout()
     {
-        AppContext.UpdateLayout();
+        AppContext().UpdateLayout();
+    }
+
+    // ---- What the controller and the hosted views ask of every view.
+
+    private Canvas measuringCanvas;
+    private IndexMap indexMap;
+    private int refreshDepth;
+
+    /// <summary>
+    /// The window the view shows.
+    /// </summary>
+    internal CellFormat Window() { return AppContext(); }
+
+    internal int ViewportOriginX() { return viewport.Left(); }
+
+    internal bool HasChanges() { return IsDirty(); }
+
+    /// <summary>
+    /// The device of a canvas the host makes for measuring, until ReleaseDeviceContext.
+    /// </summary>
+    internal DeviceContext AcquireDeviceContext()
+    {
+        measuringCanvas = Host().CreateAction();
+        return measuringCanvas.GetDeviceContext();
+    }
+
+    internal void ReleaseDeviceContext()
+    {
+        measuringCanvas?.Dispose();
+        measuringCanvas = null;
+    }
+
+    /// <summary>
+    /// Whether the sheet shown lets its contents be edited.
+    /// </summary>
+    internal bool IsEditable()
+    {
+        ISheet sheet = ActiveSheet();
+        return sheet is IWorksheet worksheet ? !worksheet.ProtectContents : sheet is IChartSheet chartSheet && !chartSheet.ProtectContents;
+    }
+
+    internal bool CanEditShapes()
+    {
+        ISheet sheet = ActiveSheet();
+        return sheet is IWorksheet worksheet ? !worksheet.ProtectDrawingObjects : sheet is IChartSheet chartSheet && !chartSheet.ProtectDrawingObjects;
+    }
+
+    /// <summary>
+    /// The view no longer shows its sheet.
+    /// </summary>
+    internal virtual void Release()
+    {
+        OnDetach();
+        source = null;
+    }
+
+    internal void Invalidate(InvalidateFlags flags)
+    {
+        ActiveRange().Set(flags);
+    }
+
+    internal void Invalidate(RefreshArea area, InvalidateFlags flags)
+    {
+        if (area != RefreshArea.None)
+            ActiveRange().Set(flags);
+    }
+
+    internal void InvalidateLayers(SheetEventArgs sheet, OverlayFlags overlays, ChartParts parts)
+    {
+        ActiveRange().InvalidateLayers(sheet, overlays, parts);
+    }
+
+    /// <summary>
+    /// Forgets what the view has laid out.
+    /// </summary>
+    internal void Reset()
+    {
+        Refresh();
+    }
+
+    internal void BeginRefresh()
+    {
+        refreshDepth++;
+    }
+
+    /// <summary>
+    /// The outermost end of a refresh asks for one redraw.
+    /// </summary>
+    internal void EndRefresh()
+    {
+        if (--refreshDepth == 0)
+            Redraw();
+    }
+
+    /// <summary>
+    /// Measures the rows again; true when any of them is shown. A view without rows shows none.
+    /// </summary>
+    internal virtual bool RefreshRows(int row1, int row2, out bool headersChanged)
+    {
+        headersChanged = false;
+        return false;
+    }
+
+    internal void Attach(IndexMap map)
+    {
+        indexMap = map;
+    }
+
+    /// <summary>
+    /// The map of the sheet change being committed, for views that translate indexes.
+    /// </summary>
+    internal IndexMap GetIndexMap() { return indexMap; }
+
+    /// <summary>
+    /// Applies a committed sheet change, whose indexes the map translates, and lays the view out
+    /// again when asked.
+    /// </summary>
+    internal virtual System.Threading.Tasks.Task ApplyAsync(UiJob job, IndexMap map, bool relayout)
+    {
+        Refresh();
+        if (relayout)
+            UpdateLayout();
+        return System.Threading.Tasks.Task.CompletedTask;
     }
 }
+
+internal enum EventPhase { Before, After }
+
+internal enum EventSource { Model, View }

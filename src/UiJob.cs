@@ -106,4 +106,38 @@ internal class UiJob
         }
         Depth--;
     }
+
+    // ---- The batch of view updates the job commits.
+
+    private JobBatch batch;
+
+    internal JobBatch Batch()
+    {
+        return batch ??= new JobBatch(this);
+    }
+
+    internal sealed class JobBatch
+    {
+        private readonly UiJob job;
+        private int depth;
+
+        internal JobBatch(UiJob job)
+        {
+            this.job = job;
+        }
+
+        internal void Begin()
+        {
+            depth++;
+        }
+
+        /// <summary>
+        /// The outermost end asks the job's window for one redraw.
+        /// </summary>
+        internal void End()
+        {
+            if (--depth == 0)
+                job.Format?.Redraw();
+        }
+    }
 }

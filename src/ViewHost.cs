@@ -1,3 +1,4 @@
+using SpreadsheetGear;
 using System.Threading.Tasks;
 
 /// <summary>
@@ -17,4 +18,22 @@ internal sealed class ViewHost
         this.controller = controller;
         return Task.CompletedTask;
     }
+
+    // ---- The sheet the window shows, as its views see it.
+
+    private readonly CellFormat window;
+
+    internal ViewHost(CellFormat window)
+    {
+        this.window = window;
+    }
+
+    internal ISheet GetSheet() { return window.ActiveSheet(); }
+
+    internal IWorkbook GetWorkbook() { return window.Workbook(); }
+
+    /// <summary>
+    /// The window of the worksheet shown; null for other sheets.
+    /// </summary>
+    internal IWorksheetWindowInfo GetWindow() { return window.WindowInfo(); }
 }

@@ -332,6 +332,22 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
         }
         commandManager.Dispose();
     }
+
+    // ---- What the views ask of the controller.
+
+    private ViewStyle style;
+
+    internal ViewStyle GetStyle() { return style ??= new ViewStyle(this); }
+
+    /// <summary>
+    /// Works off the pending edits.
+    /// </summary>
+    internal Task ApplyPendingAsync(UiJob job) { return ((WorkbookCloser)this).ReleaseLockAsync(job, true, false); }
+
+    /// <summary>
+    /// Activates the active window again and brings it up to date.
+    /// </summary>
+    internal Task RefreshAsync(UiJob job) { return ((WorkbookCloser)this).RefreshAsync(job, (WorkbookWindow)activeWindow, false); }
 }
 
 internal enum MessageResult { Ok, Cancel, Yes, No }

@@ -68,16 +68,17 @@ public partial class RangeAdapter
             }
         }
 
-        internal void Touch()
+        internal void Touch(RangeChangeKind kind = RangeChangeKind.All)
         {
             sheet.Book.IsModified = true;
             sheet.InvalidateUsedRange();
+            sheet.Raise(ChangeEventArgs.ForRange(kind, this));
         }
 
         public object Value
         {
             get => CellValues.ToObject(CellValues.Read(TopLeft, sheet.Set.NeverRecalc));
-            set { CheckEditing(); foreach (IXLRange r in XlAreas) r.Value = CellValues.FromObject(value); Touch(); }
+            set { CheckEditing(); foreach (IXLRange r in XlAreas) r.Value = CellValues.FromObject(value); Touch(RangeChangeKind.Values); }
         }
 
         public string Formula
@@ -95,7 +96,7 @@ public partial class RangeAdapter
                     if (first.HasFormula) range.FormulaR1C1 = first.FormulaR1C1;
                     else { range.Value = first.Value; range.Style.NumberFormat.Format = first.Style.NumberFormat.Format; }
                 }
-                Touch();
+                Touch(RangeChangeKind.Values);
             }
         }
 
@@ -281,13 +282,13 @@ public partial class RangeAdapter
             Touch();
         }
 
-        public void Select() => sheet.WindowInfo.SetSelection(this, this[0, 0], 0);
+        public void Select() => sheet.GetWindowInfo().SetSelection(this, this[0, 0], 0);
 
         public void Activate()
         {
             sheet.Select();
-            IRange selection = sheet.WindowInfo.RangeSelection;
-            if (((AreaCursor)selection).Areas.Any(a => a.Contains(Row, Column))) sheet.WindowInfo.SetSelection(selection, this[0, 0], 0);
+            IRange selection = sheet.GetWindowInfo().RangeSelection;
+            if (((AreaCursor)selection).Areas.Any(a => a.Contains(Row, Column))) sheet.GetWindowInfo().SetSelection(selection, this[0, 0], 0);
             else Select();
         }
 

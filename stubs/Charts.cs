@@ -32,7 +32,7 @@ namespace SpreadsheetGear
 }
 
 // A chart on a worksheet (in a shape) or on a chart sheet; its protection applies while its sheet is protected.
-public class ChartImpl : IChart
+public partial class ChartImpl : IChart
 {
     internal ChartImpl(ISheet sheet) { Sheet = sheet; }
 

@@ -58,6 +58,7 @@ namespace SpreadsheetGear
         IWorkbook Workbook { get; }
         SheetVisibility Visible { get; set; }
         void Select();
+        SheetType Type { get; }
     }
 
     public interface IWorksheet : ISheet

@@ -41,7 +41,7 @@ public partial class RangeAdapter : IWorksheet
     public void Select() => book.Activate(this);
 
     public IRange Cells => Cursor(new CellRange(0, 0, CellRange.MaxRow, CellRange.MaxColumn));
-    public IWorksheetWindowInfo WindowInfo => windowInfo;
+    IWorksheetWindowInfo IWorksheet.WindowInfo => windowInfo;
     public IWorksheetWindowInfo GetWindowInfo() => windowInfo;
 
     internal AreaCursor Cursor(CellRange area) => new AreaCursor(this, new List<CellRange> { area });
@@ -211,10 +211,10 @@ public partial class RangeAdapter : IWorksheet
     }
 
     // Selection and active cell are kept on the ClosedXML sheet (so they travel in the file); panes and scrolling in memory.
-    sealed class WindowInfoImpl : IWorksheetWindowInfo
+    sealed class WindowInfoImpl : WorksheetWindowInfo, IWorksheetWindowInfo
     {
         readonly RangeAdapter sheet;
-        internal WindowInfoImpl(RangeAdapter sheet) { this.sheet = sheet; }
+        internal WindowInfoImpl(RangeAdapter sheet) : base(sheet) { this.sheet = sheet; }
 
         public IRange RangeSelection
         {

@@ -8,7 +8,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SpreadsheetGear;
 
-public class StreamingWorkbook : IWorkbook
+public partial class StreamingWorkbook : IWorkbook
 {
     readonly WorkbookSetImpl set;
     readonly Dictionary<IXLWorksheet, RangeAdapter> adapters = new Dictionary<IXLWorksheet, RangeAdapter>();
@@ -52,7 +52,7 @@ public class StreamingWorkbook : IWorkbook
 
     internal List<RangeAdapter> SheetList() => Xl.Worksheets.OrderBy(w => w.Position).Select(Adapter).ToList();
 
-    public ISheet ActiveSheet => ActiveWorksheet;
+    public ISheet ActiveSheet => (ISheet)activePlain ?? ActiveWorksheet;
     public IWorksheet ActiveWorksheet
     {
         get
@@ -65,6 +65,7 @@ public class StreamingWorkbook : IWorkbook
     internal void Activate(RangeAdapter sheet)
     {
         foreach (IXLWorksheet ws in Xl.Worksheets) ws.TabActive = ws.TabSelected = ws == sheet.Xl;
+        OnActivated(sheet);
     }
 
     public INames Names => new NamesImpl(this);
@@ -203,6 +204,7 @@ internal sealed class SheetsImpl : IWorksheets, ISheets
         while (book.Xl.Worksheets.Contains("Sheet" + n)) n++;
         IXLWorksheet ws = book.Xl.AddWorksheet("Sheet" + n);
         book.IsModified = true;
+        book.RaiseNamesChanged();
         return book.Adapter(ws);
     }
 }

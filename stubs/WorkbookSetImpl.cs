@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 
-public class WorkbookSetImpl : IWorkbookSet
+public partial class WorkbookSetImpl : IWorkbookSet
 {
     readonly WorkbooksImpl workbooks;
     CultureInfo culture;

@@ -1,0 +1,67 @@
+/// <summary>
+/// Shows one chart for the view that hosts it: draws it at its size and tracks what changed.
+/// </summary>
+internal sealed class ChartView : IRenderable
+{
+    private readonly IChartViewHost host;
+    private readonly ChangeTracker tracker = new ChangeTracker();
+    private Editor editor;
+    private int width;
+    private int height;
+
+    internal ChartView(IChartViewHost host)
+    {
+        this.host = host;
+    }
+
+    internal ChangeTracker GetChangeTracker() { return tracker; }
+
+    internal void SetSize(int width, int height)
+    {
+        this.width = width;
+        this.height = height;
+    }
+
+    /// <summary>
+    /// The selected element of the chart: its chart area, the one element chosen until element
+    /// selection joins the view.
+    /// </summary>
+    internal ChartImpl.ChartElement GetSelection() { return host.GetChartElement(); }
+
+    internal bool IsEditing() { return editor != null; }
+
+    internal Editor GetEditor() { return editor; }
+
+    internal void EndEdit(Canvas canvas)
+    {
+        editor = null;
+    }
+
+    /// <summary>
+    /// Draws the chart in its own coordinates, from 0,0.
+    /// </summary>
+    internal void Draw(Canvas canvas)
+    {
+        canvas.DrawChart(host.GetChart(), new PixelRect(0, 0, width, height));
+        tracker.Painted();
+    }
+
+    /// <summary>
+    /// The editing of a text of the chart.
+    /// </summary>
+    internal sealed class Editor
+    {
+        private readonly TextEditor text;
+        private readonly int selectionLength;
+
+        internal Editor(TextEditor text, int selectionLength)
+        {
+            this.text = text;
+            this.selectionLength = selectionLength;
+        }
+
+        internal bool HasTextSelection() { return selectionLength > 0; }
+
+        internal TextEditor GetTextEditor() { return text; }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The arguments a view is given with a command it runs.
+/// </summary>
+internal class CommandArgs : System.EventArgs
+{
+}

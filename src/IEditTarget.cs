@@ -1,0 +1,6 @@
+/// <summary>
+/// A view whose content can be edited.
+/// </summary>
+internal interface IEditTarget
+{
+}

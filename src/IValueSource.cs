@@ -1,0 +1,6 @@
+/// <summary>
+/// A view that resolves the value under a position.
+/// </summary>
+internal interface IValueSource
+{
+}

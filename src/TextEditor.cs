@@ -1,0 +1,6 @@
+/// <summary>
+/// The box in which a text is edited; it draws itself as an overlay.
+/// </summary>
+internal abstract class TextEditor : IRenderable
+{
+}

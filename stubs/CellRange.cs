@@ -1,14 +1,20 @@
-// Stand-in for the workbook engine, which can't be had: a rectangular block of cells, 0-based and inclusive.
+// Stand-in for the workbook engine, which can't be had: a rectangular block of cells (also CellBlock), 0-based and
+// inclusive, that can grow to include others.
 public sealed class CellRange
 {
     public const int MaxRow = 1048575, MaxColumn = 16383;
-    readonly int row1, col1, row2, col2;
+    int row1, col1, row2, col2;
 
-    public CellRange(int row1, int col1, int row2, int col2)
+    public CellRange(int row1, int col1, int row2, int col2) => Set(row1, col1, row2, col2);
+
+    public void Set(int row1, int col1, int row2, int col2)
     {
         this.row1 = System.Math.Min(row1, row2); this.row2 = System.Math.Max(row1, row2);
         this.col1 = System.Math.Min(col1, col2); this.col2 = System.Math.Max(col1, col2);
     }
+
+    public void Include(int row1, int col1, int row2, int col2) =>
+        Set(System.Math.Min(this.row1, row1), System.Math.Min(this.col1, col1), System.Math.Max(this.row2, row2), System.Math.Max(this.col2, col2));
 
     public int GetRow1() => row1;
     public int GetColumn1() => col1;

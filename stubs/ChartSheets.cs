@@ -1,29 +1,17 @@
-// Stand-in for the workbook engine, which can't be had: chart sheets, plain in-memory objects that their workbook keeps after its worksheets in tab order.
+// Stand-in for the workbook engine, which can't be had: sheets other than worksheets (plain in-memory objects that
+// their workbook keeps after its worksheets in tab order) deleted, copied and moved, and chart-sheet protection.
 using System;
-using System.Collections.Generic;
 using ClosedXML.Excel;
 using SpreadsheetGear;
-using SpreadsheetGear.Charts;
-using SpreadsheetGear.Shapes;
 
 public partial class StreamingWorkbook
 {
-    internal readonly List<ChartSheetImpl> ChartSheets = new List<ChartSheetImpl>();
-    internal ChartSheetImpl ActiveChartSheet;
-
     // Adds an empty chart sheet after the other sheets.
     internal IChartSheet AddChartSheet(string name)
     {
-        var sheet = new ChartSheetImpl(this, name);
-        ChartSheets.Add(sheet);
-        IsModified = true;
+        var sheet = (ChartWindowHost)AddSheet(SheetType.Chart);
+        sheet.Name = FreeName(name);
         return sheet;
-    }
-
-    internal void Activate(ChartSheetImpl sheet)
-    {
-        foreach (IXLWorksheet ws in Xl.Worksheets) ws.TabActive = ws.TabSelected = false;
-        ActiveChartSheet = sheet;
     }
 
     // The name if no sheet has it, else the first free "name (n)".
@@ -35,66 +23,23 @@ public partial class StreamingWorkbook
     }
 }
 
-// The sheets of a workbook in tab order: its worksheets, then its chart sheets.
+// The sheets of a workbook in tab order: its worksheets, then its other sheets.
 internal sealed class SheetTabs : ISheets
 {
     readonly StreamingWorkbook book;
     internal SheetTabs(StreamingWorkbook book) { this.book = book; }
 
-    public int Count => book.Worksheets.Count + book.ChartSheets.Count;
-    public ISheet this[int index] => index < book.Worksheets.Count ? book.Worksheets[index] : book.ChartSheets[index - book.Worksheets.Count];
-    public ISheet this[string name] => (ISheet)book.Worksheets[name] ?? book.ChartSheets.Find(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
+    public int Count => book.Worksheets.Count + book.PlainSheets.Count;
+    public ISheet this[int index] => index < book.Worksheets.Count ? book.Worksheets[index] : book.PlainSheets[index - book.Worksheets.Count];
+    public ISheet this[string name] => (ISheet)book.Worksheets[name] ?? book.PlainSheets.Find(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
 }
 
-// A sheet that holds one chart; its protection has an optional password.
-public sealed class ChartSheetImpl : IChartSheet
+public partial class PlainSheet
 {
-    readonly StreamingWorkbook book;
-    readonly ChartImpl chart;
-    string name;
-    string password;
-    SheetVisibility visible;
-
-    internal ChartSheetImpl(StreamingWorkbook book, string name)
-    {
-        this.book = book;
-        this.name = name;
-        chart = new ChartImpl(this);
-    }
-
-    public string Name { get => name; set { name = value; book.IsModified = true; } }
-    public int Index => book.Worksheets.Count + book.ChartSheets.IndexOf(this);
-    public IWorkbook Workbook => book;
-    public SheetVisibility Visible { get => visible; set { visible = value; book.IsModified = true; } }
-    public IChart Chart => chart;
-    public IChartSheetWindowInfo WindowInfo { get; } = new WindowInfoImpl();
-    public bool ProtectContents { get; private set; }
-    public bool ProtectDrawingObjects { get; private set; }
-
-    public void Select() => book.Activate(this);
-
-    // User-interface-only protection is not kept by the stand-in.
-    public void Protect(string password, bool drawingObjects, bool contents, bool userInterfaceOnly)
-    {
-        this.password = password;
-        ProtectDrawingObjects = drawingObjects;
-        ProtectContents = contents;
-        book.IsModified = true;
-    }
-
-    public void Unprotect(string password)
-    {
-        if (!string.IsNullOrEmpty(this.password) && password != this.password)
-            throw new UnauthorizedAccessException(EngineMessages.Instance.PasswordIncorrect);
-        this.password = null;
-        ProtectDrawingObjects = ProtectContents = false;
-        book.IsModified = true;
-    }
-
     public void Delete()
     {
-        book.ChartSheets.Remove(this);
-        if (book.ActiveChartSheet == this) book.ActiveChartSheet = null;
+        book.PlainSheets.Remove(this);
+        book.Deactivate(this);
         book.IsModified = true;
     }
 
@@ -103,43 +48,74 @@ public sealed class ChartSheetImpl : IChartSheet
     public ISheet MoveBefore(ISheet sheet) => MoveTo(sheet, false);
     public ISheet MoveAfter(ISheet sheet) => MoveTo(sheet, true);
 
-    ChartSheetImpl CopyTo(ISheet sheet, bool after)
+    PlainSheet CopyTo(ISheet sheet, bool after)
     {
         var target = (StreamingWorkbook)sheet.Workbook;
-        var copy = new ChartSheetImpl(target, target.FreeName(name)) { password = password, visible = visible, ProtectContents = ProtectContents, ProtectDrawingObjects = ProtectDrawingObjects };
-        copy.chart.ProtectSelection = chart.ProtectSelection;
-        copy.chart.ProtectData = chart.ProtectData;
-        copy.chart.ProtectFormatting = chart.ProtectFormatting;
+        PlainSheet copy = Type == SheetType.Chart ? new ChartWindowHost(target, target.FreeName(Name)) : new PlainSheet(target, target.FreeName(Name), Type);
+        copy.Visible = Visible;
+        CopyInto(copy);
         copy.Place(sheet, after);
         return copy;
     }
 
-    // A chart sheet moved to another workbook is copied there and deleted here.
+    protected virtual void CopyInto(PlainSheet copy) { }
+
+    // A sheet moved to another workbook is copied there and deleted here.
     ISheet MoveTo(ISheet sheet, bool after)
     {
         if (sheet == this) return this;
         if (sheet.Workbook != book)
         {
-            ChartSheetImpl moved = CopyTo(sheet, after);
+            PlainSheet moved = CopyTo(sheet, after);
             Delete();
             return moved;
         }
-        book.ChartSheets.Remove(this);
+        book.PlainSheets.Remove(this);
         Place(sheet, after);
         return this;
     }
 
-    // Next to a chart sheet, or first among the chart sheets when the given sheet is a worksheet.
+    // Next to another such sheet, or first among them when the given sheet is a worksheet.
     void Place(ISheet sheet, bool after)
     {
         var target = (StreamingWorkbook)sheet.Workbook;
-        int index = sheet is ChartSheetImpl next ? target.ChartSheets.IndexOf(next) + (after ? 1 : 0) : 0;
-        target.ChartSheets.Insert(index, this);
+        int index = sheet is PlainSheet next ? target.PlainSheets.IndexOf(next) + (after ? 1 : 0) : 0;
+        target.PlainSheets.Insert(index, this);
         target.IsModified = true;
     }
+}
 
-    sealed class WindowInfoImpl : IChartSheetWindowInfo
+// A chart sheet's protection has an optional password.
+public sealed partial class ChartWindowHost
+{
+    string password;
+
+    // User-interface-only protection is not kept by the stand-in.
+    public void Protect(string password, bool drawingObjects, bool contents, bool userInterfaceOnly)
     {
-        public IShapeRange ShapeSelection { get; set; }
+        this.password = password;
+        ProtectDrawingObjects = drawingObjects;
+        ProtectContents = contents;
+        ((StreamingWorkbook)Workbook).IsModified = true;
+    }
+
+    public void Unprotect(string password)
+    {
+        if (!string.IsNullOrEmpty(this.password) && password != this.password)
+            throw new UnauthorizedAccessException(EngineMessages.Instance.PasswordIncorrect);
+        this.password = null;
+        ProtectDrawingObjects = ProtectContents = false;
+        ((StreamingWorkbook)Workbook).IsModified = true;
+    }
+
+    protected override void CopyInto(PlainSheet copy)
+    {
+        var chartSheet = (ChartWindowHost)copy;
+        chartSheet.password = password;
+        chartSheet.ProtectContents = ProtectContents;
+        chartSheet.ProtectDrawingObjects = ProtectDrawingObjects;
+        chartSheet.chart.ProtectSelection = chart.ProtectSelection;
+        chartSheet.chart.ProtectData = chart.ProtectData;
+        chartSheet.chart.ProtectFormatting = chart.ProtectFormatting;
     }
 }

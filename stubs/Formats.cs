@@ -249,7 +249,7 @@ public partial class RangeAdapter
             public bool Subscript { get => Cell.Subscript; set => Cell.Subscript = value; }
             public UnderlineStyle Underline { get => Cell.Underline; set => Cell.Underline = value; }
             public int Color { get => Cell.Color; set => Cell.Color = value; }
-            XlFont Cell => new XlFont(() => range.XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(range.TopLeft.Style.Font), range.Touch);
+            XlFont Cell => new XlFont(() => range.XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(range.TopLeft.Style.Font), () => range.Touch());
         }
 
         sealed partial class InteriorImpl

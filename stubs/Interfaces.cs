@@ -67,6 +67,7 @@ namespace SpreadsheetGear
         ISheet CopyAfter(ISheet sheet);
         ISheet MoveBefore(ISheet sheet);
         ISheet MoveAfter(ISheet sheet);
+        SheetType Type { get; }
     }
 
     public interface IWorksheet : ISheet

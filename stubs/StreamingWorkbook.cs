@@ -52,7 +52,7 @@ public partial class StreamingWorkbook : IWorkbook
 
     internal List<RangeAdapter> SheetList() => Xl.Worksheets.OrderBy(w => w.Position).Select(Adapter).ToList();
 
-    public ISheet ActiveSheet => (ISheet)ActiveChartSheet ?? ActiveWorksheet;
+    public ISheet ActiveSheet => (ISheet)activePlain ?? ActiveWorksheet;
     public IWorksheet ActiveWorksheet
     {
         get
@@ -64,8 +64,8 @@ public partial class StreamingWorkbook : IWorkbook
 
     internal void Activate(RangeAdapter sheet)
     {
-        ActiveChartSheet = null;
         foreach (IXLWorksheet ws in Xl.Worksheets) ws.TabActive = ws.TabSelected = ws == sheet.Xl;
+        OnActivated(sheet);
     }
 
     public INames Names => new NamesImpl(this);
@@ -204,6 +204,7 @@ internal sealed class SheetsImpl : IWorksheets, ISheets
         while (book.Xl.Worksheets.Contains("Sheet" + n)) n++;
         IXLWorksheet ws = book.Xl.AddWorksheet("Sheet" + n);
         book.IsModified = true;
+        book.RaiseNamesChanged();
         return book.Adapter(ws);
     }
 }

@@ -1,3 +1,6 @@
+using ChartCommands = ChartCommand;
+using CommandValidator = CommandState;
+using ShapeCommands = ShapeRangeCommand;
 internal abstract partial class LineFormatting {
     internal abstract partial class Source {
         /// <summary>
@@ -51,12 +54,12 @@ internal abstract partial class LineFormatting {
             internal override bool CanEdit() {
                 // Both conditions are needed: the validator may permit chart line edits while the
                 // referenced element has no format on the current chart.
-                return base.GetValidator().CanFormatChartLine() && this.IsAvailable();
+                return base.GetValidator().CanFormatChart() && this.IsAvailable();
             }
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.Options options) {
                 ChartCommands.ChartFormatLineCommand formatCommand = new ChartCommands.ChartFormatLineCommand(GetChart(), GetChartFormat());
                 command = formatCommand;
-                options = formatCommand.GetOptions();
+                options = formatCommand.GetState();
             }
             internal override void GetCurrent(out SpreadsheetGear.Shapes.ILineFormat line, out double defaultWeight, out bool allowsAutomatic, out bool visibilityDefined, out bool hasArrowheads) {
                 SpreadsheetGear.Charts.IChartFormat format = GetChartFormat();
@@ -90,13 +93,13 @@ internal abstract partial class LineFormatting {
                 return element.GetFormat(GetChart());
             }
             private SpreadsheetGear.Charts.IChart GetChart() {
-                return base.GetValidator().GetChart();
+                return base.GetValidator().Chart();
             }
             private bool HasChartFormat() {
                 return GetChartFormat() != null;
             }
             private bool IsChartActive() {
-                return base.GetValidator().IsChartActive();
+                return base.GetValidator().HasChart();
             }
         }
         internal class ShapeLineFormatSource : LineFormatting.Source {
@@ -105,7 +108,7 @@ internal abstract partial class LineFormatting {
             internal override bool IsAvailable() {
                 // Requires a shape selection and bit 4096 in the selection kind; either alone is
                 // not enough.
-                return GetValidator().HasShapeSelection() && ((int)GetValidator().GetSelectionKind() & 4096) != 0;
+                return GetValidator().HasShapes() && ((int)GetValidator().SelectionKind() & 4096) != 0;
             }
             internal override bool CanEdit() {
                 return GetValidator().CanFormatShapes();
@@ -113,7 +116,7 @@ internal abstract partial class LineFormatting {
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.Options options) {
                 ShapeCommands.FormatLineCommand formatCommand = new ShapeCommands.FormatLineCommand(this.GetShapeRange());
                 command = formatCommand;
-                options = formatCommand.GetOptions();
+                options = formatCommand.GetSettings();
             }
             internal override void GetCurrent(out SpreadsheetGear.Shapes.ILineFormat line, out double defaultWeight, out bool allowsAutomatic, out bool visibilityDefined, out bool hasArrowheads) {
                 line = this.GetShapeRange().Line;
@@ -126,7 +129,7 @@ internal abstract partial class LineFormatting {
                 hasArrowheads = this.GetShapeRange().ShapeType == (SpreadsheetGear.Shapes.ShapeType)10;
             }
             private SpreadsheetGear.Shapes.IShapeRange GetShapeRange() {
-                return ShapeRangeHelper.ToShapeRange(GetValidator().GetShapeSelection());
+                return GetValidator().ShapeRange();
             }
         }
     }

@@ -36,6 +36,22 @@ internal sealed class ChartElementRef
 	}
 
 	/// <summary>
+	/// The element's fill and line; null when the chart does not show the element.
+	/// </summary>
+	internal IChartFormat GetFormat(IChart chart)
+	{
+		switch (id)
+		{
+			case ChartElementId.ChartTitle:
+				return chart.HasTitle ? chart.ChartTitle.Format : null;
+			case ChartElementId.Legend:
+				return chart.HasLegend ? chart.Legend.Format : null;
+			default:
+				return Axis(chart).Format;
+		}
+	}
+
+	/// <summary>
 	/// The title and the axis labels can turn; false for an element that cannot or is not shown.
 	/// </summary>
 	internal bool TryGetOrientation(IChart chart, out int orientation, out bool defined)
@@ -67,7 +83,12 @@ internal sealed class ChartElementRef
 
 	private ITickLabels TickLabels(IChart chart)
 	{
-		return chart.Axes[id == ChartElementId.CategoryAxis ? AxisType.Category : AxisType.Value].TickLabels;
+		return Axis(chart).TickLabels;
+	}
+
+	private IAxis Axis(IChart chart)
+	{
+		return chart.Axes[id == ChartElementId.CategoryAxis ? AxisType.Category : AxisType.Value];
 	}
 }
 

@@ -1,3 +1,8 @@
+using __n206dffe318ff077032975b7b = ChartElementRef;
+using 亏 = CommandState;
+using 伒 = ChartCommand;
+using 儞 = ShapeRangeCommand;
+using 펰 = ChartElementId;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
@@ -51,7 +56,7 @@ internal abstract partial class FillFormatting
 		[SpecialName]
 		internal CommandManager GetCommandManager()
 		{
-			return GetContext().늂();
+			return GetContext().GetCommandManager();
 		}
 
 		[SpecialName]
@@ -76,7 +81,7 @@ internal abstract partial class FillFormatting
 			}
 
 			internal ChartFillTarget(WorkbookCloser A_0, 펰 A_1) : 
-				this(A_0, __n206dffe318ff077032975b7b.鲁(A_1))
+				this(A_0, __n206dffe318ff077032975b7b.FromId(A_1))
 			{
 			}
 
@@ -97,7 +102,7 @@ internal abstract partial class FillFormatting
 			{
 				// Both the validator check and a resolved chart format are required, so a chart
 				// with no matching element cannot be applied to.
-				return base.GetValidator().쮕() && this.HasTarget();
+				return base.GetValidator().CanFormatChart() && this.HasTarget();
 			}
 
 			[SpecialName]
@@ -108,24 +113,24 @@ internal abstract partial class FillFormatting
 
 			internal override void CreateCommand(out Command A_0, out FillFormatting.FillChanges A_1)
 			{
-				伒.Ꝁ e = new 伒.Ꝁ(this.GetChart(), this.GetChartFormat());
+				伒.ChartFormatFillCommand e = new 伒.ChartFormatFillCommand(this.GetChart(), this.GetChartFormat());
 				A_0 = e;
-				A_1 = e.鯾();
+				A_1 = e.GetState();
 			}
 
 			internal override void GetFill(out IFillFormat A_0, out bool A_1, out bool A_2)
 			{
 				IChartFormat iChartFormat = this.GetChartFormat();
 				A_0 = iChartFormat.Fill;
-				if (iChartFormat is 뜈.鲁)
+				if (iChartFormat is ChartFormatImpl.LineFormatImpl)
 				{
-					뜈.鲁 e = (뜈.鲁)(object)iChartFormat;
-					A_1 = e.ꈢ();
-					A_2 = e.ꆟ();
+					ChartFormatImpl.LineFormatImpl e = (ChartFormatImpl.LineFormatImpl)(object)iChartFormat;
+					A_1 = e.AllowsAutomatic();
+					A_2 = e.AllowsVisibility();
 				}
 				else
 				{
-					A_1 = ((뜈)(object)iChartFormat).__n39bf3fea162e459edda42a08();
+					A_1 = ((ChartFormatImpl)(object)iChartFormat).AllowsAutomatic();
 					A_2 = true;
 				}
 				// Even when the chart format itself reports true, an undefined fill type or
@@ -142,13 +147,13 @@ internal abstract partial class FillFormatting
 				{
 					return null;
 				}
-				return anz.ꖷ(this.GetChart());
+				return anz.GetFormat(this.GetChart());
 			}
 
 			[SpecialName]
 			private IChart GetChart()
 			{
-				return base.GetValidator().튿();
+				return base.GetValidator().Chart();
 			}
 
 			[SpecialName]
@@ -160,7 +165,7 @@ internal abstract partial class FillFormatting
 			[SpecialName]
 			private bool HasChart()
 			{
-				return base.GetValidator().몲();
+				return base.GetValidator().HasChart();
 			}
 		}
 
@@ -177,13 +182,13 @@ internal abstract partial class FillFormatting
 			{
 				// A shape selection alone is not enough; bit 512 of the selection's flags must
 				// also be set.
-				return this.IsShapeSelected() && ((int)this.GetValidator().ꟃ() & 512) != 0;
+				return this.IsShapeSelected() && ((int)this.GetValidator().SelectionKind() & 512) != 0;
 			}
 
 			[SpecialName]
 			internal override bool CanApply()
 			{
-				return this.GetValidator().뽍();
+				return this.GetValidator().CanFormatShapes();
 			}
 
 			[SpecialName]
@@ -208,9 +213,9 @@ internal abstract partial class FillFormatting
 
 			internal override void CreateCommand(out Command A_0, out FillFormatting.FillChanges A_1)
 			{
-				儞.麍 e = new 儞.麍(this.GetShapes());
+				儞.FormatFillCommand e = new 儞.FormatFillCommand(this.GetShapes());
 				A_0 = e;
-				A_1 = e.鯾();
+				A_1 = e.GetSettings();
 			}
 
 			internal override void GetFill(out IFillFormat A_0, out bool A_1, out bool A_2)
@@ -224,13 +229,13 @@ internal abstract partial class FillFormatting
 			[SpecialName]
 			private bool IsShapeSelected()
 			{
-				return this.GetValidator().뜝();
+				return this.GetValidator().HasShapes();
 			}
 
 			[SpecialName]
 			private IShapeRange GetShapes()
 			{
-				return 腍.鯾(this.GetValidator().Ꝁ());
+				return this.GetValidator().ShapeRange();
 			}
 		}
 	}
@@ -336,7 +341,7 @@ internal abstract partial class FillFormatting
 					}
 					if (this.IsColorSet())
 					{
-						((ColorAdapter)(object)stop.Color).뮣(fillColor);
+						((ColorAdapter)(object)stop.Color).SetColor(fillColor);
 					}
 					if (this.IsTransparencySet())
 					{
@@ -351,7 +356,7 @@ internal abstract partial class FillFormatting
 				A_0.Solid();
 				if (this.IsColorSet())
 				{
-					((ColorAdapter)(object)A_0.ForeColor).뮣(fillColor);
+					((ColorAdapter)(object)A_0.ForeColor).SetColor(fillColor);
 				}
 				if (this.IsTransparencySet())
 				{

@@ -13,19 +13,23 @@ internal static class ShapeSelectionHelper
             kind |= shapes[index].HasChart ? ShapeSelectionKind.Chart : ShapeSelectionKind.Lined;
             if (shapes[index].ShapeType == ShapeType.AutoShape || shapes[index].ShapeType == ShapeType.TextBox)
                 kind |= ShapeSelectionKind.Text;
+            if (!shapes[index].HasChart && shapes[index].ShapeType != ShapeType.Line)
+                kind |= ShapeSelectionKind.Filled;
         }
         return kind;
     }
 }
 
 /// <summary>
-/// Lined marks shapes drawn with a line format (every shape but a chart); Text, shapes that hold text.
+/// Lined marks shapes drawn with a line format (every shape but a chart); Filled, those with a fill (but a
+/// chart or a line); Text, shapes that hold text.
 /// </summary>
 [System.Flags]
 internal enum ShapeSelectionKind
 {
     None = 0,
     Chart = 1,
+    Filled = 512,
     Text = 2048,
     Lined = 4096,
 }

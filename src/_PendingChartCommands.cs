@@ -25,4 +25,18 @@ internal abstract partial class ChartCommand : Command
 		public override string DisplayText => null;
 		internal NumberFormatting.Options Options => null;
 	}
+
+	internal class ChartFormatFillCommand : ChartCommand
+	{
+		internal ChartFormatFillCommand(IChart chart, IChartFormat chartFormat) { }
+		public override string DisplayText => null;
+		internal FillFormatting.FillChanges GetState() => null;
+	}
+
+	internal class ChartFormatLineCommand : ChartCommand
+	{
+		internal ChartFormatLineCommand(IChart chart, IChartFormat chartFormat) { }
+		public override string DisplayText => null;
+		internal LineFormatting.Options GetState() => null;
+	}
 }

@@ -17,4 +17,18 @@ internal abstract class ShapeRangeCommand : Command
 		public override string DisplayText => null;
 		internal FormatAlignment.Settings GetSettings() => null;
 	}
+
+	internal class FormatFillCommand : ShapeRangeCommand
+	{
+		internal FormatFillCommand(IShapeRange shapes) { }
+		public override string DisplayText => null;
+		internal FillFormatting.FillChanges GetSettings() => null;
+	}
+
+	internal class FormatLineCommand : ShapeRangeCommand
+	{
+		internal FormatLineCommand(IShapeRange shapes) { }
+		public override string DisplayText => null;
+		internal LineFormatting.Options GetSettings() => null;
+	}
 }

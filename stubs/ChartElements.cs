@@ -21,11 +21,13 @@ namespace SpreadsheetGear.Charts
         string Text { get; set; }
         IFont Font { get; }
         int Orientation { get; set; }
+        IChartFormat Format { get; }
     }
 
     public interface ILegend
     {
         IFont Font { get; }
+        IChartFormat Format { get; }
     }
 
     public interface IAxes
@@ -36,6 +38,7 @@ namespace SpreadsheetGear.Charts
     public interface IAxis
     {
         ITickLabels TickLabels { get; }
+        IChartFormat Format { get; }
     }
 
     public interface ITickLabels
@@ -71,5 +74,6 @@ public partial class ChartImpl : IChartTitle, ILegend, IAxes
         public string NumberFormat { get; set; } = "General";
         public bool NumberFormatLinked { get; set; } = true;
         public int Orientation { get; set; }
+        public IChartFormat Format { get; } = new ChartFormatImpl.LineFormatImpl();
     }
 }

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+
+internal abstract partial class FillFormatting
+{
+	internal abstract partial class FillTarget
+	{
+		internal partial class ChartFillTarget
+		{
+			private ChartElementRef anz;
+		}
+	}
+
+	internal partial class FillChanges
+	{
+		private GradientData.鸊 aog;
+
+		private GradientData.麍 aoh;
+
+		private List<GradientData.龓> aoi;
+
+		private ColorValue fillColor;
+	}
+}
+
+/// <summary>
+/// What FillChanges does to a fill: Unchanged (the start) applies nothing; Clear leaves a shape's
+/// fill as it is and sets a chart element's fill back to automatic.
+/// </summary>
+internal enum 㷁
+{
+	Clear,
+	NoFill,
+	Gradient,
+	Solid,
+	Unchanged,
+}
+
+/// <summary>
+/// Which of FillChanges' values are applied.
+/// </summary>
+[System.Flags]
+internal enum 㲻
+{
+	None = 0,
+	Color = 1,
+	Angle = 2,
+	Style = 4,
+	Position = 8,
+	Type = 16,
+	Transparency = 32,
+}
+
+/// <summary>
+/// The gradient changes: the angle, style or type of the gradient in place, a default gradient, a
+/// whole gradient, a preset, and a stop inserted, deleted or changed.
+/// </summary>
+internal enum 㴾
+{
+	Edit,
+	Default,
+	Whole,
+	Preset,
+	InsertStop,
+	DeleteStop,
+	EditStop,
+}

@@ -1,0 +1,303 @@
+// Stand-in for the workbook engine, which can't be had: the fill and line formats of shapes and chart elements,
+// with their colours and gradients, and the system colours (plain in-memory objects; a format over several shapes
+// reads from the first and writes to all).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+
+namespace SpreadsheetGear
+{
+    public readonly struct Color
+    {
+        readonly int argb;
+
+        Color(int argb) { this.argb = argb; }
+
+        public static Color FromArgb(int argb) => new Color(argb);
+        public int ToArgb() => argb;
+    }
+
+    // The host system's colours; the stand-in's window is white.
+    public static class SystemColors
+    {
+        public static Color Window => Color.FromArgb(unchecked((int)0xFFFFFFFF));
+    }
+}
+
+namespace SpreadsheetGear.Shapes
+{
+    public enum FillType { Solid, Gradient }
+    public enum PresetGradientType { Ocean, Fire, Silver }
+    public enum LineDashStyle { Solid, RoundDot, SquareDot, Dash, DashDot, LongDash, LongDashDot, LongDashDotDot }
+    public enum ArrowheadStyle { None, Triangle, Open, Stealth, Diamond, Oval }
+    public enum ArrowheadWidth { Narrow, Medium, Wide }
+    public enum ArrowheadLength { Short, Medium, Long }
+
+    public interface IColorFormat
+    {
+        int Argb { get; }
+    }
+
+    public interface IFillFormat
+    {
+        bool Visible { get; set; }
+        bool VisibleDefined { get; }
+        FillType Type { get; }
+        bool TypeDefined { get; }
+        IColorFormat ForeColor { get; }
+        double Transparency { get; set; }
+        IGradientStops GradientStops { get; }
+        void Solid();
+    }
+
+    public interface IGradientStops
+    {
+        int Count { get; }
+        IGradientStop this[int index] { get; }
+        void InsertAt(int index, Color color, float position);
+        void Delete(int index);
+    }
+
+    public interface IGradientStop
+    {
+        IColorFormat Color { get; }
+        float Position { get; set; }
+        float Transparency { get; set; }
+    }
+
+    public interface ILineFormat
+    {
+        bool Visible { get; set; }
+        bool VisibleDefined { get; }
+        IColorFormat ForeColor { get; }
+        LineDashStyle DashStyle { get; set; }
+        double Transparency { get; set; }
+        double Weight { get; set; }
+        ArrowheadStyle BeginArrowheadStyle { get; set; }
+        ArrowheadWidth BeginArrowheadWidth { get; set; }
+        ArrowheadLength BeginArrowheadLength { get; set; }
+        ArrowheadStyle EndArrowheadStyle { get; set; }
+        ArrowheadWidth EndArrowheadWidth { get; set; }
+        ArrowheadLength EndArrowheadLength { get; set; }
+    }
+
+    public partial interface IShapeRange
+    {
+        IFillFormat Fill { get; }
+        ILineFormat Line { get; }
+    }
+}
+
+namespace SpreadsheetGear.Charts
+{
+    public interface IChartFormat
+    {
+        IFillFormat Fill { get; }
+        ILineFormat Line { get; }
+    }
+}
+
+// What a gradient is made of, as the fill dialog hands it on: its type (鸊), its direction (麍) and its stops (龓).
+public static class GradientData
+{
+    public enum 鸊 { Linear, Radial, Rectangular, Path }
+    public enum 麍 { Horizontal, Vertical, DiagonalUp, DiagonalDown, FromCorner, FromCenter }
+
+    // A stop: where it sits from 0 to 1, its colour (ARGB) and its transparency.
+    public sealed class 龓
+    {
+        public double Position;
+        public int Color;
+        public double Transparency;
+
+        public 龓(double position, ColorValue color, double transparency)
+        {
+            Position = position;
+            Color = color.ToArgb();
+            Transparency = transparency;
+        }
+    }
+}
+
+// The kept values of one or more formats: read from the first, written to all.
+internal abstract class FormatList<T>
+{
+    readonly List<T> items;
+
+    protected FormatList(List<T> items) { this.items = items; }
+
+    protected List<T> Items => items;
+    protected T First => items[0];
+    protected void Set(Action<T> set) { foreach (T item in items) set(item); }
+    protected bool Same<V>(Func<T, V> get) => items.All(item => EqualityComparer<V>.Default.Equals(get(item), get(First)));
+}
+
+// A colour of a fill, a line or a gradient stop; SetColor takes the colour a dialog picked.
+internal sealed class ColorAdapter : IColorFormat
+{
+    readonly Func<int> get;
+    readonly Action<int> set;
+
+    internal ColorAdapter(Func<int> get, Action<int> set) { this.get = get; this.set = set; }
+
+    public int Argb => get();
+    public void SetColor(ColorValue color) => set(color.ToArgb());
+}
+
+internal sealed class FillData
+{
+    internal bool Visible = true;
+    internal FillType Type;
+    internal int Color = unchecked((int)0xFFFFFFFF);
+    internal double Transparency;
+    internal GradientData.鸊 GradientType;
+    internal GradientData.麍 GradientStyle;
+    internal double GradientAngle;
+    internal List<GradientData.龓> Stops = new List<GradientData.龓>();
+}
+
+// A fill. 벩, 뾻 and 븲 change the angle, direction and type of its gradient in place; 상 makes it the default
+// gradient, 쀾 a whole given gradient and 셄 a preset one.
+internal sealed class FillFormatAdapter : FormatList<FillData>, IFillFormat, IGradientStops
+{
+    // Each preset's colours, spread evenly from the first stop to the last.
+    static readonly Dictionary<PresetGradientType, uint[]> Presets = new Dictionary<PresetGradientType, uint[]>
+    {
+        [PresetGradientType.Ocean] = new uint[] { 0xFF03D4A8, 0xFF21D6E0, 0xFF0087E6, 0xFF005CBF },
+        [PresetGradientType.Fire] = new uint[] { 0xFFFFF200, 0xFFFF7A00, 0xFFFF0300, 0xFF4D0808 },
+        [PresetGradientType.Silver] = new uint[] { 0xFFFFFFFF, 0xFFE6E6E6, 0xFF7D8496, 0xFFE6E6E6 },
+    };
+
+    internal FillFormatAdapter(List<FillData> fills) : base(fills) { }
+
+    public bool Visible { get => First.Visible; set => Set(f => f.Visible = value); }
+    public bool VisibleDefined => Same(f => f.Visible);
+    public FillType Type => First.Type;
+    public bool TypeDefined => Same(f => f.Type);
+    public IColorFormat ForeColor => new ColorAdapter(() => First.Color, argb => Set(f => f.Color = argb));
+    public double Transparency { get => First.Transparency; set => Set(f => f.Transparency = value); }
+    public IGradientStops GradientStops => this;
+    public GradientData.鸊 GradientType => First.GradientType;
+    public GradientData.麍 GradientStyle => First.GradientStyle;
+    public double GradientAngle => First.GradientAngle;
+
+    public void Solid() => Set(f => { f.Visible = true; f.Type = FillType.Solid; });
+
+    public void 벩(double angle) => Set(f => f.GradientAngle = angle);
+    public void 뾻(GradientData.麍 style) => Set(f => f.GradientStyle = style);
+    public void 븲(GradientData.鸊 type) => Set(f => f.GradientType = type);
+
+    // The default gradient runs from the fill's colour to white.
+    public void 상() => Gradient(f => f.Stops = new List<GradientData.龓>
+    {
+        new GradientData.龓(0, new ColorValue(f.Color), 0), new GradientData.龓(1, new ColorValue(SystemColors.Window.ToArgb()), 0),
+    });
+
+    public void 쀾(GradientData.鸊 type, GradientData.麍 style, double angle, List<GradientData.龓> stops) => Gradient(f =>
+    {
+        f.GradientType = type;
+        f.GradientStyle = style;
+        f.GradientAngle = angle;
+        f.Stops = stops.Select(s => new GradientData.龓(s.Position, new ColorValue(s.Color), s.Transparency)).ToList();
+    });
+
+    public void 셄(PresetGradientType preset)
+    {
+        uint[] colors = Presets[preset];
+        Gradient(f => f.Stops = colors.Select((c, i) => new GradientData.龓((double)i / (colors.Length - 1), new ColorValue(unchecked((int)c)), 0)).ToList());
+    }
+
+    void Gradient(Action<FillData> set) => Set(f => { f.Visible = true; f.Type = FillType.Gradient; set(f); });
+
+    int IGradientStops.Count => First.Stops.Count;
+    IGradientStop IGradientStops.this[int index] => new GradientStopAdapter(Items.Select(f => f.Stops[index]).ToList());
+    void IGradientStops.InsertAt(int index, Color color, float position) => Set(f => f.Stops.Insert(index, new GradientData.龓(position, new ColorValue(color.ToArgb()), 0)));
+    void IGradientStops.Delete(int index) => Set(f => f.Stops.RemoveAt(index));
+
+    sealed class GradientStopAdapter : FormatList<GradientData.龓>, IGradientStop
+    {
+        internal GradientStopAdapter(List<GradientData.龓> stops) : base(stops) { }
+
+        public IColorFormat Color => new ColorAdapter(() => First.Color, argb => Set(s => s.Color = argb));
+        public float Position { get => (float)First.Position; set => Set(s => s.Position = value); }
+        public float Transparency { get => (float)First.Transparency; set => Set(s => s.Transparency = value); }
+    }
+}
+
+internal sealed class LineData
+{
+    internal bool Visible = true;
+    internal int Color = unchecked((int)0xFF000000);
+    internal LineDashStyle DashStyle;
+    internal double Transparency;
+    internal double Weight = 0.75;
+    internal ArrowheadStyle BeginStyle, EndStyle;
+    internal ArrowheadWidth BeginWidth = ArrowheadWidth.Medium, EndWidth = ArrowheadWidth.Medium;
+    internal ArrowheadLength BeginLength = ArrowheadLength.Medium, EndLength = ArrowheadLength.Medium;
+}
+
+internal sealed class LineFormatAdapter : FormatList<LineData>, ILineFormat
+{
+    internal LineFormatAdapter(List<LineData> lines) : base(lines) { }
+
+    public bool Visible { get => First.Visible; set => Set(l => l.Visible = value); }
+    public bool VisibleDefined => Same(l => l.Visible);
+    public IColorFormat ForeColor => new ColorAdapter(() => First.Color, argb => Set(l => l.Color = argb));
+    public LineDashStyle DashStyle { get => First.DashStyle; set => Set(l => l.DashStyle = value); }
+    public double Transparency { get => First.Transparency; set => Set(l => l.Transparency = value); }
+    public double Weight { get => First.Weight; set => Set(l => l.Weight = value); }
+    public ArrowheadStyle BeginArrowheadStyle { get => First.BeginStyle; set => Set(l => l.BeginStyle = value); }
+    public ArrowheadWidth BeginArrowheadWidth { get => First.BeginWidth; set => Set(l => l.BeginWidth = value); }
+    public ArrowheadLength BeginArrowheadLength { get => First.BeginLength; set => Set(l => l.BeginLength = value); }
+    public ArrowheadStyle EndArrowheadStyle { get => First.EndStyle; set => Set(l => l.EndStyle = value); }
+    public ArrowheadWidth EndArrowheadWidth { get => First.EndWidth; set => Set(l => l.EndWidth = value); }
+    public ArrowheadLength EndArrowheadLength { get => First.EndLength; set => Set(l => l.EndLength = value); }
+}
+
+public sealed partial class ShapeImpl
+{
+    FillData fill;
+    LineData line;
+
+    // A line has no fill.
+    internal FillData FillState => fill ??= new FillData { Visible = ShapeType != ShapeType.Line };
+    internal LineData LineState => line ??= new LineData();
+}
+
+public sealed partial class ShapeRangeImpl
+{
+    public IFillFormat Fill => new FillFormatAdapter(shapes.Select(s => s.FillState).ToList());
+    public ILineFormat Line => new LineFormatAdapter(shapes.Select(s => s.LineState).ToList());
+}
+
+// The fill and line of one chart element: no fill and, but for an axis, no line until one is set; a line of 0.75
+// points when automatic, and every element can be set back to automatic.
+public partial class ChartFormatImpl : IChartFormat
+{
+    readonly FillData fill = new FillData { Visible = false };
+    readonly LineData line = new LineData();
+
+    public ChartFormatImpl() { line.Visible = this is LineFormatImpl; }
+
+    public IFillFormat Fill => new FillFormatAdapter(new List<FillData> { fill });
+    public ILineFormat Line => new LineFormatAdapter(new List<LineData> { line });
+    public double GetDefaultLineWeight() => 0.75;
+    public bool AllowsAutomatic() => true;
+
+    // The format of an element drawn as a line (an axis); its line may be hidden too.
+    public partial class LineFormatImpl : ChartFormatImpl
+    {
+        public bool AllowsVisibility() => true;
+    }
+}
+
+public partial class ChartImpl
+{
+    readonly ChartFormatImpl titleFormat = new ChartFormatImpl(), legendFormat = new ChartFormatImpl();
+
+    IChartFormat IChartTitle.Format => titleFormat;
+    IChartFormat ILegend.Format => legendFormat;
+}

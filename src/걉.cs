@@ -7,7 +7,7 @@ internal abstract class 걉
     private string fontName;
     private double fontSize;
     private 愐 fontStyle;
-    private int color;
+    private SpreadsheetGear.Color color;
     private string text;
     private PixelRect bounds;
 
@@ -17,7 +17,7 @@ internal abstract class 걉
 
     internal 愐 GetFontStyle() { return fontStyle; }
 
-    internal int GetColor() { return color; }
+    internal SpreadsheetGear.Color GetColor() { return color; }
 
     internal string GetText() { return text; }
 
@@ -26,7 +26,7 @@ internal abstract class 걉
     /// <summary>
     /// Sets the font and the color of the text.
     /// </summary>
-    internal void 鯾(string fontName, double fontSize, 愐 fontStyle, int color)
+    internal void 鯾(string fontName, double fontSize, 愐 fontStyle, SpreadsheetGear.Color color)
     {
         this.fontName = fontName;
         this.fontSize = fontSize;

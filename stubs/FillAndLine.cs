@@ -24,6 +24,7 @@ namespace SpreadsheetGear
     public static class SystemColors
     {
         public static Color Window => Color.FromArgb(unchecked((int)0xFFFFFFFF));
+        public static Color WindowText => Color.FromArgb(unchecked((int)0xFF000000));
     }
 }
 

@@ -10,11 +10,6 @@ using SpreadsheetGear.Shapes;
 namespace SpreadsheetGear
 {
     public enum SheetType { Worksheet, Chart, DialogSheet, XLMacrosheet, VBModule }
-
-    public static class SystemColors
-    {
-        public const int WindowText = unchecked((int)0xFF000000);
-    }
 }
 
 // The engine's implementation of a sheet, behind its public interface.

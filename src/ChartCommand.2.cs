@@ -2,6 +2,9 @@ using System;
 using System.Threading.Tasks;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Commands;
+using ChartFormatter = ChartElementRef;
+using ConfirmationButtons = WorkbookControllerBase.MessageButtons;
+using ConfirmationResult = MessageResult;
 
 internal abstract partial class ChartCommand : Command
 {
@@ -29,12 +32,12 @@ internal abstract partial class ChartCommand : Command
     internal class ApplyStateCommand : ChartCommand
     {
         private readonly ChartFormatter formatter;
-        private readonly AlignmentDialog.Options options;
+        private readonly FormatAlignment.Settings options;
 
         internal ApplyStateCommand(IChart chart, ChartFormatter formatter) : base(chart)
         {
             this.formatter = formatter;
-            this.options = new AlignmentDialog.Options();
+            this.options = new FormatAlignment.Settings();
         }
 
         public override string DisplayText
@@ -45,7 +48,7 @@ internal abstract partial class ChartCommand : Command
             }
         }
 
-        internal AlignmentDialog.Options Options
+        internal FormatAlignment.Settings Options
         {
             get
             {
@@ -66,9 +69,9 @@ internal abstract partial class ChartCommand : Command
         /// </summary>
         protected override bool Execute()
         {
-            if (options.IsStateSet())
+            if (options.IsOrientationSet())
             {
-                formatter.Apply(GetChart(), options.GetState());
+                formatter.Apply(GetChart(), options.GetOrientation());
             }
             return true;
         }
@@ -80,12 +83,12 @@ internal abstract partial class ChartCommand : Command
     internal class ApplyLabelCommand : ChartCommand
     {
         private readonly ChartFormatter formatter;
-        private readonly NumberFormatDialog.Options options;
+        private readonly NumberFormatting.Options options;
 
         internal ApplyLabelCommand(IChart chart, ChartFormatter formatter) : base(chart)
         {
             this.formatter = formatter;
-            this.options = new NumberFormatDialog.Options();
+            this.options = new NumberFormatting.Options();
         }
 
         public override string DisplayText
@@ -96,7 +99,7 @@ internal abstract partial class ChartCommand : Command
             }
         }
 
-        internal NumberFormatDialog.Options Options
+        internal NumberFormatting.Options Options
         {
             get
             {
@@ -118,7 +121,7 @@ internal abstract partial class ChartCommand : Command
             // always called.
             string formatCode = Options.HasFormatCode() ? Options.GetFormatCode() : null;
             // The link flag counts as true only when set explicitly and true; unset means false.
-            bool linkedToSource = Options.IsLinkedToSourceSet() && Options.GetLinkedToSource();
+            bool linkedToSource = Options.HasLinkedToSource() && Options.IsLinkedToSource();
             formatter.Apply(GetChart(), formatCode, linkedToSource);
             return true;
         }

@@ -10,7 +10,7 @@ using SpreadsheetGear.Charts;
 /// chart and keeps the chart for use in Execute. The chart must not be null, because its
 /// Sheet.Workbook is read in the constructor.
 /// </summary>
-internal abstract class ChartCommand :
+internal abstract partial class ChartCommand :
 	Command
 {
 	private IChart chart;
@@ -1593,12 +1593,12 @@ internal abstract class ChartCommand :
 		ChartCommand
 	{
 		private IRange range;
-		private RowCol rowCol;
+		private SpreadsheetGear.Charts.RowCol rowCol;
 
 		internal ChartDataSourceCommand(
 			IChart chart,
 			IRange range,
-			RowCol rowCol)
+			SpreadsheetGear.Charts.RowCol rowCol)
 			: base(chart)
 		{
 			this.range = range;
@@ -1676,7 +1676,7 @@ internal abstract class ChartCommand :
 	/// This deletes one series from the chart.
 	/// </summary>
 	[SuppressMessage("Microsoft.Design", "CA1034:NestedTypesShouldNotBeVisible")]
-	internal class DeleteSeriesCommand :
+	internal partial class DeleteSeriesCommand :
 		ChartCommand
 	{
 		private ISeries series;
@@ -1846,7 +1846,7 @@ internal abstract class ChartCommand :
 		ChartCommand
 	{
 		private IChartFormat chartFormat;
-		private FillEditor.State state;
+		private FillFormatting.FillChanges state;
 
 		internal ChartFormatFillCommand(
 			IChart chart,
@@ -1855,7 +1855,7 @@ internal abstract class ChartCommand :
 		{
 			this.chartFormat = chartFormat;
 
-			this.state = new FillEditor.State();
+			this.state = new FillFormatting.FillChanges();
 		}
 
 		#region Command
@@ -1868,7 +1868,7 @@ internal abstract class ChartCommand :
 			get { return this.GetState().Description(); }
 		}
 
-		internal FillEditor.State GetState()
+		internal FillFormatting.FillChanges GetState()
 		{
 			return this.state;
 		}
@@ -1900,7 +1900,7 @@ internal abstract class ChartCommand :
 						.ResetFill(true);
 			}
 			else
-				this.GetState().Apply(this.chartFormat.Fill);
+				this.GetState().ApplyTo(this.chartFormat.Fill);
 
 			return true;
 		}
@@ -1917,7 +1917,7 @@ internal abstract class ChartCommand :
 		ChartCommand
 	{
 		private IFont font;
-		private FontEditor.State state;
+		private FontFormatting.FontChanges state;
 
 		internal ChartFontCommand(
 			IChart chart,
@@ -1926,7 +1926,7 @@ internal abstract class ChartCommand :
 		{
 			this.font = font;
 
-			this.state = new FontEditor.State();
+			this.state = new FontFormatting.FontChanges();
 		}
 
 		#region Command
@@ -1937,7 +1937,7 @@ internal abstract class ChartCommand :
 			get { return this.GetState().Description(); }
 		}
 
-		internal FontEditor.State GetState()
+		internal FontFormatting.FontChanges GetState()
 		{
 			return this.state;
 		}
@@ -1953,7 +1953,7 @@ internal abstract class ChartCommand :
 		[SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]
 		protected override bool Execute()
 		{
-			this.GetState().Apply(this.font);
+			this.GetState().ApplyTo(this.font);
 			return true;
 		}
 
@@ -1969,7 +1969,7 @@ internal abstract class ChartCommand :
 		ChartCommand
 	{
 		private IChartFormat chartFormat;
-		private LineEditor.State state;
+		private LineFormatting.Options state;
 
 		internal ChartFormatLineCommand(
 			IChart chart,
@@ -1978,7 +1978,7 @@ internal abstract class ChartCommand :
 		{
 			this.chartFormat = chartFormat;
 
-			this.state = new LineEditor.State();
+			this.state = new LineFormatting.Options();
 		}
 
 		#region Command
@@ -1989,7 +1989,7 @@ internal abstract class ChartCommand :
 			get { return this.GetState().GetDisplayName(); }
 		}
 
-		internal LineEditor.State GetState()
+		internal LineFormatting.Options GetState()
 		{
 			return this.state;
 		}
@@ -2020,7 +2020,7 @@ internal abstract class ChartCommand :
 						.ResetLine(true);
 			}
 			else
-				this.GetState().Apply(this.chartFormat.Line);
+				this.GetState().ApplyTo(this.chartFormat.Line);
 
 			return true;
 		}

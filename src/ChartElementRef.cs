@@ -81,6 +81,35 @@ internal sealed class ChartElementRef
 		formatDefined = true;
 	}
 
+	/// <summary>
+	/// Turns the title or the axis labels; the legend does not turn.
+	/// </summary>
+	internal void Apply(IChart chart, int orientation)
+	{
+		int current;
+		bool defined;
+		if (!TryGetOrientation(chart, out current, out defined))
+			return;
+		if (id == ChartElementId.ChartTitle)
+			chart.ChartTitle.Orientation = orientation;
+		else
+			TickLabels(chart).Orientation = orientation;
+	}
+
+	/// <summary>
+	/// Sets the axis labels' number format, or keeps it when the code is null, and whether it follows the source
+	/// cells; the title and the legend show no numbers.
+	/// </summary>
+	internal void Apply(IChart chart, string formatCode, bool linkedToSource)
+	{
+		if (id == ChartElementId.ChartTitle || id == ChartElementId.Legend)
+			return;
+		ITickLabels labels = TickLabels(chart);
+		if (formatCode != null)
+			labels.NumberFormat = formatCode;
+		labels.NumberFormatLinked = linkedToSource;
+	}
+
 	private ITickLabels TickLabels(IChart chart)
 	{
 		return Axis(chart).TickLabels;

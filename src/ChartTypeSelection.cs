@@ -1,3 +1,5 @@
+using ChartCommands = ChartCommand;
+using SelectionValidator = CommandState;
 /// <summary>
 /// Targets for the chart type dialog: either a whole chart or a single series.
 /// </summary>
@@ -38,8 +40,8 @@ internal abstract class ChartTypeSelection
       /// Uses the active chart at call time. Nothing here checks that a chart is active.
       /// </summary>
       internal override SpreadsheetGear.Commands.Command CreateCommand( SpreadsheetGear.Charts.ChartType  chartType ) => new ChartCommands.ChartTypeCommand( GetChart() , chartType );
-      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.Charts.IChart GetChart() => GetValidator().GetActiveChart();
-      [System.Runtime.CompilerServices.SpecialName] private bool HasChart() => GetValidator().IsChartActive();
+      [System.Runtime.CompilerServices.SpecialName] private SpreadsheetGear.Charts.IChart GetChart() => GetValidator().Chart();
+      [System.Runtime.CompilerServices.SpecialName] private bool HasChart() => GetValidator().HasChart();
     }
 
     /// <summary>

@@ -22,20 +22,24 @@ namespace SpreadsheetGear.Charts
         IFont Font { get; }
         int Orientation { get; set; }
         IChartFormat Format { get; }
+        bool IncludeInLayout { get; set; }
     }
 
     public interface ILegend
     {
         IFont Font { get; }
         IChartFormat Format { get; }
+        LegendPosition Position { get; set; }
+        bool IncludeInLayout { get; set; }
     }
 
     public interface IAxes
     {
         IAxis this[AxisType type] { get; }
+        IAxis this[AxisType type, AxisGroup group] { get; }
     }
 
-    public interface IAxis
+    public partial interface IAxis
     {
         ITickLabels TickLabels { get; }
         IChartFormat Format { get; }
@@ -50,30 +54,38 @@ namespace SpreadsheetGear.Charts
     }
 }
 
-public partial class ChartImpl : IChartTitle, ILegend, IAxes
+public partial class ChartImpl : ILegend, IAxes
 {
-    readonly PlainFont titleFont = new PlainFont { Size = 14 }, legendFont = new PlainFont();
-    readonly AxisImpl category = new AxisImpl(), value = new AxisImpl();
+    readonly ChartTitleImpl title = new ChartTitleImpl();
+    readonly PlainFont legendFont = new PlainFont();
+    // The primary category and value axes are shown, the secondary ones hidden.
+    readonly AxisImpl[] axes =
+    {
+        new AxisImpl(AxisType.Category, AxisGroup.Primary, true), new AxisImpl(AxisType.Value, AxisGroup.Primary, true),
+        new AxisImpl(AxisType.Category, AxisGroup.Secondary, false), new AxisImpl(AxisType.Value, AxisGroup.Secondary, false),
+    };
 
     public bool HasTitle { get; set; }
-    public IChartTitle ChartTitle => this;
+    public IChartTitle ChartTitle => title;
     public bool HasLegend { get; set; }
     public ILegend Legend => this;
     public IAxes Axes => this;
-    string IChartTitle.Text { get; set; } = "";
-    IFont IChartTitle.Font => titleFont;
-    int IChartTitle.Orientation { get; set; }
     IFont ILegend.Font => legendFont;
-    IAxis IAxes.this[AxisType type] => type == AxisType.Category ? category : value;
+    LegendPosition ILegend.Position { get; set; } = LegendPosition.Right;
+    bool ILegend.IncludeInLayout { get; set; } = true;
+    IAxis IAxes.this[AxisType type] => Axis(type, AxisGroup.Primary);
+    IAxis IAxes.this[AxisType type, AxisGroup group] => Axis(type, group);
+    internal AxisImpl Axis(AxisType type, AxisGroup group) => axes[(int)group * 2 + (int)type];
 
-    sealed class AxisImpl : IAxis, ITickLabels
+    public sealed class ChartTitleImpl : IChartTitle
     {
-        readonly PlainFont font = new PlainFont();
-        public ITickLabels TickLabels => this;
+        readonly PlainFont font = new PlainFont { Size = 14 };
+
+        public string Text { get; set; } = "";
         public IFont Font => font;
-        public string NumberFormat { get; set; } = "General";
-        public bool NumberFormatLinked { get; set; } = true;
         public int Orientation { get; set; }
-        public IChartFormat Format { get; } = new ChartFormatImpl.LineFormatImpl();
+        public IChartFormat Format { get; } = new ChartFormatImpl();
+        public bool IncludeInLayout { get; set; } = true;
+        public void SetText(string text) => Text = text;
     }
 }

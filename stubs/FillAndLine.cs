@@ -278,8 +278,8 @@ public sealed partial class ShapeRangeImpl
 // points when automatic, and every element can be set back to automatic.
 public partial class ChartFormatImpl : IChartFormat
 {
-    readonly FillData fill = new FillData { Visible = false };
-    readonly LineData line = new LineData();
+    FillData fill = new FillData { Visible = false };
+    LineData line = new LineData();
 
     public ChartFormatImpl() { line.Visible = this is LineFormatImpl; }
 
@@ -297,8 +297,7 @@ public partial class ChartFormatImpl : IChartFormat
 
 public partial class ChartImpl
 {
-    readonly ChartFormatImpl titleFormat = new ChartFormatImpl(), legendFormat = new ChartFormatImpl();
+    readonly ChartFormatImpl legendFormat = new ChartFormatImpl();
 
-    IChartFormat IChartTitle.Format => titleFormat;
     IChartFormat ILegend.Format => legendFormat;
 }

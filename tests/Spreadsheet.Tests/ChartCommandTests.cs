@@ -162,6 +162,10 @@ public class ChartCommandTests
         options.SetLine(LineChanges.Weight, new ColorValue(Red), SpreadsheetGear.Shapes.LineDashStyle.Solid, 0, 2.25);
         Assert.True(await s.Run(line));
         Assert.Equal(2.25, chart.Axes[AxisType.Value].Format.Line.Weight);
+        source.CreateCommand(out line, out options);
+        options.MarkVisible();
+        Assert.True(await s.Run(line));
+        Assert.Equal(0.75, chart.Axes[AxisType.Value].Format.Line.Weight);
     }
 
     [Fact]

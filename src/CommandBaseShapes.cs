@@ -154,7 +154,7 @@ internal abstract class CommandBaseShapes : Command
             chart.ChartType = m_chartType;
             // A range taller than it is wide is plotted by columns, otherwise by rows; for example
             // a 10 x 3 range gives three series of ten points, and a square range plots by rows.
-            chart.SetSourceData(m_dataSource, m_dataSource.RowCount > m_dataSource.ColumnCount ? RowCol.Columns : RowCol.Rows);
+            chart.SetSourceData(m_dataSource, m_dataSource.RowCount > m_dataSource.ColumnCount ? SpreadsheetGear.Charts.RowCol.Columns : SpreadsheetGear.Charts.RowCol.Rows);
             // The new chart's page setup is always set to landscape, whatever the chart type.
             chart.PageSetup.Orientation = SpreadsheetGear.PageOrientation.Landscape;
             return true;

@@ -1,7 +1,7 @@
 using SpreadsheetGear;
 
 /// <summary>
-/// Turns a shape's text orientation into the degrees the alignment dialog shows for cells.
+/// Turns a shape's text orientation into the degrees the alignment dialog shows for cells, and back.
 /// </summary>
 internal static class OrientationConverter
 {
@@ -20,6 +20,24 @@ internal static class OrientationConverter
 				return 255;
 			default:
 				return 0;
+		}
+	}
+
+	/// <summary>
+	/// The dialog's degrees back to a shape's orientation; any other angle is horizontal.
+	/// </summary>
+	internal static TextOrientation FromDegrees(int degrees)
+	{
+		switch (degrees)
+		{
+			case 90:
+				return TextOrientation.Upward;
+			case -90:
+				return TextOrientation.Downward;
+			case 255:
+				return TextOrientation.Vertical;
+			default:
+				return TextOrientation.Horizontal;
 		}
 	}
 }

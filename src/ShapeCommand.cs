@@ -1,4 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
+using 綸 = EditSession;
+using 戁 = ChangeKind;
+using 歌 = RichRun;
 
 /// <summary>
 /// Base class for SpreadsheetGear shape command classes.
@@ -91,8 +94,8 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
         {
             // Runs are read before the plain text is written so that each run can be placed at a
             // running character offset once the frame holds the full text.
-            歌.鯾 runs = this.GetShapeText().뒎();
-            string text = this.GetShapeText().뜝();
+            歌.RichText runs = this.GetShapeText().Runs();
+            string text = this.GetShapeText().Text();
             // A null or empty text clears the frame's characters rather than setting an empty
             // string, so no stale text remains after the edit.
             if ((text != null ? text.Length : 0) > 0)
@@ -108,10 +111,10 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
             // length of each non-empty run, so for runs "ab", "", "cde" the ranges are (0,2) and
             // (2,3).
             int start = 0;
-            for (int i = 0; i < runs.ꄜ(); i++)
+            for (int i = 0; i < runs.RichRunCount; i++)
             {
-                歌 textData = runs.鶇(i);
-                string ttext = textData.ꈢ();
+                歌 textData = runs.GetRichRun(i);
+                string ttext = textData.Text;
                 int len = (ttext == null) ? 0 : ttext.Length;
 
                 // Empty or null runs are skipped without advancing the offset, which keeps later
@@ -124,13 +127,13 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
                     SpreadsheetGear.IFont f = c.Font;
                     c.Text = ttext;
 
-                    f.Bold = textData.ꌨ();
-                    f.Italic = textData.ꂙ();
-                    f.Name = textData.ꀖ();
-                    f.Size = textData.龓();
-                    f.Strikethrough = textData.鼐();
-                    f.Underline = textData.鴄();
-                    f.Color = textData.ꊥ();
+                    f.Bold = textData.Bold;
+                    f.Italic = textData.Italic;
+                    f.Name = textData.Name;
+                    f.Size = textData.Size;
+                    f.Strikethrough = textData.Strikethrough;
+                    f.Underline = textData.Underline;
+                    f.Color = textData.Color;
 
                     // The offset advances only after a run is written, so a run's length must
                     // match its slice of the full text or later runs will be formatted at shifted

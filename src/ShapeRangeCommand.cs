@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using 聇 = CommandState;
 
 /// <summary>
 /// Base class for SpreadsheetGear shape command classes.
@@ -31,7 +32,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
     {
         // The validator is looked up on each call rather than stored, so it always reflects
         // whichever validator is active at that moment.
-        return CommandManager.ActiveValidator.ꟃ();
+        return CommandManager.ActiveValidator;
     }
 
     /// <summary>
@@ -83,6 +84,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         }
 
         #endregion
+
+        protected override bool Execute()
+        {
+            this.DeleteShapes();
+            return true;
+        }
 
         private void DeleteShapes()
         {
@@ -146,7 +153,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         {
             // The settings object starts fresh for each command, and callers fill it in through
             // GetSettings before execution.
-            this.alignmentSettings = new 砂.鲁();
+            this.alignmentSettings = new FormatAlignment.Settings();
         }
 
         #endregion
@@ -167,7 +174,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         /// Alignment settings applied by the command.
         /// </summary>
         [global::System.Runtime.CompilerServices.SpecialName]
-        internal 砂.鲁 GetSettings()
+        internal FormatAlignment.Settings GetSettings()
         {
             return this.alignmentSettings;
         }
@@ -193,15 +200,15 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
             {
                 this.GetShapes().TextFrame.HorizontalAlignment = this.GetSettings().GetHorizontalAlignment();
             }
-            if (this.GetSettings().鼐())
+            if (this.GetSettings().IsVerticalAlignmentSet())
             {
-                this.GetShapes().TextFrame.VerticalAlignment = this.GetSettings().龓();
+                this.GetShapes().TextFrame.VerticalAlignment = this.GetSettings().GetVerticalAlignment();
             }
-            if (this.GetSettings().鴄())
+            if (this.GetSettings().IsOrientationSet())
             {
                 // The stored orientation value is converted before it is assigned to the text
                 // frame's Orientation.
-                this.GetShapes().TextFrame.Orientation = 腍.鯾(this.GetSettings().鶇());
+                this.GetShapes().TextFrame.Orientation = OrientationConverter.FromDegrees(this.GetSettings().GetOrientation());
             }
             if (this.GetSettings().IsShrinkToFitSet())
             {
@@ -215,7 +222,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
 
         #region Private
 
-        private 砂.鲁 alignmentSettings;
+        private FormatAlignment.Settings alignmentSettings;
 
         #endregion
     }
@@ -599,7 +606,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         internal FormatFillCommand(SpreadsheetGear.Shapes.IShapeRange shapes)
             : base(shapes)
         {
-            this.fillSettings = new 禋.鲁();
+            this.fillSettings = new FillFormatting.FillChanges();
         }
 
         #endregion
@@ -619,7 +626,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         /// Fill settings applied by the command.
         /// </summary>
         [global::System.Runtime.CompilerServices.SpecialName]
-        internal 禋.鲁 GetSettings()
+        internal FillFormatting.FillChanges GetSettings()
         {
             return this.fillSettings;
         }
@@ -640,14 +647,14 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         protected override bool Execute()
         {
             // The settings object writes its values onto the range's fill object.
-            this.GetSettings().鯾(this.GetShapes().Fill);
+            this.GetSettings().ApplyTo(this.GetShapes().Fill);
             return true;
         }
 
         #endregion
 
         #region Private
-        private 禋.鲁 fillSettings;
+        private FillFormatting.FillChanges fillSettings;
 
         #endregion
     }
@@ -663,7 +670,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
             : base(shapes)
         {
             // Applies font settings to the font of all characters in the range's text frame.
-            this.fontSettings = new 税.鲁();
+            this.fontSettings = new FontFormatting.FontChanges();
         }
 
         #endregion
@@ -682,7 +689,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         /// Font settings applied by the command.
         /// </summary>
         [global::System.Runtime.CompilerServices.SpecialName]
-        internal 税.鲁 GetSettings()
+        internal FontFormatting.FontChanges GetSettings()
         {
             return this.fontSettings;
         }
@@ -704,14 +711,14 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         {
             // The font is reached through TextFrame.Characters, so the settings cover the whole
             // text of each shape in the range.
-            this.GetSettings().鯾(this.GetShapes().TextFrame.Characters.Font);
+            this.GetSettings().ApplyTo(this.GetShapes().TextFrame.Characters.Font);
             return true;
         }
 
         #endregion
 
         #region Private
-        private 税.鲁 fontSettings;
+        private FontFormatting.FontChanges fontSettings;
 
         #endregion
     }
@@ -727,7 +734,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
             : base(shapes)
         {
             // Applies line settings to the range's Line through its settings object.
-            this.lineSettings = new 算.鲁();
+            this.lineSettings = new LineFormatting.Options();
         }
 
         #endregion
@@ -746,7 +753,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         /// Line settings applied by the command.
         /// </summary>
         [global::System.Runtime.CompilerServices.SpecialName]
-        internal 算.鲁 GetSettings()
+        internal LineFormatting.Options GetSettings()
         {
             return this.lineSettings;
         }
@@ -766,14 +773,14 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         /// </summary>
         protected override bool Execute()
         {
-            this.GetSettings().鯾(this.GetShapes().Line);
+            this.GetSettings().ApplyTo(this.GetShapes().Line);
             return true;
         }
 
         #endregion
 
         #region Private
-        private 算.鲁 lineSettings;
+        private LineFormatting.Options lineSettings;
 
         #endregion
     }
@@ -1412,6 +1419,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
             return this.group;
         }
 
+        protected override bool Execute()
+        {
+            this.GroupShapes();
+            return true;
+        }
+
         private SpreadsheetGear.Shapes.IShape GroupShapes()
         {
             // The new group is stored and returned in the same step, so GetGroup then gives the
@@ -1478,6 +1491,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
             return this.ungrouped;
         }
 
+        protected override bool Execute()
+        {
+            this.UngroupShapes();
+            return true;
+        }
+
         private SpreadsheetGear.Shapes.IShapeRange UngroupShapes()
         {
             return this.ungrouped = this.GetShapes().Ungroup();
@@ -1534,6 +1553,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         #endregion
 
 
+        protected override bool Execute()
+        {
+            this.BringShapesForward();
+            return true;
+        }
+
         private void BringShapesForward()
         {
             this.GetShapes().BringForward();
@@ -1580,6 +1605,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         #endregion
 
 
+        protected override bool Execute()
+        {
+            this.BringShapesToFront();
+            return true;
+        }
+
         private void BringShapesToFront()
         {
             this.GetShapes().BringToFront();
@@ -1624,6 +1655,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
         }
         #endregion
 
+
+        protected override bool Execute()
+        {
+            this.SendShapesBackward();
+            return true;
+        }
 
         private void SendShapesBackward()
         {
@@ -1670,6 +1707,12 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
 
         #endregion
 
+
+        protected override bool Execute()
+        {
+            this.SendShapesToBack();
+            return true;
+        }
 
         private void SendShapesToBack()
         {

@@ -33,6 +33,7 @@ namespace SpreadsheetGear
     {
         IFont Font { get; }
         string Text { get; set; }
+        void Delete();
     }
 }
 
@@ -81,6 +82,13 @@ public partial class RangeAdapter
                     run = rich.AddText(value);
                     range.Touch();
                 }
+            }
+
+            // The rest of the text keeps the cell's font.
+            public void Delete()
+            {
+                range.TopLeft.Value = range.TopLeft.GetFormattedString().Remove(start, length);
+                range.Touch();
             }
         }
 

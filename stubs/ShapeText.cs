@@ -22,7 +22,7 @@ namespace SpreadsheetGear.Shapes
     }
 
     // The text of a shape (or of several: read from the first, written to all).
-    public interface ITextFrame
+    public partial interface ITextFrame
     {
         ICharacters Characters { get; }
         bool AutoSize { get; set; }
@@ -36,7 +36,7 @@ namespace SpreadsheetGear.Shapes
     }
 
     // The settings of a form control: the item picked in a list, the value of a scroll bar.
-    public interface IControlFormat
+    public partial interface IControlFormat
     {
         int ListIndex { get; set; }
         double Value { get; set; }
@@ -61,9 +61,9 @@ public sealed partial class ShapeImpl
 
     public ITextFrame TextFrame => new TextFrameRange(new List<ShapeImpl> { this });
 
-    internal sealed class TextFrameImpl
+    internal sealed partial class TextFrameImpl
     {
-        internal string Text = "";
+        internal readonly List<TextRun> Runs = new List<TextRun>();
         internal PlainFont Font = new PlainFont();
         internal bool AutoSize;
         internal HAlign HorizontalAlignment = HAlign.Left;
@@ -79,7 +79,7 @@ public sealed partial class ShapeRangeImpl
     public ITextFrame TextFrame => new TextFrameRange(shapes);
 }
 
-internal sealed class TextFrameRange : ITextFrame, ICharacters
+internal sealed partial class TextFrameRange : ITextFrame
 {
     readonly List<ShapeImpl> shapes;
     internal TextFrameRange(List<ShapeImpl> shapes) { this.shapes = shapes; }
@@ -87,9 +87,7 @@ internal sealed class TextFrameRange : ITextFrame, ICharacters
     ShapeImpl.TextFrameImpl First => shapes[0].Text;
     bool Same<T>(System.Func<ShapeImpl.TextFrameImpl, T> get) => shapes.All(s => EqualityComparer<T>.Default.Equals(get(s.Text), get(First)));
 
-    public ICharacters Characters => this;
-    public IFont Font => First.Font;
-    public string Text { get => First.Text; set { foreach (ShapeImpl s in shapes) s.Text.Text = value; } }
+    public ICharacters Characters => new ShapeCharacters(shapes, 0, -1);
     public bool AutoSize { get => First.AutoSize; set { foreach (ShapeImpl s in shapes) s.Text.AutoSize = value; } }
     public bool AutoSizeDefined => Same(t => t.AutoSize);
     public HAlign HorizontalAlignment { get => First.HorizontalAlignment; set { foreach (ShapeImpl s in shapes) s.Text.HorizontalAlignment = value; } }

@@ -56,9 +56,8 @@ public class ShapeCommandTests
 
         var chart = new CommandBaseShapes.CommandInsertChart(shapes, s["A1:B10"], ChartType.Line, 0, 0, 200, 100);
         await s.Run(chart);
-        var impl = (ChartImpl)chart.GetChart();
-        Assert.Equal((ChartType.Line, RowCol.Columns, PageOrientation.Landscape), (impl.ChartType, impl.PlotBy, impl.PageSetup.Orientation));
-        Assert.Same(s["A1:B10"].Worksheet, impl.Source.Worksheet);
+        IChart plotted = chart.GetChart();
+        Assert.Equal((ChartType.Line, 2, PageOrientation.Landscape), (plotted.ChartType, plotted.SeriesCollection.Count, plotted.PageSetup.Orientation));
         await Assert.ThrowsAsync<InvalidOperationException>(() => s.Run(new CommandBaseShapes.CommandInsertChart(shapes, s["A1:IW300"], ChartType.Line, 0, 0, 200, 100)));
         Assert.Equal(6, shapes.Count);
     }

@@ -60,4 +60,7 @@ internal static class AsyncBridge
     internal static Task<T> Detach<T>(Task<T> task) => task;
     internal static Task<T> FromResult<T>(T value) => Task.FromResult(value);
     internal static void Wait(UiJob job, Task task) => task.GetAwaiter().GetResult();
+    // The panes' code runs one body for both ways it is called, whether or not it may wait.
+    internal static Task RunAsync(bool isAsync, Task task) => task;
+    internal static Task<T> RunAsync<T>(bool isAsync, Task<T> task) => task;
 }

@@ -1,7 +1,85 @@
+using SpreadsheetGear;
+
 /// <summary>
-/// Borders of cells.
+/// The cell layout of one pane (the pane's GetLayout): its rows and columns, the headers before
+/// them, and the state its last arrangement left.
 /// </summary>
-internal static class BorderStyle
+internal sealed class BorderStyle
 {
+    /// <summary>
+    /// Borders of cells.
+    /// </summary>
     internal enum Side { Left, Top, Right, Bottom }
+
+    private readonly 魑 pane;
+    private readonly CellState state = new CellState();
+    private int headerWidth;
+    private int headerHeight;
+
+    internal BorderStyle(魑 pane)
+    {
+        this.pane = pane;
+    }
+
+    internal CellState GetState() { return state; }
+
+    /// <summary>
+    /// The pane's band of rows and band of columns.
+    /// </summary>
+    internal 魑.Band ꯛ() { return pane.GetBand(true); }
+
+    internal 魑.Band 걞() { return pane.GetBand(false); }
+
+    /// <summary>
+    /// The first row shown and the last shown at all; the same for columns.
+    /// </summary>
+    internal int ꧏ() { return ꯛ().First(); }
+
+    internal int ꌨ() { return ꯛ().Last(); }
+
+    internal int Ꝁ() { return 걞().First(); }
+
+    internal int ꀖ() { return 걞().Last(); }
+
+    /// <summary>
+    /// The first row (or column) to scroll to so that the given one ends the pane.
+    /// </summary>
+    internal int 鯾(DeviceContext measure, int lastRow) { return ꯛ().FirstToShow(measure, lastRow); }
+
+    internal int 鲁(DeviceContext measure, int lastColumn) { return 걞().FirstToShow(measure, lastColumn); }
+
+    /// <summary>
+    /// The width of the row headers and the height of the column headers (none when headers are
+    /// hidden), and the gaps between this pane and the next to its right and below it.
+    /// </summary>
+    internal int 렣() { return headerWidth; }
+
+    internal int 랠() { return headerHeight; }
+
+    internal int 뒎() { return Gap(false); }
+
+    internal int 딑() { return Gap(true); }
+
+    private int Gap(bool vertical)
+    {
+        魑.Band band = pane.GetBand(vertical);
+        魑.Band[] bands = vertical ? pane.GetList().Rows() : pane.GetList().Columns();
+        int next = System.Array.IndexOf(bands, band) + 1;
+        return next < bands.Length ? bands[next].Start() - band.Start() - band.Size() : 0;
+    }
+
+    /// <summary>
+    /// Lays the panes out for the view's rectangle and zoom, and records in the state what changed
+    /// for this pane: its place, its size, the freeze and the splits. Headers take a standard
+    /// column's width and a standard row's height.
+    /// </summary>
+    internal void Arrange(DeviceContext context, PixelRect viewport, double zoom, bool showHeaders, bool rightToLeft)
+    {
+        魑.jy list = pane.GetList();
+        IWorksheetWindowInfo info = list.GetView().GetWorksheetWindowInfo();
+        list.Arrange(context, viewport, zoom, rightToLeft);
+        headerWidth = showHeaders ? context.PointsToPixelsX((8.43 * 7 + 5) * 0.75 * zoom / 100) : 0;
+        headerHeight = showHeaders ? context.PointsToPixelsY(15 * zoom / 100) : 0;
+        state.Update(pane.axk(), ꯛ(), 걞(), list.IsFrozen(), info, pane.GetSelection());
+    }
 }

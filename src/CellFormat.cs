@@ -216,6 +216,17 @@ internal class CellFormat
         view.Layout(new RenderArgs(canvas, DrawPhase.Background));
         foreach (DrawPhase phase in new[] { DrawPhase.Background, DrawPhase.Content, DrawPhase.Overlay })
             await view.DrawAsync(job, new RenderArgs(canvas, phase), true);
+        // The scroll bars are brought up to date with the paint when they wait for it.
+        view.HitTester()?.RefreshIfNeeded();
         commands.GetOptions().Painted();
+    }
+
+    // ---- The scroll bars: the facade that hands the host's bar calls to the active view's layout.
+
+    private ScrollLayoutHost scrollLayout;
+
+    internal ScrollLayoutHost GetScrollLayout()
+    {
+        return scrollLayout ??= new ScrollLayoutHost(this);
     }
 }

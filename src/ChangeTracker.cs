@@ -23,7 +23,42 @@ internal sealed class ChangeTracker
     {
         repaint = handles = false;
     }
+
+    // ---- A change of the view's window being recorded, such as freezing panes: its kind, scope and
+    // options, and the freeze settings before and after it.
+
+    private WindowChangeKind recordedKind;
+    private FreezeSettings freeze;
+
+    internal void Begin(WindowChangeKind kind, ChangeScope scope, ChangeOptions options)
+    {
+        recordedKind = kind;
+        freeze = new FreezeSettings();
+    }
+
+    internal WindowChangeKind RecordedKind() { return recordedKind; }
+
+    internal FreezeSettings FreezeRecord() { return freeze; }
+
+    internal sealed class FreezeSettings
+    {
+        private FreezeInfo before;
+        private FreezeInfo after;
+        private bool hasAfter;
+
+        internal void SetBefore(FreezeInfo value) { before = value; }
+
+        internal void SetAfter(FreezeInfo value) { after = value; hasAfter = true; }
+
+        internal FreezeInfo Before() { return before; }
+
+        internal bool TryGetAfter(out FreezeInfo value) { value = after; return hasAfter; }
+    }
 }
+
+internal enum ChangeScope { Window }
+
+internal enum ChangeOptions { None }
 
 /// <summary>
 /// What in a view a change touched.

@@ -18,6 +18,74 @@ internal abstract class Document : SheetView
     internal abstract Task SelectAsync(UiJob job, IRange range, SelectionChange change);
 
     internal abstract Task ClearAsync(UiJob job, SelectionChange change);
+
+    // ---- The panes of a worksheet view, which its scroll layout lays its bars out for and scrolls.
+
+    private 魑.jy panes;
+
+    /// <summary>
+    /// The worksheet shown.
+    /// </summary>
+    internal RangeAdapter ꖷ() { return (RangeAdapter)ActiveSheet(); }
+
+    /// <summary>
+    /// The panes, laid out for the view's rectangle and its window as they are now.
+    /// </summary>
+    internal 魑.jy ꌨ()
+    {
+        panes ??= new 魑.jy(this);
+        DeviceContext context = AcquireDeviceContext();
+        try
+        {
+            IWorksheetWindowInfo info = GetWorksheetWindowInfo();
+            panes.Arrange(context, Viewport(), (info as RangeAdapter.WorksheetWindowInfo)?.ZoomLevel ?? 100, false);
+        }
+        finally
+        {
+            ReleaseDeviceContext();
+        }
+        return panes;
+    }
+
+    /// <summary>
+    /// Whether the panes are frozen, and whether the window is split across columns (Ꝁ) or rows
+    /// (ꚽ).
+    /// </summary>
+    internal bool 뚚() { return panes.IsFrozen(); }
+
+    internal bool Ꝁ() { return panes.Columns().Length > 1; }
+
+    internal bool ꚽ() { return panes.Rows().Length > 1; }
+
+    /// <summary>
+    /// The top and the width of the view's cells.
+    /// </summary>
+    internal int tj() { return Viewport().Top(); }
+
+    internal int tk() { return Viewport().Width(); }
+
+    /// <summary>
+    /// The shown row (or column) nearest a hidden one: before it (ꂙ, ꄜ) or after it (龓, ꀖ), the
+    /// other way when there is none that way.
+    /// </summary>
+    internal int ꂙ(int row) { return Shown(true, row, -1); }
+
+    internal int 龓(int row) { return Shown(true, row, 1); }
+
+    internal int ꄜ(int column) { return Shown(false, column, -1); }
+
+    internal int ꀖ(int column) { return Shown(false, column, 1); }
+
+    private int Shown(bool rows, int index, int step)
+    {
+        RangeAdapter sheet = ꖷ();
+        int limit = rows ? CellRange.MaxRow : CellRange.MaxColumn;
+        for (int pass = 0; pass < 2; pass++, step = -step)
+            for (int i = index; i >= 0 && i <= limit; i += step)
+                if (rows ? sheet.鸊(i) : sheet.鼐(i))
+                    return i;
+        return index;
+    }
 }
 
 /// <summary>

@@ -1,30 +1,31 @@
 using System.Threading.Tasks;
+using 鱗 = ScrollBarManager;
 
 /// <summary>
 /// Layout used when the view has no sheet: every bar gets fixed geometry from the host metrics, and
 /// no pane data is read.
 /// </summary>
-internal abstract class EmptyScrollLayout : 鱗 {
+internal class EmptyScrollLayout : 鱗 {
     internal EmptyScrollLayout(ScrollLayoutHost A_0) : base(A_0) {
     }
-    internal override void 䋊(double A_0, int A_1, int A_2, bool A_3,
+    internal override void LayoutScrollBars(double A_0, int A_1, int A_2, bool A_3,
         bool A_4, bool A_5) {
-        int TW = 鼐().bbn();
-        int H  = 鼐().bbo();
-        int BL = 鼐().ꚽ();
-        int BR = 鼐().Ꝁ();
-        int TL = 鼐().ꡆ();
+        int TW = Command().GetFirstRow();
+        int H  = Command().GetFirstColumn();
+        int BL = Command().GetColumnCount();
+        int BR = Command().GetLastColumn();
+        int TL = Command().GetLastRow();
 
-        int W = 鼐().ꟃ();
+        int W = Command().GetRowCount();
 
         // Both bars of the second pane are first hidden with zeroed geometry, so nothing from an
         // earlier layout is left showing there.
-        鴄().딑(
+        ScrollBars().Configure(
             false, true,
             false, false,
             0,0,0,0,
             0,0);
-        鴄().딑(
+        ScrollBars().Configure(
             false, false,
             false, false,
             0,0,0,0,
@@ -37,7 +38,7 @@ internal abstract class EmptyScrollLayout : 鱗 {
             int T = H;
             int WB = A_1;
             int BW = W;
-            鴄().딑(
+            ScrollBars().Configure(
                 true, true,
                 true, false,
                 L,    L,
@@ -46,7 +47,7 @@ internal abstract class EmptyScrollLayout : 鱗 {
         }
         else
         {
-            鴄().딑(
+            ScrollBars().Configure(
                 true, true,
                 false, false,
                 0,0,
@@ -82,7 +83,7 @@ internal abstract class EmptyScrollLayout : 鱗 {
             int WB = BL - T;
             int BW2 = A_2;
 
-            鴄().딑(
+            ScrollBars().Configure(
                 true, false,
                 true, false,
                 T, T,
@@ -91,7 +92,7 @@ internal abstract class EmptyScrollLayout : 鱗 {
         }
         else
         {
-            鴄().딑(
+            ScrollBars().Configure(
                 true, false,
                 false, false,
                 0,0,
@@ -104,7 +105,7 @@ internal abstract class EmptyScrollLayout : 鱗 {
             int RB = BR;
             int WB = R - L;
             int BW2 = A_2;
-            鴄().딑(
+            ScrollBars().Configure(
                 true,
                 L,
                 RB,
@@ -112,7 +113,7 @@ internal abstract class EmptyScrollLayout : 鱗 {
         }
         else
         {
-            鴄().딑(
+            ScrollBars().Configure(
                 false,
                 0,
                 0,
@@ -121,13 +122,13 @@ internal abstract class EmptyScrollLayout : 鱗 {
         }
     }
 
-    internal override void 䍍(bool A_0, bool A_1)
+    internal override void UpdateScrollBar(bool A_0, bool A_1)
     {
         // Range is set only when the bar reports true for this pane and direction; a blank view
         // always gets range 0..9, small step 1, large step 10, value 0.
-        if (鴄().딑(A_0, A_1))
+        if (ScrollBars().Configure(A_0, A_1))
         {
-            鴄().딑(
+            ScrollBars().Configure(
                 A_0, A_1,
                 0,
                 9,
@@ -140,17 +141,17 @@ internal abstract class EmptyScrollLayout : 鱗 {
     /// <summary>
     /// A blank view has nothing to refresh, so both refresh calls finish at once with false.
     /// </summary>
-    internal override Task<bool> 䏐(
+    internal override Task<bool> ScrollAsync(
         UiJob A_0, bool A_1, RefreshMode A_2,
         bool A_3, int A_4, bool A_5)
     {
-        return AsyncBridge.鯾(false);
+        return AsyncBridge.FromResult(false);
     }
 
-    internal override Task<bool> 䑓(
+    internal override Task<bool> ScrollByAsync(
         UiJob A_0, bool A_1, bool A_2,
         RefreshMode A_3, bool A_4, int A_5, bool A_6, bool A_7)
     {
-        return AsyncBridge.鯾(false);
+        return AsyncBridge.FromResult(false);
     }
 }

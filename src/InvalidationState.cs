@@ -115,6 +115,19 @@ internal sealed class InvalidationState
         chartParts = ChartParts.None;
         cells = null;
     }
+
+    /// <summary>
+    /// Whether the scroll bars wait to be brought up to date: asked for through Update, or to be
+    /// laid out again.
+    /// </summary>
+    internal bool HasPendingUpdate() { return (updates & RepaintFlags.ScrollBars) != 0 || scroll != ScrollFlags.None; }
+
+    internal void ClearPending(RepaintFlags value)
+    {
+        updates &= ~value;
+        if ((value & RepaintFlags.ScrollBars) != 0)
+            scroll = ScrollFlags.None;
+    }
 }
 
 [Flags]

@@ -1,13 +1,13 @@
 /// <summary>
 /// A rectangle in device pixels: left, top, width and height. The unset rectangle marks a layout
-/// that must be worked out again.
+/// that must be worked out again. A pane's layout moves and trims its rectangles in place.
 /// </summary>
-internal readonly struct PixelRect
+internal struct PixelRect
 {
-    private readonly int left;
-    private readonly int top;
-    private readonly int width;
-    private readonly int height;
+    private int left;
+    private int top;
+    private int width;
+    private int height;
 
     internal static readonly PixelRect Unset = new PixelRect(0, 0, -1, -1);
 
@@ -37,4 +37,17 @@ internal readonly struct PixelRect
     internal int Bottom() { return top + height; }
 
     internal bool IsUnset() { return width < 0; }
+
+    /// <summary>
+    /// Moves the rectangle to a left and top, keeping its size.
+    /// </summary>
+    internal void 鯾(int newLeft, int newTop)
+    {
+        left = newLeft;
+        top = newTop;
+    }
+
+    internal void 鶇(int newWidth) { width = newWidth; }
+
+    internal void 鴄(int newHeight) { height = newHeight; }
 }

@@ -2,18 +2,21 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using PaneLayout = 魑;
+using ScrollEventData = ScrollRequest;
+using ScrollEventKind = ScrollAction;
 
-internal abstract partial class ScrollablePaneBase
+internal abstract partial class ScrollBarManager
 {
   /// <summary>
   /// Turns one scroll-bar event into view scrolling; while the thumb is being dragged the flag
   /// isDisposed marks that a commit is still owed.
   /// </summary>
-  private async Task OnScrollAsync(bool isAsync, ViewHost host, IList<PaneLayout> layouts, ScrollEventData scroll)
+  private async Task OnScrollAsync(bool isAsync, 魑.jy host, IList<PaneLayout> layouts, ScrollEventData scroll)
   {
     // Rounds the bar value to the nearest whole step, so 3.5 becomes 4.
-    int position = (int) Math.Round(scroll.NewValue());
-    switch (scroll.Type())
+    int position = (int) Math.Round(scroll.Amount());
+    switch (scroll.Action())
     {
       // Commits only when a thumb drag left a commit pending; otherwise end-of-scroll does
       // nothing.
@@ -30,7 +33,7 @@ internal abstract partial class ScrollablePaneBase
         break;
       case ScrollEventKind.ThumbTrack:
         // Dragging can report a value beyond the range maximum; it is clamped before scrolling.
-        bool pastEnd = position > this.GetScrollModel().GetRange(host, layouts).Maximum();
+        bool pastEnd = position > this.ScrollBars().GetBar(scrollPrimary, scrollVertical).Maximum();
         position = this.ClampScrollPosition(host, layouts, pastEnd, position);
         await AsyncBridge.RunAsync<bool>(isAsync, this.ScrollToAsync(isAsync, host, layouts, RefreshMode.Absolute, false, position, true, true));
         // Defers the commit until EndScroll so each drag step only scrolls.
@@ -40,7 +43,7 @@ internal abstract partial class ScrollablePaneBase
       case ScrollEventKind.LargeIncrement:
       case ScrollEventKind.SmallDecrement:
       case ScrollEventKind.SmallIncrement:
-        ScrollEventKind kind = scroll.Type();
+        ScrollEventKind kind = scroll.Action();
         bool forward = kind == ScrollEventKind.SmallIncrement || kind == ScrollEventKind.LargeIncrement;
         bool byPage = kind == ScrollEventKind.LargeIncrement || kind == ScrollEventKind.LargeDecrement;
         // Arrow and page steps move one unit relative to the current position, forward or

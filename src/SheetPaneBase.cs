@@ -1,10 +1,15 @@
 #nullable enable
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using LayoutContext = DeviceContext;
+using PaneLayout = 魑;
+using PaneUI = 魑;
+using ViewportInfo = PixelRect;
+using WorksheetView = 魑;
 
-internal abstract partial class SheetPaneBase : ScrollablePaneBase
+internal abstract partial class SheetScrollLayout : ScrollBarManager
 {
-    internal abstract partial class PaneLayoutBase : SheetPaneBase
+    internal abstract partial class PaneLayoutBase : SheetScrollLayout
     {
         /// <summary>
         /// Pushes each view's selection or block range through ApplyRange, then records freeze-pane
@@ -29,7 +34,7 @@ internal abstract partial class SheetPaneBase : ScrollablePaneBase
                         }
                         else
                         {
-                            CellState state = view.GetWindow().GetState();
+                            CellState state = view.GetLayout().GetState();
                             if (state.IsSelectionChanged() || state.IsSizeChanged())
                             {
                                 if (state.IsHorizontal() || state.IsHorizontalPending())
@@ -61,7 +66,7 @@ internal abstract partial class SheetPaneBase : ScrollablePaneBase
                 for (int index = 0; index < activeViews.Count; index++)
                 {
                     WorksheetView view = activeViews[index];
-                    CellState state = view.GetWindow().GetState();
+                    CellState state = view.GetLayout().GetState();
                     if (state.IsLayoutChanged() | state.IsSizeChanged())
                     {
                         // The freeze settings before the change are captured first, so undo can
@@ -69,7 +74,7 @@ internal abstract partial class SheetPaneBase : ScrollablePaneBase
                         FreezeInfo original = default(FreezeInfo);
                         state.TryGetFreezeInfo(ref original, false, false);
                         ChangeTracker tracker = view.GetChangeTracker();
-                        tracker.Begin(SheetEventArgs.FreezePanes, ChangeScope.Window, ChangeOptions.None);
+                        tracker.Begin(WindowChangeKind.FreezePanes, ChangeScope.Window, ChangeOptions.None);
                         tracker.FreezeRecord().SetBefore(original);
                         if (state.IsSelectionChanged() | state.IsSizeChanged())
                         {
@@ -128,7 +133,7 @@ internal abstract partial class SheetPaneBase : ScrollablePaneBase
     /// </summary>
     private async Task<bool> RefreshLayoutAsync(
         bool isAsync,
-        ViewHost host,
+        魑.jy host,
         IList<PaneLayout> layouts,
         bool fullUpdate,
         LayoutContext context,
@@ -147,7 +152,7 @@ internal abstract partial class SheetPaneBase : ScrollablePaneBase
             await AsyncBridge.RunAsync(isAsync, this.SyncSelectionAsync(isAsync));
         // Window states are reset before Arrange so the flags read next come only from this pass.
         for (int index = 0; index < host.Count; ++index)
-            host[index].GetWindow().GetState().Reset();
+            host[index].GetLayout().GetState().Reset();
         for (int index = 0; index < count; ++index)
             layouts[index].GetLayout().Arrange(context, viewport, zoom, showHeaders, rightToLeft);
 

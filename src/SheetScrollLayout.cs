@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using 浘 = DeviceContext;
+using 眑 = PixelRect;
+using 鱗 = ScrollBarManager;
+using 鿬 = SheetView;
 
 internal abstract partial class SheetScrollLayout : 鱗 {
     /// <summary>
@@ -16,14 +20,14 @@ internal abstract partial class SheetScrollLayout : 鱗 {
     }
 
     internal Document GetDocument() {
-        return (Document)(object)龓();
+        return (Document)(object)ActiveSheet();
     }
 
     /// <summary>
     /// If A_3 fails the check for its direction, it is replaced by a neighbouring index from the
     /// document, the call chosen by A_1 and A_2; a valid index comes back unchanged.
     /// </summary>
-    internal override int 耲(
+    internal override int AdjustScrollValue(
         bool A_0, bool A_1, bool A_2, int A_3) {
         Document obj = GetDocument();
         RangeAdapter x = obj.ꖷ();
@@ -34,7 +38,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         return A_3;
     }
 
-    internal override void 䋊(double A_0, int A_1, int A_2, bool A_3,
+    internal override void LayoutScrollBars(double A_0, int A_1, int A_2, bool A_3,
         bool A_4, bool A_5) {
         魑.jy jy = GetPanes();
         bool  Shared  = GetDocument().뚚();
@@ -48,10 +52,10 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         bool  NumDrop = AddDrop && AddBtn;
         bool  ListDrop= RemDrop && RemBtn;
 
-        int TW = 鼐().bbn();
-        int H  = 鼐().bbo();
-        int BL = 鼐().ꚽ();
-        int BR = 鼐().Ꝁ();
+        int TW = Command().GetFirstRow();
+        int H  = Command().GetFirstColumn();
+        int BL = Command().GetColumnCount();
+        int BR = Command().GetLastColumn();
 
         if (RemDrop)
         {
@@ -59,7 +63,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
             int L  = BL;
             int T  = L;
             int WB = BI.리();
-            int BW = BI.axk().ꚽ();
+            int BW = BI.axk().Right();
             int BW2= A_1;
             int RW = BI.뢦();
             UpdateBar(
@@ -84,7 +88,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
             // Next to a drop bar the button bar starts one past its end; alone it starts at the
             // document position.
             int WB = RemDrop ? RI2.리() + 1 : GetDocument().tj();
-            int BW = RI2.axk().ꚽ();
+            int BW = RI2.axk().Right();
             int BW2= A_1;
             // Length is the pane end minus the start; UpdateBar clamps a negative result to zero.
             int RW = RI2.렣() - WB;
@@ -123,7 +127,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
             {
                 L = J.먯();
             }
-            int T  = J.axk().Ꝁ();
+            int T  = J.axk().Height();
             int RB = BR;
             int WB = J.뤩();
             int BW = J.랠() - L;
@@ -153,9 +157,9 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                 L = (int)(A_0 * GetDocument().tk());
                 R = L;
             } else {
-                L = ((鿬)GetDocument()).ꭘ();
+                L = ((鿬)GetDocument()).ViewportOriginX();
             }
-            int T  = AI.axk().Ꝁ();
+            int T  = AI.axk().Height();
             int RB = BR;
             int WB = GetDocument().tk();
             int BW = AI.랠() - L;
@@ -193,17 +197,17 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         }
     }
 
-    internal override void 䍍(bool A_0, bool A_1)
+    internal override void UpdateScrollBar(bool A_0, bool A_1)
     {
-        if (鴄().딑(A_0, A_1))
+        if (ScrollBars().Configure(A_0, A_1))
         {
             魑 Pane = GetPanes().鯾(A_0, A_1);
-            BorderStyle Style = Pane.ꐮ();
+            BorderStyle Style = Pane.GetLayout();
             // A pane with no visible rows or columns keeps its old range.
             int Visible = A_1 ? Style.ꯛ().ꀖ() : Style.걞().ꀖ();
             if (Visible > 0)
             {
-                SpreadsheetGear.IRange Used = GetDocument().ꖷ().쉟();
+                SpreadsheetGear.IRange Used = GetDocument().ꖷ().UsedRange;
                 int First, Current, Minimum, Limit, UsedLast, MinimumLast;
                 if (A_1)
                 {
@@ -237,7 +241,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                 int Value;
                 if (Current < Max)
                 {
-                    浘 Measure = ((鿬)GetDocument()).鶇();
+                    浘 Measure = ((鿬)GetDocument()).AcquireDeviceContext();
                     try
                     {
                         // When the position is below the end, the large step becomes what fits on
@@ -252,7 +256,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                     }
                     finally
                     {
-                        ((鿬)GetDocument()).鴄();
+                        ((鿬)GetDocument()).ReleaseDeviceContext();
                     }
                 }
                 else
@@ -261,7 +265,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                     Large = System.Math.Min(Large, Visible);
                 }
                 Large = System.Math.Max(Large, 1);
-                Value = 煛.鯾(Min, First, Max);
+                Value = UiUtility.Clamp(Min, First, Max);
                 // An empty or reversed range falls back to 1 for every value so the bar gets a
                 // valid state.
                 if (Max <= Min)
@@ -272,7 +276,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                     Max = 1;
                     Min = 1;
                 }
-                鴄().딑(A_0, A_1, Min, Max, Small, Large, Value);
+                ScrollBars().Configure(A_0, A_1, Min, Max, Small, Large, Value);
             }
         }
     }
@@ -285,7 +289,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
             A_8 = 0;
         if (A_9 < 0)
             A_9 = 0;
-        鴄().딑(A_0, A_1, A_2, A_3, A_4, A_5,
+        ScrollBars().Configure(A_0, A_1, A_2, A_3, A_4, A_5,
             A_6, A_7, A_8, A_9);
     }
 
@@ -295,10 +299,10 @@ internal abstract partial class SheetScrollLayout : 鱗 {
             A_3 = 0;
         if (A_4 < 0)
             A_4 = 0;
-        鴄().딑(A_0, A_1, A_2, A_3, A_4);
+        ScrollBars().Configure(A_0, A_1, A_2, A_3, A_4);
     }
 
-    internal override Task<bool> 䏐(
+    internal override Task<bool> ScrollAsync(
         UiJob A_0, bool A_1, RefreshMode A_2,
         bool A_3, int A_4, bool A_5)
     {
@@ -306,20 +310,20 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         // The pane set fills the reused list before the async refresh reads it.
         jy.鯾(cells, A_1);
 
-        return AsyncBridge.鲁<bool>(A_0, RefreshAsync(A_0, jy, cells, A_1, A_2, A_3, A_4, A_5, true));
+        return AsyncBridge.Wrap(A_0, RefreshAsync(A_0, jy, cells, A_1, A_2, A_3, A_4, A_5, true));
     }
 
-    internal override Task<bool> 䑓(
+    internal override Task<bool> ScrollByAsync(
         UiJob A_0, bool A_1, bool A_2,
         RefreshMode A_3, bool A_4, int A_5, bool A_6, bool A_7)
     {
         魑.jy jy = GetPanes();
         jy.鯾(cells, A_1, A_2);
 
-        return AsyncBridge.鲁<bool>(A_0, RefreshAsync(A_0, jy, cells, A_2, A_3, A_4, A_5, A_6, A_7));
+        return AsyncBridge.Wrap(A_0, RefreshAsync(A_0, jy, cells, A_2, A_3, A_4, A_5, A_6, A_7));
     }
 
-    internal abstract class PaneLayoutBase : SheetScrollLayout {
+    internal abstract partial class PaneLayoutBase : SheetScrollLayout {
         internal PaneLayoutBase(ScrollLayoutHost A_0) : base(A_0) {}
 
         /// <summary>
@@ -327,7 +331,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         /// each axis so that the sizes stay consistent.
         /// </summary>
         internal void LayoutPane(魑 A_0, 眑 A_1, 眑 A_2) {
-            CellState bl = A_0.axl().鸊();
+            CellState bl = A_0.GetLayout().GetState();
             A_2.鯾(
                 bl.鸊(),
                 bl.鶇());
@@ -335,28 +339,28 @@ internal abstract partial class SheetScrollLayout : 鱗 {
             int H  = A_0.鯾(false);
             A_1.鯾(W, H);
 
-            int BL = A_0.axl().렣() + bl.鴄() + 1;
-            int BR = A_0.axl().뒎() + 1;
-            int WD = A_2.鶇() - (bl.鸊() + BL);
-            int WD2= A_1.鶇() - (W + BR);
+            int BL = A_0.GetLayout().렣() + bl.鴄() + 1;
+            int BR = A_0.GetLayout().뒎() + 1;
+            int WD = A_2.Right() - (bl.鸊() + BL);
+            int WD2= A_1.Right() - (W + BR);
             // A positive value means one of the two sizes passes its border; both are shrunk by
             // that amount.
             int OverAmt = System.Math.Max(WD, WD2);
             if (OverAmt > 0)
             {
-                A_2.鶇(A_2.鼐()-OverAmt);
-                A_1.鶇(A_1.鼐()-OverAmt);
+                A_2.鶇(A_2.Width()-OverAmt);
+                A_1.鶇(A_1.Width()-OverAmt);
             }
 
-            int BT = A_0.axl().랠() + bl.鲁() + 1;
-            int BB = A_0.axl().딑() + 1;
-            int HT = A_2.鲁() - (bl.鶇() + BT);
-            int HT2 = A_1.鲁() - (H + BB);
+            int BT = A_0.GetLayout().랠() + bl.鲁() + 1;
+            int BB = A_0.GetLayout().딑() + 1;
+            int HT = A_2.Bottom() - (bl.鶇() + BT);
+            int HT2 = A_1.Bottom() - (H + BB);
             OverAmt = System.Math.Max(HT, HT2);
             if (OverAmt > 0)
             {
-                A_2.鴄(A_2.麍()-OverAmt);
-                A_1.鴄(A_1.麍()-OverAmt);
+                A_2.鴄(A_2.Height()-OverAmt);
+                A_1.鴄(A_1.Height()-OverAmt);
             }
             ApplyPaneSizes(A_1, A_2);
         }

@@ -6,6 +6,16 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear;
+using CheckListItem = ITreeNode;
+using DialogLayout = 唶;
+using FilterTreeNode = ITreeNode;
+using RefreshFlags = RepaintFlags;
+using ScrollCommand = SpreadsheetGear.Commands.Command;
+using TextMetrics = DeviceScale;
+using ViewContext = ScrollLayoutHost;
+using ViewSettings = InvalidationState;
+using WorkbookCloseState = CommandState;
+using WorksheetView = ChartSheetView;
 
 internal class ScrollRequest
 {
@@ -271,13 +281,13 @@ internal partial class UiUtility
 	internal static readonly DynamicFilterCriteria[] DynamicFilters;
 	internal static DialogLayout ScaleLayout(TextMetrics metrics, DialogLayout layout)
 	{
-		int width = layout.Width();
-		int height = layout.Height();
+		int width = layout.Row;
+		int height = layout.Column;
 		int scaledWidth = metrics.ScaleX(width);
 		int scaledHeight = metrics.ScaleY(height);
-		if (!layout.MatchesSize(width, height, scaledWidth, scaledHeight))
+		if (!layout.Matches(width, height, scaledWidth, scaledHeight))
 		{
-			return new DialogLayout(layout.Frame2(), layout.CurrentMode2(), layout.Caption(), layout.Key(), width, height, scaledWidth, scaledHeight, layout.Options(), layout.Visible2(), layout.Ready2(), layout.Selected2(), layout.Expanded2());
+			return new DialogLayout(layout.Frame2, layout.CurrentMode2, layout.Justify, layout.Index, width, height, scaledWidth, scaledHeight, layout.Extent, layout.Visible2, layout.Ready2, layout.Selected2, layout.Expanded2);
 		}
 		return layout;
 	}
@@ -552,12 +562,12 @@ internal partial class UiUtility
 	/// </summary>
 	internal static void SetChildrenChecked(FilterTreeNode node)
 	{
-		bool isChecked = node.IsChecked();
-		int count = node.Depth();
+		bool isChecked = node.IsChecked;
+		int count = node.Depth;
 		for (int i = 0; i < count; i++)
 		{
-			FilterTreeNode child = node.Child(i);
-			child.IsChecked(isChecked);
+			FilterTreeNode child = node.GetChild(i);
+			child.IsChecked = isChecked;
 			SetChildrenChecked(child);
 		}
 	}
@@ -569,11 +579,11 @@ internal partial class UiUtility
 	internal static void UpdateGroupStates(FilterTreeNode node)
 	{
 		bool hasGroups = false;
-		int count = node.Depth();
+		int count = node.Depth;
 		for (int i = 0; i < count; i++)
 		{
-			FilterTreeNode child = node.Child(i);
-			if (child.Depth() > 0)
+			FilterTreeNode child = node.GetChild(i);
+			if (child.Depth > 0)
 			{
 				hasGroups = true;
 				UpdateGroupStates(child);
@@ -585,8 +595,8 @@ internal partial class UiUtility
 		}
 		for (int j = 0; j < count; j++)
 		{
-			FilterTreeNode child2 = node.Child(j);
-			if (child2.Depth() > 0)
+			FilterTreeNode child2 = node.GetChild(j);
+			if (child2.Depth > 0)
 			{
 				UpdateCheckedFromChildren(child2);
 			}
@@ -599,16 +609,16 @@ internal partial class UiUtility
 	internal static void UpdateCheckedFromChildren(FilterTreeNode node)
 	{
 		bool allChecked = true;
-		int count = node.Depth();
+		int count = node.Depth;
 		for (int i = 0; i < count; i++)
 		{
-			if (!node.Child(i).IsChecked())
+			if (!node.GetChild(i).IsChecked)
 			{
 				allChecked = false;
 				break;
 			}
 		}
-		node.IsChecked(allChecked);
+		node.IsChecked = allChecked;
 	}
 	/// <summary>
 	/// This walks to the root, recomputing each ancestor after its child has changed. Call it after
@@ -616,7 +626,7 @@ internal partial class UiUtility
 	/// </summary>
 	internal static void UpdateParents(FilterTreeNode node)
 	{
-		FilterTreeNode parent = node.Parent();
+		FilterTreeNode parent = node.Parent;
 		if (parent != null)
 		{
 			UpdateCheckedFromChildren(parent);
@@ -672,7 +682,7 @@ internal partial class UiUtility
 		for (int i = 0; i < items.Length; i++)
 		{
 			CheckListItem item = items[i];
-			if (item != null && item.IsChecked())
+			if (item != null && item.IsChecked)
 			{
 				return true;
 			}
@@ -783,20 +793,20 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		{
 			return;
 		}
-		WorksheetView.ScrollExtent scrollExtent = ActiveWorksheetView().GetScrollExtent();
+		WorksheetView.ScrollState scrollExtent = ActiveWorksheetView().GetScrollState();
 		int position;
 		int range;
 		int first;
 		if (isHorizontal)
 		{
-			position = scrollExtent.ColumnPosition();
-			range = scrollExtent.ColumnRange();
+			position = scrollExtent.GetVerticalOffset();
+			range = scrollExtent.GetVerticalMax();
 			first = ((SheetView)ActiveWorksheetView()).ViewportFirstColumn();
 		}
 		else
 		{
-			position = scrollExtent.RowPosition();
-			range = scrollExtent.RowRange();
+			position = scrollExtent.GetHorizontalOffset();
+			range = scrollExtent.GetHorizontalMax();
 			first = ActiveWorksheetView().ViewportFirstRow();
 		}
 		int minimum = 0;
@@ -882,7 +892,7 @@ internal abstract partial class ScrollBarManager
 	[SpecialName]
 	internal WorkbookCloseState CloseState()
 	{
-		return this.Closer().GetState();
+		return this.Closer().GetCommandManager().ActiveValidator;
 	}
 	[SpecialName]
 	internal ViewSettings Options()
@@ -933,7 +943,7 @@ internal abstract partial class ScrollBarManager
 	}
 	internal void RunCommand(ScrollCommand command)
 	{
-		this.Command().Run(command);
+		this.Command().Execute(command);
 	}
 	/// <summary>
 	/// The fixed order covers both primary and secondary bars, first horizontal, then vertical.

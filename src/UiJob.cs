@@ -140,4 +140,9 @@ internal class UiJob
                 job.Format?.Redraw();
         }
     }
+
+    /// <summary>
+    /// How a pointer event is handed to the window's jobs.
+    /// </summary>
+    internal enum 鯾 { Dispatch, Post, Raise, React, UpdateCache, Refresh, Confirm, 姙 }
 }

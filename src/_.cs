@@ -141,3 +141,13 @@ class 唶
 		return Row == row && Column == column && EndRow == endRow && EndColumn == endColumn;
 	}
 }
+
+/// <summary>
+/// The status of a pointer event (its frame).
+/// </summary>
+internal enum 枢 { 鯾, 鲁, 鴄 }
+
+/// <summary>
+/// The mode of a pointer event; 鲁 is the active one.
+/// </summary>
+internal enum 埅 { 鯾, 鲁 }

@@ -32,6 +32,12 @@ public sealed class CellRange
 
     public CellRange Offset(int rows, int cols) => new CellRange(row1 + rows, col1 + cols, row2 + rows, col2 + cols);
 
+    // A block of rowCount by columnCount cells; with no rows or no columns it is empty (and keeps its corner).
+    bool empty;
+    public static CellRange Create(int row, int col, int rowCount, int columnCount) =>
+        new CellRange(row, col, row + System.Math.Max(rowCount, 1) - 1, col + System.Math.Max(columnCount, 1) - 1) { empty = rowCount <= 0 || columnCount <= 0 };
+    public bool IsEmpty() => empty;
+
     public override bool Equals(object obj) => obj is CellRange c && c.row1 == row1 && c.col1 == col1 && c.row2 == row2 && c.col2 == col2;
     public override int GetHashCode() => (row1 * 31 + col1) * 31 + row2 * 7 + col2;
 }

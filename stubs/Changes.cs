@@ -11,7 +11,7 @@ public enum ShapeChangeKind { Added, Removed, Moved, Resized, Visibility, Format
 public enum ChartChangeKind { SeriesValues, SeriesAdded, SeriesRemoved, Points, Trendline, SeriesFormat, Labels, AxisLabels, Area, Plot, Legend, LegendEntry, Title, Style, Axis, Layout, Type, Name }
 public enum SheetChangeKind { Layout, Display, Objects }
 public enum WorkbookChangeKind { Names, Objects, Styles, Theme }
-public enum WindowChangeKind { Scrolled, Display, Panes, Zoom, Selection, ShapeSelection, SheetActivated, Activated }
+public enum WindowChangeKind { Scrolled, Display, Panes, Zoom, Selection, ShapeSelection, SheetActivated, Activated, FreezePanes }
 public enum CalculationKind { Full, Partial }
 
 // One change notice: its kind, the kind of change within it, and what changed.

@@ -6,7 +6,12 @@ namespace SpreadsheetGear
     public enum InsertShiftDirection { Down, Right }
     public enum DeleteShiftDirection { Left, Up }
     public enum ReferenceStyle { A1, R1C1 }
-    public enum FileFormat { OpenXMLWorkbook, Excel8 }
+    public enum FileFormat
+    {
+        OpenXMLWorkbook, Excel8,
+        // The save dialog's other choices (UiUtility's filter indexes).
+        OpenXMLWorkbookMacroEnabled, UnicodeText, CSV
+    }
     public enum SheetVisibility { Visible, Hidden, VeryHidden }
     public enum EnableSelection { NoRestrictions, UnlockedCells, NoSelection }
     public enum DisplayDrawingObjects { DisplayShapes, Placeholders, Hide }

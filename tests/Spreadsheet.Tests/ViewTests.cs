@@ -11,7 +11,7 @@ public class ViewTests
     /// A window as the host makes it: the controller's window for the workbook, the host's views
     /// over it, a viewport of 800 by 600 pixels and a canvas at 96 DPI that records what is painted.
     /// </summary>
-    private sealed class Host
+    internal sealed class Host
     {
         internal readonly TestSession Session = new TestSession();
         internal readonly RecordingCanvas Canvas = new RecordingCanvas();
@@ -201,7 +201,7 @@ internal sealed class TestSheetView : WorksheetTarget
     internal override IWorksheetWindowInfo GetWorksheetWindowInfo() => ((IWorksheet)ActiveSheet()).WindowInfo;
     internal override bool IsDirty() => ActiveRange().IsPending();
     internal override void Render(RenderContext context) { }
-    internal override ScrollBarManager CreateHitTester() => null;
+    internal override ScrollBarManager CreateHitTester() => new TestPaneLayout(Host().GetContext().GetScrollLayout());
     internal override void Refresh() => InvalidateAll();
     internal override void Layout(RenderArgs args) { }
     internal override Task DrawAsync(UiJob job, RenderArgs args, bool fullRedraw) => Task.CompletedTask;
@@ -245,7 +245,7 @@ internal sealed class TestPlaceholder : AsyncValueReader
     internal override Client CreateDefaultResult() => null;
     internal override 醘 CreateDefaultState() => null;
     internal override void Render(RenderContext context) { }
-    internal override ScrollBarManager CreateHitTester() => null;
+    internal override ScrollBarManager CreateHitTester() => new EmptyScrollLayout(Host().GetContext().GetScrollLayout());
     internal override void Refresh() => InvalidateAll();
 }
 

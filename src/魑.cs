@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using SpreadsheetGear;
+
+/// <summary>
+/// One pane of a worksheet view (also named Pane, PaneLayout and, in the pane layout's code,
+/// WorksheetView): the cells where one band of rows meets one band of columns. A window split or
+/// frozen across rows has two bands of rows, across columns two bands of columns. Positions are
+/// the view's pixels.
+/// </summary>
+internal sealed class 魑
+{
+    private readonly jy list;
+    private readonly int row;
+    private readonly int column;
+    private readonly BorderStyle layout;
+
+    internal 魑(jy list, int row, int column)
+    {
+        this.list = list;
+        this.row = row;
+        this.column = column;
+        layout = new BorderStyle(this);
+    }
+
+    internal jy GetList() { return list; }
+
+    /// <summary>
+    /// The band of rows (vertical) or of columns the pane lies in.
+    /// </summary>
+    internal Band GetBand(bool vertical) { return vertical ? list.Rows()[row] : list.Columns()[column]; }
+
+    internal BorderStyle GetLayout() { return layout; }
+
+    /// <summary>
+    /// Top, height and bottom of the pane.
+    /// </summary>
+    internal int 리() { return GetBand(true).Start(); }
+
+    internal int 뢦() { return GetBand(true).Size(); }
+
+    internal int 렣() { return 리() + 뢦(); }
+
+    /// <summary>
+    /// Left, width and right of the pane.
+    /// </summary>
+    internal int 먯() { return GetBand(false).Start(); }
+
+    internal int 뤩() { return GetBand(false).Size(); }
+
+    internal int 랠() { return 먯() + 뤩(); }
+
+    internal PixelRect axk() { return new PixelRect(먯(), 리(), 뤩(), 뢦()); }
+
+    /// <summary>
+    /// The first row and column the pane may scroll to, and the last of the sheet.
+    /// </summary>
+    internal int 굤() { return GetBand(true).Min(); }
+
+    internal int 꽰() { return CellRange.MaxRow; }
+
+    internal int 깪() { return GetBand(false).Min(); }
+
+    internal int 끶() { return CellRange.MaxColumn; }
+
+    /// <summary>
+    /// The width and the height of the pane, or with whole of all the panes together.
+    /// </summary>
+    internal int 鲁(bool whole) { return whole ? list.Extent(false) : 뤩(); }
+
+    internal int 鯾(bool whole) { return whole ? list.Extent(true) : 뢦(); }
+
+    /// <summary>
+    /// The first area of the window's selection.
+    /// </summary>
+    internal CellRange GetSelection()
+    {
+        IRange selection = list.GetView().GetWorksheetWindowInfo().RangeSelection;
+        return selection == null ? null : new CellRange(selection.Row, selection.Column, selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
+    }
+
+    internal CellRangeInfo GetRangeInfo()
+    {
+        IWorksheetWindowInfo info = list.GetView().GetWorksheetWindowInfo();
+        return new CellRangeInfo(GetBand(true).First(), GetBand(false).First(), info.SplitRows, info.SplitColumns, GetBand(true).ꀖ(), GetBand(false).ꀖ());
+    }
+
+    internal ChangeTracker GetChangeTracker() { return list.GetChangeTracker(); }
+
+    /// <summary>
+    /// The pane is drawn again, laid out again first when asked.
+    /// </summary>
+    internal void Invalidate(bool relayout)
+    {
+        list.GetView().Invalidate(relayout ? InvalidateFlags.Layout | InvalidateFlags.Cells : InvalidateFlags.Cells);
+    }
+
+    /// <summary>
+    /// A list of panes (or their views) as the pane layout hands them round.
+    /// </summary>
+    internal class UIList<T> : List<T>
+    {
+    }
+
+    /// <summary>
+    /// The panes of a worksheet view (also named Pane.PaneList and ViewHost), worked out from the
+    /// view's rectangle and its window's scroll position, splits and freeze; the position of a second
+    /// band is kept here, the first band's is the window's.
+    /// </summary>
+    internal sealed class jy : UIList<魑>
+    {
+        private readonly Document view;
+        private readonly ChangeTracker tracker = new ChangeTracker();
+        private Band[] rows = new Band[0];
+        private Band[] columns = new Band[0];
+        private int secondRow = -1;
+        private int secondColumn = -1;
+        private bool frozen;
+        private double zoom = 100;
+
+        internal jy(Document view)
+        {
+            this.view = view;
+        }
+
+        internal Document GetView() { return view; }
+
+        internal Band[] Rows() { return rows; }
+
+        internal Band[] Columns() { return columns; }
+
+        internal bool IsFrozen() { return frozen; }
+
+        internal ChangeTracker GetChangeTracker() { return tracker; }
+
+        /// <summary>
+        /// The height (vertical) or width of all the panes together.
+        /// </summary>
+        internal int Extent(bool vertical)
+        {
+            Band[] bands = vertical ? rows : columns;
+            return bands.Length == 0 ? 0 : bands[bands.Length - 1].Start() + bands[bands.Length - 1].Size() - bands[0].Start();
+        }
+
+        /// <summary>
+        /// Works the bands out again. A split or freeze puts the window's first rows (or columns) of
+        /// the split count in a first band and the rest of the view in a second band, which in a
+        /// frozen window cannot scroll back into the first.
+        /// </summary>
+        internal void Arrange(DeviceContext context, PixelRect viewport, double zoomLevel, bool rightToLeft)
+        {
+            IWorksheetWindowInfo info = view.GetWorksheetWindowInfo();
+            zoom = zoomLevel;
+            frozen = info.FreezePanes && (info.SplitRows > 0 || info.SplitColumns > 0);
+            rows = Split(context, true, info.ScrollRow, info.SplitRows, viewport.Top(), viewport.Height(), ref secondRow);
+            columns = Split(context, false, info.ScrollColumn, info.SplitColumns, viewport.Left(), viewport.Width(), ref secondColumn);
+            if (rightToLeft)
+            {
+                // Columns run from the right: each band is mirrored within the view.
+                foreach (Band band in columns)
+                    band.Move(viewport.Left() + viewport.Right() - band.Start() - band.Size());
+            }
+            if (Count != rows.Length * columns.Length)
+            {
+                Clear();
+                for (int r = 0; r < rows.Length; r++)
+                    for (int c = 0; c < columns.Length; c++)
+                        Add(new 魑(this, r, c));
+            }
+        }
+
+        private Band[] Split(DeviceContext context, bool vertical, int first, int split, int start, int size, ref int second)
+        {
+            Band band = new Band(this, vertical);
+            if (split <= 0)
+            {
+                second = -1;
+                band.Arrange(context, first, 0, start, size);
+                return new[] { band };
+            }
+            int extent = Math.Min(size, band.Measure(context, first, first + split - 1));
+            band.Arrange(context, first, frozen ? first : 0, start, extent);
+            if (second < 0 || (frozen && second < first + split))
+                second = first + split;
+            Band rest = new Band(this, vertical);
+            rest.Arrange(context, second, frozen ? first + split : 0, start + extent, size - extent);
+            return new[] { band, rest };
+        }
+
+        /// <summary>
+        /// The pane whose rows (vertical) or columns a bar shows: the first or the second band, on
+        /// the side of the view where the bars are.
+        /// </summary>
+        internal 魑 鯾(bool primary, bool vertical)
+        {
+            int last = rows.Length * columns.Length - 1;
+            if (vertical)
+                return this[(primary ? 0 : rows.Length - 1) * columns.Length + columns.Length - 1];
+            return this[last - (columns.Length - 1) + (primary ? 0 : columns.Length - 1)];
+        }
+
+        /// <summary>
+        /// The panes that scroll together when the view is scrolled along an axis: those of the last
+        /// band, where the cells go on.
+        /// </summary>
+        internal void 鯾(List<魑> cells, bool vertical)
+        {
+            鯾(cells, false, vertical);
+        }
+
+        /// <summary>
+        /// The panes that scroll with the band a bar shows.
+        /// </summary>
+        internal void 鯾(List<魑> cells, bool primary, bool vertical)
+        {
+            cells.Clear();
+            Band band = 鯾(primary, vertical).GetBand(vertical);
+            foreach (魑 pane in this)
+                if (pane.GetBand(vertical) == band)
+                    cells.Add(pane);
+        }
+
+        /// <summary>
+        /// Moves a band to a first row or column; the first band's position is the window's. The
+        /// band shows it from the next arrangement.
+        /// </summary>
+        internal void Scroll(bool vertical, Band band, int first)
+        {
+            IWorksheetWindowInfo info = view.GetWorksheetWindowInfo();
+            Band[] bands = vertical ? rows : columns;
+            if (band == bands[0])
+            {
+                if (vertical)
+                    info.ScrollRow = first;
+                else
+                    info.ScrollColumn = first;
+            }
+            else if (vertical)
+                secondRow = first;
+            else
+                secondColumn = first;
+        }
+
+        /// <summary>
+        /// Paints are held back while the panes change, and made once at the end.
+        /// </summary>
+        internal void SetRedraw(bool redraw)
+        {
+            if (redraw)
+                view.EndRefresh();
+            else
+                view.BeginRefresh();
+        }
+
+        /// <summary>
+        /// The pixels of one row (vertical) or column at the window's zoom; a hidden one has none. A
+        /// column's width in characters is a digit (7 pixels at 96 DPI) each, plus 5 pixels.
+        /// </summary>
+        internal int PixelSize(DeviceContext context, bool vertical, int index)
+        {
+            RangeAdapter sheet = view.ꖷ();
+            if (vertical)
+                return sheet.鸊(index) ? context.PointsToPixelsY(sheet.GetRowHeight(index) * zoom / 100) : 0;
+            return sheet.鼐(index) ? context.PointsToPixelsX((sheet.GetColumnWidth(index) * 7 + 5) * 0.75 * zoom / 100) : 0;
+        }
+    }
+
+    /// <summary>
+    /// A band of rows (vertical) or columns: where it starts and how long it is, its first row or
+    /// column, the first it may scroll to, how many it shows whole, and the last it shows at all.
+    /// </summary>
+    internal sealed class Band
+    {
+        private readonly jy list;
+        private readonly bool vertical;
+        private int first;
+        private int min;
+        private int start;
+        private int size;
+        private int count;
+        private int last;
+
+        internal Band(jy list, bool vertical)
+        {
+            this.list = list;
+            this.vertical = vertical;
+        }
+
+        internal int First() { return first; }
+
+        internal int Min() { return min; }
+
+        internal int Start() { return start; }
+
+        internal int Size() { return size; }
+
+        internal int Last() { return last; }
+
+        /// <summary>
+        /// How many rows or columns the band shows whole.
+        /// </summary>
+        internal int ꀖ() { return count; }
+
+        internal void Move(int newStart) { start = newStart; }
+
+        internal void Arrange(DeviceContext context, int first, int min, int start, int size)
+        {
+            this.first = first;
+            this.min = min;
+            this.start = start;
+            this.size = Math.Max(size, 0);
+            int limit = vertical ? CellRange.MaxRow : CellRange.MaxColumn;
+            int used = 0;
+            count = 0;
+            last = first;
+            for (int index = first; index <= limit && used < size; index++)
+            {
+                used += list.PixelSize(context, vertical, index);
+                last = index;
+                if (used <= size)
+                    count++;
+            }
+        }
+
+        /// <summary>
+        /// The pixels from one row or column to another, both included.
+        /// </summary>
+        internal int Measure(DeviceContext context, int from, int to)
+        {
+            int pixels = 0;
+            for (int index = from; index <= to; index++)
+                pixels += list.PixelSize(context, vertical, index);
+            return pixels;
+        }
+
+        /// <summary>
+        /// The first row or column to scroll to so that the given one is the last the band shows
+        /// whole; the given one when even it alone does not fit.
+        /// </summary>
+        internal int FirstToShow(DeviceContext context, int lastIndex)
+        {
+            int used = list.PixelSize(context, vertical, lastIndex);
+            int result = lastIndex;
+            while (result > min && used + list.PixelSize(context, vertical, result - 1) <= size)
+                used += list.PixelSize(context, vertical, --result);
+            return result;
+        }
+    }
+}

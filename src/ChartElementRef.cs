@@ -9,9 +9,12 @@ internal sealed class ChartElementRef
 {
 	private readonly ChartElementId id;
 
-	private ChartElementRef(ChartElementId id)
+	private readonly int seriesIndex;
+
+	private ChartElementRef(ChartElementId id, int seriesIndex = 0)
 	{
 		this.id = id;
+		this.seriesIndex = seriesIndex;
 	}
 
 	internal static ChartElementRef FromId(ChartElementId id)
@@ -20,7 +23,15 @@ internal sealed class ChartElementRef
 	}
 
 	/// <summary>
-	/// The element's font; null when the chart does not show the element.
+	/// The series at this index of whichever chart is asked.
+	/// </summary>
+	internal static ChartElementRef FromSeries(int index)
+	{
+		return new ChartElementRef(ChartElementId.Series, index);
+	}
+
+	/// <summary>
+	/// The element's font; null when the chart does not show the element, and for a series.
 	/// </summary>
 	internal IFont GetFont(IChart chart)
 	{
@@ -30,6 +41,8 @@ internal sealed class ChartElementRef
 				return chart.HasTitle ? chart.ChartTitle.Font : null;
 			case ChartElementId.Legend:
 				return chart.HasLegend ? chart.Legend.Font : null;
+			case ChartElementId.Series:
+				return null;
 			default:
 				return TickLabels(chart).Font;
 		}
@@ -46,19 +59,22 @@ internal sealed class ChartElementRef
 				return chart.HasTitle ? chart.ChartTitle.Format : null;
 			case ChartElementId.Legend:
 				return chart.HasLegend ? chart.Legend.Format : null;
+			case ChartElementId.Series:
+				return seriesIndex < chart.SeriesCollection.Count ? chart.SeriesCollection[seriesIndex].Format : null;
 			default:
 				return Axis(chart).Format;
 		}
 	}
 
 	/// <summary>
-	/// The title and the axis labels can turn; false for an element that cannot or is not shown.
+	/// The title and the axis labels can turn; false for an element that cannot (the legend, a series) or is not
+	/// shown.
 	/// </summary>
 	internal bool TryGetOrientation(IChart chart, out int orientation, out bool defined)
 	{
 		orientation = 0;
 		defined = false;
-		if (id == ChartElementId.Legend || (id == ChartElementId.ChartTitle && !chart.HasTitle))
+		if (id == ChartElementId.Legend || id == ChartElementId.Series || (id == ChartElementId.ChartTitle && !chart.HasTitle))
 			return false;
 		orientation = id == ChartElementId.ChartTitle ? chart.ChartTitle.Orientation : TickLabels(chart).Orientation;
 		defined = true;
@@ -73,7 +89,7 @@ internal sealed class ChartElementRef
 		formatCode = null;
 		linkedToSource = false;
 		formatDefined = false;
-		if (id == ChartElementId.ChartTitle || id == ChartElementId.Legend)
+		if (id == ChartElementId.ChartTitle || id == ChartElementId.Legend || id == ChartElementId.Series)
 			return;
 		ITickLabels labels = TickLabels(chart);
 		formatCode = labels.NumberFormat;
@@ -98,11 +114,11 @@ internal sealed class ChartElementRef
 
 	/// <summary>
 	/// Sets the axis labels' number format, or keeps it when the code is null, and whether it follows the source
-	/// cells; the title and the legend show no numbers.
+	/// cells; the title, the legend and a series show no numbers.
 	/// </summary>
 	internal void Apply(IChart chart, string formatCode, bool linkedToSource)
 	{
-		if (id == ChartElementId.ChartTitle || id == ChartElementId.Legend)
+		if (id == ChartElementId.ChartTitle || id == ChartElementId.Legend || id == ChartElementId.Series)
 			return;
 		ITickLabels labels = TickLabels(chart);
 		if (formatCode != null)
@@ -130,4 +146,5 @@ internal enum ChartElementId
 	Legend,
 	CategoryAxis,
 	ValueAxis,
+	Series,
 }

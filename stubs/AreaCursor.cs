@@ -204,14 +204,15 @@ public partial class RangeAdapter
         {
             readonly AreaCursor range;
             internal HyperlinksImpl(AreaCursor range) { this.range = range; }
-            List<IXLCell> Linked => range.XlAreas.SelectMany(a => a.CellsUsed(c => c.HasHyperlink)).ToList();
+            // The links whose cells meet the range's, each once.
+            List<IXLCell> Linked => range.sheet.Xl.CellsUsed(c => c.HasHyperlink).Where(c => range.Areas.Any(LinkSpans.Area(c).Intersects)).ToList();
             public int Count => Linked.Count;
             public IHyperlink this[int index] => new HyperlinkImpl(range.sheet, Linked[index]);
 
             public IHyperlink Add(IRange anchor, string address)
             {
                 var cursor = (AreaCursor)anchor;
-                cursor.TopLeft.SetHyperlink(new XLHyperlink(address));
+                cursor.TopLeft.SetHyperlink(LinkSpans.Set(new XLHyperlink(address), cursor.First));
                 cursor.sheet.Book.IsModified = true;
                 return new HyperlinkImpl(cursor.sheet, cursor.TopLeft);
             }
@@ -229,7 +230,7 @@ public partial class RangeAdapter
             readonly IXLCell cell;
             internal HyperlinkImpl(RangeAdapter sheet, IXLCell cell) { this.sheet = sheet; this.cell = cell; }
             public string Address => cell.GetHyperlink().IsExternal ? cell.GetHyperlink().ExternalAddress.ToString() : cell.GetHyperlink().InternalAddress;
-            public IRange Range => sheet.Cursor(new CellRange(cell.Address.RowNumber - 1, cell.Address.ColumnNumber - 1, cell.Address.RowNumber - 1, cell.Address.ColumnNumber - 1));
+            public IRange Range => sheet.Cursor(LinkSpans.Area(cell));
         }
 
         public IComment Comment => TopLeft.HasComment ? new CommentImpl(TopLeft.GetComment()) : null;

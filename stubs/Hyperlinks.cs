@@ -1,8 +1,9 @@
-// Stand-in for the workbook engine, which can't be had: hyperlink details, comments cleared and rich text runs of
-// a cell, over ClosedXML.
+// Stand-in for the workbook engine, which can't be had: hyperlink details and the cells a link covers, comments cleared and
+// rich text runs of a cell, over ClosedXML.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using ClosedXML.Excel;
 using SpreadsheetGear;
 
@@ -95,7 +96,7 @@ public partial class RangeAdapter
         sealed partial class HyperlinksImpl
         {
             // A web or file address (with its place after '#'), or only a place in the workbook; the link is kept on the
-            // anchor's first cell.
+            // anchor's first cell and covers the anchor's first area.
             public IHyperlink Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay)
             {
                 var cursor = (AreaCursor)anchor;
@@ -103,7 +104,7 @@ public partial class RangeAdapter
                     ? new XLHyperlink(subAddress ?? "", screenTip)
                     : new XLHyperlink(new Uri(string.IsNullOrEmpty(subAddress) ? address : address + "#" + subAddress, UriKind.RelativeOrAbsolute), screenTip);
                 IXLCell cell = cursor.TopLeft;
-                cell.SetHyperlink(link);
+                cell.SetHyperlink(LinkSpans.Set(link, cursor.First));
                 if (textToDisplay != null) cell.Value = textToDisplay;
                 else if (cell.IsEmpty()) cell.Value = string.IsNullOrEmpty(address) ? subAddress : address;
                 cursor.Touch();
@@ -134,5 +135,32 @@ public partial class RangeAdapter
                 sheet.Book.IsModified = true;
             }
         }
+    }
+}
+
+// ClosedXML keeps a link on one cell; the stand-in keeps beside it how many rows and columns from that cell the link
+// covers, and a copy of the link (for undo or paste) covers as many.
+internal static class LinkSpans
+{
+    static readonly ConditionalWeakTable<XLHyperlink, Tuple<int, int>> spans = new ConditionalWeakTable<XLHyperlink, Tuple<int, int>>();
+
+    internal static XLHyperlink Set(XLHyperlink link, CellRange area)
+    {
+        spans.AddOrUpdate(link, Tuple.Create(area.RowCount, area.ColumnCount));
+        return link;
+    }
+
+    internal static XLHyperlink Copy(XLHyperlink from, XLHyperlink to)
+    {
+        if (spans.TryGetValue(from, out Tuple<int, int> span)) spans.AddOrUpdate(to, span);
+        return to;
+    }
+
+    // The cells the link on this cell covers, 0-based.
+    internal static CellRange Area(IXLCell cell)
+    {
+        int row = cell.Address.RowNumber - 1, column = cell.Address.ColumnNumber - 1;
+        Tuple<int, int> span = spans.TryGetValue(cell.GetHyperlink(), out Tuple<int, int> kept) ? kept : Tuple.Create(1, 1);
+        return new CellRange(row, column, row + span.Item1 - 1, column + span.Item2 - 1);
     }
 }

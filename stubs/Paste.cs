@@ -160,7 +160,7 @@ public partial class RangeAdapter
     }
 
     internal static XLHyperlink CopyHyperlink(XLHyperlink h) =>
-        h.IsExternal ? new XLHyperlink(h.ExternalAddress, h.Tooltip) : new XLHyperlink(h.InternalAddress, h.Tooltip);
+        LinkSpans.Copy(h, h.IsExternal ? new XLHyperlink(h.ExternalAddress, h.Tooltip) : new XLHyperlink(h.InternalAddress, h.Tooltip));
 
     internal static void CopyValidation(IXLDataValidation from, IXLDataValidation to)
     {

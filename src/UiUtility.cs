@@ -6,13 +6,11 @@ using SpreadsheetGear;
 /// </summary>
 internal partial class UiUtility
 {
-	// The choices the format dialogs offer: cells take every horizontal alignment and underline, text in shapes,
-	// charts and conditional formats the plain ones.
-	internal static readonly HAlign[] HorizontalAlignments = { HAlign.General, HAlign.Left, HAlign.Center, HAlign.Right, HAlign.Fill, HAlign.Justify, HAlign.CenterAcrossSelection, HAlign.Distributed };
-	internal static readonly HAlign[] TextHorizontalAlignments = { HAlign.Left, HAlign.Center, HAlign.Right, HAlign.Justify, HAlign.Distributed };
-	internal static readonly UnderlineStyle[] UnderlineStyles = { UnderlineStyle.None, UnderlineStyle.Single, UnderlineStyle.Double, UnderlineStyle.SingleAccounting, UnderlineStyle.DoubleAccounting };
-	internal static readonly UnderlineStyle[] TextUnderlineStyles = { UnderlineStyle.None, UnderlineStyle.Single, UnderlineStyle.Double };
-	internal static readonly VAlign[] VerticalAlignments = { VAlign.Top, VAlign.Center, VAlign.Bottom, VAlign.Justify, VAlign.Distributed };
+	internal static readonly HAlign[] HorizontalAlignments;
+	internal static readonly HAlign[] TextHorizontalAlignments;
+	internal static readonly UnderlineStyle[] UnderlineStyles;
+	internal static readonly UnderlineStyle[] TextUnderlineStyles;
+	internal static readonly VAlign[] VerticalAlignments;
 	/// <summary>
 	/// The choices the dialogs list, in the order they list them: the cells' alignments and
 	/// underlines, the shorter lists of text in shapes and charts, the operators of a custom

@@ -81,6 +81,8 @@ internal static class Program
             request.SetFileName(Console.ReadLine());
             return Task.FromResult(string.IsNullOrEmpty(request.GetFileName()) ? MessageResult.Cancel : MessageResult.Ok);
         }
+
+        public void ShowDialog(string kind, object parent, object target, string page, bool modal, bool applyImmediately) => Console.WriteLine(kind + " dialog: " + target);
     }
 
     /// <summary>

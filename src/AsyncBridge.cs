@@ -60,4 +60,9 @@ internal static class AsyncBridge
     internal static Task<T> Detach<T>(Task<T> task) => task;
     internal static Task<T> FromResult<T>(T value) => Task.FromResult(value);
     internal static void Wait(UiJob job, Task task) => task.GetAwaiter().GetResult();
+
+    // ---- Entries of the menus.
+
+    internal static Task<T> Track<T>(UiJob job, Task<T> task) => task;
+    internal static void Observe(bool continueOnCapturedContext, Task task) => Observe(task);
 }

@@ -218,4 +218,34 @@ internal class CellFormat
             await view.DrawAsync(job, new RenderArgs(canvas, phase), true);
         commands.GetOptions().Painted();
     }
+
+    // ---- The window's menus: the handlers of a kind of job, the active object, commands.
+
+    private readonly List<KeyValuePair<UiJob.Kind, Func<UiJob, Task>>> jobHandlers = new List<KeyValuePair<UiJob.Kind, Func<UiJob, Task>>>();
+
+    /// <summary>
+    /// The handler runs after the work of each job of its kind that WorkbookCloser.RunJob runs for
+    /// the window.
+    /// </summary>
+    internal Task RegisterJobHandler(UiJob.Kind kind, Func<UiJob, Task> handler)
+    {
+        jobHandlers.Add(new KeyValuePair<UiJob.Kind, Func<UiJob, Task>>(kind, handler));
+        return Task.CompletedTask;
+    }
+
+    internal async Task RunJobHandlersAsync(UiJob job, UiJob.Kind kind)
+    {
+        foreach (KeyValuePair<UiJob.Kind, Func<UiJob, Task>> entry in jobHandlers.ToArray())
+            if (entry.Key == kind)
+                await entry.Value(job);
+    }
+
+    /// <summary>
+    /// The selected shapes, or else the selected cells.
+    /// </summary>
+    internal object GetActiveObject() { return (object)ShapeRange() ?? Selection(); }
+
+    internal Task<bool> ExecuteCommand(UiJob job, SpreadsheetGear.Commands.Command command) { return controller.GetCommandManager().ExecuteAsync(job, command); }
+
+    internal bool IsEditing() { return controller.Editor().IsEditing(); }
 }

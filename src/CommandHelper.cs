@@ -4,6 +4,11 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Commands;
 using SpreadsheetGear.Shapes;
+using CommandValidator = CommandState;
+using SelectionDetails = ShapeSelectionKind;
+using SendBackwardCommand = ShapeRangeCommand.SendBackwardCommand;
+using ShapeContainer = SpreadsheetGear.Charts.IChart;
+using ToolWindow = IWindow;
 
 internal partial class CommandHelper
 {
@@ -156,29 +161,29 @@ internal partial class CommandHelper
 	{
 		if (this.IsRange(validator))
 		{
-			return validator.CanMerge();
+			return validator.CanEditCells() && !this.IsSingleCell(validator);
 		}
 		return false;
 	}
 
 	internal bool IsRange(CommandValidator validator)
 	{
-		return validator.IsRange();
+		return validator.HasSelection();
 	}
 
 	internal bool IsEditingCell(CommandValidator validator)
 	{
-		return validator.IsEditingCell();
+		return validator.IsEditing() && !validator.HasShapes();
 	}
 
 	internal bool IsFormattable(CommandValidator validator)
 	{
-		return validator.IsFormattable();
+		return validator.CanFormatShapes() || validator.CanFormatChart();
 	}
 
 	internal bool IsEditingShapeText(CommandValidator validator)
 	{
-		return validator.IsEditingShapeText();
+		return validator.IsEditing() && validator.HasShapes();
 	}
 
 	internal bool IsMultiSelection(CommandValidator validator)
@@ -193,12 +198,12 @@ internal partial class CommandHelper
 
 	internal bool IsChart(CommandValidator validator)
 	{
-		return validator.IsChart();
+		return validator.HasChart();
 	}
 
 	internal bool IsAutoShapeTarget(CommandValidator validator)
 	{
-		return validator.IsAutoShapeTarget();
+		return validator.HasChartSheet();
 	}
 
 	internal bool HasComment(CommandValidator validator)
@@ -208,17 +213,17 @@ internal partial class CommandHelper
 
 	internal bool IsSheetObject(CommandValidator validator)
 	{
-		return validator.IsSheetObject();
+		return validator.SheetObject() != null;
 	}
 
 	internal bool IsTextEditable(CommandValidator validator)
 	{
-		return validator.IsTextEditable();
+		return validator.HasSelection() || (validator.SelectionKind() & ShapeSelectionKind.Text) != 0;
 	}
 
 	internal bool IsShapeOnly(CommandValidator validator)
 	{
-		return validator.IsShapeOnly();
+		return validator.ShowsDrawingObjects();
 	}
 
 	internal bool IsShapeOrGraphic(CommandValidator validator)
@@ -232,7 +237,7 @@ internal partial class CommandHelper
 
 	internal bool IsShape(CommandValidator validator)
 	{
-		return validator.IsShape();
+		return validator.HasShapes();
 	}
 
 	internal bool CanMoveForward(CommandValidator validator)
@@ -353,7 +358,7 @@ internal partial class CommandHelper
 			{
 				// A shape without a control kind is limited to the insertable types. A control
 				// accepts any type.
-				if (ShapeRangeHelper.GetShape(GetShapeRange(validator)).Target().ControlKind() == ShapeHelpers.ControlKind.None)
+				if (GetFirstShape(validator).ControlFormat == null)
 				{
 					return IsInsertableShapeType(shapeType, false);
 				}
@@ -390,27 +395,27 @@ internal partial class CommandHelper
 	/// </summary>
 	internal bool IsDeleteCellsMode(CommandValidator validator)
 	{
-		if (validator.HasEntireColumns() == validator.HasEntireRows())
+		if (validator.IsEntireColumns() == validator.IsEntireRows())
 		{
-			return !validator.IsRowMode();
+			return !validator.IsFilterApplied();
 		}
 		return false;
 	}
 
 	internal bool IsDeleteColumnsMode(CommandValidator validator)
 	{
-		if (validator.HasEntireColumns())
+		if (validator.IsEntireColumns())
 		{
-			return !validator.HasEntireRows();
+			return !validator.IsEntireRows();
 		}
 		return false;
 	}
 
 	internal bool IsDeleteRowsMode(CommandValidator validator)
 	{
-		if (validator.HasEntireRows() || validator.IsRowMode())
+		if (validator.IsEntireRows() || validator.IsFilterApplied())
 		{
-			return !validator.HasEntireColumns();
+			return !validator.IsEntireColumns();
 		}
 		return false;
 	}
@@ -422,27 +427,27 @@ internal partial class CommandHelper
 	/// </summary>
 	internal bool IsInsertCellsMode(CommandValidator validator)
 	{
-		if (validator.HasEntireColumns() == validator.HasEntireRows())
+		if (validator.IsEntireColumns() == validator.IsEntireRows())
 		{
-			return !validator.IsRowMode();
+			return !validator.IsFilterApplied();
 		}
 		return false;
 	}
 
 	internal bool IsInsertColumnsMode(CommandValidator validator)
 	{
-		if (validator.HasEntireColumns())
+		if (validator.IsEntireColumns())
 		{
-			return !validator.HasEntireRows();
+			return !validator.IsEntireRows();
 		}
 		return false;
 	}
 
 	internal bool IsInsertRowsMode(CommandValidator validator)
 	{
-		if (validator.HasEntireRows() || validator.IsRowMode())
+		if (validator.IsEntireRows() || validator.IsFilterApplied())
 		{
-			return !validator.HasEntireColumns();
+			return !validator.IsEntireColumns();
 		}
 		return false;
 	}
@@ -452,7 +457,7 @@ internal partial class CommandHelper
 	/// </summary>
 	internal bool CanEditPicture(CommandValidator validator)
 	{
-		if (!IsReadOnly() && IsShape(validator) && validator.IsPicture())
+		if (!IsReadOnly() && IsShape(validator) && validator.ShapeRange().ShapeType == ShapeType.Picture)
 		{
 			return !this.IsChart(validator);
 		}
@@ -478,12 +483,12 @@ internal partial class CommandHelper
 
 	internal IRange GetRange(CommandValidator validator)
 	{
-		return validator.Range();
+		return validator.Selection();
 	}
 
 	internal SelectionDetails GetDetails(CommandValidator validator)
 	{
-		return validator.Details();
+		return validator.SelectionKind();
 	}
 
 	internal IShapeRange GetShapeRange(CommandValidator validator)
@@ -530,12 +535,12 @@ internal partial class CommandHelper
 		// right 106 and bottom 92. The command takes edge coordinates, not a width and height.
 		double right = left + 96.0;
 		double bottom = top + 72.0;
-		ShapeCommands.InsertShapeCommand command = new ShapeCommands.InsertShapeCommand(GetShapes(validator), left, top, right, bottom);
-		// The new shape is selected only when execution reports success, because GetShape is read
+		CommandBaseShapes.CommandInsertLine command = new CommandBaseShapes.CommandInsertLine(GetShapes(validator), left, top, right, bottom);
+		// The new shape is selected only when execution reports success, because NewShape is read
 		// from the command after it ran.
 		if (await AsyncBridge.Wrap<bool>(job, ExecuteCommandAsync(job, command)))
 		{
-			command.GetShape().Select(true);
+			command.NewShape.Select(true);
 		}
 	}
 
@@ -559,7 +564,7 @@ internal partial class CommandHelper
 		{
 			return GetChart(validator).Shapes;
 		}
-		if (IsShape(validator) && ShapeRangeHelper.GetShape(GetShapeRange(validator)).Target() is ShapeContainer container)
+		if (IsShape(validator) && GetFirstShape(validator).Chart is ShapeContainer container)
 		{
 			return container.Shapes;
 		}
@@ -661,6 +666,6 @@ internal partial class CommandHelper
 
 	private ToolWindow ShowExplorer(object parent, string explorerName)
 	{
-		return Owner().ShowExplorer(parent, explorerName);
+		return Owner().GetWindow(parent, explorerName);
 	}
 }

@@ -10,7 +10,7 @@ using ClipboardSession = IPlatformServices;
 /// current cell format, and answers which commands are enabled. Most queries call Refresh first, so
 /// the stored values are reloaded only after MarkRefreshPending.
 /// </summary>
-class CommandState
+partial class CommandState
 {
      /// <summary>
      /// Supplies the read lock, the clipboard session, the cell editor and the current editing

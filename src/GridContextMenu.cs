@@ -4,6 +4,12 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
+using ActiveValidator = CommandState;
+using CommandStateProvider = CommandState;
+using GridHost = CellFormat;
+using GridMenuItem = IMenuItem;
+using ToolWindow = IWindow;
+using WorkbookViewModel = SheetView;
 
 internal abstract partial class GridContextMenu
 {
@@ -164,7 +170,7 @@ internal abstract partial class GridContextMenu
 	{
 		get
 		{
-			return _Window.GetWorkbookView();
+			return _Window.GetSheetView();
 		}
 	}
 
@@ -196,7 +202,7 @@ internal abstract partial class GridContextMenu
 	{
 		get
 		{
-			return _Window.GetWorkbookCloser();
+			return _Window.GetCloser();
 		}
 	}
 

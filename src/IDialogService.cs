@@ -26,4 +26,10 @@ internal interface IDialogService
 	/// chosen path in the request.
 	/// </summary>
 	Task<DialogOutcome> ShowOpenDialogAsync(OpenFileRequest request);
+
+	/// <summary>
+	/// Shows the dialog of a selection kind ("Range", "Chart", "Shape" or "Sheet") over the parent:
+	/// the target is a dialog name such as "Font", or the object to edit, such as a page setup.
+	/// </summary>
+	void ShowDialog(string kind, object parent, object target, string page, bool modal, bool applyImmediately);
 }

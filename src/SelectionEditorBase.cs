@@ -15,4 +15,9 @@ internal class SelectionEditorBase
     /// The font of the text being edited; none when nothing is edited.
     /// </summary>
     internal virtual SpreadsheetGear.IFont aly() { return null; }
+
+    /// <summary>
+    /// The session of the text being edited; none when nothing is edited.
+    /// </summary>
+    internal virtual EditSession Target() { return null; }
 }

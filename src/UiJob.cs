@@ -9,7 +9,7 @@ internal class UiJob
 {
     internal enum UIPriority { Normal, High }
 
-    internal enum Kind { Normal, Modal }
+    internal enum Kind { Normal, Modal, MenuUpdate }
 
     internal enum LockMode { Shared, Exclusive }
 

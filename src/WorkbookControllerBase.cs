@@ -375,6 +375,16 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
     /// Activates the active window again and brings it up to date.
     /// </summary>
     internal Task RefreshAsync(UiJob job) { return ((WorkbookCloser)this).RefreshAsync(job, (WorkbookWindow)activeWindow, false); }
+
+    // ---- The dialogs of the selection that the menus open, through the host's dialog service.
+
+    internal void ShowRangeDialog(object parent, object target, string page, bool modal, bool applyImmediately) { dialogs.ShowDialog("Range", parent, target, page, modal, applyImmediately); }
+
+    internal void ShowChartDialog(object parent, object target, string page, bool modal, bool applyImmediately) { dialogs.ShowDialog("Chart", parent, target, page, modal, applyImmediately); }
+
+    internal void ShowShapeDialog(object parent, object target, string page, bool modal, bool applyImmediately) { dialogs.ShowDialog("Shape", parent, target, page, modal, applyImmediately); }
+
+    internal void ShowSheetDialog(object parent, object target, string page, bool modal, bool applyImmediately) { dialogs.ShowDialog("Sheet", parent, target, page, modal, applyImmediately); }
 }
 
 /// <summary>

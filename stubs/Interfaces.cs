@@ -70,7 +70,7 @@ namespace SpreadsheetGear
         SheetType Type { get; }
     }
 
-    public interface IWorksheet : ISheet
+    public partial interface IWorksheet : ISheet
     {
         IRange Cells { get; }
         IWorksheetWindowInfo WindowInfo { get; }

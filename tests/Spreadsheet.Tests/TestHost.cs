@@ -39,6 +39,7 @@ internal sealed class TestDialogs : IDialogService
     internal readonly Queue<string> Texts = new Queue<string>();
     internal readonly List<string> Shown = new List<string>();
     internal string PickedFile;
+    internal readonly List<(string Kind, object Target, bool Modal)> Opened = new List<(string, object, bool)>();
 
     public void GetDefaultSize(SpreadsheetGear.Shapes.FormControlType controlType, out double width, out double height) { width = height = 0; }
     public void ShowHelp(object context) { }
@@ -52,6 +53,7 @@ internal sealed class TestDialogs : IDialogService
         request.SetFileName(PickedFile);
         return Task.FromResult(PickedFile != null ? MessageResult.Ok : MessageResult.Cancel);
     }
+    public void ShowDialog(string kind, object parent, object target, string page, bool modal, bool applyImmediately) => Opened.Add((kind, target, modal));
 }
 
 internal sealed class TestPrintCommand : CommandPrint

@@ -63,4 +63,10 @@ internal static class AsyncBridge
     // The panes' code runs one body for both ways it is called, whether or not it may wait.
     internal static Task RunAsync(bool isAsync, Task task) => task;
     internal static Task<T> RunAsync<T>(bool isAsync, Task<T> task) => task;
+
+
+    // ---- Entries of the menus.
+
+    internal static Task<T> Track<T>(UiJob job, Task<T> task) => task;
+    internal static void Observe(bool continueOnCapturedContext, Task task) => Observe(task);
 }

@@ -1,5 +1,12 @@
 using System;
 using System.Collections.Generic;
+using ColorPicker = IItemPicker;
+using ControllerBase = WorkbookControllerBase;
+using FilterComparison = CustomFilterOperator;
+using FilterTreeNode = ITreeNode;
+using IconPicker = IIconPicker;
+using MenuEntry = IMenuItem;
+using ViewHelpers = UiUtility;
 
 internal class AutoFilterMenu
 {
@@ -52,7 +59,7 @@ internal class AutoFilterMenu
 
 	private SpreadsheetGear.DynamicFilterCriteria dynamicCriteria;
 
-	private FilterValue.Collection values;
+	private FilterValue.ValueSet values;
 
 	private ColorEntry.Collection cellColors;
 
@@ -157,9 +164,9 @@ internal class AutoFilterMenu
 		return icons;
 	}
 
-	internal RangeAdapter.AutoFilterImpl AutoFilterCore()
+	internal RangeAdapter.AutoFilterNode AutoFilterCore()
 	{
-		return AutoFilter() as RangeAdapter.AutoFilterImpl;
+		return AutoFilter() as RangeAdapter.AutoFilterNode;
 	}
 
 	internal SpreadsheetGear.AutoFilterOperator Operator()
@@ -173,12 +180,12 @@ internal class AutoFilterMenu
 		{
 			// The range is cached after first use. ResetFilterRange clears the cache so it is read
 			// again.
-			filterRange = AutoFilterCore().Range();
+			filterRange = AutoFilterCore().GetRange();
 		}
 		return filterRange;
 	}
 
-	internal FilterValue.Collection Values()
+	internal FilterValue.ValueSet Values()
 	{
 		return values;
 	}
@@ -205,7 +212,7 @@ internal class AutoFilterMenu
 
 	internal SpreadsheetGear.Commands.CommandManager CommandManager()
 	{
-		return Controller().CommandManager();
+		return Controller().GetCommandManager();
 	}
 
 	internal FilterComparison FirstComparison()
@@ -303,7 +310,7 @@ internal class AutoFilterMenu
 		// the five filter submenus is checked.
 		if (SelectedLabels() != null || SelectedDates() != null || IsNonBlankFilter())
 		{
-			if (numberFiltersItem.IsChecked() || textFiltersItem.IsChecked() || dateFiltersItem.IsChecked() || colorFiltersItem.IsChecked() || iconFiltersItem.IsChecked())
+			if (numberFiltersItem.IsChecked || textFiltersItem.IsChecked || dateFiltersItem.IsChecked || colorFiltersItem.IsChecked || iconFiltersItem.IsChecked)
 			{
 				return false;
 			}
@@ -409,12 +416,12 @@ internal class AutoFilterMenu
 
 	internal StreamingWorkbook IconResources()
 	{
-		return Sheet().Workbook();
+		return Sheet().Book;
 	}
 
 	internal WorkbookSetImpl CommandSource()
 	{
-		return ((ControllerBase)Controller()).WorkbookSet;
+		return (WorkbookSetImpl)((ControllerBase)Controller()).WorkbookSet;
 	}
 
 	internal RangeAdapter Sheet()
@@ -446,7 +453,7 @@ internal class AutoFilterMenu
 		sheet = filterShape.Sheet as RangeAdapter;
 		// The controller is fetched for the sheet's view with the flag true before the menu items
 		// are created.
-		controller = WorkbookCloser.For(sheet.View(), true);
+		controller = WorkbookCloser.Get(sheet.Workbook.WorkbookSet, true);
 		autoFilter = ((SpreadsheetGear.IWorksheet)filterShape.Sheet).AutoFilter;
 		CreateMenuItems();
 	}
@@ -480,9 +487,9 @@ internal class AutoFilterMenu
 			{
 				// A checked "(Select All)" means nothing is filtered, so the filter is cleared
 				// rather than sent as a full value list.
-				if (selectAllNode.IsChecked())
+				if (selectAllNode.IsChecked)
 				{
-					clearFilterItem.IsChecked(false);
+					clearFilterItem.IsChecked = false;
 					return ClearFilterAsync(job);
 				}
 				object criteria1 = null;
@@ -502,7 +509,7 @@ internal class AutoFilterMenu
 				else
 				{
 					filterOp = SpreadsheetGear.AutoFilterOperator.Values;
-					if (HasBlanks() && blanksNode.IsChecked())
+					if (HasBlanks() && blanksNode.IsChecked)
 					{
 						// The lone "=" entry stands for blanks. ReadFilter turns an Equal
 						// criterion with empty text back into blanksSelected.
@@ -519,7 +526,7 @@ internal class AutoFilterMenu
 				}
 				// The clear item is set before the command runs, because a value filter is about
 				// to be applied.
-				clearFilterItem.IsChecked(true);
+				clearFilterItem.IsChecked = true;
 				return ApplyFilterAsync(job, criteria1, criteria2, filterOp);
 			}
 			throw new NotImplementedException("Not Implemented Button: " + button.Name);
@@ -541,10 +548,10 @@ internal class AutoFilterMenu
 			case "filterCustomMenuItem":
 				// Custom Filter opens with Equal and no second condition, and is the only dialog
 				// opened with SkipRefresh set.
-				ShowCustomDialog(FilterComparison.Equal, FilterComparison.None2, true);
+				ShowCustomDialog(FilterComparison.EqualTo, FilterComparison.None2, true);
 				break;
 			case "filterEqualMenuItem":
-				ShowCustomDialog(FilterComparison.Equal);
+				ShowCustomDialog(FilterComparison.EqualTo);
 				break;
 			case "filterNotEqualMenuItem":
 				ShowCustomDialog(FilterComparison.DoesNotEqual);
@@ -553,17 +560,17 @@ internal class AutoFilterMenu
 				ShowCustomDialog(FilterComparison.GreaterThan);
 				break;
 			case "filterGreaterThanOrEqualMenuItem":
-				ShowCustomDialog(FilterComparison.GreaterThanOrEqual);
+				ShowCustomDialog(FilterComparison.GreaterThanOrEqualTo);
 				break;
 			case "filterLessThanMenuItem":
 				ShowCustomDialog(FilterComparison.LessThan);
 				break;
 			case "filterLessThanOrEqualMenuItem":
-				ShowCustomDialog(FilterComparison.LessThanOrEqual);
+				ShowCustomDialog(FilterComparison.LessThanOrEqualTo);
 				break;
 			case "filterBetweenMenuItem":
 				// "Between" is opened as a pair: greater than or equal, and less than or equal.
-				ShowCustomDialog(FilterComparison.GreaterThanOrEqual, FilterComparison.LessThanOrEqual);
+				ShowCustomDialog(FilterComparison.GreaterThanOrEqualTo, FilterComparison.LessThanOrEqualTo);
 				break;
 			case "filterBeginsWithMenuItem":
 				ShowCustomDialog(FilterComparison.BeginsWith);
@@ -582,37 +589,37 @@ internal class AutoFilterMenu
 			case "filterBelowAverageMenuItem":
 				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.BelowAverage);
 			case "filterPeriodJanMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M1);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodJanuary);
 			case "filterPeriodFebMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M2);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodFebruary);
 			case "filterPeriodMarMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M3);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodMarch);
 			case "filterPeriodAprMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M4);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodApril);
 			case "filterPeriodMayMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M5);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodMay);
 			case "filterPeriodJunMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M6);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodJune);
 			case "filterPeriodJulMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M7);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodJuly);
 			case "filterPeriodAugMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M8);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodAugust);
 			case "filterPeriodSepMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M9);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodSeptember);
 			case "filterPeriodOctMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M10);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodOctober);
 			case "filterPeriodNovMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M11);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodNovember);
 			case "filterPeriodDecMenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.M12);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodDecember);
 			case "filterPeriodQ1MenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.Q1);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter1);
 			case "filterPeriodQ2MenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.Q2);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter2);
 			case "filterPeriodQ3MenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.Q3);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter3);
 			case "filterPeriodQ4MenuItem":
-				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.Q4);
+				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter4);
 			case "filterTomorrowMenuItem":
 				return FilterDynamicAsync(job, item, SpreadsheetGear.DynamicFilterCriteria.Tomorrow);
 			case "filterTodayMenuItem":
@@ -707,15 +714,15 @@ internal class AutoFilterMenu
 			case "filterCellColorMenuItem":
 				// The color entry is the menu item's parent. A checked item clears the filter
 				// instead of applying it again.
-				return FilterByColorAsync(job, item, (ColorEntry)item.Parent(), SpreadsheetGear.AutoFilterOperator.CellColor);
+				return FilterByColorAsync(job, item, (ColorEntry)item.Parent, SpreadsheetGear.AutoFilterOperator.CellColor);
 			case "filterCellColorDefaultMenuItem":
 				return FilterDefaultColorAsync(job, item, SpreadsheetGear.AutoFilterOperator.NoFill);
 			case "filterFontColorMenuItem":
-				return FilterByColorAsync(job, item, (ColorEntry)item.Parent(), SpreadsheetGear.AutoFilterOperator.FontColor);
+				return FilterByColorAsync(job, item, (ColorEntry)item.Parent, SpreadsheetGear.AutoFilterOperator.FontColor);
 			case "filterFontColorDefaultMenuItem":
 				return FilterDefaultColorAsync(job, item, SpreadsheetGear.AutoFilterOperator.AutomaticFontColor);
 			case "filterCellIconMenuItem":
-				return FilterByIconAsync(job, item, (IconEntry)item.Parent(), SpreadsheetGear.AutoFilterOperator.Icon);
+				return FilterByIconAsync(job, item, (IconEntry)item.Parent, SpreadsheetGear.AutoFilterOperator.Icon);
 			case "filterCellIconDefaultMenuItem":
 				return FilterNoIconAsync(job, item, SpreadsheetGear.AutoFilterOperator.NoIcon);
 			default:
@@ -727,26 +734,26 @@ internal class AutoFilterMenu
 			if (source is ColorPicker)
 			{
 				ColorPicker colorPicker = source as ColorPicker;
-				switch (colorPicker.Name())
+				switch (colorPicker.Text)
 				{
 				case "fillPickerCellColor":
-					return FilterByColorAsync(job, colorPicker.SelectedColor(), SpreadsheetGear.AutoFilterOperator.CellColor);
+					return FilterByColorAsync(job, colorPicker.SelectedItem, SpreadsheetGear.AutoFilterOperator.CellColor);
 				case "fillPickerFontColor":
-					return FilterByColorAsync(job, colorPicker.SelectedColor(), SpreadsheetGear.AutoFilterOperator.FontColor);
+					return FilterByColorAsync(job, colorPicker.SelectedItem, SpreadsheetGear.AutoFilterOperator.FontColor);
 				default:
-					throw new NotImplementedException("Not Implemented FillPicker: " + colorPicker.Name());
+					throw new NotImplementedException("Not Implemented FillPicker: " + colorPicker.Text);
 				}
 			}
 			if (source is IconPicker)
 			{
 				IconPicker iconPicker = source as IconPicker;
-				return FilterByIconAsync(job, iconPicker.SelectedIcon(), SpreadsheetGear.AutoFilterOperator.Icon);
+				return FilterByIconAsync(job, iconPicker.SelectedIcon, SpreadsheetGear.AutoFilterOperator.Icon);
 			}
 			throw new NotImplementedException("AutoFilter: Command Not Implemented!");
 		}
 		// Only the dialog-opening cases reach this point; every filtering branch returns its own
 		// task.
-		return AsyncBridge.Completed;
+		return AsyncBridge.CompletedTask;
 	}
 
 	private void AddSelectedDate(SpreadsheetGear.AutoFilterDateTimeGroupItem item)
@@ -810,7 +817,7 @@ internal class AutoFilterMenu
 		bool on;
 		// Each submenu is expanded only when the column holds that kind of value: dates, numbers
 		// or text.
-		dateFiltersItem.IsExpanded(on = Values().HasDates());
+		dateFiltersItem.IsExpanded = on = Values().HasDates();
 		if (on)
 		{
 			MenuEntry equalItem = CreateCommandItem("filterEqualMenuItem", "&Equals...");
@@ -857,9 +864,9 @@ internal class AutoFilterMenu
 			case SpreadsheetGear.AutoFilterOperator.And:
 				// Between is flagged only for exactly two criteria, greater than or equal and then
 				// less than or equal, joined by And.
-				if (twoCriteria && FirstComparison() == FilterComparison.GreaterThanOrEqual && SecondComparison() == FilterComparison.LessThanOrEqual)
+				if (twoCriteria && FirstComparison() == FilterComparison.GreaterThanOrEqualTo && SecondComparison() == FilterComparison.LessThanOrEqualTo)
 				{
-					betweenItem.Visible(true);
+					betweenItem.Visible = true;
 				}
 				break;
 			case SpreadsheetGear.AutoFilterOperator.None:
@@ -870,115 +877,115 @@ internal class AutoFilterMenu
 				}
 				switch (FirstComparison())
 				{
-				case FilterComparison.Equal:
-					equalItem.Visible(true);
+				case FilterComparison.EqualTo:
+					equalItem.Visible = true;
 					break;
 				case FilterComparison.GreaterThan:
-					greaterItem.Visible(true);
+					greaterItem.Visible = true;
 					break;
 				case FilterComparison.LessThan:
-					lessItem.Visible(true);
+					lessItem.Visible = true;
 					break;
 				}
 				break;
 			case SpreadsheetGear.AutoFilterOperator.Dynamic:
 				switch (DynamicCriteria())
 				{
-				case SpreadsheetGear.DynamicFilterCriteria.M1:
-					januaryItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodJanuary:
+					januaryItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M2:
-					februaryItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodFebruary:
+					februaryItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M3:
-					marchItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodMarch:
+					marchItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M4:
-					aprilItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodApril:
+					aprilItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M5:
-					mayItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodMay:
+					mayItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M6:
-					juneItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodJune:
+					juneItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M7:
-					julyItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodJuly:
+					julyItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M8:
-					augustItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodAugust:
+					augustItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M9:
-					septemberItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodSeptember:
+					septemberItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M10:
-					octoberItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodOctober:
+					octoberItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M11:
-					novemberItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodNovember:
+					novemberItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.M12:
-					decemberItem.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodDecember:
+					decemberItem.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.Q1:
-					quarter1Item.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter1:
+					quarter1Item.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.Q2:
-					quarter2Item.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter2:
+					quarter2Item.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.Q3:
-					quarter3Item.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter3:
+					quarter3Item.Visible = true;
 					break;
-				case SpreadsheetGear.DynamicFilterCriteria.Q4:
-					quarter4Item.Visible(true);
+				case SpreadsheetGear.DynamicFilterCriteria.AllDatesInPeriodQuarter4:
+					quarter4Item.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.Tomorrow:
-					tomorrowItem.Visible(true);
+					tomorrowItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.Today:
-					todayItem.Visible(true);
+					todayItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.Yesterday:
-					yesterdayItem.Visible(true);
+					yesterdayItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.LastWeek:
-					lastWeekItem.Visible(true);
+					lastWeekItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.LastMonth:
-					lastMonthItem.Visible(true);
+					lastMonthItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.LastQuarter:
-					lastQuarterItem.Visible(true);
+					lastQuarterItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.LastYear:
-					lastYearItem.Visible(true);
+					lastYearItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.NextWeek:
-					nextWeekItem.Visible(true);
+					nextWeekItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.NextMonth:
-					nextMonthItem.Visible(true);
+					nextMonthItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.NextQuarter:
-					nextQuarterItem.Visible(true);
+					nextQuarterItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.NextYear:
-					nextYearItem.Visible(true);
+					nextYearItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.ThisWeek:
-					thisWeekItem.Visible(true);
+					thisWeekItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.ThisMonth:
-					thisMonthItem.Visible(true);
+					thisMonthItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.ThisQuarter:
-					thisQuarterItem.Visible(true);
+					thisQuarterItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.ThisYear:
-					thisYearItem.Visible(true);
+					thisYearItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.YearToDate:
-					yearToDateItem.Visible(true);
+					yearToDateItem.Visible = true;
 					break;
 				}
 				break;
@@ -1000,11 +1007,11 @@ internal class AutoFilterMenu
 			// set above.
 			if (hasCriteria && !ViewHelpers.AnyChecked(dateItems) && !IsNonBlankFilter())
 			{
-				customItem.Visible(true);
+				customItem.Visible = true;
 			}
 			SetSubItems(dateFiltersItem, dateItems);
 		}
-		numberFiltersItem.IsExpanded(on = Values().HasNumbers());
+		numberFiltersItem.IsExpanded = on = Values().HasNumbers();
 		if (on)
 		{
 			MenuEntry equalItem = CreateCommandItem("filterEqualMenuItem", "&Equals...");
@@ -1044,9 +1051,9 @@ internal class AutoFilterMenu
 			switch (Operator())
 			{
 			case SpreadsheetGear.AutoFilterOperator.And:
-				if (twoCriteria && FirstComparison() == FilterComparison.GreaterThanOrEqual && SecondComparison() == FilterComparison.LessThanOrEqual)
+				if (twoCriteria && FirstComparison() == FilterComparison.GreaterThanOrEqualTo && SecondComparison() == FilterComparison.LessThanOrEqualTo)
 				{
-					betweenItem.Visible(true);
+					betweenItem.Visible = true;
 				}
 				break;
 			case SpreadsheetGear.AutoFilterOperator.None:
@@ -1056,28 +1063,28 @@ internal class AutoFilterMenu
 				}
 				switch (FirstComparison())
 				{
-				case FilterComparison.Equal:
-					equalItem.Visible(true);
+				case FilterComparison.EqualTo:
+					equalItem.Visible = true;
 					break;
 				case FilterComparison.DoesNotEqual:
 					// A "<>" with empty text is the non-blank filter, so "Does Not Equal" is not
 					// flagged for it.
 					if (!IsNonBlankFilter())
 					{
-						notEqualItem.Visible(true);
+						notEqualItem.Visible = true;
 					}
 					break;
 				case FilterComparison.GreaterThan:
-					greaterItem.Visible(true);
+					greaterItem.Visible = true;
 					break;
-				case FilterComparison.GreaterThanOrEqual:
-					greaterOrEqualItem.Visible(true);
+				case FilterComparison.GreaterThanOrEqualTo:
+					greaterOrEqualItem.Visible = true;
 					break;
 				case FilterComparison.LessThan:
-					lessItem.Visible(true);
+					lessItem.Visible = true;
 					break;
-				case FilterComparison.LessThanOrEqual:
-					lessOrEqualItem.Visible(true);
+				case FilterComparison.LessThanOrEqualTo:
+					lessOrEqualItem.Visible = true;
 					break;
 				}
 				break;
@@ -1085,10 +1092,10 @@ internal class AutoFilterMenu
 				switch (DynamicCriteria())
 				{
 				case SpreadsheetGear.DynamicFilterCriteria.AboveAverage:
-					aboveAverageItem.Visible(true);
+					aboveAverageItem.Visible = true;
 					break;
 				case SpreadsheetGear.DynamicFilterCriteria.BelowAverage:
-					belowAverageItem.Visible(true);
+					belowAverageItem.Visible = true;
 					break;
 				}
 				break;
@@ -1096,20 +1103,20 @@ internal class AutoFilterMenu
 				switch (TopItemCount())
 				{
 				case 1:
-					topItems1.Visible(true);
+					topItems1.Visible = true;
 					break;
 				case 5:
-					topItems5.Visible(true);
+					topItems5.Visible = true;
 					break;
 				case 10:
-					topItems10.Visible(true);
+					topItems10.Visible = true;
 					break;
 				case 100:
-					topItems100.Visible(true);
+					topItems100.Visible = true;
 					break;
 				// A top or bottom count outside the preset values is shown under Custom.
 				default:
-					topItemsCustom.Visible(true);
+					topItemsCustom.Visible = true;
 					break;
 				}
 				break;
@@ -1117,19 +1124,19 @@ internal class AutoFilterMenu
 				switch (TopItemCount())
 				{
 				case 1:
-					topPercent1.Visible(true);
+					topPercent1.Visible = true;
 					break;
 				case 5:
-					topPercent5.Visible(true);
+					topPercent5.Visible = true;
 					break;
 				case 10:
-					topPercent10.Visible(true);
+					topPercent10.Visible = true;
 					break;
 				case 50:
-					topPercent50.Visible(true);
+					topPercent50.Visible = true;
 					break;
 				default:
-					topPercentCustom.Visible(true);
+					topPercentCustom.Visible = true;
 					break;
 				}
 				break;
@@ -1137,19 +1144,19 @@ internal class AutoFilterMenu
 				switch (TopItemCount())
 				{
 				case 1:
-					bottomItems1.Visible(true);
+					bottomItems1.Visible = true;
 					break;
 				case 5:
-					bottomItems5.Visible(true);
+					bottomItems5.Visible = true;
 					break;
 				case 10:
-					bottomItems10.Visible(true);
+					bottomItems10.Visible = true;
 					break;
 				case 100:
-					bottomItems100.Visible(true);
+					bottomItems100.Visible = true;
 					break;
 				default:
-					bottomItemsCustom.Visible(true);
+					bottomItemsCustom.Visible = true;
 					break;
 				}
 				break;
@@ -1157,19 +1164,19 @@ internal class AutoFilterMenu
 				switch (TopItemCount())
 				{
 				case 1:
-					bottomPercent1.Visible(true);
+					bottomPercent1.Visible = true;
 					break;
 				case 5:
-					bottomPercent5.Visible(true);
+					bottomPercent5.Visible = true;
 					break;
 				case 10:
-					bottomPercent10.Visible(true);
+					bottomPercent10.Visible = true;
 					break;
 				case 50:
-					bottomPercent50.Visible(true);
+					bottomPercent50.Visible = true;
 					break;
 				default:
-					bottomPercentCustom.Visible(true);
+					bottomPercentCustom.Visible = true;
 					break;
 				}
 				break;
@@ -1189,11 +1196,11 @@ internal class AutoFilterMenu
 			};
 			if (hasCriteria && !ViewHelpers.AnyChecked(numberItems) && !IsNonBlankFilter())
 			{
-				customItem.Visible(true);
+				customItem.Visible = true;
 			}
 			SetSubItems(numberFiltersItem, numberItems);
 		}
-		textFiltersItem.IsExpanded(on = Values().HasText());
+		textFiltersItem.IsExpanded = on = Values().HasTexts();
 		if (on)
 		{
 			MenuEntry equalItem = CreateCommandItem("filterEqualMenuItem", "&Equals...");
@@ -1207,33 +1214,33 @@ internal class AutoFilterMenu
 			{
 				switch (FirstComparison())
 				{
-				case FilterComparison.Equal:
-					equalItem.Visible(true);
+				case FilterComparison.EqualTo:
+					equalItem.Visible = true;
 					break;
 				case FilterComparison.DoesNotEqual:
 					if (!IsNonBlankFilter())
 					{
-						notEqualItem.Visible(true);
+						notEqualItem.Visible = true;
 					}
 					break;
 				case FilterComparison.BeginsWith:
-					beginsWithItem.Visible(true);
+					beginsWithItem.Visible = true;
 					break;
 				case FilterComparison.EndsWith:
-					endsWithItem.Visible(true);
+					endsWithItem.Visible = true;
 					break;
 				case FilterComparison.Contains:
-					containsItem.Visible(true);
+					containsItem.Visible = true;
 					break;
 				case FilterComparison.DoesNotContain:
-					notContainsItem.Visible(true);
+					notContainsItem.Visible = true;
 					break;
 				}
 			}
 			MenuEntry[] textItems = new MenuEntry[9] { equalItem, notEqualItem, CreateSeparator(), beginsWithItem, endsWithItem, containsItem, notContainsItem, CreateSeparator(), customItem };
 			if (hasCriteria && !ViewHelpers.AnyChecked(textItems) && !IsNonBlankFilter())
 			{
-				customItem.Visible(true);
+				customItem.Visible = true;
 			}
 			SetSubItems(textFiltersItem, textItems);
 		}
@@ -1242,7 +1249,7 @@ internal class AutoFilterMenu
 		List<MenuEntry> list = new List<MenuEntry>(16);
 		AddColorItems(list, SpreadsheetGear.AutoFilterOperator.CellColor);
 		AddColorItems(list, SpreadsheetGear.AutoFilterOperator.FontColor);
-		colorFiltersItem.IsExpanded(on = list.Count > 0);
+		colorFiltersItem.IsExpanded = on = list.Count > 0;
 		if (on)
 		{
 			MenuEntry[] colorItems = list.ToArray();
@@ -1250,7 +1257,7 @@ internal class AutoFilterMenu
 		}
 		list.Clear();
 		AddIconItems(list);
-		iconFiltersItem.IsExpanded(on = list.Count > 0);
+		iconFiltersItem.IsExpanded = on = list.Count > 0;
 		if (on)
 		{
 			MenuEntry[] iconItems = list.ToArray();
@@ -1258,10 +1265,10 @@ internal class AutoFilterMenu
 		}
 		// Sorting is allowed only with data rows, and on a protected sheet only when sorting is
 		// permitted and the column is unlocked.
-		bool canSort = HasRows() && (!Sheet().IsProtected() || (Sheet().Protection().AllowSort() && !ColumnRange().Locked));
-		customSortItem.IsChecked(canSort);
-		clearFilterItem.IsExpanded(on = IsFilterOn());
-		clearFilterItem.IsChecked(on);
+		bool canSort = HasRows() && (!Sheet().ProtectContents || (Sheet().Protection.AllowSorting && !ColumnRange().Locked));
+		customSortItem.IsChecked = canSort;
+		clearFilterItem.IsExpanded = on = IsFilterOn();
+		clearFilterItem.IsChecked = on;
 		headerItem.Text = HeaderText();
 		string ascendingText;
 		string descendingText;
@@ -1282,8 +1289,8 @@ internal class AutoFilterMenu
 			ascendingText = "Least to Greatest";
 			descendingText = "Greatest to Least";
 		}
-		sortAscendingItem.IsChecked(canSort);
-		sortDescendingItem.IsChecked(canSort);
+		sortAscendingItem.IsChecked = canSort;
+		sortDescendingItem.IsChecked = canSort;
 		sortAscendingItem.Text = "&Sort " + ascendingText;
 		sortDescendingItem.Text = "S&ort " + descendingText;
 	}
@@ -1325,13 +1332,13 @@ internal class AutoFilterMenu
 		{
 			IconEntry icon = iconEntries.At(i);
 			MenuEntry item = CreateItem(MenuEntryKind.Icon, MenuEntryStyle.Checkable, itemName, "");
-			item.Data(icon);
+			item.Data = icon;
 			items.Add(item);
 			// Only the first matching entry is flagged. If none of the inline entries matches,
 			// "More" is flagged instead.
 			if (selected != null && !found && selected.Matches(icon))
 			{
-				item.Visible(true);
+				item.Visible = true;
 				found = true;
 			}
 		}
@@ -1345,14 +1352,14 @@ internal class AutoFilterMenu
 				IconEntry icon = iconEntries.At(j);
 				pickerIcons.Add(icon.Icon());
 			}
-			picker.SetName(pickerName);
-			picker.SetItems(pickerIcons);
+			picker.Text = pickerName;
+			picker.Icons = pickerIcons;
 			if (selected != null)
 			{
-				picker.SetSelected(selected.Icon());
+				picker.SelectedIcon = selected.Icon();
 				if (!found)
 				{
-					moreItem.Visible(true);
+					moreItem.Visible = true;
 				}
 			}
 		}
@@ -1364,7 +1371,7 @@ internal class AutoFilterMenu
 			items.Add(defaultItem);
 			if (noIconSelected)
 			{
-				defaultItem.Visible(true);
+				defaultItem.Visible = true;
 			}
 		}
 	}
@@ -1427,11 +1434,11 @@ internal class AutoFilterMenu
 		{
 			ColorEntry color = colors.At(i);
 			MenuEntry item = CreateItem(MenuEntryKind.Color, MenuEntryStyle.Checkable, itemName, "");
-			item.Data(color);
+			item.Data = color;
 			items.Add(item);
 			if (selected != null && !found && selected.Matches(color))
 			{
-				item.Visible(true);
+				item.Visible = true;
 				found = true;
 			}
 		}
@@ -1444,14 +1451,14 @@ internal class AutoFilterMenu
 				ColorValue value = colors.At(j).Value();
 				pickerColors.Add(value);
 			}
-			picker.SetName(pickerName);
-			picker.SetItems(pickerColors);
+			picker.Text = pickerName;
+			picker.Items = pickerColors;
 			if (selected != null)
 			{
-				picker.SetSelected(selected.Value());
+				picker.SelectedItem = selected.Value();
 				if (!found)
 				{
-					moreItem.Visible(true);
+					moreItem.Visible = true;
 				}
 			}
 		}
@@ -1463,7 +1470,7 @@ internal class AutoFilterMenu
 			items.Add(defaultItem);
 			if (defaultSelected)
 			{
-				defaultItem.Visible(true);
+				defaultItem.Visible = true;
 			}
 		}
 	}
@@ -1505,15 +1512,15 @@ internal class AutoFilterMenu
 		// The counters are reset here because GetOrAddDateNode increments them while the tree is
 		// built.
 		valueCount = monthCount = dayCount = hourCount = minuteCount = secondCount = 0;
-		int count = Values().Count();
+		int count = Values().GetCount();
 		bool hasTimes = Values().HasTimes();
 		for (int i = 0; i < count; i++)
 		{
-			FilterValue value = Values().At(i);
-			if (value.GetKind() == FilterValue.Kind.Date)
+			FilterValue value = Values().GetItem(i);
+			if (value.GetKind() == ValueKind.Date)
 			{
-				DateTime date = value.GetDate();
-				value.GetDateLabels(ScratchCell(), out string yearLabel, out string monthLabel, out string dayLabel);
+				DateTime date = value.GetDateTime();
+				value.FormatDate(ScratchCell(), out string yearLabel, out string monthLabel, out string dayLabel);
 				// Under a non-blank filter every date is checked, because only blanks are
 				// excluded.
 				bool isChecked = selectAll || IsNonBlankFilter();
@@ -1522,7 +1529,7 @@ internal class AutoFilterMenu
 				FilterTreeNode dayNode = GetOrAddDateNode(monthNode, dayLabel, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Day, isChecked);
 				if (hasTimes)
 				{
-					value.GetTimeLabels(ScratchCell(), out string hourLabel, out string minuteLabel, out string secondLabel);
+					value.FormatTime(ScratchCell(), out string hourLabel, out string minuteLabel, out string secondLabel);
 					FilterTreeNode hourNode = GetOrAddDateNode(dayNode, hourLabel, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Hour, isChecked);
 					FilterTreeNode minuteNode = GetOrAddDateNode(hourNode, minuteLabel, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Minute, isChecked);
 					GetOrAddDateNode(minuteNode, secondLabel, date, SpreadsheetGear.AutoFilterDateTimeGrouping.Second, isChecked);
@@ -1530,7 +1537,7 @@ internal class AutoFilterMenu
 			}
 			else
 			{
-				string label = value.GetLabel();
+				string label = value.GetText();
 				// A text value is checked if everything is selected, if it is in the saved label
 				// list, or if the filter only excludes blanks.
 				bool isChecked = selectAll || IsLabelSelected(label) || IsNonBlankFilter();
@@ -1552,7 +1559,7 @@ internal class AutoFilterMenu
 		// When a real selection exists, parent check states are recomputed from their children.
 		if (!selectAll)
 		{
-			ViewHelpers.UpdateCheckStates(selectAllNode);
+			ViewHelpers.UpdateGroupStates(selectAllNode);
 		}
 		int total = valueCount;
 		// The limits below are tested against a running total, so each deeper level also counts
@@ -1583,14 +1590,14 @@ internal class AutoFilterMenu
 	{
 		FilterTreeNode node = null;
 		// Depth() is used here as the count of children.
-		int childCount = parent.Depth();
+		int childCount = parent.Depth;
 		if (childCount > 0)
 		{
 			// Only the last child is compared. A repeated label reuses a node only when equal
 			// labels arrive one after another in Values(); otherwise a second node with the same
 			// label is created.
-			FilterTreeNode last = parent.ChildAt(childCount - 1);
-			if (string.Equals(last.Label(), label))
+			FilterTreeNode last = parent.GetChild(childCount - 1);
+			if (string.Equals(last.Label, label))
 			{
 				node = last;
 			}
@@ -1602,7 +1609,7 @@ internal class AutoFilterMenu
 			{
 				// An unchecked node still starts checked if its parent is checked or its exact
 				// group item was in the saved selection.
-				isChecked = parent.IsChecked() || IsDateSelected(item);
+				isChecked = parent.IsChecked || IsDateSelected(item);
 			}
 			node = CreateNode(item, label, isChecked);
 			parent.AddChild(node);
@@ -1635,12 +1642,12 @@ internal class AutoFilterMenu
 
 	private void MarkLevels(FilterTreeNode node, bool values, bool months, bool days, bool hours, bool minutes, bool seconds)
 	{
-		int childCount = node.Depth();
+		int childCount = node.Depth;
 		if (childCount <= 0)
 		{
 			return;
 		}
-		SpreadsheetGear.AutoFilterDateTimeGroupItem firstItem = node.ChildAt(0).Value() as SpreadsheetGear.AutoFilterDateTimeGroupItem;
+		SpreadsheetGear.AutoFilterDateTimeGroupItem firstItem = node.GetChild(0).Value as SpreadsheetGear.AutoFilterDateTimeGroupItem;
 		// Children with no date group (text values, blanks) fall back to the values flag. A node's
 		// level is read from its first child only.
 		bool mark = ((firstItem != null) ? (firstItem.DateTimeGrouping switch
@@ -1658,10 +1665,10 @@ internal class AutoFilterMenu
 		}
 		// A node is flagged with IsHidden(true) only when the level of its children passed its
 		// limit.
-		node.IsHidden(true);
+		node.IsHidden = true;
 		for (int i = 0; i < childCount; i++)
 		{
-			FilterTreeNode child = node.ChildAt(i);
+			FilterTreeNode child = node.GetChild(i);
 			MarkLevels(child, values, months, days, hours, minutes, seconds);
 		}
 	}
@@ -1676,11 +1683,11 @@ internal class AutoFilterMenu
 
 	private void CollectSelection(FilterTreeNode parent, List<string> labels, List<SpreadsheetGear.AutoFilterDateTimeGroupItem> dates, ref bool allButBlanks)
 	{
-		int childCount = parent.Depth();
+		int childCount = parent.Depth;
 		for (int i = 0; i < childCount; i++)
 		{
-			FilterTreeNode child = parent.ChildAt(i);
-			bool isChecked = child.IsChecked();
+			FilterTreeNode child = parent.GetChild(i);
+			bool isChecked = child.IsChecked;
 			// The blanks node never adds a label here. HandleCommandAsync adds "=" for it
 			// separately.
 			if (child == blanksNode)
@@ -1696,7 +1703,7 @@ internal class AutoFilterMenu
 			{
 				allButBlanks = false;
 			}
-			if (child.Value() is string label)
+			if (child.Value is string label)
 			{
 				if (isChecked)
 				{
@@ -1715,7 +1722,7 @@ internal class AutoFilterMenu
 					labels.Add(label);
 				}
 			}
-			else if (child.Value() is SpreadsheetGear.AutoFilterDateTimeGroupItem item)
+			else if (child.Value is SpreadsheetGear.AutoFilterDateTimeGroupItem item)
 			{
 				// A checked date group is sent whole. An unchecked one is searched for checked
 				// descendants, so a partly checked year contributes only its checked months or
@@ -1746,7 +1753,7 @@ internal class AutoFilterMenu
 	{
 		// Choosing the entry that already matches the current filter toggles the filter off. The
 		// same rule holds for the other single-choice filters below.
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1760,7 +1767,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterDefaultColorAsync(UiJob job, MenuEntry item, SpreadsheetGear.AutoFilterOperator colorOperator)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1769,7 +1776,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterByIconAsync(UiJob job, MenuEntry item, IconEntry icon, SpreadsheetGear.AutoFilterOperator iconOperator)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1779,13 +1786,13 @@ internal class AutoFilterMenu
 	private System.Threading.Tasks.Task FilterByIconAsync(UiJob job, SpreadsheetGear.Icon icon, SpreadsheetGear.AutoFilterOperator iconOperator)
 	{
 		// The icon is looked up among the workbook's icon sets to build the icon criterion.
-		IconCriteria criteria = IconResources().IconSets().Find(icon);
+		IconCriteria criteria = IconResources().IconSets.Find(icon);
 		return ApplyFilterAsync(job, criteria, null, iconOperator);
 	}
 
 	private System.Threading.Tasks.Task FilterNoIconAsync(UiJob job, MenuEntry item, SpreadsheetGear.AutoFilterOperator iconOperator)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1794,7 +1801,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterDynamicAsync(UiJob job, MenuEntry item, SpreadsheetGear.DynamicFilterCriteria criteria)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1803,7 +1810,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterTopItemsAsync(UiJob job, MenuEntry item, int count)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1812,7 +1819,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterTopPercentAsync(UiJob job, MenuEntry item, int percent)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1821,7 +1828,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterBottomItemsAsync(UiJob job, MenuEntry item, int count)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1830,7 +1837,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task FilterBottomPercentAsync(UiJob job, MenuEntry item, int percent)
 	{
-		if (item.IsChecked())
+		if (item.IsChecked)
 		{
 			return ClearFilterAsync(job);
 		}
@@ -1839,7 +1846,7 @@ internal class AutoFilterMenu
 
 	private System.Threading.Tasks.Task ApplyFilterAsync(UiJob job, object criteria1, object criteria2, SpreadsheetGear.AutoFilterOperator filterOp)
 	{
-		return RunCommandAsync(job, new RangeCommands.AutoFilterCommand(FilterRange(), FieldIndex(), criteria1, criteria2, filterOp));
+		return RunCommandAsync(job, new RangeCommand.AutoFilter(FilterRange(), FieldIndex(), criteria1, criteria2, filterOp));
 	}
 
 	private System.Threading.Tasks.Task SortAsync(UiJob job, SpreadsheetGear.SortOrder order)
@@ -1852,7 +1859,7 @@ internal class AutoFilterMenu
 		SortOperation sort = SortOperation.Create(dataRange, SpreadsheetGear.SortOrientation.Rows, false, sortKey);
 		// The sort is recorded in the controller's sort history before the command runs.
 		Controller().SortHistory().Add(sort);
-		return RunCommandAsync(job, new RangeCommands.SortCommand(dataRange, sort));
+		return RunCommandAsync(job, new RangeCommand.Sort(dataRange, sort));
 	}
 
 	private void LoadFilter()
@@ -1891,10 +1898,10 @@ internal class AutoFilterMenu
 		// leaks into this one.
 		skipRefresh = false;
 		blanksSelected = false;
-		RangeAdapter.AutoFilterImpl.FilterImpl filterImpl = (RangeAdapter.AutoFilterImpl.FilterImpl)filter;
+		RangeAdapter.AutoFilterNode.FilterImpl filterImpl = (RangeAdapter.AutoFilterNode.FilterImpl)filter;
 		// A value-list criterion carries its own blanks, labels and date selection, so the parsing
 		// below is skipped for it.
-		if (filterImpl.Criteria() is RangeAdapter.AutoFilterImpl.FilterImpl.ValueListCriteria valueList)
+		if (filterImpl.Criteria() is RangeAdapter.AutoFilterNode.FilterImpl.ValueListCriteria valueList)
 		{
 			valueList.GetSelection(out blanksSelected, out selectedLabels, out selectedDates);
 		}
@@ -1921,7 +1928,7 @@ internal class AutoFilterMenu
 			case SpreadsheetGear.AutoFilterOperator.Top10Percent:
 				// For the four top/bottom operators, Criteria() is cast to TopCriteria. Any other
 				// criteria type here would throw.
-				topItemCount = (int)((RangeAdapter.AutoFilterImpl.FilterImpl.TopCriteria)filterImpl.Criteria()).Count();
+				topItemCount = (int)((RangeAdapter.AutoFilterNode.FilterImpl.TopCriteria)filterImpl.Criteria()).Count();
 				break;
 			case SpreadsheetGear.AutoFilterOperator.CellColor:
 				filterFill = criteria1 as CellFill;
@@ -1938,7 +1945,7 @@ internal class AutoFilterMenu
 			if (filterOperator == SpreadsheetGear.AutoFilterOperator.None || filterOperator == SpreadsheetGear.AutoFilterOperator.Or)
 			{
 				int selectedCount = 0;
-				if (firstComparison == FilterComparison.Equal)
+				if (firstComparison == FilterComparison.EqualTo)
 				{
 					// An Equal criterion with empty text is the blanks marker written by
 					// HandleCommandAsync.
@@ -1949,7 +1956,7 @@ internal class AutoFilterMenu
 					selectedCount++;
 					switch (secondComparison)
 					{
-					case FilterComparison.Equal:
+					case FilterComparison.EqualTo:
 						selectedCount++;
 						break;
 					case FilterComparison.None2:
@@ -2002,17 +2009,17 @@ internal class AutoFilterMenu
 		// tested first because no other operator begins with it.
 		if (value.StartsWith("="))
 		{
-			comparison = FilterComparison.Equal;
+			comparison = FilterComparison.EqualTo;
 			prefixLength = 1;
 		}
 		else if (value.StartsWith(">="))
 		{
-			comparison = FilterComparison.GreaterThanOrEqual;
+			comparison = FilterComparison.GreaterThanOrEqualTo;
 			prefixLength = 2;
 		}
 		else if (value.StartsWith("<="))
 		{
-			comparison = FilterComparison.LessThanOrEqual;
+			comparison = FilterComparison.LessThanOrEqualTo;
 			prefixLength = 2;
 		}
 		else if (value.StartsWith("<>"))
@@ -2044,7 +2051,7 @@ internal class AutoFilterMenu
 		bool trailingWildcard = value.Length > 1 && value.EndsWith("*");
 		switch (comparison)
 		{
-		case FilterComparison.Equal:
+		case FilterComparison.EqualTo:
 			if (leadingWildcard)
 			{
 				comparison = (trailingWildcard ? FilterComparison.Contains : FilterComparison.EndsWith);
@@ -2078,11 +2085,11 @@ internal class AutoFilterMenu
 
 	private void ScanColumn(SpreadsheetGear.IRange columnRange)
 	{
-		RangeAdapter.AreaCursor cursor = RangeInterop.ToCursor(columnRange);
-		WorkbookSetImpl workbookSet = cursor.WorkbookSet();
-		RangeAdapter worksheet = cursor.Worksheet();
+		RangeAdapter.AreaCursor cursor = EscWorksheetEventsSuppress.Get(columnRange);
+		WorkbookSetImpl workbookSet = cursor.GetWorkbookSet();
+		RangeAdapter worksheet = cursor.GetAdapter();
 		SpreadsheetGear.Advanced.Cells.IValues cellValues = worksheet;
-		RangeAdapter.AutoFilterImpl autoFilterImpl = (RangeAdapter.AutoFilterImpl)worksheet.AutoFilter;
+		RangeAdapter.AutoFilterNode autoFilterImpl = (RangeAdapter.AutoFilterNode)worksheet.AutoFilter;
 		int column = columnRange.Column;
 		int headerRow = columnRange.Row;
 		// The first row of the column range is the header, so data starts one row below it. A
@@ -2095,7 +2102,7 @@ internal class AutoFilterMenu
 		headerText = headerCell.Text;
 		if (string.IsNullOrEmpty(headerText))
 		{
-			headerText = "Column " + CellReferences.ColumnName((SpreadsheetGear.IWorkbookSet)workbookSet, column);
+			headerText = "Column " + References.ColumnName(column);
 		}
 		// Long headers are cut to 17 characters plus "...", which keeps them at 20 characters. For
 		// example, a 25-character header shows its first 17 characters followed by "...".
@@ -2111,7 +2118,7 @@ internal class AutoFilterMenu
 		}
 		if (values == null)
 		{
-			values = new FilterValue.Collection();
+			values = new FilterValue.ValueSet();
 		}
 		if (cellColors == null)
 		{
@@ -2172,13 +2179,13 @@ internal class AutoFilterMenu
 			values.Add(cell, cellValue);
 			// The value list is capped at 10000 entries, and the loop ends there. Colors and icons
 			// on later rows are then not scanned either.
-			if (values.Count() == 10000)
+			if (values.GetCount() == 10000)
 			{
 				break;
 			}
 		}
 		// Each collection is completed before its statistics and blank flag are read.
-		values.Complete();
+		values.Sort();
 		cellColors.Complete();
 		fontColors.Complete();
 		icons.Complete();
@@ -2240,4 +2247,25 @@ internal class AutoFilterMenu
 		DataRange().Select();
 		ShowDialog("SortExplorer");
 	}
+}
+
+/// <summary>
+/// What an AutoFilter menu entry is: a caption, a command, a submenu, or a colour or icon swatch.
+/// </summary>
+internal enum MenuEntryKind
+{
+	Header,
+	Command,
+	Submenu,
+	Color,
+	Icon
+}
+
+/// <summary>
+/// Whether a menu entry can show a check mark.
+/// </summary>
+internal enum MenuEntryStyle
+{
+	Plain,
+	Checkable
 }

@@ -352,5 +352,23 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
         internal void Sort() {
             items.Sort();
         }
+        /// <summary>
+        /// The sort captions follow the kind most values have: "First to Last" for dates, "A to Z" for text.
+        /// </summary>
+        internal bool UsesFirstToLast() {
+            return GetDominantKind() == ValueKind.Date;
+        }
+        internal bool IsText() {
+            return GetDominantKind() == ValueKind.Text;
+        }
+        internal ValueStatistics Statistics() {
+            return new ValueStatistics(dateCount, timeCount, numberCount, textCount, hasBlanks);
+        }
     }
+}
+/// <summary>
+/// The kinds of filter values, in the order the filter list shows them.
+/// </summary>
+internal enum ValueKind {
+    Date, Number, Text
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PickerItem = ColorValue;
 
 /// <summary>
 /// A picker whose text and selected item are set apart from its item list.

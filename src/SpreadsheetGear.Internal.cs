@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear;
-using CheckListItem = ITreeNode;
+using CheckListItem = IMenuItem;
 using DialogLayout = 唶;
 using FilterTreeNode = ITreeNode;
 using RefreshFlags = RepaintFlags;

@@ -159,38 +159,16 @@ public partial class RangeAdapter
         {
             if (sheet.Xl.AutoFilter.IsEnabled) sheet.Xl.AutoFilter.Clear();
             else sheet.XlRange(First).SetAutoFilter();
+            sheet.filterNode = null;
             sheet.Book.IsModified = true;
         }
 
-        // Filters one field (0-based) of the AutoFilter over this range; no criteria shows the field whole.
-        // The stand-in filters on equal values and, for Top10 operators, on the top or bottom items.
+        // Filters one field (0-based) of the AutoFilter over this range (turning the AutoFilter on over it when it is
+        // off); no criteria shows the field whole.
         public void AutoFilter(int field, object criteria1, AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
         {
-            IXLAutoFilter filter = sheet.Xl.AutoFilter.IsEnabled ? sheet.Xl.AutoFilter : sheet.XlRange(First).SetAutoFilter();
-            IXLFilterColumn column = filter.Column(field + 1);
-            column.Clear();
-            switch (filterOperator)
-            {
-                case AutoFilterOperator.Top10Items: column.Top(Convert.ToInt32(criteria1)); break;
-                case AutoFilterOperator.Bottom10Items: column.Bottom(Convert.ToInt32(criteria1)); break;
-                case AutoFilterOperator.Top10Percent: column.Top(Convert.ToInt32(criteria1), XLTopBottomType.Percent); break;
-                case AutoFilterOperator.Bottom10Percent: column.Bottom(Convert.ToInt32(criteria1), XLTopBottomType.Percent); break;
-                default:
-                    if (criteria1 != null)
-                    {
-                        column.AddFilter(Criterion(criteria1));
-                        if (criteria2 != null) column.AddFilter(Criterion(criteria2));
-                    }
-                    break;
-            }
-            filter.Reapply();
-            sheet.Book.IsModified = true;
-        }
-
-        static XLCellValue Criterion(object criteria)
-        {
-            string text = Convert.ToString(criteria, System.Globalization.CultureInfo.InvariantCulture);
-            return text.StartsWith("=") ? text.Substring(1) : text;
+            if (!sheet.Xl.AutoFilter.IsEnabled) sheet.XlRange(First).SetAutoFilter();
+            ((AutoFilterNode)sheet.AutoFilter).SetFilter(field, criteria1, filterOperator, criteria2);
         }
 
         // Whether the range holds merged cells, and whether it holds formulas.

@@ -4,6 +4,7 @@ using System.Globalization;
 using ClosedXML.Excel;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
+using CellValueKind = SpreadsheetGear.Advanced.Cells.ValueType;
 
 internal static class CellValues
 {

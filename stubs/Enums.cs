@@ -21,7 +21,7 @@ namespace SpreadsheetGear
 namespace SpreadsheetGear.Advanced.Cells
 {
     // The kind of a cell's value, as the engine reads and parses it.
-    public enum CellValueKind { Empty, Number, Text, Logical, Error }
+    public enum ValueType { Empty, Number, Text, Logical, Error }
 }
 
 // How a batch of cell changes ends: kept or rolled back.

@@ -70,7 +70,7 @@ namespace SpreadsheetGear
     public interface IAboveAverage { AboveBelow AboveBelow { get; set; } int NumStdDev { get; set; } }
     public interface ITop10 { TopBottom TopBottom { get; set; } bool Percent { get; set; } int Rank { get; set; } }
     public interface IUniqueValues { DupeUnique DupeUnique { get; set; } }
-    public interface IIconSets { IIconSet this[IconSet iconSet] { get; } }
+    public partial interface IIconSets { IIconSet this[IconSet iconSet] { get; } }
     public interface IIconSet { IconSet ID { get; } int Count { get; } }
     public interface IIconSetCondition { IIconSet IconSet { get; set; } bool ReverseOrder { get; set; } bool ShowIconOnly { get; set; } IIconCriteria IconCriteria { get; } }
     public interface IIconCriteria { int Count { get; } IIconCriterion this[int index] { get; } }
@@ -317,7 +317,7 @@ public partial class RangeAdapter
         internal static int CountOf(IconSet id) => id >= IconSet.FiveArrows ? 5 : id >= IconSet.FourArrows ? 4 : 3;
     }
 
-    internal sealed class IconSetsImpl : IIconSets
+    internal sealed partial class IconSetsImpl : IIconSets
     {
         public IIconSet this[IconSet iconSet] => new IconSetImpl(iconSet);
     }

@@ -240,7 +240,7 @@ namespace SpreadsheetGear
         IFilter this[int index] { get; }
     }
 
-    public interface IFilter
+    public partial interface IFilter
     {
         bool On { get; }
     }

@@ -6,6 +6,7 @@ using System.Linq;
 using ClosedXML.Excel;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
+using CellValueKind = SpreadsheetGear.Advanced.Cells.ValueType;
 
 public partial class RangeAdapter : IWorksheet
 {
@@ -134,7 +135,7 @@ public partial class RangeAdapter : IWorksheet
 
     public SpreadsheetGear.Shapes.IShapes Shapes => shapes ??= new ShapesImpl(this);
 
-    public IAutoFilter AutoFilter => Xl.AutoFilter.IsEnabled ? new AutoFilterNode(this) : null;
+    public IAutoFilter AutoFilter => Xl.AutoFilter.IsEnabled ? filterNode ??= new AutoFilterNode(this) : filterNode = null;
 
     public void InvalidateUsedRange() => usedRange = null;
 
@@ -185,19 +186,6 @@ public partial class RangeAdapter : IWorksheet
         public IRange Range => GetRange();
         public IFilters Filters => this;
         int IFilters.Count => sheet.Xl.AutoFilter.Range.ColumnCount();
-        IFilter IFilters.this[int index] => new Filter(sheet.Xl.AutoFilter, index + 1);
-
-        // ClosedXML adds a column to the filter when asked for it, and cannot save a column without criteria,
-        // so a column is looked at only when the filter already holds it.
-        sealed class Filter : IFilter
-        {
-            static readonly System.Reflection.PropertyInfo Columns = typeof(IXLAutoFilter).Assembly.GetType("ClosedXML.Excel.XLAutoFilter")?
-                .GetProperty("Columns", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            readonly IXLAutoFilter filter;
-            readonly int column;
-            internal Filter(IXLAutoFilter filter, int column) { this.filter = filter; this.column = column; }
-            public bool On => Columns?.GetValue(filter) is System.Collections.IDictionary held && held.Contains(column) && filter.Column(column).FilterType != XLFilterType.None;
-        }
     }
 
     public sealed partial class ProtectionImpl : IProtection

@@ -37,6 +37,7 @@ public partial class RangeAdapter
             Dictionary<RangeAdapter, List<(int Row, int Column, string Formula)>> fixups;
             bool autoFilterOn;
             CellRange autoFilterArea;
+            Dictionary<int, AutoFilterNode.FilterImpl> autoFilterColumns;
 
             public RangeState(IRange range, RangeStateFlags flags)
             {
@@ -51,6 +52,7 @@ public partial class RangeAdapter
                 {
                     autoFilterOn = sheet.Xl.AutoFilter.IsEnabled;
                     autoFilterArea = autoFilterOn ? ToArea(sheet.Xl.AutoFilter.Range) : null;
+                    autoFilterColumns = autoFilterOn ? ((AutoFilterNode)sheet.AutoFilter).SaveColumns() : null;
                 }
             }
 
@@ -92,6 +94,7 @@ public partial class RangeAdapter
                 {
                     if (sheet.Xl.AutoFilter.IsEnabled) sheet.Xl.AutoFilter.Range.SetAutoFilter(false);
                     if (autoFilterOn) sheet.XlRange(autoFilterArea).SetAutoFilter();
+                    if (autoFilterOn) ((AutoFilterNode)sheet.AutoFilter).RestoreColumns(autoFilterColumns);
                 }
                 if (fixups != null)
                     foreach (var pair in fixups)

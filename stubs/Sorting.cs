@@ -99,19 +99,13 @@ public partial class RangeAdapter
     public sealed partial class AutoFilterNode
     {
         // Hides the rows that fail the criteria as the cells now stand.
-        public void ApplyFilter()
-        {
-            sheet.Xl.AutoFilter.Reapply();
-            sheet.Book.IsModified = true;
-        }
+        public void ApplyFilter() => Reapply();
 
         // Drops every criterion and shows every row; the drop-downs stay.
         public void ShowAllData()
         {
-            IXLRange range = sheet.Xl.AutoFilter.Range;
-            sheet.Xl.AutoFilter.Clear();
-            range.SetAutoFilter();
-            sheet.Book.IsModified = true;
+            columns.Clear();
+            Reapply();
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using KeyHandler = Client;
+using KeyHandlerHost = CellFormat;
 
 abstract class BasicKeyHandler : KeyHandler
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using SpreadsheetGear;
+using SpreadsheetGear.Commands;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
@@ -259,4 +260,107 @@ internal class CellFormat
     internal Task<bool> ExecuteCommand(UiJob job, SpreadsheetGear.Commands.Command command) { return controller.GetCommandManager().ExecuteAsync(job, command); }
 
     internal bool IsEditing() { return controller.Editor().IsEditing(); }
+
+    // ---- The keyboard: the host's key events go to the key handler of the active view, which
+    // gives the one of its mode (cells, selected shapes, a view without cells).
+
+    internal async Task OnKeyDownAsync(UiJob job, KeyInput args)
+    {
+        Client handler = await GetSheetView().GetKeyHandlerAsync(job);
+        if (handler != null)
+            await handler.OnKeyDownAsync(job, args);
+    }
+
+    internal async Task OnKeyUpAsync(UiJob job, KeyInput args)
+    {
+        Client handler = await GetSheetView().GetKeyHandlerAsync(job);
+        if (handler != null)
+            await handler.OnKeyUpAsync(job, args);
+    }
+
+    internal async Task OnTextInputAsync(UiJob job, TextInput args)
+    {
+        Client handler = await GetSheetView().GetKeyHandlerAsync(job);
+        if (handler != null)
+            await handler.OnTextInputAsync(job, args);
+    }
+
+    /// <summary>
+    /// Set by the host: whether the keys run the clipboard and undo commands, and open the chart
+    /// and shape explorers.
+    /// </summary>
+    internal bool AllowEditCommands { get; set; } = true;
+
+    internal bool AllowChartExplorer { get; set; } = true;
+
+    internal bool AllowShapeExplorer { get; set; } = true;
+
+    internal Task<bool> CutAsync(UiJob job) { return ExecuteCommand(job, new CommandRange.Cut(Selection())); }
+
+    internal Task<bool> CopyAsync(UiJob job) { return ExecuteCommand(job, new CommandRange.Copy(Selection())); }
+
+    internal Task<bool> PasteAsync(UiJob job) { return ExecuteCommand(job, new CommandRange.Paste(Selection())); }
+
+    /// <summary>
+    /// Activates the next visible sheet in tab order, or the previous one; at either end the active
+    /// sheet stays.
+    /// </summary>
+    internal Task MoveSheetAsync(UiJob job, bool next)
+    {
+        ISheets sheets = workbook.Sheets;
+        int index = 0;
+        while (index < sheets.Count && sheets[index] != ActiveSheet())
+            index++;
+        for (index += next ? 1 : -1; index >= 0 && index < sheets.Count; index += next ? 1 : -1)
+        {
+            if (sheets[index].Visible == SheetVisibility.Visible)
+            {
+                sheets[index].Select();
+                break;
+            }
+        }
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The window is closed once the controller no longer holds it.
+    /// </summary>
+    internal bool IsClosed() { return AsyncBridge.Block(controller.GetWindowAsync(null, workbook, false)) != this; }
+
+    // ---- The shape selection session: the selected shapes as the key handlers change them.
+
+    internal IShapeRange GetSelection(UiJob job) { return ShapeRange(); }
+
+    /// <summary>
+    /// Changes the shape selection; the one action there is, Clear, gives the window back its
+    /// cells.
+    /// </summary>
+    internal Task SelectAsync(UiJob job, IShapeRange selection, int x, int y, SelectionAction action, SelectionTarget target, RefreshArea flags)
+    {
+        if (selection == ShapeRange())
+            SelectShapes(null);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The view shows the selection as it now is.
+    /// </summary>
+    internal Task UpdateAsync(UiJob job, IShapeRange selection)
+    {
+        commands.GetOptions().Set(InvalidateFlags.Selection);
+        Redraw();
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Moves the selected shapes by the given numbers of points.
+    /// </summary>
+    internal void MoveShapes(int left, int top)
+    {
+        for (int index = 0; index < shapeSelection.Count; index++)
+        {
+            shapeSelection[index].Left += left;
+            shapeSelection[index].Top += top;
+        }
+    }
 }

@@ -1,5 +1,7 @@
-using System.Threading;
 using System.Threading.Tasks;
+using SpreadsheetGear.Commands;
+using EditState = CommandState;
+using KeyRequest = KeyInput;
 
 internal abstract partial class Client
 {
@@ -7,28 +9,27 @@ internal abstract partial class Client
     /// Returns true only when a Ctrl shortcut (without Shift) actually ran its command; a false
     /// result leaves the key for other handlers.
     /// </summary>
-    async Task<bool> HandleEditKeyAsync(KeyRequest request,
-        CancellationToken cancellationToken)
+    internal virtual async Task<bool> HandleEditKeyAsync(UiJob job, KeyRequest request)
     {
         bool ret = false;
 
         // Any Alt chord, or a view that disallows edit commands, returns false before any key is
         // examined, so no shortcut below runs.
-        if (request.IsAlt() || !GetView().AllowEditCommands)
+        if (request.AltDown() || !GetView().AllowEditCommands)
             return ret;
 
         switch (request.Key())
         {
             case KeyCode.X:
                 {
-                    bool canCut = request.IsControl() && !request.IsShift();
+                    bool canCut = request.ControlDown() && !request.ShiftDown();
                     if (canCut)
                     {
                         // Edit state is fetched only after the modifier check passes, so plain X,
                         // C or V keystrokes never trigger this query.
-                        EditState state = await AsyncBridge.RunAsync(
-                            cancellationToken,
-                            GetEditStateAsync(cancellationToken));
+                        EditState state = await AsyncBridge.Await(
+                            job,
+                            GetEditStateAsync(job));
                         canCut = state.CanCut();
                     }
                     if (canCut)
@@ -36,67 +37,67 @@ internal abstract partial class Client
                         // The key is claimed before the command is awaited, so a cancelled or
                         // failed cut still surfaces as an exception rather than a false result.
                         ret = true;
-                        await AsyncBridge.RunAsync(cancellationToken,
-                            GetView().CutAsync(cancellationToken));
+                        await AsyncBridge.Await(job,
+                            GetView().CutAsync(job));
                     }
                 }
                 break;
             case KeyCode.C:
                 {
-                    bool canCopy = request.IsControl() && !request.IsShift();
+                    bool canCopy = request.ControlDown() && !request.ShiftDown();
                     if (canCopy)
                     {
-                        EditState state = await AsyncBridge.RunAsync(
-                            cancellationToken,
-                            GetEditStateAsync(cancellationToken));
+                        EditState state = await AsyncBridge.Await(
+                            job,
+                            GetEditStateAsync(job));
                         canCopy = state.CanCopy();
                     }
                     if (canCopy)
                     {
                         ret = true;
-                        await AsyncBridge.RunAsync(cancellationToken,
-                            GetView().CopyAsync(cancellationToken));
+                        await AsyncBridge.Await(job,
+                            GetView().CopyAsync(job));
                     }
                 }
                 break;
             case KeyCode.V:
                 {
-                    bool canPaste = request.IsControl() && !request.IsShift();
+                    bool canPaste = request.ControlDown() && !request.ShiftDown();
                     if (canPaste)
                     {
-                        EditState state = await AsyncBridge.RunAsync(
-                            cancellationToken,
-                            GetEditStateAsync(cancellationToken));
+                        EditState state = await AsyncBridge.Await(
+                            job,
+                            GetEditStateAsync(job));
                         // Paste availability is itself asynchronous, unlike cut and copy, so it
                         // needs a second awaited call.
-                        canPaste = await AsyncBridge.RunAsync(
-                            cancellationToken, state.CanPasteAsync());
+                        canPaste = await AsyncBridge.Await(
+                            job, state.CanPasteAsync());
                     }
                     if (canPaste)
                     {
                         ret = true;
-                        await AsyncBridge.RunAsync(cancellationToken,
-                            GetView().PasteAsync(cancellationToken));
+                        await AsyncBridge.Await(job,
+                            GetView().PasteAsync(job));
                     }
                 }
                 break;
             case KeyCode.Z:
                 // Ctrl+Shift+Z is not treated as redo here; only Ctrl+Y redoes.
-                if (request.IsControl() && !request.IsShift() &&
+                if (request.ControlDown() && !request.ShiftDown() &&
                     GetUndoManager().UndoEnabled)
                 {
                     ret = true;
-                    await AsyncBridge.RunAsync(cancellationToken,
-                        GetUndoManager().UndoAsync(cancellationToken));
+                    await AsyncBridge.Await(job,
+                        GetUndoManager().UndoAsync(job));
                 }
                 break;
             case KeyCode.Y:
-                if (request.IsControl() && !request.IsShift() &&
+                if (request.ControlDown() && !request.ShiftDown() &&
                     GetUndoManager().RedoEnabled)
                 {
                     ret = true;
-                    await AsyncBridge.RunAsync(cancellationToken,
-                        GetUndoManager().RedoAsync(cancellationToken));
+                    await AsyncBridge.Await(job,
+                        GetUndoManager().RedoAsync(job));
                 }
                 break;
         }
@@ -108,26 +109,25 @@ internal abstract partial class Client
     /// Ctrl+PageUp/PageDown switches sheet tabs; otherwise pages scroll vertically, or horizontally
     /// when Alt is held.
     /// </summary>
-    async Task<bool> HandlePageKeyAsync(KeyRequest request,
-        CancellationToken cancellationToken)
+    internal virtual async Task<bool> HandlePageKeyAsync(UiJob job, KeyRequest request)
     {
         bool ret = false;
-        bool vertical = !request.IsAlt();
+        bool vertical = !request.AltDown();
         bool next = request.Key() == KeyCode.PageDown;
 
-        if (request.IsControl())
+        if (request.ControlDown())
         {
-            await AsyncBridge.RunAsync(cancellationToken,
-                GetView().GetSheetTabs().MoveAsync(cancellationToken, next));
+            await AsyncBridge.Await(job,
+                GetView().MoveSheetAsync(job, next));
             ret = true;
         }
         else if (request.CanScroll())
         {
             // With Shift held the key is still reported handled, but no scroll happens here.
-            if (!request.IsShift())
+            if (!request.ShiftDown())
             {
-                await AsyncBridge.RunAsync(cancellationToken,
-                    GetScroller().ScrollPageAsync(cancellationToken, vertical,
+                await AsyncBridge.Await(job,
+                    GetView().GetScrollLayout().ApplyAsync(job, vertical,
                         next ? RefreshMode.Next : RefreshMode.Previous,
                         true, 1));
             }
@@ -137,17 +137,16 @@ internal abstract partial class Client
         return ret;
     }
 
-    async Task HandleNavigationKeyAsync(KeyRequest request,
-        CancellationToken cancellationToken)
+    async Task HandleNavigationKeyAsync(UiJob job, KeyRequest request)
     {
         // A closed owner gets no key handling and the key is not marked handled.
-        if (GetOwner().IsClosed())
+        if (GetView().IsClosed())
             return;
 
         if (!request.IsSuppressed())
         {
-            await AsyncBridge.RunAsync(cancellationToken,
-                HandleKeyAsync(cancellationToken, request));
+            await AsyncBridge.Await(job,
+                GetView().Controller.Editor().HandleKeyDownAsync(job, this, request));
         }
 
         // These keys are marked handled even when the request was suppressed, so the host does not
@@ -169,5 +168,93 @@ internal abstract partial class Client
                 request.SetHandled(true);
                 break;
         }
+    }
+}
+
+/// <summary>
+/// The key handler of a window (also named 觫 and KeyHandler): the grid's keys here, a mode's keys
+/// in the subclasses. The window routes the host's key events to the handler of its active view.
+/// </summary>
+internal abstract partial class Client
+{
+    private readonly CellFormat host;
+
+    internal Client(CellFormat host)
+    {
+        this.host = host;
+    }
+
+    /// <summary>
+    /// The window whose keys this handler takes: its options, clipboard commands, sheets, scroll
+    /// bars and shapes.
+    /// </summary>
+    internal CellFormat GetView() { return host; }
+
+    internal CommandManager GetUndoManager() { return host.Controller.GetCommandManager(); }
+
+    internal Task<EditState> GetEditStateAsync(UiJob job) { return GetUndoManager().GetActiveValidatorAsync(job); }
+
+    /// <summary>
+    /// The tool window (explorer) of the name, which the host's tool factory makes and activates;
+    /// none without a factory.
+    /// </summary>
+    internal IWindow FindCommand(string name) { return host.Controller.HasToolFactory() ? host.Controller.GetWindow(host, name) : null; }
+
+    /// <summary>
+    /// Runs the command through the command manager; with selectCells, the window's cells are
+    /// selected afterwards in place of the shapes it acted on.
+    /// </summary>
+    internal async Task<bool> ExecuteCommandAsync(UiJob job, Command command, bool selectCells)
+    {
+        bool done = await host.ExecuteCommand(job, command);
+        if (selectCells)
+            host.SelectShapes(null);
+        return done;
+    }
+
+    /// <summary>
+    /// The grid's keys: the Ctrl shortcuts and the page keys count as handled when they ran; any
+    /// other key goes to the editor, and the navigation keys count as handled.
+    /// </summary>
+    internal virtual async Task OnKeyDownAsync(UiJob job, KeyInput args)
+    {
+        switch (args.Key())
+        {
+            case KeyCode.C:
+            case KeyCode.V:
+            case KeyCode.X:
+            case KeyCode.Y:
+            case KeyCode.Z:
+                args.SetHandled(await HandleEditKeyAsync(job, args));
+                break;
+            case KeyCode.PageUp:
+            case KeyCode.PageDown:
+                args.SetHandled(await HandlePageKeyAsync(job, args));
+                break;
+            default:
+                await HandleNavigationKeyAsync(job, args);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The function keys are the host's unless a mode claims them.
+    /// </summary>
+    internal virtual Task<bool> HandleFunctionKeyAsync(UiJob job, KeyInput args)
+    {
+        return Task.FromResult(false);
+    }
+
+    /// <summary>
+    /// Key-up and typed text are the host's unless a mode claims them.
+    /// </summary>
+    internal virtual Task OnKeyUpAsync(UiJob job, KeyInput args)
+    {
+        return Task.CompletedTask;
+    }
+
+    internal virtual Task OnTextInputAsync(UiJob job, TextInput args)
+    {
+        return Task.CompletedTask;
     }
 }

@@ -20,4 +20,9 @@ internal class SelectionEditorBase
     /// The session of the text being edited; none when nothing is edited.
     /// </summary>
     internal virtual EditSession Target() { return null; }
+
+    /// <summary>
+    /// A key no command took; with nothing edited it has nothing to act on.
+    /// </summary>
+    internal virtual System.Threading.Tasks.Task HandleKeyDownAsync(UiJob job, object sender, KeyInput input) { return System.Threading.Tasks.Task.CompletedTask; }
 }

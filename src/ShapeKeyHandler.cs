@@ -1,5 +1,10 @@
 using System.Threading.Tasks;
 using SpreadsheetGear.Commands;
+using KeyHandler = Client;
+using KeyHandlerHost = CellFormat;
+using SelectionFlags = RefreshArea;
+using ShapeSelection = SpreadsheetGear.Shapes.IShapeRange;
+using ShapeSelectionInfo = CommandState;
 
 /// <summary>
 /// Key handling while shapes are selected. Keys are handled through the base handler first, and
@@ -7,34 +12,34 @@ using SpreadsheetGear.Commands;
 /// </summary>
 abstract class ShapeKeyHandler : KeyHandler
 {
-  private readonly EditSession session;
+  private readonly CellFormat session;
 
-  internal ShapeKeyHandler(KeyHandlerHost host, EditSession session) : base(host)
+  internal ShapeKeyHandler(KeyHandlerHost host, CellFormat session) : base(host)
   {
     this.session = session;
   }
 
-  internal EditSession Session() => session;
+  internal CellFormat Session() => session;
 
   internal override async Task<bool> HandleEditKeyAsync(UiJob job, KeyInput args)
   {
     bool handled = await AsyncBridge.Await(job, base.HandleEditKeyAsync(job, args));
     // Only a plain or Shift Delete acts here, and only when edit commands are allowed. Any other
     // key keeps the base result.
-    if (handled || args.AltDown() || !Options().AllowEditCommands || args.Key() != KeyCode.Delete)
+    if (handled || args.AltDown() || !GetView().AllowEditCommands || args.Key() != KeyCode.Delete)
       return handled;
     ShapeSelection selection = CurrentSelection(job);
     if (selection is null)
       return handled;
-    ShapePermission permission = selection.Sheet().Protection().ShapePermission();
+    ShapePermission permission = ShapeSelectionHelper.PermissionOf(selection.Sheet);
     // Shapes are deleted only under Full permission. Any lower protection level leaves Delete
     // unhandled.
     if (permission == ShapePermission.None || permission != ShapePermission.Full)
       return handled;
-    ShapeSelectionInfo shapes = await AsyncBridge.Await(job, GetSelectedShapesAsync(job));
+    ShapeSelectionInfo shapes = await AsyncBridge.Await(job, GetEditStateAsync(job));
     if (!shapes.HasShapes())
       return handled;
-    Command command = new ClearShapesCommand(shapes.Shapes());
+    Command command = new ShapeRangeCommand.ClearShapesCommand(shapes.ShapeRange());
     await AsyncBridge.Await(job, ExecuteCommandAsync(job, command, true));
     return true;
   }
@@ -42,9 +47,9 @@ abstract class ShapeKeyHandler : KeyHandler
   internal override async Task<bool> HandleFunctionKeyAsync(UiJob job, KeyInput args)
   {
     bool handled = await AsyncBridge.Await(job, base.HandleFunctionKeyAsync(job, args));
-    // Ctrl+F6 is only claimed, with no action taken here. It needs the chart explorer option on
-    // and a registered "ChartExplorer" command.
-    if (!handled && args.Key() == KeyCode.F6 && !args.AltDown() && !args.ShiftDown() && args.ControlDown() && Options().AllowChartExplorer && FindCommand("ChartExplorer") != null)
+    // Ctrl+F6 is claimed when the chart explorer option is on and FindCommand finds the
+    // "ChartExplorer" tool window, which it activates.
+    if (!handled && args.Key() == KeyCode.F6 && !args.AltDown() && !args.ShiftDown() && args.ControlDown() && GetView().AllowChartExplorer && FindCommand("ChartExplorer") != null)
       handled = true;
     return handled;
   }
@@ -110,7 +115,7 @@ abstract class ShapeKeyHandler : KeyHandler
       // Alt switches paging to horizontal. The final 1 scrolls one screen.
       bool vertical = !args.AltDown();
       bool down = args.Key() == KeyCode.PageDown;
-      await AsyncBridge.Await(job, Pager().PageAsync(job, vertical, down ? RefreshMode.Forward : RefreshMode.Backward, true, 1));
+      await AsyncBridge.Await(job, GetView().GetScrollLayout().ApplyAsync(job, vertical, down ? RefreshMode.Forward : RefreshMode.Backward, true, 1));
       handled = true;
     }
     return handled;
@@ -143,3 +148,15 @@ abstract class ShapeKeyHandler : KeyHandler
     return Session().GetSelection(job);
   }
 }
+
+/// <summary>
+/// What the protection of a sheet lets be done to its shapes.
+/// </summary>
+internal enum ShapePermission { None, Full }
+
+/// <summary>
+/// What a change of the shape selection does, and to what.
+/// </summary>
+internal enum SelectionAction { Clear }
+
+internal enum SelectionTarget { Shapes }

@@ -18,6 +18,26 @@ internal static class ShapeSelectionHelper
         }
         return kind;
     }
+
+    /// <summary>
+    /// Shapes may be changed freely unless their sheet protects its drawing objects.
+    /// </summary>
+    internal static ShapePermission PermissionOf(SpreadsheetGear.ISheet sheet)
+    {
+        bool locked = sheet is SpreadsheetGear.IWorksheet worksheet ? worksheet.ProtectDrawingObjects : ((SpreadsheetGear.IChartSheet)sheet).ProtectDrawingObjects;
+        return locked ? ShapePermission.None : ShapePermission.Full;
+    }
+
+    /// <summary>
+    /// The position of the shape among the sheet's shapes, or -1.
+    /// </summary>
+    internal static int IndexOf(IShapes shapes, IShape shape)
+    {
+        for (int index = 0; index < shapes.Count; index++)
+            if (shapes[index] == shape)
+                return index;
+        return -1;
+    }
 }
 
 /// <summary>

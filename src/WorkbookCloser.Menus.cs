@@ -27,6 +27,8 @@ internal sealed partial class WorkbookCloser : IReadOnlyState
 
     internal void SetToolFactory(IToolFactory factory) { tools = factory; }
 
+    internal bool HasToolFactory() { return tools != null; }
+
     /// <summary>
     /// The tool window of the name, which the host's factory makes the first time it is asked for:
     /// it is given the owner, told its name as the mode now in force, and activated.

@@ -1,4 +1,11 @@
+using System.Threading;
 using System.Threading.Tasks;
+using AsyncContext = UiJob;
+using KeyboardParameter = KeyInput;
+using 亏 = CommandState;
+using 儞 = ShapeRangeCommand;
+using 攓 = KeyCode;
+using 觫 = Client;
 
 /// <summary>
 /// The asynchronous methods which are used for the KeyDown events on navigating and shapes.
@@ -6,28 +13,14 @@ using System.Threading.Tasks;
 internal abstract partial class 譴 : 觫
 {
 	/// <summary>
-	/// Runs the first step and, when the first item allows it, the second step.
-	/// </summary>
-	internal async Task ConditionalRunAsync(AsyncContext context)
-	{
-		// The first step is awaited before the condition is read, so the check sees the state
-		// after that step has run.
-		await AsyncBridge.鲁<bool>(context, 鼐().鴄(context));
-		if (腍.ꀖ(鯾()[0]))
-		{
-			await AsyncBridge.鴄(context, 鲁(context));
-		}
-	}
-
-	/// <summary>
-	/// The Left/Up/Right/Down arrow keys move the selection by one cell in the corresponding direction.
+	/// The Left/Up/Right/Down arrow keys move the selected shapes by one point in the corresponding direction.
 	/// </summary>
 	/// <returns>True if the selection was moved.</returns>
 	private async Task<bool> MoveSelectionAsync(AsyncContext context, KeyboardParameter keys)
 	{
 		// With either modifier held, the arrow key is left unhandled here and no offset is
 		// applied.
-		if (keys.麍() || keys.鸊())
+		if (keys.AltDown() || keys.ShiftDown())
 		{
 			return false;
 		}
@@ -35,7 +28,7 @@ internal abstract partial class 譴 : 觫
 		int rowOffset = 0;
 		// Exactly one of the two offsets becomes nonzero. For Left, the column offset is -1 and
 		// the row offset is 0.
-		switch (keys.鲁())
+		switch (keys.Key())
 		{
 		case 攓.Left:
 			columnOffset = -1;
@@ -50,11 +43,9 @@ internal abstract partial class 譴 : 觫
 			rowOffset = 1;
 			break;
 		}
-		// This call comes before the move that follows, and the move passes the same offsets for
-		// both pairs of arguments.
-		鶇().鲁();
-		鶇().鯾(columnOffset, rowOffset, columnOffset, rowOffset, 稣.鶇);
-		await AsyncBridge.鴄(context, 鶇().鲁(context));
+		// The shapes move by one point, and the view shows them where they now are.
+		GetView().MoveShapes(columnOffset, rowOffset);
+		await AsyncBridge.Await(context, GetView().UpdateAsync(context, GetView().ShapeRange()));
 		return true;
 	}
 
@@ -64,24 +55,24 @@ internal abstract partial class 譴 : 觫
 	/// <returns>True if the key was handled.</returns>
 	private async Task<bool> EditKeyAsync(AsyncContext context, KeyboardParameter keys)
 	{
-		bool handled = await AsyncBridge.鲁<bool>(context, 鴄(context, keys));
+		bool handled = await AsyncBridge.Await(context, HandleEditKeyAsync(context, keys));
 		// The handler that runs first takes precedence. The shape commands are tried only when it
 		// declined, no modifier blocks them, and edit commands are allowed.
-		if (handled || keys.麍() || !((觫)this).鯾().AllowEditCommands)
+		if (handled || keys.AltDown() || !GetView().AllowEditCommands)
 		{
 			return handled;
 		}
-		攓 key = keys.鲁();
+		攓 key = keys.Key();
 		if (key == 攓.Back || key == 攓.Delete)
 		{
-			if ((await AsyncBridge.鲁<亏>(context, ((觫)this).鯾(context))).쇜())
+			if ((await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).HasShapes())
 			{
-				SpreadsheetGear.Commands.Command command = new 儞.ClearShapesCommand(鯾());
-				await AsyncBridge.鲁<bool>(context, 鯾(context, command, true));
+				SpreadsheetGear.Commands.Command command = new 儞.ClearShapesCommand(GetView().ShapeRange());
+				await AsyncBridge.Await(context, ExecuteCommandAsync(context, command, true));
 				handled = true;
 			}
 		}
-		else if (key == 攓.D && keys.鼐() && !keys.鸊() && (await AsyncBridge.鲁<亏>(context, ((觫)this).鯾(context))).쇜())
+		else if (key == 攓.D && keys.ControlDown() && !keys.ShiftDown() && (await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).HasShapes())
 		{
 			handled = true;
 		}
@@ -94,29 +85,29 @@ internal abstract partial class 譴 : 觫
 	/// <returns>False for the Enter key, otherwise true.</returns>
 	private async Task<bool> CycleShapeAsync(AsyncContext context, KeyboardParameter keys)
 	{
-		if (keys.鲁() == 攓.Enter)
+		if (keys.Key() == 攓.Enter)
 		{
 			return false;
 		}
-		if (鼐().侕())
+		if (GetView().IsEditing())
 		{
-			await AsyncBridge.鴄(context, 鯾(context));
+			await AsyncBridge.Await(context, GetView().ConfirmAsync(context, CancellationToken.None));
 			return true;
 		}
-		SpreadsheetGear.Shapes.IShapes shapes = 鲁();
+		SpreadsheetGear.Shapes.IShapes shapes = GetView().Worksheet().Shapes;
 		int count = shapes.Count;
 		// With zero or one shape there is nothing to cycle to. The key is still reported as
 		// handled.
 		if (count > 1)
 		{
-			SpreadsheetGear.Shapes.IShape activeShape = 鸊().龓();
-			int startIndex = 腍.鲁(shapes, activeShape);
+			SpreadsheetGear.Shapes.IShape activeShape = GetView().ShapeRange()[0];
+			int startIndex = ShapeSelectionHelper.IndexOf(shapes, activeShape);
 			int index = startIndex;
 			do
 			{
 				// Shift reverses the direction. The index wraps at either end, so the walk reaches
 				// every other shape once before it returns to the start.
-				if (keys.鸊())
+				if (keys.ShiftDown())
 				{
 					index--;
 					if (index < 0)
@@ -135,27 +126,11 @@ internal abstract partial class 譴 : 觫
 				SpreadsheetGear.Shapes.IShape shape = shapes[index];
 				if (shape.Visible)
 				{
-					await AsyncBridge.鴄(context, 鯾(context, shape, 檴.鲁, 樱.鲁));
+					GetView().SelectShapes(shapes.Range(index));
 					break;
 				}
 			}
 			while (index != startIndex);
-		}
-		return true;
-	}
-
-	/// <summary>
-	/// Runs one of two navigation steps, depending on the current state.
-	/// </summary>
-	internal async Task<bool> NavigateAsync(AsyncContext context)
-	{
-		if (鼐().侕())
-		{
-			await AsyncBridge.鴄(context, 鯾(context));
-		}
-		else
-		{
-			await AsyncBridge.鴄(context, 鲁(context));
 		}
 		return true;
 	}
@@ -166,10 +141,10 @@ internal abstract partial class 譴 : 觫
 	/// <returns>True if the key was handled.</returns>
 	private async Task<bool> ShapeExplorerKeyAsync(AsyncContext context, KeyboardParameter keys)
 	{
-		bool handled = await AsyncBridge.鲁<bool>(context, 鲁(context, keys));
+		bool handled = await AsyncBridge.Await(context, HandleFunctionKeyAsync(context, keys));
 		// F6 is claimed only with Shift alone, and only when the explorer is both allowed and
 		// found by name.
-		if (!handled && keys.鲁() == 攓.F6 && !keys.麍() && !keys.鼐() && keys.鸊() && ((觫)this).鯾().AllowShapeExplorer && ((觫)this).鯾("ShapeExplorer") != null)
+		if (!handled && keys.Key() == 攓.F6 && !keys.AltDown() && !keys.ControlDown() && keys.ShiftDown() && GetView().AllowShapeExplorer && FindCommand("ShapeExplorer") != null)
 		{
 			handled = true;
 		}
@@ -179,12 +154,12 @@ internal abstract partial class 譴 : 觫
 	/// <summary>
 	/// Dispatches a pressed key to its handler and stores whether it was handled.
 	/// </summary>
-	internal async Task DispatchKeyAsync(AsyncContext context, KeyboardParameter keys)
+	internal override async Task OnKeyDownAsync(AsyncContext context, KeyboardParameter keys)
 	{
 		// The handled flag is set to true before dispatch, and every case below then overwrites it
 		// with the handler's result.
-		keys.鲁(true);
-		switch (keys.鲁())
+		keys.SetHandled(true);
+		switch (keys.Key())
 		{
 		case 攓.Back:
 		case 攓.Delete:
@@ -194,27 +169,27 @@ internal abstract partial class 譴 : 觫
 		case 攓.X:
 		case 攓.Y:
 		case 攓.Z:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, EditKeyAsync(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, EditKeyAsync(context, keys)));
 			break;
 		case 攓.Tab:
 		case 攓.Enter:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, CycleShapeAsync(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, CycleShapeAsync(context, keys)));
 			break;
 		case 攓.Escape:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, 鶇(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, HandleEscapeAsync(context, keys)));
 			break;
 		case 攓.PageUp:
 		case 攓.PageDown:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, PageScrollAsync(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, PageScrollAsync(context, keys)));
 			break;
 		case 攓.Left:
 		case 攓.Up:
 		case 攓.Right:
 		case 攓.Down:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, MoveSelectionAsync(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, MoveSelectionAsync(context, keys)));
 			break;
 		case 攓.ProcessKey:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, ꄜ(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, HandleProcessKeyAsync(context, keys)));
 			break;
 		case 攓.F2:
 		case 攓.F3:
@@ -222,10 +197,10 @@ internal abstract partial class 譴 : 觫
 		case 攓.F6:
 		case 攓.F9:
 		case 攓.F12:
-			keys.鲁(await AsyncBridge.鲁<bool>(context, ShapeExplorerKeyAsync(context, keys)));
+			keys.SetHandled(await AsyncBridge.Await(context, ShapeExplorerKeyAsync(context, keys)));
 			break;
 		default:
-			keys.鲁(false);
+			keys.SetHandled(false);
 			break;
 		}
 	}
@@ -237,24 +212,14 @@ internal abstract partial class 譴 : 觫
 	private async Task<bool> PageScrollAsync(AsyncContext context, KeyboardParameter keys)
 	{
 		// Another handler gets the key first. When it handles the key, no page scroll takes place.
-		if (await AsyncBridge.鲁<bool>(context, 鯾(context, keys)))
+		if (await AsyncBridge.Await(context, HandlePageKeyAsync(context, keys)))
 		{
 			return true;
 		}
-		bool unmodified = !keys.麍();
-		bool pageDown = keys.鲁() == 攓.PageDown;
+		bool unmodified = !keys.AltDown();
+		bool pageDown = keys.Key() == 攓.PageDown;
 		// Each press scrolls one page, and the direction follows the key.
-		await AsyncBridge.鲁<bool>(context, ((觫)this).鶇().鯾(context, unmodified, pageDown ? RefreshMode.Next : RefreshMode.Previous, true, 1));
+		await AsyncBridge.Await(context, GetView().GetScrollLayout().ApplyAsync(context, unmodified, pageDown ? RefreshMode.Next : RefreshMode.Previous, true, 1));
 		return true;
-	}
-
-	/// <summary>
-	/// Runs a command with the given values and then the follow-up command.
-	/// </summary>
-	internal async Task RunSequentialCommandAsync(AsyncContext context, int firstValue, int secondValue, bool option)
-	{
-		// The follow-up command always runs after the first one, whatever the first one returns.
-		await AsyncBridge.鲁<bool>(context, 鶇().鯾(context, firstValue, secondValue, option, 곡.All));
-		await AsyncBridge.鲁<bool>(context, 鶇().鶇(context));
 	}
 }

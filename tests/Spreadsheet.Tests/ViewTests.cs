@@ -207,7 +207,9 @@ internal sealed class TestSheetView : WorksheetTarget
     internal override Task DrawAsync(UiJob job, RenderArgs args, bool fullRedraw) => Task.CompletedTask;
     internal override void Invalidate(RepaintFlags flags) => ActiveRange().Invalidate(flags);
     internal override Task CommitAsync(UiJob job) => Style().CommitAsync(job);
-    internal override Task<Client> GetKeyHandlerAsync(UiJob job) => Task.FromResult<Client>(null);
+    // The keys of the cells, or of the shapes while the window has shapes selected.
+    internal Client GridKeys, ShapeKeys;
+    internal override Task<Client> GetKeyHandlerAsync(UiJob job) => Task.FromResult(Host().GetContext().ShapeRange() != null ? ShapeKeys : GridKeys);
 }
 
 internal sealed class TestChartView : ChartSheetView
@@ -242,7 +244,7 @@ internal sealed class TestSheetState : SheetState
 internal sealed class TestPlaceholder : AsyncValueReader
 {
     internal TestPlaceholder(SheetCommandBase host) : base(host) { }
-    internal override Client CreateDefaultResult() => null;
+    internal override Client CreateDefaultResult() => new KeyboardTests.SimpleKeys(Host().GetContext());
     internal override 醘 CreateDefaultState() => null;
     internal override void Render(RenderContext context) { }
     internal override ScrollBarManager CreateHitTester() => new EmptyScrollLayout(Host().GetContext().GetScrollLayout());

@@ -9,9 +9,9 @@ internal abstract partial class AsyncValueReader : ViewComponent
   /// </summary>
   internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(
     UiJob A_0,
-    CommandContext A_1)
+    唶 A_1)
   {
-    if (await AsyncBridge.Wrap<bool>(A_0, this.defaultState.CanExecuteAsync(A_0, A_1)))
+    if (await AsyncBridge.Wrap<bool>(A_0, this.defaultState.瑭(A_0, A_1)))
       return this.defaultState;
     return (GridHandler) null;
   }

@@ -82,4 +82,54 @@ internal sealed class BorderStyle
         headerHeight = showHeaders ? context.PointsToPixelsY(15 * zoom / 100) : 0;
         state.Update(pane.axk(), ꯛ(), 걞(), list.IsFrozen(), info, pane.GetSelection());
     }
+
+    // ---- Where the pane's cells are, in the view's pixels: what a selection is painted and hit in.
+
+    /// <summary>
+    /// The pane's cells.
+    /// </summary>
+    internal PixelRect 뢦() { return pane.axk(); }
+
+    internal bool Contains(int x, int y) { return pane.axk().Contains(x, y); }
+
+    internal int ClientRight() { return pane.랠(); }
+
+    internal int ClientBottom() { return pane.렣(); }
+
+    /// <summary>
+    /// The rows and the columns a freeze keeps in view.
+    /// </summary>
+    internal int FrozenRows() { return WindowInfo().FreezePanes ? WindowInfo().SplitRows : 0; }
+
+    internal int FrozenColumns() { return WindowInfo().FreezePanes ? WindowInfo().SplitColumns : 0; }
+
+    private IWorksheetWindowInfo WindowInfo() { return pane.GetList().GetView().GetWorksheetWindowInfo(); }
+
+    /// <summary>
+    /// The rectangle of a block of cells, as far as the pane shows it: a part beyond the pane ends
+    /// one pixel past its edge; a block the pane does not show at all is empty.
+    /// </summary>
+    internal PixelRect GetCellRect(CellRange block)
+    {
+        Document view = pane.GetList().GetView();
+        DeviceContext context = view.AcquireDeviceContext();
+        try
+        {
+            if (!Span(context, ꯛ(), block.GetRow1(), block.GetRow2(), out int top, out int bottom)
+                || !Span(context, 걞(), block.GetColumn1(), block.GetColumn2(), out int left, out int right))
+                return PixelRect.Empty;
+            return PixelRect.FromLTRB(left, top, right, bottom);
+        }
+        finally
+        {
+            view.ReleaseDeviceContext();
+        }
+    }
+
+    private static bool Span(DeviceContext context, 魑.Band band, int first, int last, out int start, out int end)
+    {
+        start = first >= band.First() ? band.Start() + band.Measure(context, band.First(), first - 1) : band.Start() - 1;
+        end = last <= band.Last() ? band.Start() + band.Measure(context, band.First(), last) : band.Start() + band.Size() + 1;
+        return last >= band.First() && first <= band.Last();
+    }
 }

@@ -43,6 +43,65 @@ internal abstract class Canvas : System.IDisposable
     public virtual void Dispose()
     {
     }
+
+    // ---- What the grid's elements paint: clips, frames, lines, images and paths.
+
+    /// <summary>
+    /// The state the canvas paints in now, and the scale of its drawing in percent.
+    /// </summary>
+    internal abstract CanvasState State();
+
+    internal abstract int Scale();
+
+    internal abstract void SetScale(int percent);
+
+    internal abstract bool IsVisible(PixelRect bounds);
+
+    /// <summary>
+    /// Drawing is clipped to a rectangle until the clip is popped again.
+    /// </summary>
+    internal abstract void PushClip(PixelRect bounds);
+
+    internal abstract void PopClip();
+
+    internal abstract CanvasPen GetPen(PenKind kind);
+
+    /// <summary>
+    /// The pen of a colour, and the brush of an accent colour.
+    /// </summary>
+    internal abstract CanvasPen 珿(SpreadsheetGear.Color color);
+
+    internal abstract 巾 ⱆ(斫 color);
+
+    internal abstract DrawingImage GetImage(ImageKind kind);
+
+    internal abstract void DrawRectangle(CanvasPen pen, PixelRect bounds);
+
+    internal void DrawRectangle(CanvasPen pen, int left, int top, int width, int height)
+    {
+        DrawRectangle(pen, new PixelRect(left, top, width, height));
+    }
+
+    internal abstract void DrawLine(CanvasPen pen, int x1, int y1, int x2, int y2);
+
+    internal abstract void DrawImage(DrawingImage image, CanvasPen pen, PixelRect bounds);
+
+    /// <summary>
+    /// Frames a range in a brush, or in two brushes that alternate along the frame.
+    /// </summary>
+    internal abstract void 鯾(PixelRect bounds, 巾 brush);
+
+    internal abstract void 鯾(PixelRect bounds, 巾 brush, 巾 alternate);
+
+    /// <summary>
+    /// A new path, and the fill of one.
+    /// </summary>
+    internal 湞 獼()
+    {
+        return new 湞();
+    }
+
+    internal abstract void 箬(巾 brush, 湞 path);
 }
 
 /// <summary>
@@ -50,6 +109,14 @@ internal abstract class Canvas : System.IDisposable
 /// </summary>
 internal abstract class CanvasState
 {
+    private int zoom = 100;
+
+    /// <summary>
+    /// The zoom in percent the state paints at.
+    /// </summary>
+    internal int Zoom() { return zoom; }
+
+    internal void SetZoom(int value) { zoom = value; }
 }
 
 internal enum StateParts { All }
@@ -66,4 +133,28 @@ internal abstract class 巾
 /// </summary>
 internal enum 昮
 {
+    Window = 5,
+    ButtonFace = 15,
 }
+
+/// <summary>
+/// The index of an accent color.
+/// </summary>
+internal enum 斫
+{
+}
+
+/// <summary>
+/// A pen, and an image, of the host's.
+/// </summary>
+internal abstract class CanvasPen
+{
+}
+
+internal abstract class DrawingImage
+{
+}
+
+internal enum PenKind { Grid, TouchHandle, TouchHandleBorder }
+
+internal enum ImageKind { TouchHandle }

@@ -221,6 +221,53 @@ internal class CellFormat
         commands.GetOptions().Painted();
     }
 
+    // ---- The pointer: the host's pointer interaction, its jobs, and the editing panel it drags.
+
+    private GridInteraction interaction;
+    private GridSelection editingPanel;
+
+    /// <summary>
+    /// Connects the host's pointer interaction; the editing panel needs it.
+    /// </summary>
+    internal void Attach(GridInteraction interaction)
+    {
+        this.interaction = interaction;
+    }
+
+    internal GridInteraction GetInteraction() { return interaction; }
+
+    internal GridSelection GetEditingPanel()
+    {
+        return editingPanel ??= new 뇿(this);
+    }
+
+    internal bool IsMouseCaptured { get { return input.GetInputState().IsCaptured(); } }
+
+    /// <summary>
+    /// Runs pointer work of a kind in a new job of the window and returns what it returns;
+    /// everything runs on the calling thread, so it runs at once.
+    /// </summary>
+    internal T RunJob<T>(UiJob.鯾 kind, Func<UiJob, T> work)
+    {
+        return work(new UiJob(false, this, controller));
+    }
+
+    /// <summary>
+    /// Whether the pointer is a finger: the selection's targets grow and it shows touch handles.
+    /// </summary>
+    internal bool IsTouchMode()
+    {
+        return interaction != null && interaction.Mode() == InteractionMode.Touch;
+    }
+
+    /// <summary>
+    /// While text is edited the selection is framed without shading.
+    /// </summary>
+    internal bool OutlinesSelection()
+    {
+        return controller.Editor().IsEditing();
+    }
+
     // ---- The scroll bars: the facade that hands the host's bar calls to the active view's layout.
 
     private ScrollLayoutHost scrollLayout;

@@ -5,6 +5,7 @@
 /// </summary>
 internal sealed class CellRangeInfo
 {
+    private readonly 魑 pane;
     private readonly int row;
     private readonly int column;
     private readonly int splitRows;
@@ -12,8 +13,9 @@ internal sealed class CellRangeInfo
     private readonly int rows;
     private readonly int columns;
 
-    internal CellRangeInfo(int row, int column, int splitRows, int splitColumns, int rows, int columns)
+    internal CellRangeInfo(魑 pane, int row, int column, int splitRows, int splitColumns, int rows, int columns)
     {
+        this.pane = pane;
         this.row = row;
         this.column = column;
         this.splitRows = splitRows;
@@ -37,4 +39,37 @@ internal sealed class CellRangeInfo
     internal int VerticalRows() { return splitRows - 1; }
 
     internal int VerticalColumns() { return columns - 1; }
+
+    // ---- The pane the blocks are split from, in the view's pixels, and the lines of a freeze.
+
+    internal int Left() { return pane.먯(); }
+
+    internal int Top() { return pane.리(); }
+
+    internal int Right() { return pane.랠(); }
+
+    internal int Bottom() { return pane.렣(); }
+
+    internal int Width() { return pane.뤩(); }
+
+    internal int Height() { return pane.뢦(); }
+
+    /// <summary>
+    /// Whether the blocks are frozen in place.
+    /// </summary>
+    internal bool IsAnchored() { return pane.GetList().IsFrozen(); }
+
+    /// <summary>
+    /// Draws the lines that end the frozen rows and columns, on the pane that shows them.
+    /// </summary>
+    internal void 鶇(Canvas canvas)
+    {
+        if (!IsAnchored())
+            return;
+        CanvasPen pen = canvas.珿(SpreadsheetGear.SystemColors.WindowText);
+        if (HasVerticalBlock() && pane.GetBand(true) == pane.GetList().Rows()[0])
+            canvas.DrawLine(pen, Left(), Bottom() - 1, Right(), Bottom() - 1);
+        if (HasHorizontalBlock() && pane.GetBand(false) == pane.GetList().Columns()[0])
+            canvas.DrawLine(pen, Right() - 1, Top(), Right() - 1, Bottom());
+    }
 }

@@ -1,4 +1,5 @@
 using EditAction = RefreshArea;
+using EditTarget = 唶;
 using LayoutChange = InvalidateFlags;
 using ViewChange = InvalidateFlags;
 

@@ -86,6 +86,41 @@ internal abstract class Document : SheetView
                     return i;
         return index;
     }
+
+    // ---- What the panes paint of the view's selection.
+
+    private readonly CellSelection selection = new CellSelection();
+    private readonly CellSelection marked = new CellSelection();
+
+    /// <summary>
+    /// The selection of the view's window as it is now.
+    /// </summary>
+    internal CellSelection GetSelection()
+    {
+        IWorksheetWindowInfo info = GetWorksheetWindowInfo();
+        selection.Set(info?.RangeSelection, info?.ActiveCell);
+        return selection;
+    }
+
+    /// <summary>
+    /// The range that a cut marks on the view's sheet until it is pasted.
+    /// </summary>
+    internal CellSelection bgs()
+    {
+        IRange cut = CommandClipboard.CutRange;
+        marked.Set(cut != null && cut.Worksheet == ActiveSheet() ? cut : null, null);
+        return marked;
+    }
+
+    /// <summary>
+    /// Whether the view shows its selection (it is the window's view), and whether its cells are
+    /// selected rather than shapes.
+    /// </summary>
+    internal bool 떔() { return IsActive(); }
+
+    internal bool 딑() { return AppContext().ShapeRange() == null; }
+
+    internal RegionLayout GetRegionLayout() { return new RegionLayout(this); }
 }
 
 /// <summary>

@@ -2,7 +2,8 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
-using InteractionState = EditTarget;
+using EditTarget = 唶;
+using InteractionState = 唶;
 using ValueProvider = ShapeTarget;
 using ViewElement = SheetView;
 
@@ -28,7 +29,7 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
     /// </summary>
     internal async Task<ValueProvider> ResolveOrFallbackAsync(InteractionState state, UiJob job)
     {
-        if (state.IsActive())
+        if (state.IsActive)
         {
             return executionTarget;
         }

@@ -1,3 +1,12 @@
+using 吰 = KeyInput;
+using 巩 = TrackerCursor;
+using 淆 = TrackerKeys;
+using 癹 = SelectionEditorBase;
+using 衢 = CellFormat;
+using 豺 = WindowController.InputState;
+using 鷠 = WindowController;
+using 鿬 = SheetView;
+
 internal abstract partial class GridInteraction
 {
 	private 醘 state;
@@ -85,7 +94,7 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 癹 RenderSnapshot()
 	{
-		return LayoutSource().bep();
+		return LayoutSource().Editor();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -109,7 +118,7 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 豺 InputSnapshot()
 	{
-		return Owner().__ncfee57a700f0a5512b277489();
+		return Owner().GetController().GetInputState();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -133,7 +142,7 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 鷠 ControlSnapshot()
 	{
-		return Owner().__n8fd907bc6a144183ab470253();
+		return Owner().GetController();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -145,13 +154,13 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SheetCommandBase DisplaySource()
 	{
-		return Owner().__n2871c89f6aea9faa3e357130();
+		return Owner().GetSheetCommand();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal WorkbookCloser LayoutSource()
 	{
-		return Owner().__nd9a198783c65a8a9574bd7f1();
+		return Owner().GetCloser();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -168,11 +177,11 @@ internal abstract partial class GridInteraction
 	{
 		// Acts only when one of these two flags is set and a state exists. The built point carries
 		// zero coordinates and buttons.
-		if (A_0.鼐() || A_0.鸊())
+		if (A_0.ControlDown() || A_0.ShiftDown())
 		{
 			if (HasCurrentState())
 			{
-				唶 e = new 唶(枢.鯾, 0, 0, 0, 0, A_0.鼐(), A_0.麍(), A_0.鸊());
+				唶 e = new 唶(枢.鯾, 0, 0, 0, 0, A_0.ControlDown(), A_0.AltDown(), A_0.ShiftDown());
 				Transition(e, 淆.鯾);
 			}
 		}
@@ -180,17 +189,17 @@ internal abstract partial class GridInteraction
 
 	internal System.Threading.Tasks.Task Dispatch(唶 A_0)
 	{
-		return Owner().떔(UiJob.鯾.Dispatch, job => RecalculateSheetAsync(job, A_0));
+		return Owner().RunJob(UiJob.鯾.Dispatch, job => RecalculateSheetAsync(job, A_0));
 	}
 
 	internal System.Threading.Tasks.Task Post(唶 A_0)
 	{
-		return Owner().딑(UiJob.鯾.Post, job => ApplyEditAsync(job, A_0));
+		return Owner().RunJob(UiJob.鯾.Post, job => ApplyEditAsync(job, A_0));
 	}
 
 	internal System.Threading.Tasks.Task Raise(唶 A_0)
 	{
-		return Owner().떔(UiJob.鯾.Raise, job => ResolveAndSetAsync(job, A_0));
+		return Owner().RunJob(UiJob.鯾.Raise, job => ResolveAndSetAsync(job, A_0));
 	}
 
 	/// <summary>
@@ -198,7 +207,7 @@ internal abstract partial class GridInteraction
 	/// </summary>
 	protected void QueueUpdateCache()
 	{
-		AsyncBridge.鯾(false, Owner().떔<System.Threading.Tasks.Task>(UiJob.鯾.UpdateCache, UpdateCacheAsync));
+		AsyncBridge.Observe(Owner().RunJob<System.Threading.Tasks.Task>(UiJob.鯾.UpdateCache, UpdateCacheAsync));
 	}
 
 	protected void QueueRefresh()
@@ -206,14 +215,14 @@ internal abstract partial class GridInteraction
 		// OnUpdate runs without advancing updateCount, and it runs before the refresh job is
 		// queued.
 		Update(false);
-		AsyncBridge.鯾(false, Owner().떔(UiJob.鯾.Refresh, RefreshEntriesAsync));
+		AsyncBridge.Observe(Owner().RunJob(UiJob.鯾.Refresh, RefreshEntriesAsync));
 	}
 
 	internal void ResetStatusIfReleased(唶 A_0)
 	{
 		// Status is cleared when the point's frame differs from it or the mouse is no longer
 		// captured.
-		if (A_0.Frame2() != Status() || !IsMouseCaptured())
+		if (A_0.Frame2 != Status() || !IsMouseCaptured())
 		{
 			ClearStatus();
 		}
@@ -221,7 +230,7 @@ internal abstract partial class GridInteraction
 
 	internal System.Threading.Tasks.Task React(唶 A_0)
 	{
-		return Owner().딑(UiJob.鯾.React, job => LoadValueAsync(job, A_0));
+		return Owner().RunJob(UiJob.鯾.React, job => LoadValueAsync(job, A_0));
 	}
 
 	internal void ClearStatus()

@@ -1,3 +1,12 @@
+using CanvasBrush = 巾;
+using CellRect = PixelRect;
+using EditOptions = InvalidationState;
+using GridCanvas = Canvas;
+using GridHandler = 醘;
+using LineKind = PenKind;
+using SheetDescriptor = ViewHost;
+using SheetWindow = CellFormat;
+
 internal abstract partial class GridSelection : GridElement
 {
   internal GridSelection(SheetWindow A_0)
@@ -60,7 +69,7 @@ internal abstract partial class GridSelection : GridElement
   internal int TotalRows() => this.Model().TotalRows();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal SheetDescriptor SheetInfo() => this.ActiveSheet().GetSheetInfo();
+  internal SheetDescriptor SheetInfo() => this.ActiveSheet().GetActiveSheetInfo();
 
   [System.Runtime.CompilerServices.SpecialName]
   internal override GridFeatures GetFeatures()
@@ -91,20 +100,20 @@ internal abstract partial class GridSelection : GridElement
     this.pendingChanges = false;
   }
 
-  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob A_0, CommandContext A_1)
+  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob A_0, 唶 A_1)
   {
     // A read-only sheet offers no handler at all, whatever the context.
-    if (this.GetEditOptions().IsReadOnly())
+    if (!this.Commands().GetActiveTarget().IsEditable())
       return (GridHandler) null;
     // Active and inactive contexts each consult their own handler, created once in the
     // constructor.
-    if (A_1.IsActive())
+    if (A_1.IsActive)
     {
-      if (await AsyncBridge.Wrap<bool>(A_0, this.activeHandler.CanExecuteAsync(A_0, A_1)))
+      if (await AsyncBridge.Wrap<bool>(A_0, this.activeHandler.瑭(A_0, A_1)))
         return this.activeHandler;
       return (GridHandler) null;
     }
-    if (await AsyncBridge.Wrap<bool>(A_0, this.inactiveHandler.CanExecuteAsync(A_0, A_1)))
+    if (await AsyncBridge.Wrap<bool>(A_0, this.inactiveHandler.瑭(A_0, A_1)))
       return this.inactiveHandler;
     return (GridHandler) null;
   }
@@ -140,7 +149,7 @@ internal abstract partial class GridSelection : GridElement
         A_0.PushClip(this.GetSelectionRect());
         if (!this.IsSimpleStyle())
         {
-          CanvasBrush brush = A_0.GetBrush(CanvasColor.Background);
+          CanvasBrush brush = A_0.__n566740bf94e7154d70afd76c(昮.Window);
           ((IBackgroundPainter) this.Model()).FillBackground(A_0, brush, (CanvasPen) null);
         }
         this.Panel().PaintHeader(A_0);
@@ -179,7 +188,7 @@ internal abstract partial class GridSelection : GridElement
     // Navigation only applies while editing.
     if (!this.IsEditing())
       return;
-    if (this.CurrentEdit().InProgress())
+    if (this.CurrentEdit().IsEditing())
     {
       // Moving onto a disabled target alerts and stops before ending the current edit, so the edit
       // stays open.
@@ -191,7 +200,7 @@ internal abstract partial class GridSelection : GridElement
       }
     }
     // If ending the edit is refused, the cursor does not move.
-    if (!await AsyncBridge.Wrap<bool>(A_0, this.CurrentEdit().EndAsync(A_0)))
+    if (!await AsyncBridge.Wrap<bool>(A_0, this.ActiveSheet().ConfirmAsync(A_0, default)))
       return;
     if (A_1)
       await AsyncBridge.Wrap(A_0, this.Panel().MoveNextAsync(A_0));
@@ -200,13 +209,13 @@ internal abstract partial class GridSelection : GridElement
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  private EditSession CurrentEdit() => this.Closer().CurrentSession();
+  private SelectionEditorBase CurrentEdit() => this.Closer().Editor();
 
   [System.Runtime.CompilerServices.SpecialName]
   protected override EditOptions GetEditOptions() => this.Commands().GetOptions();
 
   [System.Runtime.CompilerServices.SpecialName]
-  private SheetCommandBase Commands() => this.ActiveSheet().GetCommands();
+  private SheetCommandBase Commands() => this.ActiveSheet().GetSheetCommand();
 
   [System.Runtime.CompilerServices.SpecialName]
   private WorkbookCloser Closer() => this.ActiveSheet().GetCloser();
@@ -216,6 +225,6 @@ internal abstract partial class GridSelection : GridElement
     // Selection notifications are suppressed while not editing.
     if (!this.IsEditing())
       return;
-    this.ActiveSheet().NotifySelection(A_0, ChangeOrigin.Selection, A_1);
+    this.ActiveSheet().GetSheetCommand().RaiseChanged(A_1);
   }
 }

@@ -17,6 +17,6 @@ internal class PassiveState : 醘
 
 	internal override System.Threading.Tasks.Task<bool> 瑭(UiJob A_0, 唶 A_1)
 	{
-		return AsyncBridge.鯾(false);
+		return AsyncBridge.FromResult(false);
 	}
 }

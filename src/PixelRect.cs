@@ -50,4 +50,62 @@ internal struct PixelRect
     internal void 鶇(int newWidth) { width = newWidth; }
 
     internal void 鴄(int newHeight) { height = newHeight; }
+
+    // ---- What the frames and handles of a selection do with their rectangles.
+
+    internal static readonly PixelRect Empty = new PixelRect(0, 0, 0, 0);
+
+    internal static bool Differs(PixelRect a, PixelRect b)
+    {
+        return a.left != b.left || a.top != b.top || a.width != b.width || a.height != b.height;
+    }
+
+    internal bool IsEmpty() { return width <= 0 || height <= 0; }
+
+    internal bool Contains(int x, int y) { return x >= left && x < Right() && y >= top && y < Bottom(); }
+
+    internal void Offset(int dx, int dy)
+    {
+        left += dx;
+        top += dy;
+    }
+
+    /// <summary>
+    /// Grows the rectangle on every side, or shrinks it with negative amounts.
+    /// </summary>
+    internal void Inflate(int dx, int dy)
+    {
+        left -= dx;
+        top -= dy;
+        width += 2 * dx;
+        height += 2 * dy;
+    }
+
+    /// <summary>
+    /// Moves the left (麍) or the top (鸊) edge, keeping the right or the bottom.
+    /// </summary>
+    internal void 麍(int newLeft)
+    {
+        width += left - newLeft;
+        left = newLeft;
+    }
+
+    internal void 鸊(int newTop)
+    {
+        height += top - newTop;
+        top = newTop;
+    }
+
+    /// <summary>
+    /// Keeps only the part that lies inside another rectangle.
+    /// </summary>
+    internal void 鲁(PixelRect other)
+    {
+        int right = System.Math.Min(Right(), other.Right());
+        int bottom = System.Math.Min(Bottom(), other.Bottom());
+        left = System.Math.Max(left, other.left);
+        top = System.Math.Max(top, other.top);
+        width = System.Math.Max(right - left, 0);
+        height = System.Math.Max(bottom - top, 0);
+    }
 }

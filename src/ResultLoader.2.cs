@@ -1,3 +1,5 @@
+using GridHandler = 醘;
+
 internal partial class ResultLoader
 {
   internal async System.Threading.Tasks.Task<RenderResult> LoadAsync(
@@ -19,18 +21,18 @@ internal partial class ResultLoader
     // from A_1 to the last row.
     if (A_3)
     {
-      span = this.Region().ColumnSpan();
+      span = new CellSpan(this.Region().GetColumn1(), this.Region().GetColumn2());
       count = this.CornerRect().Width();
       A_4.SetIndex(this.CornerRect().Left());
       A_4.RowOffset = 0;
-      A_4.ColumnOffset = this.Cells().LastColumn(A_2) - A_2;
+      A_4.ColumnOffset = this.Region().GetColumn2() - A_2;
     }
     else
     {
-      span = this.Region().RowSpan();
+      span = new CellSpan(this.Region().GetRow1(), this.Region().GetRow2());
       count = this.CornerRect().Height();
       A_4.SetIndex(this.CornerRect().Top());
-      A_4.RowOffset = this.Cells().LastRow(A_1) - A_1;
+      A_4.RowOffset = this.Region().GetRow2() - A_1;
       A_4.ColumnOffset = 0;
     }
     // An empty corner rectangle yields an empty, complete result without entering a job or
@@ -49,9 +51,9 @@ internal partial class ResultLoader
     try
     {
       if (!A_3)
-        result = this.Renderer().Rows().Measure(span);
+        result = this.GetBorderStyle().ꯛ().Measure(span);
       else
-        result = this.Renderer().Columns().Measure(span);
+        result = this.GetBorderStyle().걞().Measure(span);
     }
     finally
     {

@@ -1,10 +1,21 @@
 using System;
+using System.Linq;
+using AreaList = System.Collections.Generic.List<CellRange>;
+using CellRegion = CellRange;
+using DrawingPen = CanvasPen;
+using InteractionState = GridInteraction;
+using PixelScaler = DeviceScale;
+using Rectangle = PixelRect;
+using RenderContext = Canvas;
+using SelectionHost = SelectionRenderer;
+using TextMetrics = DeviceScale;
+using ViewBase = Document;
 
 /// <summary>
 /// Holds the touch handles and resize bars for one selected range; every rectangle is rebuilt by
 /// UpdateHandles on each Draw, and an empty rectangle means that handle or bar is absent.
 /// </summary>
-internal class ResultLoader
+internal partial class ResultLoader
 {
     private SelectionHost host;
     private bool isSwapped;
@@ -200,10 +211,10 @@ internal class ResultLoader
         this.SetRegion(areas.First());
         if (this.GetRegionLayout().IsHidden(this.Region()))
             return;
-        this.SetCornerRect(this.GetHost().GetRegionRect(this.Region(), true));
+        this.SetCornerRect(this.GetHost().GetCellRect(this.Region(), true));
         if (this.CornerRect().IsEmpty())
             return;
-        DeviceMetrics metrics = context.GetMetrics();
+        DeviceContext metrics = context.GetDeviceContext();
         BorderStyle borderStyle = this.GetBorderStyle();
         CellRangeInfo layoutInfo = this.GetLayoutInfo();
         int borderWidth = this.GetBorderWidth();
@@ -212,15 +223,15 @@ internal class ResultLoader
         int cornerBottom = this.CornerRect().Bottom();
         // Halving the scaled 210 gives the radius, so each handle is a square about
         // ScaleLength(210) wide centred on its anchor point.
-        int radius = metrics.ScaleLength(210) / 2;
+        int radius = metrics.TwipsToPixelsX(210) / 2;
         // These layout rectangles are only defaults; the bar code below may replace them, and
         // HitTestBar and Draw read whichever value is left.
         this.SetRightRect(this.GetRegionLayout().GetRightRect(this.Region()));
         this.SetBottomRect(this.GetRegionLayout().GetBottomRect(this.Region()));
         // Used in place of the corner's X when swapped; the viewport row is halved before the
         // pixel conversion, so this is not the plain viewport edge.
-        int swappedX = this.GetTextMetrics().ToPixelX(((ViewBase)document).ViewportTop() + document.ViewportFirstRow() / 2);
-        int mirroredY = this.GetTextMetrics().ToPixelY(document.ViewportLeft() + ((ViewBase)document).ViewportFirstColumn() / 2);
+        int swappedX = this.GetTextMetrics().ScaleX(((ViewBase)document).ViewportTop() + document.ViewportFirstRow() / 2);
+        int mirroredY = this.GetTextMetrics().ScaleY(document.ViewportLeft() + ((ViewBase)document).ViewportFirstColumn() / 2);
         int x = this.IsSwapped() ? swappedX : cornerRight;
         int y = this.IsMirrored() ? mirroredY : cornerBottom;
         // A handle is placed only when its centre, shifted by one border, lies inside the border
@@ -233,15 +244,15 @@ internal class ResultLoader
             int bottom = y + radius;
             this.SetLeftRect(Rectangle.FromLTRB(left, top, right, bottom));
         }
-        x = this.IsSwapped() ? swappedX : this.CornerRect().X();
-        y = this.IsMirrored() ? mirroredY : this.CornerRect().Y();
+        x = this.IsSwapped() ? swappedX : this.CornerRect().Left();
+        y = this.IsMirrored() ? mirroredY : this.CornerRect().Top();
         if (borderStyle.Contains(x + borderWidth, y + borderHeight))
         {
             // In the unswapped, unmirrored, anchored case the top handle is left out while the
             // region starts within the frozen rows and columns.
             bool insideFrozenArea = !this.IsSwapped() && !this.IsMirrored() && layoutInfo.IsAnchored()
-                && this.Region().FirstRow() <= borderStyle.FrozenRows()
-                && this.Region().FirstColumn() <= borderStyle.FrozenColumns();
+                && this.Region().GetRow1() <= borderStyle.FrozenRows()
+                && this.Region().GetColumn1() <= borderStyle.FrozenColumns();
             if (!insideFrozenArea)
             {
                 int left = x - radius;
@@ -253,13 +264,13 @@ internal class ResultLoader
         }
         // The vertical bar depends on mirroring and the horizontal bar on swapping; with neither,
         // the layout defaults for both stay in place.
-        bool showVerticalBar = this.IsMirrored() && layoutInfo.HasVerticalBar() && cornerRight <= borderStyle.ClientRight();
-        bool showHorizontalBar = this.IsSwapped() && layoutInfo.HasHorizontalBar() && cornerBottom <= borderStyle.ClientBottom();
+        bool showVerticalBar = this.IsMirrored() && layoutInfo.HasVerticalBlock() && cornerRight <= borderStyle.ClientRight();
+        bool showHorizontalBar = this.IsSwapped() && layoutInfo.HasHorizontalBlock() && cornerBottom <= borderStyle.ClientBottom();
         if (!(showVerticalBar | showHorizontalBar))
             return;
-        int thickness = metrics.ScaleThickness(45);
-        int length = metrics.ScaleLength(270);
-        int margin = metrics.ScaleLength(30);
+        int thickness = metrics.TwipsToPixelsX(45);
+        int length = metrics.TwipsToPixelsX(270);
+        int margin = metrics.TwipsToPixelsX(30);
         if (showVerticalBar)
         {
             int rangeTop = layoutInfo.Top();

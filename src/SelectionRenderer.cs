@@ -1,4 +1,12 @@
-internal class SelectionRenderer : 纾.鯾 {
+using ꜫ = System.Collections.Generic.List<CellRange>;
+using __nd2f0282733347c9ca08715fb = CellSelection;
+using 倭 = CellRange;
+using 满 = Canvas;
+using 眑 = PixelRect;
+using 衢 = CellFormat;
+using 鿬 = SheetView;
+
+internal partial class SelectionRenderer : GridElement {
     private 魑 owner;
     private 䩷 painter;
     private ResultLoader hitTester;
@@ -26,28 +34,28 @@ internal class SelectionRenderer : 纾.鯾 {
         rect.鲁(clip);
         // Each edge is pulled in by one pixel, so the outline stays inside the clipped area and
         // does not draw over the headers or the border.
-        rect.麍(rect.ꀖ() + 1);
-        rect.鸊(rect.龓() + 1);
-        rect.鶇(rect.鼐() - 1);
-        rect.鴄(rect.麍() - 1);
+        rect.麍(rect.Left() + 1);
+        rect.鸊(rect.Top() + 1);
+        rect.鶇(rect.Width() - 1);
+        rect.鴄(rect.Height() - 1);
         return rect;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal CellRangeInfo GetRangeInfo() => this.GetOwner().됋();
+    internal CellRangeInfo GetRangeInfo() => this.GetOwner().GetRangeInfo();
     [System.Runtime.CompilerServices.SpecialName]
     internal 魑 GetOwner() => this.owner;
     [System.Runtime.CompilerServices.SpecialName]
-    internal BorderStyle GetBorderStyle() => this.GetOwner().axl();
+    internal BorderStyle GetBorderStyle() => this.GetOwner().GetLayout();
     [System.Runtime.CompilerServices.SpecialName]
     internal 衢 GetAppContext() => ((鿬)this.GetDocument()).AppContext();
     [System.Runtime.CompilerServices.SpecialName]
-    internal Document GetDocument() => this.GetOwner().ꖷ();
+    internal Document GetDocument() => this.GetOwner().GetList().GetView();
     internal 眑 GetCellRect(倭 cell, bool inflate) {
-        眑 rect = this.GetBorderStyle().鯾(cell, false, BorderStyle.鯾.鯾);
+        眑 rect = this.GetBorderStyle().GetCellRect(cell);
         // The rectangle is grown by 5 on each side only when the app context asks for it and the
         // rectangle is not empty, so empty cells never turn into small visible boxes.
-        if (inflate && this.GetAppContext().ℙ() && !rect.鯾())
-            rect.鲁(5, 5);
+        if (inflate && this.GetAppContext().IsTouchMode() && !rect.IsEmpty())
+            rect.Inflate(5, 5);
         return rect;
     }
     /// <summary>
@@ -55,54 +63,54 @@ internal class SelectionRenderer : 纾.鯾 {
     /// and with locked-cells mode it depends on whether the current range selection is locked.
     /// </summary>
     private bool IsSelectionAllowed(RangeAdapter range, SpreadsheetGear.IWorksheetWindowInfo windowInfo) {
-        if (!range.앱())
+        if (!range.ProtectContents)
             return true;
-        SpreadsheetGear.EnableSelection mode = range.빇();
+        SpreadsheetGear.EnableSelection mode = range.EnableSelection;
         if (mode == SpreadsheetGear.EnableSelection.NoRestrictions)
             return true;
         if (mode == SpreadsheetGear.EnableSelection.NoSelection)
             return false;
         return !windowInfo.RangeSelection.Locked;
     }
-    internal override void 麍(满 canvas) {
+    internal override void Paint(满 canvas) {
         // The base call at the start and the one at the end wrap this paint in the same way, so
         // they have to stay paired.
-        base.鯾(canvas, true);
+        base.BeginPaint(canvas, true);
         canvas.艓();
         this.GetPainter().ꀖ();
         Document document = this.GetDocument();
-        __nd2f0282733347c9ca08715fb selection = document.麍();
-        bool showSelection = document.떔() && this.IsSelectionAllowed(document.ꖷ(), document.ꐮ());
+        __nd2f0282733347c9ca08715fb selection = document.GetSelection();
+        bool showSelection = document.떔() && this.IsSelectionAllowed(document.ꖷ(), document.GetWorksheetWindowInfo());
         bool showActive = showSelection && document.딑();
         if (showSelection) {
             // The clip set here is only popped inside this branch; if the push and the pop are
             // moved apart the canvas state stack gets out of balance.
-            canvas.蓢(this.CalculateSelectionRect());
+            canvas.PushClip(this.CalculateSelectionRect());
             if (showActive) {
                 this.DrawSelection(canvas, selection);
                 this.GetPainter().鯾(canvas);
             }
             this.DrawSecondarySelection(canvas);
-            canvas.苖();
+            canvas.PopClip();
         }
         // This runs even when nothing is drawn, so the selection's state always matches whether
         // the active outline was shown.
-        selection.鯾(showActive);
+        selection.SetActiveShown(showActive);
         魑 view = this.GetOwner();
-        canvas.砗(new 眑(-view.뮸(), -view.묵(), view.뤩(), view.뢦()));
+        canvas.PushClip(new 眑(-view.뮸(), -view.묵(), view.뤩(), view.뢦()));
         this.GetRangeInfo().鶇(canvas);
-        canvas.苖();
-        base.鲁(canvas, true);
+        canvas.PopClip();
+        base.EndPaint(canvas, true);
     }
     internal void DrawOverlay(满 canvas) {
         if (this.GetDocument().떔())
-            this.GetHitTester().鲁(canvas);
+            this.GetHitTester().Draw(canvas);
     }
     private void DrawRanges(满 canvas, __nd2f0282733347c9ca08715fb selection, bool highlight) {
-        ꜫ areas = selection.鴄();
-        for (int i = 0; i < selection.鲁(); i++) {
-            眑 rect = this.GetCellRect(areas.鶇(i), highlight);
-            if (rect.鯾())
+        ꜫ areas = selection.Areas();
+        for (int i = 0; i < areas.Count; i++) {
+            眑 rect = this.GetCellRect(areas[i], highlight);
+            if (rect.IsEmpty())
                 continue;
             if (highlight)
                 canvas.鯾(rect, canvas.ⱆ((斫)5));
@@ -114,33 +122,33 @@ internal class SelectionRenderer : 纾.鯾 {
         this.DrawRanges(canvas, this.GetDocument().bgs(), false);
     }
     private void DrawSelection(满 canvas, __nd2f0282733347c9ca08715fb selection) {
-        if (this.GetAppContext().ₖ()) {
+        if (this.GetAppContext().OutlinesSelection()) {
             this.DrawRanges(canvas, selection, true);
             return;
         }
-        ꜫ areas = selection.鴄();
-        倭 activeCell = selection.ꀖ();
+        ꜫ areas = selection.Areas();
+        倭 activeCell = selection.ActiveCell();
         bool excludeActive = this.GetOwner().ꆟ();
-        int areaCount = areas.鲁();
+        int areaCount = areas.Count;
         // The reused cell set is cleared first, so areas from the last paint do not carry over.
         this.cellSet.鲁();
         for (int i = 0; i < areaCount; i++)
-            this.cellSet.麍(areas.鶇(i));
+            this.cellSet.麍(areas[i]);
         // The active cell is cut out of the union here, so the shaded fill leaves it clear.
         if (excludeActive)
             this.cellSet.鲁(activeCell);
         湞 path = canvas.獼();
         try {
             path.__n2336dd55f2249b13e196476f();
-            뢦.鯾 blocks = new 뢦.鯾(this.cellSet);
+            뢦.Blocks blocks = new 뢦.Blocks(this.cellSet);
             while (blocks.鴄()) {
                 blocks.鯾(out 倭 block);
                 眑 rect = this.GetCellRect(block, false);
-                if (!rect.鯾()) {
+                if (!rect.IsEmpty()) {
                     // Right and bottom are pushed out by one, so that blocks next to each other
                     // touch and the path fills without gaps.
-                    rect.鶇(rect.鼐() + 1);
-                    rect.鴄(rect.麍() + 1);
+                    rect.鶇(rect.Width() + 1);
+                    rect.鴄(rect.Height() + 1);
                     path.__n67a84fddc709bbe64ee234d4(rect);
                 }
             }
@@ -157,11 +165,11 @@ internal class SelectionRenderer : 纾.鯾 {
         }
         if (areaCount > 1) {
             眑 activeRect = this.GetCellRect(activeCell, false);
-            if (!activeRect.鯾()) {
+            if (!activeRect.IsEmpty()) {
                 // The active cell frame is pulled in by 2 pixels, so it sits inside the cell and
                 // not on the grid lines.
-                activeRect.鲁(-2, -2);
-                canvas.胊(canvas.珿(SpreadsheetGear.SystemColors.WindowText), activeRect);
+                activeRect.Inflate(-2, -2);
+                canvas.DrawRectangle(canvas.珿(SpreadsheetGear.SystemColors.WindowText), activeRect);
             }
         }
     }

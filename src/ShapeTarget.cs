@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using EditTarget = 唶;
 
 /// <summary>
 /// What handles a pointer interaction with a view's shapes (also named ValueProvider).

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using SpreadsheetGear;
+using EditTarget = 唶;
 
 /// <summary>
 /// The state of the shapes and selection of a sheet's view: whether its shapes are cached, whether

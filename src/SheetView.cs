@@ -2,6 +2,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Controls;
 using ApplicationContext = CellFormat;
+using RenderContext = Canvas;
 using FormatPalette = SpreadsheetGear.IColors;
 using HitTestProvider = ScrollBarManager;
 using RangeSelectionState = InvalidationState;

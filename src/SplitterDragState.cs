@@ -1,10 +1,12 @@
+using 巩 = TrackerCursor;
+
 internal abstract class SplitterDragState : 醘
 {
 	internal SplitterDragState(GridInteraction A_0) : base(A_0)
 	{
 	}
 
-	internal 뇿.鴄 Primary()
+	internal 뇿.PrimaryHandle Primary()
 	{
 		return ((뇿)Selection()).鲁();
 	}
@@ -14,7 +16,7 @@ internal abstract class SplitterDragState : 醘
 		return base.鯾().__n08480ab8f3de50c4f25a2960();
 	}
 
-	internal 뇿.鲁 Secondary()
+	internal 뇿.SecondaryHandle Secondary()
 	{
 		return ((뇿)Selection()).鴄();
 	}
@@ -25,11 +27,11 @@ internal abstract class SplitterDragState : 醘
 	/// </summary>
 	internal override 巩 珪(唶 A_0)
 	{
-		if (Primary().鴄(A_0.鲁(), A_0.鯾()))
+		if (Primary().鴄(A_0.EndRow, A_0.EndColumn))
 		{
 			return 巩.SplitHandle;
 		}
-		if (Secondary().鯾(A_0.鲁(), A_0.鯾()))
+		if (Secondary().鯾(A_0.EndRow, A_0.EndColumn))
 		{
 			return 巩.ꐮ;
 		}
@@ -38,7 +40,7 @@ internal abstract class SplitterDragState : 醘
 
 	internal override System.Threading.Tasks.Task<bool> 瑭(UiJob A_0, 唶 A_1)
 	{
-		return AsyncBridge.鯾(Selection().IsEditing() && Selection().脸().鴄(A_1.鲁(), A_1.鯾()));
+		return AsyncBridge.FromResult(Selection().IsEditing() && Selection().脸().鴄(A_1.EndRow, A_1.EndColumn));
 	}
 
 	internal override System.Threading.Tasks.Task 碅(UiJob A_0, 唶 A_1, int A_2)
@@ -47,9 +49,9 @@ internal abstract class SplitterDragState : 醘
 		// place.
 		if (A_2 >= 5)
 		{
-			Primary().鲁(A_1.鲁(), A_1.鯾());
+			Primary().鲁(A_1.EndRow, A_1.EndColumn);
 		}
-		return AsyncBridge.鯾;
+		return AsyncBridge.CompletedTask;
 	}
 
 	internal override void 税(System.EventArgs A_0)
@@ -60,25 +62,25 @@ internal abstract class SplitterDragState : 醘
 
 	internal override System.Threading.Tasks.Task 窑(UiJob A_0, 唶 A_1)
 	{
-		Primary().鯾(A_1.鲁(), A_1.鯾());
-		return AsyncBridge.鯾;
+		Primary().鯾(A_1.EndRow, A_1.EndColumn);
+		return AsyncBridge.CompletedTask;
 	}
 
 	internal override System.Threading.Tasks.Task<醘> 畳(UiJob A_0, 唶 A_1)
 	{
 		// The base result is taken before the primary is reset and moved to the final point, and
 		// the point is flagged only after that.
-		System.Threading.Tasks.Task<醘> e = AsyncBridge.鲁<醘>(base.畳(A_0, A_1));
+		System.Threading.Tasks.Task<醘> e = AsyncBridge.Detach<醘>(base.畳(A_0, A_1));
 		Primary().鯾();
-		Primary().鯾(A_1.鲁(), A_1.鯾());
-		A_1.鯾(true);
+		Primary().鯾(A_1.EndRow, A_1.EndColumn);
+		A_1.Handled = true;
 		return e;
 	}
 
 	internal override System.Threading.Tasks.Task 痶(UiJob A_0, bool A_1)
 	{
 		Primary().鯾();
-		return AsyncBridge.鯾;
+		return AsyncBridge.CompletedTask;
 	}
 
 	internal abstract class GuardedTransitionState : SplitterDragState
@@ -97,7 +99,7 @@ internal abstract class SplitterDragState : 醘
 		/// </summary>
 		internal override System.Threading.Tasks.Task<醘> 瓰(UiJob A_0, 唶 A_1)
 		{
-			if (A_1.麍() == UiJob.鯾.Confirm)
+			if (A_1.Justify == UiJob.鯾.Confirm)
 			{
 				return base.瓰(A_0, A_1);
 			}
@@ -107,7 +109,7 @@ internal abstract class SplitterDragState : 醘
 		internal override System.Threading.Tasks.Task<醘> 畳(UiJob A_0, 唶 A_1)
 		{
 			System.Threading.Tasks.Task<醘> e;
-			if (A_1.麍() == UiJob.鯾.Confirm)
+			if (A_1.Justify == UiJob.鯾.Confirm)
 			{
 				e = base.畳(A_0, A_1);
 			}

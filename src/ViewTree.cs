@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using EditTarget = 唶;
 
 /// <summary>
 /// The tree of views the host lays out and paints.

@@ -82,7 +82,25 @@ internal sealed class 魑
     internal CellRangeInfo GetRangeInfo()
     {
         IWorksheetWindowInfo info = list.GetView().GetWorksheetWindowInfo();
-        return new CellRangeInfo(GetBand(true).First(), GetBand(false).First(), info.SplitRows, info.SplitColumns, GetBand(true).ꀖ(), GetBand(false).ꀖ());
+        return new CellRangeInfo(this, GetBand(true).First(), GetBand(false).First(), info.SplitRows, info.SplitColumns, GetBand(true).ꀖ(), GetBand(false).ꀖ());
+    }
+
+    /// <summary>
+    /// The offsets of the pane's cells: their rectangles are in the view's pixels, so the pane lies
+    /// at minus these.
+    /// </summary>
+    internal int 뮸() { return -먯(); }
+
+    internal int 묵() { return -리(); }
+
+    /// <summary>
+    /// Whether the pane shows the active cell, which its selection leaves clear.
+    /// </summary>
+    internal bool ꆟ()
+    {
+        IRange active = list.GetView().GetWorksheetWindowInfo().ActiveCell;
+        return active != null && active.Row >= GetBand(true).First() && active.Row <= GetBand(true).Last()
+            && active.Column >= GetBand(false).First() && active.Column <= GetBand(false).Last();
     }
 
     internal ChangeTracker GetChangeTracker() { return list.GetChangeTracker(); }
@@ -331,6 +349,27 @@ internal sealed class 魑
             for (int index = from; index <= to; index++)
                 pixels += list.PixelSize(context, vertical, index);
             return pixels;
+        }
+
+        /// <summary>
+        /// The pixels of each row or column of a span.
+        /// </summary>
+        internal RenderResult Measure(CellSpan span)
+        {
+            RenderResult result = new RenderResult();
+            result.Initialize(span, 0);
+            Document view = list.GetView();
+            DeviceContext context = view.AcquireDeviceContext();
+            try
+            {
+                for (int index = span.First(); index <= span.Last(); index++)
+                    result.Set(index, list.PixelSize(context, vertical, index));
+            }
+            finally
+            {
+                view.ReleaseDeviceContext();
+            }
+            return result;
         }
 
         /// <summary>

@@ -4,6 +4,8 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
+using EditTarget = 唶;
+using RenderContext = Canvas;
 
 public class ViewTests
 {
@@ -266,15 +268,15 @@ internal sealed class RecordingCanvas : Canvas
 
     private sealed class Brush : 巾 { }
 
-    private sealed class State : CanvasState
+    private sealed class Saved : CanvasState
     {
         internal double X, Y;
     }
 
     internal override DeviceContext GetDeviceContext() => new Device();
     internal override void SetBackground(IRenderable background) { }
-    internal override CanvasState SaveState(StateParts parts) => new State { X = x, Y = y };
-    internal override void RestoreState(CanvasState state) { x = ((State)state).X; y = ((State)state).Y; }
+    internal override CanvasState SaveState(StateParts parts) => new Saved { X = x, Y = y };
+    internal override void RestoreState(CanvasState state) { x = ((Saved)state).X; y = ((Saved)state).Y; }
     internal override void Translate(double dx, double dy) { x += dx; y += dy; }
     internal override 巾 __n566740bf94e7154d70afd76c(昮 color) => new Brush();
     internal override void 艓() { }
@@ -282,4 +284,28 @@ internal sealed class RecordingCanvas : Canvas
     internal override PixelRect MeasureText(걉 painter) => new PixelRect(0, 0, painter.GetText().Length * 7, 16);
     internal override void DrawText(걉 painter, int left, int top) => Texts.Add(painter.GetText());
     internal override void DrawChart(IChart chart, PixelRect bounds) => Charts.Add(((int)x + bounds.Left(), (int)y + bounds.Top(), bounds.Width(), bounds.Height()));
+
+    // ---- What the grid's elements paint, recorded by kind: shade, frame, dashed, rectangle, line, image.
+    internal readonly List<(string, int, int, int, int)> Drawn = new List<(string, int, int, int, int)>();
+    private readonly Saved current = new Saved();
+    private int scale = 100;
+    private sealed class Pen : CanvasPen { }
+    private sealed class Image : DrawingImage { }
+    private void Draw(string kind, PixelRect r) => Drawn.Add((kind, r.Left(), r.Top(), r.Width(), r.Height()));
+    internal override CanvasState State() => current;
+    internal override int Scale() => scale;
+    internal override void SetScale(int percent) => scale = percent;
+    internal override bool IsVisible(PixelRect bounds) => true;
+    internal override void PushClip(PixelRect bounds) { }
+    internal override void PopClip() { }
+    internal override CanvasPen GetPen(PenKind kind) => new Pen();
+    internal override CanvasPen 珿(Color color) => new Pen();
+    internal override 巾 ⱆ(斫 color) => new Brush();
+    internal override DrawingImage GetImage(ImageKind kind) => new Image();
+    internal override void DrawRectangle(CanvasPen pen, PixelRect bounds) => Draw("rectangle", bounds);
+    internal override void DrawLine(CanvasPen pen, int x1, int y1, int x2, int y2) => Draw("line", PixelRect.FromLTRB(x1, y1, x2, y2));
+    internal override void DrawImage(DrawingImage image, CanvasPen pen, PixelRect bounds) => Draw("image", bounds);
+    internal override void 鯾(PixelRect bounds, 巾 brush) => Draw("frame", bounds);
+    internal override void 鯾(PixelRect bounds, 巾 brush, 巾 alternate) => Draw("dashed", bounds);
+    internal override void 箬(巾 brush, 湞 path) { foreach (PixelRect r in path.Rectangles()) Draw("shade", r); }
 }

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using SpreadsheetGear;
+
+/// <summary>
+/// The cells a view selects, as its panes paint them: the areas, the active cell, and whether the
+/// active selection was shown at the last paint.
+/// </summary>
+internal sealed class CellSelection
+{
+    private readonly List<CellRange> areas = new List<CellRange>();
+    private CellRange activeCell;
+    private bool activeShown;
+
+    /// <summary>
+    /// Takes the areas of a range (none for null) and the active cell.
+    /// </summary>
+    internal void Set(IRange range, IRange active)
+    {
+        areas.Clear();
+        for (int i = 0; range != null && i < range.Areas.Count; i++)
+            areas.Add(Block(range.Areas[i]));
+        activeCell = active == null ? null : Block(active);
+    }
+
+    private static CellRange Block(IRange range)
+    {
+        return new CellRange(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
+    }
+
+    internal List<CellRange> Areas() { return areas; }
+
+    internal CellRange ActiveCell() { return activeCell; }
+
+    internal bool IsActiveShown() { return activeShown; }
+
+    internal void SetActiveShown(bool value) { activeShown = value; }
+}

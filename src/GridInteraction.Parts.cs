@@ -1,0 +1,160 @@
+using System.Threading.Tasks;
+
+/// <summary>
+/// The pointer host's work (the rest of GridInteraction.cs). Each press, move, release and tick of
+/// the host's timer runs in a job of the window and reaches the current pointer state. A press goes
+/// to the state that takes the point (the current one when it keeps every press, else the editing
+/// panel's handler, else the default state when it takes it); the state the press returns tracks
+/// the pointer until the release, and the state the release returns (the default one when none)
+/// follows. The host starts its timer in OnBegin and stops it in OnCommitBegin; its ticks count from
+/// the press.
+/// </summary>
+internal abstract partial class GridInteraction
+{
+    private readonly CellFormat avr;
+    private 醘 defaultState;
+    private InteractionMode mode;
+
+    /// <summary>
+    /// The idle state, which takes no press.
+    /// </summary>
+    internal 醘 DefaultState()
+    {
+        return defaultState ??= new PassiveState(this, false);
+    }
+
+    /// <summary>
+    /// The window's editing panel, whose splitter the pointer drags.
+    /// </summary>
+    internal GridSelection __n08480ab8f3de50c4f25a2960()
+    {
+        return Owner().GetEditingPanel();
+    }
+
+    /// <summary>
+    /// Whether the pointer is a mouse or a finger; the selection shows its touch handles in touch
+    /// mode.
+    /// </summary>
+    internal InteractionMode Mode() { return mode; }
+
+    internal void SetMode(InteractionMode value)
+    {
+        mode = value;
+        Owner().Redraw();
+    }
+
+    private void Track(唶 point)
+    {
+        pointerX = point.EndRow;
+        pointerY = point.EndColumn;
+        pointerButtons = (int)point.Frame2;
+        state ??= DefaultState();
+    }
+
+    private async Task<醘> FindStateAsync(UiJob job, 唶 point)
+    {
+        if (CurrentState().砂())
+            return CurrentState();
+        醘 handler = await __n08480ab8f3de50c4f25a2960().GetHandlerAsync(job, point);
+        if (handler != null)
+            return handler;
+        return await DefaultState().瑭(job, point) ? DefaultState() : null;
+    }
+
+    /// <summary>
+    /// Leaves the current state for the next one, the default state when there is none.
+    /// </summary>
+    private async Task EnterAsync(UiJob job, 醘 next)
+    {
+        next ??= DefaultState();
+        if (next != state)
+            await state.痶(job, false);
+        state = next;
+    }
+
+    /// <summary>
+    /// A press: the state that takes it tracks the pointer, which the window holds captured.
+    /// </summary>
+    private async Task RecalculateSheetAsync(UiJob job, 唶 point)
+    {
+        Track(point);
+        醘 target = await FindStateAsync(job, point);
+        if (target == null)
+            return;
+        status = point.Frame2;
+        held = true;
+        Owner().GetController().GetInputState().SetCaptured(true);
+        BeginUpdate();
+        await EnterAsync(job, await target.瓰(job, point));
+        SetState(CurrentState().珪(point));
+    }
+
+    /// <summary>
+    /// A move: while a press is held it goes to the state that tracks it; otherwise the cursor is
+    /// the one of the state that would take a press there.
+    /// </summary>
+    private async Task ApplyEditAsync(UiJob job, 唶 point)
+    {
+        Track(point);
+        if (IsActive())
+            ResetStatusIfReleased(point);
+        if (IsActive())
+        {
+            await CurrentState().窑(job, point);
+            SetState(CurrentState().珪(point));
+            return;
+        }
+        醘 target = await FindStateAsync(job, point);
+        SetState((target ?? CurrentState()).珪(point));
+    }
+
+    /// <summary>
+    /// A release ends the press: the timer stops, the capture is released and the state the release
+    /// returns follows.
+    /// </summary>
+    private async Task ResolveAndSetAsync(UiJob job, 唶 point)
+    {
+        Track(point);
+        if (!IsActive())
+            return;
+        held = false;
+        醘 next = await CurrentState().畳(job, point);
+        ClearStatus();
+        CommitBegin();
+        CommitUpdate();
+        Owner().GetController().GetInputState().SetCaptured(false);
+        await EnterAsync(job, next);
+        QueueUpdateCache();
+    }
+
+    /// <summary>
+    /// A tick of the host's timer while the press is held.
+    /// </summary>
+    private Task LoadValueAsync(UiJob job, 唶 point)
+    {
+        if (!IsActive() || !held)
+            return Task.CompletedTask;
+        Track(point);
+        return CurrentState().碅(job, point, ++pendingCount);
+    }
+
+    /// <summary>
+    /// The cursor of the current state at the last point.
+    /// </summary>
+    private Task UpdateCacheAsync(UiJob job)
+    {
+        SetState(CurrentState().珪(new 唶((枢)pointerButtons, 0, pointerX, pointerY, 0, false, false, false)));
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The update of the pointer's display that QueueRefresh started is committed.
+    /// </summary>
+    private Task RefreshEntriesAsync(UiJob job)
+    {
+        CommitUpdate();
+        return Task.CompletedTask;
+    }
+}
+
+internal enum InteractionMode { Mouse, Touch }

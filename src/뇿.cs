@@ -1,0 +1,138 @@
+/// <summary>
+/// The editing panel of a window: a GridSelection whose layout area and panel a splitter divides.
+/// The primary handle is the divider, which a drag moves; the secondary handle is the edge under
+/// the panel's header. The pointer's handlers are the splitter's drag states: the active one, and
+/// the guarded one that takes only confirming presses.
+/// </summary>
+internal sealed class 뇿 : GridSelection
+{
+    private readonly PrimaryHandle primary;
+    private readonly SecondaryHandle secondary;
+    private readonly Zone zone;
+
+    internal 뇿(CellFormat window) : base(window)
+    {
+        primary = new PrimaryHandle(this);
+        secondary = new SecondaryHandle(this);
+        zone = new Zone(this);
+    }
+
+    internal PrimaryHandle 鲁() { return primary; }
+
+    internal SecondaryHandle 鴄() { return secondary; }
+
+    internal override IHandle 脸() { return zone; }
+
+    internal override 醘 CreateHandler(bool active)
+    {
+        GridInteraction host = Owner().GetInteraction();
+        return active ? new DragState(host) : new GuardedState(host);
+    }
+
+    /// <summary>
+    /// The divider is drawn over the panel while it is edited, in the accent colour while the
+    /// pointer is over it.
+    /// </summary>
+    internal override void Paint(Canvas canvas)
+    {
+        base.Paint(canvas);
+        if (IsEditing() && primary.IsHot())
+            canvas.FillRectangle(primary.Bounds(), canvas.ⱆ((斫)5));
+    }
+
+    private int Divider() { return Layout().Bounds().Right(); }
+
+    internal sealed class PrimaryHandle
+    {
+        private readonly 뇿 owner;
+        private bool hot;
+
+        internal PrimaryHandle(뇿 owner)
+        {
+            this.owner = owner;
+        }
+
+        /// <summary>
+        /// The divider and three pixels on each side of it, down the frame.
+        /// </summary>
+        internal PixelRect Bounds()
+        {
+            PixelRect frame = owner.GetSelectionRect();
+            return new PixelRect(owner.Divider() - 3, frame.Top(), 7, frame.Height());
+        }
+
+        internal bool IsHot() { return hot; }
+
+        internal bool 鴄(int x, int y) { return Bounds().Contains(x, y); }
+
+        /// <summary>
+        /// Moves the divider to a point, within the frame.
+        /// </summary>
+        internal void 鲁(int x, int y)
+        {
+            PixelRect frame = owner.GetSelectionRect();
+            owner.Layout().SetWidth(System.Math.Clamp(x - frame.Left(), 0, frame.Width()));
+            owner.ResetLayout();
+            owner.Invalidate();
+        }
+
+        /// <summary>
+        /// The handle is hot while the pointer is over it (鯾 at a point), and no longer after 鯾().
+        /// </summary>
+        internal void 鯾(int x, int y) { SetHot(鴄(x, y)); }
+
+        internal void 鯾() { SetHot(false); }
+
+        private void SetHot(bool value)
+        {
+            if (hot != value)
+                owner.Invalidate();
+            hot = value;
+        }
+    }
+
+    internal sealed class SecondaryHandle
+    {
+        private readonly 뇿 owner;
+
+        internal SecondaryHandle(뇿 owner)
+        {
+            this.owner = owner;
+        }
+
+        /// <summary>
+        /// The edge under the panel's header, two pixels on each side of it.
+        /// </summary>
+        internal bool 鯾(int x, int y)
+        {
+            PixelRect header = owner.Panel().HeaderBounds();
+            return new PixelRect(header.Left(), header.Bottom() - 2, header.Width(), 5).Contains(x, y);
+        }
+    }
+
+    private sealed class Zone : IHandle
+    {
+        private readonly 뇿 owner;
+
+        internal Zone(뇿 owner)
+        {
+            this.owner = owner;
+        }
+
+        public bool 鴄(int x, int y) { return owner.primary.鴄(x, y) || owner.secondary.鯾(x, y); }
+    }
+
+    private sealed class DragState : SplitterDragState
+    {
+        internal DragState(GridInteraction host) : base(host)
+        {
+        }
+    }
+
+    private sealed class GuardedState : SplitterDragState.GuardedTransitionState
+    {
+        internal GuardedState(GridInteraction host) : base(host)
+        {
+        }
+    }
+}

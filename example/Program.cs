@@ -58,6 +58,7 @@ internal static class Program
         public Task<MessageResult> ShowDialogAsync(EntryFailure request) => Task.FromResult(ShowDialog(request));
         public MessageResult ShowDialog(EntryFailure request) => ShowMessage(request.Message, WorkbookControllerBase.MessageButtons.OkCancel);
         public void ShowError(string message) => Console.WriteLine(message);
+        public void Beep() => Console.Write("\a");
 
         public MessageResult ShowMessage(string message, WorkbookControllerBase.MessageButtons kind)
         {

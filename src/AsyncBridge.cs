@@ -69,4 +69,13 @@ internal static class AsyncBridge
 
     internal static Task<T> Track<T>(UiJob job, Task<T> task) => task;
     internal static void Observe(bool continueOnCapturedContext, Task task) => Observe(task);
+
+    // ---- Entries of the editors.
+
+    internal static Task Completed => Task.CompletedTask;
+    internal static Task Complete => Task.CompletedTask;
+    internal static Task Track(UiJob job, Task task) => task;
+    internal static Task<T> TrackResult<T>(UiJob job, Task<T> task) => task;
+    internal static Task _ContinueWithResult(UiJob job, Task task) => task;
+    internal static void _Observe(bool continueOnCapturedContext, Task task) => Observe(task);
 }

@@ -4,7 +4,7 @@ using SpreadsheetGear;
 /// The cell layout of one pane (the pane's GetLayout): its rows and columns, the headers before
 /// them, and the state its last arrangement left.
 /// </summary>
-internal sealed class BorderStyle
+internal sealed partial class BorderStyle
 {
     /// <summary>
     /// Borders of cells.

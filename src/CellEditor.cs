@@ -1,5 +1,12 @@
 using System;
 using System.Threading.Tasks;
+using CellContent = EditRequest;
+using EditKey = KeyCode;
+using EditorHost = WorkbookCloser;
+using EditorPart = EditSession;
+using EditStateArgs = ChangeEventArgs;
+using KeyArgs = KeyInput;
+using KeyCharArgs = TextInput;
 
 internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInternal.IEditTarget
 {
@@ -38,15 +45,15 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
     /// </summary>
     internal override Task _OnDispatchKey(UiJob job, object sender, KeyArgs onNext)
     {
-        switch (onNext.KeyCode)
+        switch (onNext.Key())
         {
             case EditKey.Enter:
                 // Alt+Enter stays inside the cell as a line break instead of committing.
-                if (onNext._Alt)
+                if (onNext.AltDown())
                 {
                     TextBox._InsertLineBreak();
-                    onNext.Handled = true;
-                    onNext.FollowsHandler = true;
+                    onNext.SetHandled(true);
+                    onNext.SetSuppressed(true);
                 }
                 else
                 {
@@ -78,7 +85,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
             case EditKey.Space:
                 // Ctrl+Space and Shift+Space are deferred only while _HasInitialFocus holds.
                 // Otherwise they fall through unhandled.
-                if (onNext._Control || onNext._Shift)
+                if (onNext.ControlDown() || onNext.ShiftDown())
                 {
                     if (_HasInitialFocus)
                     {
@@ -102,14 +109,14 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
     {
         // With "12%" and the caret at 2, typing '%' moves the caret to 3 and inserts nothing. This
         // applies only while the cell wraps. The length check stops index -1 on empty text.
-        if (onNext._KeyChar == '%' && _RangeCell.IsWrapping)
+        if (onNext.Text() == "%" && _RangeCell.IsWrapping)
         {
             int caretPos = TextBox._Caret;
             string text = TargetText;
             int textLength = text.Length;
             if (textLength > 0 && caretPos == textLength - 1 && text[caretPos] == '%')
             {
-                onNext.Handled = true;
+                onNext.SetHandled(true);
                 TextBox._SetCaretAndSelection(caretPos + 1, 0);
             }
         }
@@ -122,7 +129,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
     {
         // This key set should match the keys _OnDispatchKey switches on. Keep the two lists in
         // step.
-        switch (onNext.KeyCode)
+        switch (onNext.Key())
         {
             case EditKey.Tab:
             case EditKey.Enter:
@@ -139,8 +146,8 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
             case EditKey.F2:
             case EditKey.F4:
             case EditKey.F5:
-                onNext.Handled = true;
-                onNext.FollowsHandler = true;
+                onNext.SetHandled(true);
+                onNext.SetSuppressed(true);
                 break;
         }
     }
@@ -151,7 +158,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
         // are unsaved changes.
         if (HasChanges)
         {
-            return AsyncBridge._ContinueWithResult(job, _DoSwitchMode(job, EditMode.Enter));
+            return AsyncBridge._ContinueWithResult(job, SetModeAsync(job, EditMode.Enter));
         }
 
         return AsyncBridge.Complete;
@@ -201,7 +208,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
     {
         if (LastOutcome)
         {
-            return AsyncBridge._ContinueWithResult(job, _DoSwitchMode(job, EditMode.Edit));
+            return AsyncBridge._ContinueWithResult(job, SetModeAsync(job, EditMode.Edit));
         }
 
         return AsyncBridge.Complete;
@@ -214,9 +221,9 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
         // replayed.
         AsyncHandlers handlers = new AsyncHandlers();
         handlers.Editor = this;
-        handlers.Key = new KeyArgs(onNext);
-        onNext.FollowsHandler = true;
-        onNext.Handled = true;
+        handlers.Key = new KeyArgs(onNext.Key(), onNext.AltDown(), onNext.ControlDown(), onNext.ShiftDown());
+        onNext.SetSuppressed(true);
+        onNext.SetHandled(true);
         handlers.Queue = Workbook;
         if (handlers.Queue != null)
         {
@@ -255,17 +262,17 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
 
     private Task _OnPostDispatchKey(UiJob job, KeyArgs onNext)
     {
-        bool alt = onNext._Alt;
-        bool control = onNext._Control;
-        bool shift = onNext._Shift;
+        bool alt = onNext.AltDown();
+        bool control = onNext.ControlDown();
+        bool shift = onNext.ShiftDown();
 
-        switch (onNext.KeyCode)
+        switch (onNext.Key())
         {
             case EditKey.F2:
                 // F2 and F4 act only with no modifiers. Modified presses return unhandled.
                 if (!alt && !control && !shift)
                 {
-                    onNext.Handled = true;
+                    onNext.SetHandled(true);
                     return AsyncBridge._ContinueWithResult(job, _DoSetInFormulaBarAndToggleFormulaBarEditor(job));
                 }
                 break;
@@ -273,7 +280,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
             case EditKey.F4:
                 if (!alt && !control && !shift)
                 {
-                    onNext.Handled = true;
+                    onNext.SetHandled(true);
                     return AsyncBridge._ContinueWithResult(job, _DoCycleCellReferenceType(job));
                 }
                 break;
@@ -286,7 +293,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
     {
         // The list separator comes from the current formats and is tested first. So ',' and ';',
         // listed as false below, count only when one of them is the separator.
-        if (c == this.Formats.ListSeparator)
+        if (c == this.Formats.GetListSeparator())
             return true;
 
         switch (c)
@@ -340,16 +347,16 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
         // Enabled leads to Edit mode, otherwise Enter mode.
         if (IsEnabled)
         {
-            return AsyncBridge._ContinueWithResult(job, _DoSwitchMode(job, EditMode.Edit));
+            return AsyncBridge._ContinueWithResult(job, SetModeAsync(job, EditMode.Edit));
         }
 
-        return AsyncBridge._ContinueWithResult(job, _DoSwitchMode(job, EditMode.Enter));
+        return AsyncBridge._ContinueWithResult(job, SetModeAsync(job, EditMode.Enter));
     }
 
     void CellEditorFormulaBarInternal.IEditTarget.SetEditText(string text, int selectionStart, int selectionLength)
     {
-        CellContent content = _RangeCell.Target.CreateContent(text, false);
-        _SetContent(null, content);
+        CellContent content = _RangeCell.CurrentDetails.WithText(text, false);
+        SetDetails(null, content);
         // The selection is set after the content, so its positions refer to the new text.
         TextBox._SetCaretAndSelection(selectionStart, selectionLength);
     }

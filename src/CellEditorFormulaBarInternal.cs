@@ -1,4 +1,6 @@
 using SpreadsheetGear;
+using RangeSelection = SheetRange;
+using WorkbookSet = WorkbookSetImpl;
 
 /// <summary>
 /// Holds the text being edited as indent + view + tail. References are only ever written into the

@@ -10,7 +10,7 @@ using SpreadsheetGear.Shapes;
 /// One view of a workbook, as the controller's window manager creates it: its active sheet, its
 /// cell or shape selection, and the host that connects its view to the controller.
 /// </summary>
-internal class CellFormat
+internal partial class CellFormat
 {
     private readonly WorkbookCloser controller;
     private readonly IWorkbook workbook;
@@ -342,11 +342,14 @@ internal class CellFormat
 
     internal bool AllowShapeExplorer { get; set; } = true;
 
-    internal Task<bool> CutAsync(UiJob job) { return ExecuteCommand(job, new CommandRange.Cut(Selection())); }
+    /// <summary>
+    /// The clipboard commands act on the cells, or on the edit box's text while it is edited.
+    /// </summary>
+    internal Task<bool> CutAsync(UiJob job) { return IsEditing() ? InBox(box => box.Cut()) : ExecuteCommand(job, new CommandRange.Cut(Selection())); }
 
-    internal Task<bool> CopyAsync(UiJob job) { return ExecuteCommand(job, new CommandRange.Copy(Selection())); }
+    internal Task<bool> CopyAsync(UiJob job) { return IsEditing() ? InBox(box => box.Copy()) : ExecuteCommand(job, new CommandRange.Copy(Selection())); }
 
-    internal Task<bool> PasteAsync(UiJob job) { return ExecuteCommand(job, new CommandRange.Paste(Selection())); }
+    internal Task<bool> PasteAsync(UiJob job) { return IsEditing() ? InBox(box => box.Paste()) : ExecuteCommand(job, new CommandRange.Paste(Selection())); }
 
     /// <summary>
     /// Activates the next visible sheet in tab order, or the previous one; at either end the active

@@ -231,6 +231,9 @@ internal abstract partial class Client
             case KeyCode.PageDown:
                 args.SetHandled(await HandlePageKeyAsync(job, args));
                 break;
+            case KeyCode.F2 when !host.IsEditing():
+                args.SetHandled(await host.BeginEditAsync(job, EditTrigger.Key));
+                break;
             default:
                 await HandleNavigationKeyAsync(job, args);
                 break;
@@ -246,15 +249,18 @@ internal abstract partial class Client
     }
 
     /// <summary>
-    /// Key-up and typed text are the host's unless a mode claims them.
+    /// Key-up is the host's unless a mode claims it.
     /// </summary>
     internal virtual Task OnKeyUpAsync(UiJob job, KeyInput args)
     {
         return Task.CompletedTask;
     }
 
+    /// <summary>
+    /// Typed text goes into the edit, which it starts when none runs.
+    /// </summary>
     internal virtual Task OnTextInputAsync(UiJob job, TextInput args)
     {
-        return Task.CompletedTask;
+        return host.Controller.TypeText(job, args.Text());
     }
 }

@@ -2,8 +2,16 @@ using System;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
+using CellBlock = CellRange;
+using CellEntryCommand = RangeCommand.CellEntryCommand;
+using DFormulaCaret = CaretPlacement;
+using FormulaCellValue = EditSession;
+using IChartFormulaEditorView = EntryType;
+using IDefaultCellValue = ICellEditor;
+using TextRun = RichRun;
+using UpdateCellDetails = EditRequest;
 
-abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
+abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
 {
     internal class RangeCell : FormulaCellValue.Flusher
     {
@@ -13,7 +21,7 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
         bool _autoFitting;
         bool _wrapping;
 
-        internal RangeCell(FormulaCellValue parent, Document document, DFormulaCaret formulaCaret, EditMode editMode, String initialValue) : base(parent, ((DocumentCore)document).Window)
+        internal RangeCell(FormulaCellValue parent, Document document, DFormulaCaret formulaCaret, EditMode editMode, String initialValue) : base(parent, document.Window())
         {
             _document = document;
             _range = document.GetSelectedRange();
@@ -168,18 +176,18 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
 
         internal IRange SelectedRange { get { return _range; } }
 
-        internal IWorksheet Owner { get { return base.Panel.Worksheet; } }
+        internal IWorksheet Owner { get { return base.Panel.Worksheet(); } }
 
         internal RangeAdapter VFImpl { get { return Owner as RangeAdapter; } }
 
         internal new Document ValuesObject { get { return _document; } }
 
-        internal new IWorksheetWindowInfo Panel { get { return base.Panel.WindowInfo; } }
+        internal new IWorksheetWindowInfo Panel { get { return base.Panel.WindowInfo(); } }
 
         internal CellEntryCommand GetFormulaEditor(IChartFormulaEditorView editView, String formula)
         {
             CellEntryCommand command = new CellEntryCommand(SelectedRange, GetCellRange(), formula, editView);
-            command.SetContent(((ITextLayout)CurrentDetails).Content);
+            command.RichText = ((ITextLayout)CurrentDetails).Content;
             return command;
         }
 
@@ -199,7 +207,7 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
         {
             Document document = ValuesObject;
             IRange mergeArea = GetCellRange().MergeArea;
-            return document.HostContext.GetCell(mergeArea.Row, mergeArea.Column, CellDataKind.Text, true).GetLenAsNumber();
+            return document.GetCell(mergeArea.Row, mergeArea.Column, CellDataKind.Text, true).GetLenAsNumber();
         }
 
         /// <summary>
@@ -219,9 +227,9 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
                 {
                     Document document = ValuesObject;
                     IRange mergeCells = GetCellRange().MergeArea;
-                    CellData valFormat = document.HostContext.GetCell(mergeCells.Row, mergeCells.Column, CellDataKind.Text, true);
+                    CellData valFormat = document.GetCell(mergeCells.Row, mergeCells.Column, CellDataKind.Text, true);
                     BorderStyle borders = valFormat.GetBorderStyle();
-                    CellBlock block = NameValidator.ToCellBlock(mergeCells);
+                    CellBlock block = NameValidator.GetCellBlock(mergeCells);
                     CurrentDetails.SetIndentationChars(valFormat.GetLenAsNumber());
                     // If Prepare returns false, no bounds are set and the details stay as they
                     // were after the reset.
@@ -497,9 +505,9 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
                 {
                     IsAutoFitting = false;
                 }
-                else if (!Session.IsTyping || EditView.Editor.SelectionStart == length)
+                else if (!Session().IsTyping() || EditView.Editor.SelectionStart == length)
                 {
-                    NumberParser parser = new NumberParser(Session.Culture, text);
+                    NumberParser parser = new NumberParser(Session().Culture(), text);
                     double number = 0d;
                     // The whole text must parse as a number in the session culture. For "12" the
                     // result is "12%" with the caret before the %, after the 2.
@@ -509,7 +517,7 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
                         withPercent.CopyFrom(details);
                         TextRun run = ((ITextLayout)withPercent).Content.LastRun;
                         run.SetText(String.Concat(run.Text, "%"));
-                        withPercent.SetCaret(length);
+                        withPercent.MoveCaret(length);
                         details = withPercent;
                         // The flag is cleared, so % is appended at most once for each edit.
                         IsAutoFitting = false;
@@ -633,7 +641,7 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
         {
             CellEntryCommand command = Cell.GetFormulaEditor(editView, text);
             command.DisplayException = !keepEditing;
-            command.SetShowErrors(!keepEditing);
+            command.ExitCellEdit = !keepEditing;
             if (await AsyncBridge.Run<bool>(job, Commands.ExecuteAsync(job, command)))
             {
                 outcome = EditResult.Committed;
@@ -642,7 +650,7 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
             {
                 outcome = EditResult.Cancelled;
             }
-            else if (command.HasError && command.Error.Action == ErrorAction.Cancel)
+            else if (command.HasValidationResult && command.ValidationResult.GetResult() == MessageResult.Cancel)
             {
                 outcome = EditResult.Cancelled;
             }
@@ -727,8 +735,8 @@ abstract partial class DefaultCellValue : FormulaCellValue, IDefaultCellValue
                         // The token runs from just after the boundary before the caret to the
                         // boundary after the selection. No boundary after it (-1) means the token
                         // runs to the end of the text.
-                        int tokenStart = FindTokenBoundary(text, selectionStart, true, true) + 1;
-                        int tokenEnd = FindTokenBoundary(text, selectionEnd, false, true);
+                        int tokenStart = _TryFindFormulaActivationChar(text, selectionStart, true, true) + 1;
+                        int tokenEnd = _TryFindFormulaActivationChar(text, selectionEnd, false, true);
                         if (tokenEnd == -1)
                         {
                             tokenEnd = length;

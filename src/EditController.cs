@@ -2,6 +2,11 @@ using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using SpreadsheetGear;
+using EditContext = CellFormat;
+using EditorHost = WorkbookCloser;
+using EditSelection = CellFormat;
+using KeyPressInput = TextInput;
+using PointerInput = 唶;
 
 internal sealed partial class EditController : SelectionEditorBase
 {
@@ -49,7 +54,7 @@ internal sealed partial class EditController : SelectionEditorBase
 	/// Returns null unless a session is open, so Font() may only be called while a session is
 	/// active.
 	/// </summary>
-	internal EditSession Target()
+	internal override EditSession Target()
 	{
 		if (!IsActive())
 		{
@@ -307,7 +312,7 @@ internal sealed partial class EditController : SelectionEditorBase
 		}
 	}
 
-	internal Task HandleKeyDownAsync(UiJob job, object sender, KeyInput input)
+	internal override Task HandleKeyDownAsync(UiJob job, object sender, KeyInput input)
 	{
 		if (IsActive())
 		{

@@ -1,3 +1,6 @@
+using RequestBase = EditRequest;
+using RichText = RichRun.RichText;
+
 internal class EditRequest : EditEventArgs
 {
 	private EditSession target;

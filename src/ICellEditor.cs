@@ -1,3 +1,5 @@
+using TextFormat = RichRun;
+
 /// <summary>
 /// In-cell editor; EndEdit with cancel true drops the edit instead of committing it.
 /// </summary>

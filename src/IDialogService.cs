@@ -14,6 +14,11 @@ internal interface IDialogService
 	Task<DialogOutcome> ShowDialogAsync(DialogRequest request);
 	DialogOutcome ShowMessage(string message, MessageKind kind);
 	void ShowError(string message);
+
+	/// <summary>
+	/// Sounds the system's warning, as when a name cannot be completed.
+	/// </summary>
+	void Beep();
 	DialogOutcome ShowDialog(DialogRequest request);
 
 	/// <summary>

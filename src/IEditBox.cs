@@ -1,4 +1,5 @@
 using SpreadsheetGear;
+using TextFormat = RichRun;
 
 /// <summary>
 /// Selection is given as a start index and a length, as in Select and InvalidateRange.

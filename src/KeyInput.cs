@@ -46,5 +46,5 @@ internal class KeyInput
 internal enum KeyCode
 {
     None, Back, Tab, Enter, Escape, PageUp, PageDown, End, Home, Left, Up, Right, Down, Delete, ProcessKey,
-    C, D, V, X, Y, Z, F2, F3, F5, F6, F9, F12,
+    C, D, V, X, Y, Z, F2, F3, F5, F6, F9, F12, F4, Space,
 }

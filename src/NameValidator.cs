@@ -94,4 +94,42 @@ internal static class NameValidator
     {
         return range.GetAddress(false, false, ReferenceStyle.A1, false, null);
     }
+
+    // ---- What the cell editor reads of cells and writes of references.
+
+    /// <summary>
+    /// The text a cell is edited as (its formula, or its value as it would be typed), or with
+    /// displayed the text it shows.
+    /// </summary>
+    internal static string GetString(IRange cell, bool displayed)
+    {
+        return displayed ? cell.Text : cell.Formula;
+    }
+
+    /// <summary>
+    /// The value the engine holds in the range's first cell; null when it is empty.
+    /// </summary>
+    internal static SpreadsheetGear.Advanced.Cells.IValue GetValue(IRange range)
+    {
+        return ((SpreadsheetGear.Advanced.Cells.IValues)range.Worksheet)[range.Row, range.Column];
+    }
+
+    internal static CellFontStyle GetFontStyle(IRange range)
+    {
+        return new CellFontStyle(range.Font.Italic);
+    }
+
+    /// <summary>
+    /// The reference to a block of cells as a formula names it, with the sheet's name when a sheet
+    /// is given and the workbook's too when external. The two flags give the dollar signs: the
+    /// column is absolute with the first, the row with either flag but not both.
+    /// </summary>
+    internal static string BuildReferenceText(WorkbookSetImpl workbookSet, IWorksheet sheet, SheetRange range, bool external, bool columnAbsolute, bool rowToggle)
+    {
+        string text = References.Format(range.Area, columnAbsolute != rowToggle, columnAbsolute, ReferenceStyle.A1, null);
+        if (sheet == null)
+            return text;
+        string name = external ? "[" + sheet.Workbook.Name + "]" + sheet.Name : sheet.Name;
+        return References.QuoteSheet(name) + "!" + text;
+    }
 }

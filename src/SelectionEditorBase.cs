@@ -4,7 +4,15 @@
 /// </summary>
 internal class SelectionEditorBase
 {
-    internal virtual bool IsEditing() { return false; }
+    internal virtual bool IsEditing() { return IsActive(); }
+
+    /// <summary>
+    /// Whether a text is being edited, whether its edit stays when the selection moves on, and
+    /// whether its text changed.
+    /// </summary>
+    internal virtual bool IsActive() { return false; }
+    internal virtual bool IsPinned() { return false; }
+    internal virtual bool IsModified() { return false; }
     internal virtual bool CanCut() { return IsEditing(); }
     internal virtual bool CanCopy() { return IsEditing(); }
     internal virtual bool CanPaste() { return IsEditing(); }

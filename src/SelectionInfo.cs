@@ -30,4 +30,8 @@ internal abstract class SelectionInfo
     }
 }
 
-internal enum EditMode { Begin }
+/// <summary>
+/// The mode of an edit: of a view (Begin), of the cell editor (Ready, Enter, Edit, Point), and what an edit
+/// edits (None, Cell, Shape, Comment).
+/// </summary>
+internal enum EditMode { Begin, None, Ready, Enter, Edit, Point, Cell, Shape, Comment }

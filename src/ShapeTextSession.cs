@@ -1,5 +1,11 @@
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
+using CharactersImpl = ShapeCharacters;
+using EditKey = KeyCode;
+using EditSelection = CellFormat;
+using RichTextRuns = RichRun.RichText;
+using ShapeCommands = ShapeCommand;
+using TextMetrics = DeviceScale;
 
 internal abstract class ShapeTextSession : EditSession
 {
@@ -167,7 +173,7 @@ internal abstract class ShapeTextSession : EditSession
 	/// </summary>
 	internal override EditMode Mode()
 	{
-		switch (Fitting().Shape().Type)
+		switch (Fitting().Shape().ShapeType)
 		{
 		default:
 			return EditMode.Shape;

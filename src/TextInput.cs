@@ -1,7 +1,7 @@
 /// <summary>
 /// Text the host's window received from typing, after its keys went down.
 /// </summary>
-internal class TextInput
+internal partial class TextInput
 {
     private readonly string text;
 
@@ -11,4 +11,16 @@ internal class TextInput
     }
 
     internal string Text() { return text; }
+}
+
+/// <summary>
+/// Whether a handler took the text, so it is not typed.
+/// </summary>
+internal partial class TextInput
+{
+    private bool handled;
+
+    internal bool Handled() { return handled; }
+
+    internal void SetHandled(bool value) { handled = value; }
 }

@@ -145,4 +145,24 @@ internal class UiJob
     /// How a pointer event is handed to the window's jobs.
     /// </summary>
     internal enum 鯾 { Dispatch, Post, Raise, React, UpdateCache, Refresh, Confirm, 姙 }
+
+    /// <summary>
+    /// How urgent the work a job queues or enters is; input comes before other work.
+    /// </summary>
+    internal enum Priority { Normal, Input }
+
+    /// <summary>
+    /// Enters a scope of the job at a priority, until LeaveAsync; the work runs at once anyway.
+    /// </summary>
+    internal Task EnterAsync(Priority priority)
+    {
+        Depth++;
+        return Task.CompletedTask;
+    }
+
+    internal Task LeaveAsync()
+    {
+        Depth--;
+        return Task.CompletedTask;
+    }
 }

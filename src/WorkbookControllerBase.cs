@@ -25,7 +25,7 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
     private readonly IDialogService dialogs;
     private readonly CommandManager commandManager;
     private readonly List<CellFormat> windows = new List<CellFormat>();
-    private readonly SelectionEditorBase editor = new SelectionEditorBase();
+    private readonly SelectionEditorBase editor;
     private CellFormat activeWindow;
     private bool promptsOnClose = true;
     private bool ownsWorkbookSet = true;
@@ -48,6 +48,7 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
         this.platform = platform;
         this.dialogs = dialogs;
         commandManager = new CommandManager(platform, new CommandState((WorkbookCloser)this));
+        editor = new EditController((WorkbookCloser)this);
         lock (controllers)
             controllers[workbookSet] = (WorkbookCloser)this;
     }
@@ -359,6 +360,14 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
     {
         request.SetResult(await dialogs.ShowDialogAsync(request));
     }
+
+    // ---- What the text editors ask of the host's dialogs.
+
+    internal bool HasDialogs() { return dialogs != null; }
+
+    internal void Beep() { dialogs?.Beep(); }
+
+    internal void ShowError(string message) { dialogs?.ShowError(message); }
 
     // ---- What the views ask of the controller.
 

@@ -211,14 +211,14 @@ public partial class RangeAdapter
             public IRange Range => sheet.Cursor(LinkSpans.Area(cell));
         }
 
-        public IComment Comment => TopLeft.HasComment ? new CommentImpl(TopLeft.GetComment()) : null;
+        public IComment Comment => TopLeft.HasComment ? new CommentImpl(sheet, TopLeft.GetComment()) : null;
 
         public IComment AddComment(string text)
         {
             IXLComment comment = TopLeft.HasComment ? TopLeft.GetComment() : TopLeft.CreateComment();
             comment.AddText(text);
             Touch();
-            return new CommentImpl(comment);
+            return new CommentImpl(sheet, comment);
         }
 
         public IValidation Validation => new ValidationImpl(this);
@@ -334,7 +334,7 @@ public partial class RangeAdapter
             }
         }
 
-        sealed class CommentImpl : IComment
+        sealed partial class CommentImpl : IComment
         {
             readonly IXLComment comment;
             internal CommentImpl(IXLComment comment) { this.comment = comment; }

@@ -1,6 +1,6 @@
 // Stand-in for the workbook engine, which can't be had: a rectangular block of cells (also CellBlock), 0-based and
 // inclusive, that can grow to include others.
-public sealed class CellRange
+public sealed partial class CellRange
 {
     public const int MaxRow = 1048575, MaxColumn = 16383;
     int row1, col1, row2, col2;

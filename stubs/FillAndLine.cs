@@ -10,7 +10,7 @@ using SpreadsheetGear.Shapes;
 
 namespace SpreadsheetGear
 {
-    public readonly struct Color
+    public readonly partial struct Color
     {
         readonly int argb;
 

@@ -197,13 +197,14 @@ namespace SpreadsheetGear
         IRange Range { get; }
     }
 
-    public interface IComment
+    public partial interface IComment
     {
         string Text { get; }
     }
 
     public interface IWorksheetWindowInfo
     {
+        bool DisplayFormulas { get; set; }
         IRange RangeSelection { get; }
         IRange ActiveCell { get; }
         void SetSelection(IRange range, IRange activeCell, int activeCellIndex);

@@ -103,6 +103,7 @@ public sealed partial class ShapeImpl
             PlainFont font = old.Count > 0 ? old[0].Font : first > 0 ? Runs[first - 1].Font : Font;
             Runs.RemoveRange(first, old.Count);
             if (!string.IsNullOrEmpty(text)) Runs.Insert(first, new TextRun(text, font.Clone()));
+            Changed?.Invoke(Text);
         }
     }
 }
@@ -164,7 +165,7 @@ internal sealed partial class TextFrameRange
 }
 
 // Characters of the text of shapes (all from start when length is negative): read from the first shape, written to all.
-internal sealed class ShapeCharacters : ICharacters
+internal sealed partial class ShapeCharacters : ICharacters
 {
     readonly List<ShapeImpl> shapes;
     readonly int start, length;

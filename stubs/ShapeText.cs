@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 
 namespace SpreadsheetGear.Shapes
 {
-    public enum ShapeType { AutoShape, Chart, FormControl, Group, Line = 10, Picture, TextBox, DiagramText }
+    public enum ShapeType { AutoShape, Chart, FormControl, Group, Line = 10, Picture, TextBox, DiagramText, Comment }
 
     public partial interface IShape
     {
@@ -55,7 +55,7 @@ public sealed partial class ShapeImpl
     static ShapeType KindOf(string name)
     {
         string kind = name.Substring(0, name.LastIndexOf(' ') + 1).TrimEnd();
-        return kind == "Chart" ? ShapeType.Chart : kind == "Picture" ? ShapeType.Picture : kind == "TextBox" ? ShapeType.TextBox : kind == "Line" ? ShapeType.Line
+        return kind == "Chart" ? ShapeType.Chart : kind == "Comment" ? ShapeType.Comment : kind == "Picture" ? ShapeType.Picture : kind == "TextBox" ? ShapeType.TextBox : kind == "Line" ? ShapeType.Line
             : System.Enum.IsDefined(typeof(FormControlType), kind) ? ShapeType.FormControl : ShapeType.AutoShape;
     }
 

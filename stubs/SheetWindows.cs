@@ -36,7 +36,7 @@ public partial class RangeAdapter : SheetImpl
     }
 
     // A sheet's window with its zoom and panes; a sheet without cells has no cell selection.
-    public class WorksheetWindowInfo : WindowInfo, IWorksheetWindowInfo
+    public partial class WorksheetWindowInfo : WindowInfo, IWorksheetWindowInfo
     {
         bool sizeWithWindow;
         public WorksheetWindowInfo(SheetImpl owner) : base(owner) { }

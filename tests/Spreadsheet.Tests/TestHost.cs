@@ -46,6 +46,7 @@ internal sealed class TestDialogs : IDialogService
     public Task<MessageResult> ShowDialogAsync(EntryFailure request) => Task.FromResult(ShowDialog(request));
     public MessageResult ShowMessage(string message, WorkbookControllerBase.MessageButtons kind) { Shown.Add(message); return Answers.Dequeue(); }
     public void ShowError(string message) => Shown.Add(message);
+    public void Beep() { }
     public MessageResult ShowDialog(EntryFailure request) => ShowMessage(request.Message, WorkbookControllerBase.MessageButtons.OkCancel);
     public Task<string> PromptForTextAsync(string prompt, bool password) { Shown.Add(prompt); return Task.FromResult(Texts.Count > 0 ? Texts.Dequeue() : null); }
     public Task<MessageResult> ShowOpenDialogAsync(OpenFileRequest request)

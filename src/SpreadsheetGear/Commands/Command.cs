@@ -79,6 +79,12 @@ namespace SpreadsheetGear.Commands
 			get { return WorkbookCloser.Get(WorkbookSet, true); }
 		}
 
+		/// <summary>
+		/// Whether a failure of the command is shown to the user and taken as the command not done,
+		/// rather than thrown to its caller.
+		/// </summary>
+		internal bool DisplayException { get; set; }
+
 		internal CommandManager CommandManager
 		{
 			get { return UIManager.GetCommandManager(); }

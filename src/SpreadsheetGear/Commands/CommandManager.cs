@@ -73,7 +73,16 @@ namespace SpreadsheetGear.Commands
 
 		internal async Task<bool> ExecuteAsync(UiJob job, Command command)
 		{
-			bool done = await RunAsync(job, command, false);
+			bool done;
+			try
+			{
+				done = await RunAsync(job, command, false);
+			}
+			catch (Exception exception) when (command.DisplayException)
+			{
+				command.UIManager.ShowError(AsyncBridge.GetMessage(exception));
+				done = false;
+			}
 			if (!done || command.UndoSupport == CommandUndoSupport.Ignore)
 			{
 				command.Dispose();

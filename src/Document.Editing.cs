@@ -1,0 +1,34 @@
+using System.Threading.Tasks;
+using SpreadsheetGear;
+
+/// <summary>
+/// The worksheet view as the cell editor starts in it: the selection and active cell it edits,
+/// the window's events of the edit, and the pane that shows a cell.
+/// </summary>
+internal abstract partial class Document
+{
+    internal IRange GetSelectedRange() { return GetWorksheetWindowInfo().RangeSelection; }
+
+    internal IRange GetActiveCell() { return GetWorksheetWindowInfo().ActiveCell; }
+
+    internal Task NotifyAsync(UiJob job, EditNotification stage) { return Window().NotifyAsync(job, stage, GetActiveCell()); }
+
+    /// <summary>
+    /// The cell as the view shows it: the first pane whose rows and columns hold it (the first pane
+    /// when none does), laid out anew when asked, and the cell's indent.
+    /// </summary>
+    internal CellData GetCell(int row, int column, CellDataKind kind, bool arrange)
+    {
+        魑.jy list = arrange || panes == null ? ꌨ() : panes;
+        魑 found = list[0];
+        foreach (魑 pane in list)
+        {
+            if (row >= pane.GetBand(true).First() && row <= pane.GetBand(true).Last() && column >= pane.GetBand(false).First() && column <= pane.GetBand(false).Last())
+            {
+                found = pane;
+                break;
+            }
+        }
+        return new CellData(found.GetLayout(), ꖷ().Cells[row, column].IndentLevel);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An object of the host's window that edits text in place.
+/// </summary>
+internal interface IEditable
+{
+}

@@ -4,6 +4,9 @@ using SpreadsheetGear;
 using SpreadsheetGear.Commands;
 using SpreadsheetGear.Printing;
 
+// The clipboard is one for the process, as the host's is, so tests that use it must not run at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The host's part for the tests: an in-memory clipboard and a print command that records what it
 /// printed.

@@ -69,4 +69,12 @@ internal static class AsyncBridge
 
     internal static Task<T> Track<T>(UiJob job, Task<T> task) => task;
     internal static void Observe(bool continueOnCapturedContext, Task task) => Observe(task);
+
+    // ---- Entries of the shape editors and form controls.
+
+    internal static Task<T> 鲁<T>(UiJob job, Task<T> task) => task;
+    internal static Task 鴄(UiJob job, Task task) => task;
+    internal static Task Attach(UiJob job, Task task) => task;
+    internal static Task Completed => Task.CompletedTask;
+    internal static Task<T> ResultOf<T>(T value) => Task.FromResult(value);
 }

@@ -400,6 +400,29 @@ internal class CellFormat
     }
 
     /// <summary>
+    /// The selection controller of the worksheet shown, none for other sheets.
+    /// </summary>
+    internal ShapeSelectionController GetShapeController() { return commands.GetSheetTarget()?.GetShapeController(); }
+
+    /// <summary>
+    /// The shapes a drag moved are drawn again, unless the area is none.
+    /// </summary>
+    internal void InvalidateShapes(RefreshArea area)
+    {
+        if (area == RefreshArea.None)
+            return;
+        GetSheetView().InvalidateLayers(SheetEventArgs.None, OverlayFlags.Shapes, ChartParts.None);
+        Redraw();
+    }
+
+    /// <summary>
+    /// The device the shapes of the view shown are drawn and measured on.
+    /// </summary>
+    internal RenderDevice GetRenderer() { return new RenderDevice(GetSheetView()); }
+
+    internal DeviceScale GetMetrics() { return GetRenderer().GetTextMetrics(); }
+
+    /// <summary>
     /// Moves the selected shapes by the given numbers of points.
     /// </summary>
     internal void MoveShapes(int left, int top)

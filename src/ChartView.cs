@@ -1,7 +1,8 @@
 /// <summary>
-/// Shows one chart for the view that hosts it: draws it at its size and tracks what changed.
+/// Shows one chart for the view that hosts it: draws it at its size and tracks what changed. As the
+/// view of the chart's layer of shapes, its pixels are the chart's.
 /// </summary>
-internal sealed class ChartView : IRenderable
+internal sealed class ChartView : 衷, IRenderable
 {
     private readonly IChartViewHost host;
     private readonly ChangeTracker tracker = new ChangeTracker();
@@ -9,9 +10,21 @@ internal sealed class ChartView : IRenderable
     private int width;
     private int height;
 
-    internal ChartView(IChartViewHost host)
+    /// <summary>
+    /// The view of a chart sheet's chart, whose host shows the chart's shapes too.
+    /// </summary>
+    internal ChartView(IChartViewHost host) : this(host, (IShapeViewHost)host, null)
+    {
+    }
+
+    internal ChartView(IChartViewHost host, IShapeViewHost shapes, ShapeItem item) : base(shapes, (IDrawingLayer)host.GetChart(), item, null)
     {
         this.host = host;
+    }
+
+    internal override void ToView(ref int x, ref int y)
+    {
+        host.ToClient(0, ref x, ref y);
     }
 
     internal ChangeTracker GetChangeTracker() { return tracker; }

@@ -14,4 +14,10 @@ internal abstract class DeviceContext
     internal int TwipsToPixelsX(int twips) { return (int)System.Math.Round(twips * DpiX() / 1440d); }
 
     internal int TwipsToPixelsY(int twips) { return (int)System.Math.Round(twips * DpiY() / 1440d); }
+
+    // ---- Pixels back to points, for the shapes a drag moves.
+
+    internal double FromPixelX(int pixels) { return pixels * 72d / DpiX(); }
+
+    internal double FromPixelY(int pixels) { return pixels * 72d / DpiY(); }
 }

@@ -1,8 +1,12 @@
+using FormatInfo = System.Globalization.NumberFormatInfo;
+using ListItems = System.Collections.Generic.List<string>;
+using RangeCommands = RangeCommand;
+
 internal abstract class FormControlView : ShapeView {
     private ControlHost owner;
     private int index;
     internal abstract void SetState(ViewState state);
-    internal FormControlView(ControlHost owner, ShapeViewData.Entry entry, int index) : base(entry) {
+    internal FormControlView(ControlHost owner, ShapeItem entry, int index) : base(entry) {
         this.owner = owner;
         this.index = index;
     }
@@ -18,12 +22,12 @@ internal abstract class FormControlView : ShapeView {
     /// </summary>
     internal System.Threading.Tasks.Task SetListIndex(UiJob job, int listIndex) {
         try {
-            ShapeHelpers.ShapeImpl.ControlShapeImpl control = GetControlImpl();
+            ShapeImpl.ControlShapeImpl control = GetControlImpl();
             // Setting the same index again does nothing, so no redundant command is run.
             if (control.ListIndex != listIndex) {
                 SpreadsheetGear.IRange linkedCell = control.GetLinkedCell();
                 if (linkedCell != null) {
-                    RangeCommands.SetListIndexCommand command = new RangeCommands.SetListIndexCommand(linkedCell, control, listIndex);
+                    RangeCommands.ListBoxEntry command = new RangeCommands.ListBoxEntry(linkedCell, control, listIndex);
                     return ExecuteCommand(job, command);
                 }
                 control.ListIndex = listIndex;
@@ -47,12 +51,12 @@ internal abstract class FormControlView : ShapeView {
     }
     internal virtual System.Threading.Tasks.Task SetValue(UiJob job, double value) {
         try {
-            ShapeHelpers.ShapeImpl.ControlShapeImpl control = GetControlImpl();
+            ShapeImpl.ControlShapeImpl control = GetControlImpl();
             // Exact double comparison: only identical values are skipped.
             if (control.Value != value) {
                 SpreadsheetGear.IRange linkedCell = control.GetLinkedCell();
                 if (linkedCell != null) {
-                    RangeCommands.SetControlValueCommand command = new RangeCommands.SetControlValueCommand(linkedCell, control, value);
+                    RangeCommands.ScrollBarEntry command = new RangeCommands.ScrollBarEntry(linkedCell, control, value);
                     return ExecuteCommand(job, command);
                 }
                 control.Value = value;
@@ -72,12 +76,12 @@ internal abstract class FormControlView : ShapeView {
         return GetSheetView() != null;
     }
     internal SpreadsheetGear.Shapes.IControlFormat GetControlFormat() {
-        return base.GetShape().GetControlFormat();
+        return base.GetShape().ControlFormat;
     }
-    internal ShapeHelpers.ShapeImpl.ControlShapeImpl GetControlImpl() {
+    internal ShapeImpl.ControlShapeImpl GetControlImpl() {
         // This cast assumes the shape's control format is always the implementation type; any
         // other type throws.
-        return (ShapeHelpers.ShapeImpl.ControlShapeImpl)this.GetControlFormat();
+        return (ShapeImpl.ControlShapeImpl)this.GetControlFormat();
     }
     internal int GetIndex() {
         return index;
@@ -100,7 +104,7 @@ internal abstract class FormControlView : ShapeView {
     }
     internal bool IsViewReady() {
         SheetView view = GetSheetView();
-        return view != null && ((CellFormat)view).IsActive();
+        return view != null && view.IsActive();
     }
     internal SheetView GetSheetView() {
         return owner?.GetSheetView();

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 /// The pointer host's work (the rest of GridInteraction.cs). Each press, move, release and tick of
 /// the host's timer runs in a job of the window and reaches the current pointer state. A press goes
 /// to the state that takes the point (the current one when it keeps every press, else the editing
-/// panel's handler, else the default state when it takes it); the state the press returns tracks
+/// panel's handler, else the active view's (its shapes'), else the default state when it takes it); the state the press returns tracks
 /// the pointer until the release, and the state the release returns (the default one when none)
 /// follows. The host starts its timer in OnBegin and stops it in OnCommitBegin; its ticks count from
 /// the press.
@@ -55,7 +55,7 @@ internal abstract partial class GridInteraction
     {
         if (CurrentState().砂())
             return CurrentState();
-        醘 handler = await __n08480ab8f3de50c4f25a2960().GetHandlerAsync(job, point);
+        醘 handler = await __n08480ab8f3de50c4f25a2960().GetHandlerAsync(job, point) ?? await Bounds().GetHandlerAsync(job, point);
         if (handler != null)
             return handler;
         return await DefaultState().瑭(job, point) ? DefaultState() : null;

@@ -32,9 +32,18 @@ internal interface IChartViewHost
 internal enum CoordinateSpace { Window, Client, Screen }
 
 /// <summary>
-/// The result of a hit test.
+/// The result of a hit test: nothing, or a shape.
 /// </summary>
-internal enum HitResult { None }
+internal sealed class HitResult
+{
+    internal static readonly HitResult None = new HitResult();
+
+    internal static readonly HitResult Shape = new HitResult();
+
+    private HitResult()
+    {
+    }
+}
 
 internal static class HitTesting
 {

@@ -4,7 +4,9 @@ using SpreadsheetGear.Shapes;
 using EditTarget = 唶;
 
 /// <summary>
-/// What the editing of shapes asks of the view that shows them.
+/// What the editing of shapes asks of the view that shows them (also named ShapeSheet): the view of
+/// the layer of shapes at a position (衷), the selected shapes and the device they are
+/// measured on.
 /// </summary>
 internal interface IShapeViewHost
 {
@@ -16,9 +18,9 @@ internal interface IShapeViewHost
 
     Task CancelEditAsync(UiJob job);
 
-    Task<Tuple<bool, ShapeTarget>> ResolveTargetAsync(UiJob job, ChartView view, EditTarget target, ShapeTarget current, bool force);
+    Task<Tuple<bool, ShapeTarget>> ResolveTargetAsync(UiJob job, 衷 view, EditTarget target, ShapeTarget current, bool force);
 
-    ChartView GetChartView(UiJob job, int position);
+    衷 GetChartView(UiJob job, int position);
 
     IShapeRange GetShapeSelection();
 
@@ -30,7 +32,7 @@ internal interface IShapeViewHost
 
     EditTarget Normalize(EditTarget target);
 
-    Task<bool> CanEditAsync(UiJob job, ChartView view);
+    Task<bool> CanEditAsync(UiJob job, 衷 view);
 
     Task ApplyAsync(UiJob job, RefreshArea area);
 
@@ -38,7 +40,8 @@ internal interface IShapeViewHost
 }
 
 /// <summary>
-/// What of a view an applied edit refreshes.
+/// What of a view an applied edit refreshes (also named ShapeUpdate): all of it, or the shapes a drag
+/// moves.
 /// </summary>
 [Flags]
-internal enum RefreshArea { None = 0, All = 1 }
+internal enum RefreshArea { None = 0, All = 1, Shapes = 2 }

@@ -1,3 +1,20 @@
+using DocumentInfo = WorkbookInternals.DocumentInfo;
+using DragResult = 鐧;
+using EditResult = 醘;
+using EditorContext = CellFormat;
+using LockResult = 鐧;
+using PixelConverter = DeviceContext;
+using RefreshFlags = RepaintFlags;
+using ShapeArea = Canvas;
+using ShapeCache = ShapeSelectionController;
+using ShapeExtra = 魑;
+using ShapeFrame = 唶;
+using ShapeMetrics = DeviceScale;
+using ShapeRenderer = RenderDevice;
+using ShapeSheet = IShapeViewHost;
+using ShapeUpdate = RefreshArea;
+using SpreadsheetGear.Shapes;
+
 internal abstract partial class ShapeEditorBase : IShapeController
 {
 	internal ShapeEditorBase(SheetCommandBase host, ShapeSheet sheet)
@@ -17,7 +34,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	internal DocumentInfo GetDocumentInfo()
 	{
-		return this.GetWorkbook().GetDocumentInfo();
+		return WorkbookInternals.From(this.GetContext().Workbook()).GetDocumentInfo();
 	}
 
 	internal bool HasShapeCache()
@@ -57,7 +74,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 			ShapeCache cache = this.sheet as ShapeCache;
 			if (cache != null)
 			{
-				this.shapeCache.Restore(cache.GetRecordCopy());
+				this.shapeCache.SetRecord(cache.GetRecordCopy());
 			}
 		}
 		return this.shapeCache;
@@ -89,25 +106,25 @@ internal abstract partial class ShapeEditorBase : IShapeController
 			this.GetShapeCache().Invalidate();
 			return;
 		}
-		if (this.GetHost().GetOptions().IsVisible())
+		if (this.GetHost().GetActiveTarget().Viewport().Width() > 0)
 		{
 			this.GetHost().GetOptions().Invalidate(RefreshFlags.Shapes);
 		}
 	}
 
-	internal ShapeTarget GetTarget(UiJob job)
+	internal 衷 GetTarget(UiJob job)
 	{
 		// -1 means no active shape, and it is set on sync and layout.
 		if (this.shapeIndex == -1)
 		{
 			return null;
 		}
-		return this.GetSheet().GetTarget(job, this.shapeIndex);
+		return this.GetSheet().GetChartView(job, this.shapeIndex);
 	}
 
 	internal TargetInfo GetTargetInfo(UiJob job)
 	{
-		ShapeTarget target = this.GetTarget(job);
+		衷 target = this.GetTarget(job);
 		if (target == null)
 		{
 			return null;
@@ -121,7 +138,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return this.emptyResult;
 	}
 
-	internal async System.Threading.Tasks.Task<HitResult> ResolveShapeAsync(UiJob job, ShapeTarget target, int index)
+	internal async System.Threading.Tasks.Task<HitResult> ResolveShapeAsync(UiJob job, 衷 target, int index)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -140,7 +157,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// Offsets are stored before ApplyOffset, which reads these fields. Falls back to the default
 	/// options when the cache yields no result or the target has no shapes.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<EditResult> CollectShapesAsync(UiJob job, ShapeTarget target, int index, ShapeFrame frame, int offsetX, int offsetY)
+	internal async System.Threading.Tasks.Task<EditResult> CollectShapesAsync(UiJob job, 衷 target, int index, ShapeFrame frame, int offsetX, int offsetY)
 	{
 		this.shapeIndex = index;
 		this.offsetX = offsetX;
@@ -154,14 +171,14 @@ internal abstract partial class ShapeEditorBase : IShapeController
 				return result;
 			}
 		}
-		if (await AsyncBridge.Await<bool>(job, this.defaultOptions.ApplyAsync(job, frame)))
+		if (await AsyncBridge.Await<bool>(job, this.defaultOptions.瑭(job, frame)))
 		{
 			return this.defaultOptions;
 		}
 		return null;
 	}
 
-	internal async System.Threading.Tasks.Task<EditResult> ReadNamedAsync(UiJob job, ShapeTarget target, int index, DragInfo drag)
+	internal async System.Threading.Tasks.Task<EditResult> ReadNamedAsync(UiJob job, 衷 target, int index, DragInfo drag)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -176,7 +193,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return null;
 	}
 
-	internal async System.Threading.Tasks.Task<EditResult> ReadSheetAsync(UiJob job, ShapeTarget target, int index, ShapeItem item)
+	internal async System.Threading.Tasks.Task<EditResult> ReadSheetAsync(UiJob job, 衷 target, int index, ShapeItem item)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -196,7 +213,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// cleared instead of placed at the column and row. The sheet is updated only when selection or
 	/// lock actually changed.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<bool> ComputeStateAsync(UiJob job, ShapeTarget target, int column, int row, EditLock lockState, LockMode lockMode, ShapeUpdate update)
+	internal async System.Threading.Tasks.Task<bool> ComputeStateAsync(UiJob job, 衷 target, int column, int row, EditLock lockState, LockMode lockMode, ShapeUpdate update)
 	{
 		if (target.GetModel().IsProtected())
 		{
@@ -207,16 +224,16 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		if (lockState != EditLock.Protected)
 		{
 			changed = target.Select(SelectMode.Single, SelectionStyle.None, column, row);
-			changed |= await AsyncBridge.Await<bool>(job, this.sheet.LockAsync(job, target));
+			changed |= await AsyncBridge.Await<bool>(job, this.sheet.CanEditAsync(job, target));
 		}
 		else
 		{
 			changed = target.GetInfo().HasSelection();
-			changed |= await AsyncBridge.Await<bool>(job, this.sheet.ClearAsync(job));
+			changed |= await AsyncBridge.Await<bool>(job, this.sheet.TryEditAsync(job));
 		}
 		if (changed)
 		{
-			await AsyncBridge.Await(job, this.GetSheet().UpdateAsync(job, update));
+			await AsyncBridge.Await(job, this.GetSheet().ApplyAsync(job, update));
 		}
 		return changed;
 	}
@@ -226,14 +243,14 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// state was set, it unlocks, returns to idle, and restores the selection style, using None
 	/// when the sheet protects selection.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<bool> SyncSelectionAsync(UiJob job, ShapeTarget target)
+	internal async System.Threading.Tasks.Task<bool> SyncSelectionAsync(UiJob job, 衷 target)
 	{
 		this.shapeIndex = -1;
 		if (!this.HasStateChange())
 		{
 			return false;
 		}
-		await AsyncBridge.Await(job, this.sheet.UnlockAsync(job));
+		await AsyncBridge.Await(job, this.sheet.EndEditAsync(job));
 		this.SetState(target, EditLock.None, LockMode.None);
 		ShapeRecord.SelectionInfo selection = target.GetModel().GetSelectionState();
 		SelectionStyle current = selection.GetStyle();
@@ -248,11 +265,11 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// <summary>
 	/// Releases a held lock before clearing the active index, so the target is set back to idle.
 	/// </summary>
-	internal async System.Threading.Tasks.Task ApplyLayoutAsync(UiJob job, ShapeTarget target)
+	internal async System.Threading.Tasks.Task ApplyLayoutAsync(UiJob job, 衷 target)
 	{
 		if (this.HasStateChange())
 		{
-			await AsyncBridge.Await(job, this.sheet.ReleaseAsync(job));
+			await AsyncBridge.Await(job, this.sheet.CancelEditAsync(job));
 			this.SetState(target, EditLock.None, LockMode.None);
 		}
 		this.shapeIndex = -1;
@@ -267,7 +284,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		ShapeFrame result;
 		if (this.offsetX != 0 || this.offsetY != 0)
 		{
-			result = new ShapeFrame(frame.Frame2(), frame.CurrentMode2(), frame.GetKind(), frame.GetHandle(), frame.GetLeft() + this.offsetX, frame.GetTop() + this.offsetY, frame.GetRight() + this.offsetX, frame.GetBottom() + this.offsetY, frame.GetCursor(), frame.Visible2(), frame.Ready2(), frame.Selected2(), frame.Expanded2());
+			result = new ShapeFrame(frame.Frame2, frame.CurrentMode2, frame.Justify, frame.Index, frame.Row + this.offsetX, frame.Column + this.offsetY, frame.EndRow + this.offsetX, frame.EndColumn + this.offsetY, frame.Extent, frame.Visible2, frame.Ready2, frame.Selected2, frame.Expanded2);
 		}
 		else
 		{
@@ -276,15 +293,15 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return result;
 	}
 
-	private ShapeTarget FindTarget(UiJob job, SpreadsheetGear.Shapes.IShape shape)
+	private 衷 FindTarget(UiJob job, SpreadsheetGear.Shapes.IShape shape)
 	{
-		ShapeHelpers.ShapeImpl shapeImpl = shape as ShapeHelpers.ShapeImpl;
+		ShapeImpl shapeImpl = shape as ShapeImpl;
 		if (shapeImpl != null)
 		{
 			ShapeRecord record = shapeImpl.GetRecord();
 			if (record != null)
 			{
-				return this.GetSheet().GetTarget(job, record.GetAnchor().GetIndex());
+				return this.GetSheet().GetChartView(job, record.GetAnchor().GetIndex());
 			}
 		}
 		return null;
@@ -293,7 +310,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// <summary>
 	/// The target is idle exactly when no lock is held.
 	/// </summary>
-	private void SetState(ShapeTarget target, EditLock lockState, LockMode lockMode)
+	private void SetState(衷 target, EditLock lockState, LockMode lockMode)
 	{
 		this.lockState = lockState;
 		this.lockMode = lockMode;
@@ -305,7 +322,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	System.Threading.Tasks.Task IShapeEditor.ActivateAsync(UiJob job)
 	{
-		return this.GetSheet().ActivateAsync(job);
+		return this.GetSheet().BeginEditAsync(job);
 	}
 
 	System.Threading.Tasks.Task IShapeEditor.BeginDragAsync(UiJob job, ShapeFrame frame)
@@ -335,7 +352,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	private async System.Threading.Tasks.Task<ShapeItem.Layer> FindShapeAsync(UiJob job, ShapeArea area, SpreadsheetGear.Shapes.IShape shape)
 	{
-		ShapeTarget target = this.FindTarget(job, shape);
+		衷 target = this.FindTarget(job, shape);
 		if (target == null)
 		{
 			return null;
@@ -349,12 +366,12 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	PixelConverter IShapeEditor.BeginMeasure()
 	{
-		return this.GetSheet().BeginMeasure();
+		return this.GetSheet().AcquireDeviceContext();
 	}
 
 	void IShapeEditor.EndMeasure()
 	{
-		this.GetSheet().EndMeasure();
+		this.GetSheet().ReleaseDeviceContext();
 	}
 
 	HandleKind IShapeEditor.GetHandle(SpreadsheetGear.Shapes.IShape shape, int index, bool exact, out int handle)
@@ -369,7 +386,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// </summary>
 	void IShapeEditor.AdjustPosition(ShapeItem item, int index, ref int x, ref int y)
 	{
-		ShapeTarget target = this.GetTarget((UiJob)null);
+		衷 target = this.GetTarget((UiJob)null);
 		if (target == null)
 		{
 			target = this.FindTarget((UiJob)null, item.GetShape());
@@ -393,7 +410,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	System.Collections.Generic.List<ShapeBounds> IShapeEditor.MeasureShapes(SpreadsheetGear.Shapes.IShapeRange shapes)
 	{
 		System.Collections.Generic.List<ShapeBounds> list = new System.Collections.Generic.List<ShapeBounds>(shapes.Count);
-		PixelConverter x = this.GetSheet().BeginMeasure();
+		PixelConverter x = this.GetSheet().AcquireDeviceContext();
 		System.Collections.Generic.List<ShapeBounds> result;
 		// BeginMeasure is paired with EndMeasure in finally, so the measure scope is closed even
 		// when a conversion throws.
@@ -401,34 +418,34 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		{
 			for (int i = 0; i < shapes.Count; i++)
 			{
-				ShapeHelpers.ShapeImpl shapeImpl = shapes[i] as ShapeHelpers.ShapeImpl;
+				ShapeImpl shapeImpl = shapes[i] as ShapeImpl;
 				double left = shapeImpl.GetLeft();
 				double top = shapeImpl.GetTop();
 				double width = shapeImpl.GetWidth();
 				double height = shapeImpl.GetHeight();
-				int left2 = x.ToPixelX(left);
-				int top2 = x.ToPixelY(top);
-				int right2 = x.ToPixelX(left + width);
-				int bottom = x.ToPixelY(top + height);
+				int left2 = x.PointsToPixelsX(left);
+				int top2 = x.PointsToPixelsY(top);
+				int right2 = x.PointsToPixelsX(left + width);
+				int bottom = x.PointsToPixelsY(top + height);
 				list.Add(new ShapeBounds(shapeImpl, left2, top2, right2, bottom));
 			}
 			result = list;
 		}
 		finally
 		{
-			this.GetSheet().EndMeasure();
+			this.GetSheet().ReleaseDeviceContext();
 		}
 		return result;
 	}
 
 	SpreadsheetGear.Shapes.IShapeRange IShapeEditor.GetSelectedShapes()
 	{
-		return this.GetSheet().GetSelectedShapes();
+		return this.GetSheet().GetShapeSelection();
 	}
 
 	SpreadsheetGear.Shapes.IShapes IShapeEditor.GetShapes()
 	{
-		ShapeTarget target = this.GetTarget((UiJob)null);
+		衷 target = this.GetTarget((UiJob)null);
 		if (target == null)
 		{
 			return null;
@@ -438,7 +455,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	ShapeItem IShapeEditor.GetItem(UiJob job, int index)
 	{
-		ShapeTarget target = this.GetTarget(job);
+		衷 target = this.GetTarget(job);
 		if (target == null || !target.HasShapes())
 		{
 			return null;
@@ -472,7 +489,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 			ShapeRecord record = (shapes as ShapeRangeImpl).GetRecord();
 			if (record == null || !record.IsLocked())
 			{
-				PixelConverter x = this.GetSheet().BeginMeasure();
+				PixelConverter x = this.GetSheet().AcquireDeviceContext();
 				try
 				{
 					ShapeItem.Layer layer = this.GetTarget((UiJob)null).GetLayer();
@@ -571,7 +588,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 					// as shapes, as MeasureShapes produces them.
 					for (int i = 0; i < bounds.Count; i++)
 					{
-						ShapeHelpers.ShapeImpl shapeImpl = shapes[i] as ShapeHelpers.ShapeImpl;
+						ShapeImpl shapeImpl = shapes[i] as ShapeImpl;
 						ShapeBounds item = bounds[i];
 						bool canFlip = ShapeRules.CanFlip(shapeImpl);
 						bool flipVertical = item.IsFlippedVertical();
@@ -613,7 +630,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 				}
 				finally
 				{
-					this.GetSheet().EndMeasure();
+					this.GetSheet().ReleaseDeviceContext();
 				}
 			}
 		}
@@ -622,7 +639,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	void IShapeEditor.SelectShapes(SpreadsheetGear.Shapes.IShapeRange shapes)
 	{
-		this.GetSheet().SelectShapes(shapes);
+		this.GetSheet().SetShapeSelection(shapes);
 	}
 
 	System.Threading.Tasks.Task IShapeEditor.ActivateShapeAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape)
@@ -637,11 +654,11 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	System.Threading.Tasks.Task IShapeEditor.UpdateAsync(UiJob job, ShapeUpdate update)
 	{
-		return this.GetSheet().UpdateAsync(job, update);
+		return this.GetSheet().ApplyAsync(job, update);
 	}
 
 	bool IShapeEditor.HitsFrame(ShapeFrame frame)
 	{
-		return this.GetSheet().HitsFrame(frame);
+		return this.GetSheet().CanEdit(frame);
 	}
 }

@@ -1,3 +1,22 @@
+using 䴆 = ShapeEditorBase;
+using 浘 = DeviceContext;
+using 满 = Canvas;
+using 癹 = SelectionEditorBase;
+using 眑 = PixelRect;
+using 稣 = DragInfo;
+using 缬 = IShapeViewHost;
+using 蓍 = IShapeEditor;
+using 蓢 = ShapeBounds;
+using 蕥 = ShapeItem;
+using 衢 = CellFormat;
+using 觫 = Client;
+using 豺 = WindowController.InputState;
+using 锭 = 鐧;
+using 雋 = ChartView;
+using 驋 = ScrollLayoutHost;
+using 곡 = RefreshArea;
+using 깪 = InvalidateFlags;
+
 internal abstract partial class ShapeSelectionController : 缬 {
     internal ShapeSelectionController(SheetCommandBase context, 蓍 owner) {
         this.context = context;
@@ -24,9 +43,9 @@ internal abstract partial class ShapeSelectionController : 缬 {
         return selectionRecord;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal SpreadsheetGear.Commands.CommandManager GetCommandManager() => this.GetWorkbookEnv().늂();
+    internal SpreadsheetGear.Commands.CommandManager GetCommandManager() => this.GetWorkbookEnv().GetCommandManager();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 癹 GetActionPanel() => this.GetWorkbookEnv().bep();
+    internal 癹 GetActionPanel() => this.GetWorkbookEnv().Editor();
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasCache() => null != dataCache;
     [System.Runtime.CompilerServices.SpecialName]
@@ -37,11 +56,11 @@ internal abstract partial class ShapeSelectionController : 缬 {
     /// A refresh is due while a drag is in progress, or when the cache has pending changes.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool NeedsRefresh() => dragKind != 檴.鯾 || (this.HasCache() && this.GetCache().龓());
+    internal bool NeedsRefresh() => dragKind != 檴.鯾 || (this.HasCache() && this.GetCache().NeedsRefresh());
     [System.Runtime.CompilerServices.SpecialName]
-    internal 豺 GetViewSettings() => this.GetSheetView().__ncfee57a700f0a5512b277489();
+    internal 豺 GetViewSettings() => this.GetSheetView().GetController().GetInputState();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 驋 GetViewLayout() => this.GetSheetView().__na48dc44462fd08e483dd3f1a();
+    internal 驋 GetViewLayout() => this.GetSheetView().GetScrollLayout();
     [System.Runtime.CompilerServices.SpecialName]
     internal 醘 GetDefaultState() => defaultState;
     [System.Runtime.CompilerServices.SpecialName]
@@ -63,9 +82,9 @@ internal abstract partial class ShapeSelectionController : 缬 {
         // The name comes from the cached item while changes are pending, and from the record
         // otherwise.
         if (this.HasCache() && this.GetCache().HasStateChange()) {
-            雋 item = this.GetCache().鯾(null);
+            雋 item = this.GetCache().GetTarget(null) as 雋;
             if (null != item)
-                return __n3c0a566a46d696aec32ea1ff.鯾(item.鶇());
+                return TextFormatter.Format(item.GetSelection().GetElementId());
         }
         return this.GetSelectionRecord().麍();
     }
@@ -76,13 +95,13 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal 蓍 GetOwner() => azr;
     [System.Runtime.CompilerServices.SpecialName]
-    internal SpreadsheetGear.Shapes.IShapes GetShapes() => this.GetOwner().鼐();
+    internal SpreadsheetGear.Shapes.IShapes GetShapes() => this.GetOwner().GetShapes();
     [System.Runtime.CompilerServices.SpecialName]
-    internal ShapeHelpers.ShapeImpl.鲁 GetShapeImpl() {
-        return this.GetShapes() as ShapeHelpers.ShapeImpl.鲁;
+    internal ShapesImpl GetShapeImpl() {
+        return this.GetShapes() as ShapesImpl;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal SpreadsheetGear.Shapes.IShapeRange GetShapeRange2() => this.GetOwner().龓();
+    internal SpreadsheetGear.Shapes.IShapeRange GetShapeRange2() => this.GetOwner().GetSelectedShapes();
     [System.Runtime.CompilerServices.SpecialName]
     internal SheetCommandBase GetContext() => this.context;
     [System.Runtime.CompilerServices.SpecialName]
@@ -93,21 +112,21 @@ internal abstract partial class ShapeSelectionController : 缬 {
         // The record is rebuilt only when the sync flag is set, and never in the middle of a drag
         // or with pending changes; the flag is cleared in either case, so one request leads to at
         // most one rebuild.
-        if (this.GetContext().GetOptions().ꊥ()) {
+        if (this.GetContext().GetOptions().Has(InvalidateFlags.Selection)) {
             if (!this.NeedsRefresh()) {
                 this.selectionRecord.鯾(false);
                 SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetShapeRange2();
                 if (null != shapeRange)
                     this.selectionRecord.鯾(shapeRange);
             }
-            this.GetContext().GetOptions().鲁((깪)32);
+            this.GetContext().GetOptions().Clear((깪)32);
         }
     }
     internal System.Threading.Tasks.Task<System.Tuple<蕥, 魑>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool flag) {
         // The canvas is disposed as soon as the task has been created, so the owner has to be done
         // using it synchronously.
         using (满 canvas = this.GetContext().CreateAction())
-            return this.GetOwner().鸊(job, canvas, shape, flag);
+            return this.GetOwner().GetPairAsync(job, canvas, shape, flag);
     }
     internal void ResetDragState() {
         this.dragKind = 檴.鯾;
@@ -118,21 +137,19 @@ internal abstract partial class ShapeSelectionController : 缬 {
     /// the shape index.
     /// </summary>
     internal void GetShapeBounds(int index, 蕥 shape, out 眑 outerBounds, out 眑 innerBounds) {
-        outerBounds = shape.깪();
-        innerBounds = shape.ꎫ().鯾(悍.鯾);
-        int x = outerBounds.ꀖ();
-        int y = outerBounds.龓();
-        this.GetOwner().鸊(shape, index, ref x, ref y);
-        outerBounds.麍(x);
-        outerBounds.鸊(y);
-        x = innerBounds.ꀖ();
-        y = innerBounds.龓();
-        this.GetOwner().鸊(shape, index, ref x, ref y);
-        innerBounds.麍(x);
-        innerBounds.鸊(y);
+        outerBounds = shape.GetBounds();
+        innerBounds = shape.GetInnerBounds();
+        int x = outerBounds.Left();
+        int y = outerBounds.Top();
+        this.GetOwner().AdjustPosition(shape, index, ref x, ref y);
+        outerBounds.鯾(x, y);
+        x = innerBounds.Left();
+        y = innerBounds.Top();
+        this.GetOwner().AdjustPosition(shape, index, ref x, ref y);
+        innerBounds.鯾(x, y);
     }
-    internal 浘 GetShapeLayer() => this.GetOwner().麍();
-    internal void RefreshOwner() => this.GetOwner().ꀖ();
+    internal 浘 GetShapeLayer() => this.GetOwner().BeginMeasure();
+    internal void RefreshOwner() => this.GetOwner().EndMeasure();
     internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape) => this.GetSelectionRecord().鲁(shape);
     /// <summary>
     /// This is true only when a drag has begun and it tracks exactly as many shapes as the record
@@ -146,23 +163,23 @@ internal abstract partial class ShapeSelectionController : 缬 {
     /// </summary>
     internal void BeginShapeDrag() {
         SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
-        this.selectedShapes = this.GetOwner().鸊(shapeRange);
+        this.selectedShapes = this.GetOwner().MeasureShapes(shapeRange);
         this.lastShapeRange = null;
         this.GetShapeImpl().鼐();
     }
     internal void UpdateShapeDrag(int startX, int startY, int endX, int endY, 稣 mode) {
         SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
         // The view is redrawn, and the range remembered, only when the owner reports a change.
-        if (this.GetOwner().鸊(shapeRange, this.selectedShapes, startX, startY, endX, endY, mode)) {
+        if (this.GetOwner().MoveShapes(shapeRange, this.selectedShapes, startX, startY, endX, endY, mode)) {
             this.lastShapeRange = shapeRange;
-            this.GetSheetView().딑(眑.鸊, 撐.鲁, (곡)2);
+            this.GetSheetView().InvalidateShapes((곡)2);
         }
     }
     private bool TryGetChartShape(蕥 shape, out 衷 view, out 翄 chart) {
         // A chart is returned only when the shape has a view of the right type and that view holds
         // a chart.
-        view = shape != null ? shape.ꌨ() as 衷 : null;
-        chart = view != null ? view.ꯛ() as 翄 : null;
+        view = shape != null ? shape.GetView() as 衷 : null;
+        chart = view != null ? view.GetItem() as 翄 : null;
         return view != null && chart != null;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -173,27 +190,27 @@ internal abstract partial class ShapeSelectionController : 缬 {
             return this.GetShapes().GetShapeRange(list.ToArray());
         return null;
     }
-    System.Threading.Tasks.Task 缬.ꀖ(UiJob job) => this.GetOwner().鸊(job);
-    System.Threading.Tasks.Task<bool> 缬.ꂙ(UiJob job) {
+    System.Threading.Tasks.Task 缬.BeginEditAsync(UiJob job) => this.GetOwner().ActivateAsync(job);
+    System.Threading.Tasks.Task<bool> 缬.TryEditAsync(UiJob job) {
         return this.SetShapeVisibilityAsync(job, null, 檴.鸊, 樱.鴄, (곡)0);
     }
-    System.Threading.Tasks.Task 缬.ꆟ(UiJob job) => AsyncBridge.鲁<bool>(job, this.ValidateAndApplyAsync(job));
-    System.Threading.Tasks.Task 缬.ꄜ(UiJob job) => AsyncBridge.鴄(job, this.RunUpdateAsync(job));
-    衷 缬.ꀖ(UiJob job, int index) {
-        蕥 shape = this.GetOwner().鸊(job, index);
+    System.Threading.Tasks.Task 缬.EndEditAsync(UiJob job) => AsyncBridge.鲁<bool>(job, this.ValidateAndApplyAsync(job));
+    System.Threading.Tasks.Task 缬.CancelEditAsync(UiJob job) => AsyncBridge.鴄(job, this.RunUpdateAsync(job));
+    衷 缬.GetChartView(UiJob job, int index) {
+        蕥 shape = this.GetOwner().GetItem(job, index);
         // The cast is made only after checking the shape type is Chart; any other shape gives
         // null.
-        if (shape != null && shape.ꈢ() == SpreadsheetGear.Shapes.ShapeType.Chart)
-            return (shape as 翄).鴄();
+        if (shape != null && shape.GetShape().ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart)
+            return (shape as 翄).GetChartView();
         return null;
     }
-    SpreadsheetGear.Shapes.IShapeRange 缬.ꂙ() => this.GetShapeRange2();
-    void 缬.ꀖ(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().麍(shapeRange);
-    浘 缬.ꀖ() => this.GetShapeLayer();
-    void 缬.ꄜ() => this.RefreshOwner();
-    唶 缬.ꀖ(唶 target) => this.GetOwner().鸊(target);
-    System.Threading.Tasks.Task 缬.ꀖ(UiJob job, 곡 mode) => this.GetOwner().鸊(job, mode);
-    bool 缬.ꂙ(唶 target) => this.GetOwner().麍(target);
+    SpreadsheetGear.Shapes.IShapeRange 缬.GetShapeSelection() => this.GetShapeRange2();
+    void 缬.SetShapeSelection(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().SelectShapes(shapeRange);
+    浘 缬.AcquireDeviceContext() => this.GetShapeLayer();
+    void 缬.ReleaseDeviceContext() => this.RefreshOwner();
+    唶 缬.Normalize(唶 target) => this.GetOwner().AdjustFrame(target);
+    System.Threading.Tasks.Task 缬.ApplyAsync(UiJob job, 곡 mode) => this.GetOwner().UpdateAsync(job, mode);
+    bool 缬.CanEdit(唶 target) => this.GetOwner().HitsFrame(target);
     private readonly SheetCommandBase context;
     private 觫 shapeState;
     private 醘 defaultState;

@@ -1026,6 +1026,16 @@ internal abstract partial class SheetCommandBase
 	}
 
 	/// <summary>
+	/// Runs a command of a view in the job; with selectCells the window's cells are selected again.
+	/// </summary>
+	internal async System.Threading.Tasks.Task Execute(UiJob job, SpreadsheetGear.Commands.Command command, bool selectCells)
+	{
+		await GetWorkbook().GetCommandManager().ExecuteAsync(job, command);
+		if (selectCells)
+			GetContext().SelectShapes(null);
+	}
+
+	/// <summary>
 	/// Runs the command, then hands its arguments to the active view.
 	/// </summary>
 	internal void Execute(SpreadsheetGear.Commands.Command command, CommandArgs args)

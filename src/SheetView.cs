@@ -354,6 +354,35 @@ internal abstract class SheetView : ViewTree.Node
             UpdateLayout();
         return System.Threading.Tasks.Task.CompletedTask;
     }
+
+    // ---- The pointer over the view's shapes, and the jobs of the host's controls on the view.
+
+    /// <summary>
+    /// The pointer state that takes a press at the point, none by default.
+    /// </summary>
+    internal virtual System.Threading.Tasks.Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    {
+        return System.Threading.Tasks.Task.FromResult<醘>(null);
+    }
+
+    /// <summary>
+    /// Queues the callback as a job of the view's window, of the kind asked.
+    /// </summary>
+    internal void Enqueue(UiJob.Kind kind, Action<UiJob> callback)
+    {
+        Window().Post(async job =>
+        {
+            await job.EnterAsync(kind);
+            try
+            {
+                callback(job);
+            }
+            finally
+            {
+                await job.ExitAsync();
+            }
+        });
+    }
 }
 
 internal enum EventPhase { Before, After }

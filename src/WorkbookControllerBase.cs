@@ -385,6 +385,16 @@ internal abstract class WorkbookControllerBase : IDisposable, IWorkbookLock
     internal void ShowShapeDialog(object parent, object target, string page, bool modal, bool applyImmediately) { dialogs.ShowDialog("Shape", parent, target, page, modal, applyImmediately); }
 
     internal void ShowSheetDialog(object parent, object target, string page, bool modal, bool applyImmediately) { dialogs.ShowDialog("Sheet", parent, target, page, modal, applyImmediately); }
+
+    // ---- What the form controls ask: their failures are shown, their values formatted as the set's culture does.
+
+    internal Task HandleError(UiJob job, Exception exception)
+    {
+        dialogs?.ShowError(AsyncBridge.GetMessage(exception));
+        return Task.CompletedTask;
+    }
+
+    internal System.Globalization.NumberFormatInfo GetFormatInfo() { return workbookSet.Culture.NumberFormat; }
 }
 
 /// <summary>

@@ -6,7 +6,7 @@ using SpreadsheetGear;
 /// The base of the views that show a worksheet's cells: the ranges it holds are the areas of its
 /// window's selection.
 /// </summary>
-internal abstract class WorksheetTarget : Document
+internal abstract partial class WorksheetTarget : Document
 {
     protected WorksheetTarget(SheetCommandBase host) : base(host)
     {

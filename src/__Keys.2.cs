@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 
-// The steps of the keys while shapes are selected that begin and end the editing of a shape's text
-// or select the shape at a point. They call the shape text editor and the shape selection
-// controller (ShapeSelectionController), and stay out of the build until those come in.
+// The steps of the keys while shapes are selected that begin and end the editing of a shape's text.
+// They call the text editor of the in-cell editing (EditController with its shape text session) and
+// stay out of the build until it comes in.
 internal abstract partial class 譴
 {
 	/// <summary>
@@ -33,15 +33,5 @@ internal abstract partial class 譴
 			await AsyncBridge.鴄(context, 鲁(context));
 		}
 		return true;
-	}
-
-	/// <summary>
-	/// Runs a command with the given values and then the follow-up command.
-	/// </summary>
-	internal async Task RunSequentialCommandAsync(AsyncContext context, int firstValue, int secondValue, bool option)
-	{
-		// The follow-up command always runs after the first one, whatever the first one returns.
-		await AsyncBridge.鲁<bool>(context, 鶇().鯾(context, firstValue, secondValue, option, 곡.All));
-		await AsyncBridge.鲁<bool>(context, 鶇().鶇(context));
 	}
 }

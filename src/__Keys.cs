@@ -6,6 +6,7 @@ using 亏 = CommandState;
 using 儞 = ShapeRangeCommand;
 using 攓 = KeyCode;
 using 觫 = Client;
+using 곡 = RefreshArea;
 
 /// <summary>
 /// The asynchronous methods which are used for the KeyDown events on navigating and shapes.
@@ -221,5 +222,15 @@ internal abstract partial class 譴 : 觫
 		// Each press scrolls one page, and the direction follows the key.
 		await AsyncBridge.Await(context, GetView().GetScrollLayout().ApplyAsync(context, unmodified, pageDown ? RefreshMode.Next : RefreshMode.Previous, true, 1));
 		return true;
+	}
+
+	/// <summary>
+	/// Runs a command with the given values and then the follow-up command.
+	/// </summary>
+	internal async Task RunSequentialCommandAsync(AsyncContext context, int firstValue, int secondValue, bool option)
+	{
+		// The follow-up command always runs after the first one, whatever the first one returns.
+		await AsyncBridge.鲁<bool>(context, GetView().GetShapeController().SelectAtAsync(context, firstValue, secondValue, option, 곡.All));
+		await AsyncBridge.鲁<bool>(context, GetView().GetShapeController().ValidateAndApplyAsync(context));
 	}
 }

@@ -26,13 +26,11 @@ public sealed partial class ShapeImpl
     ControlShapeImpl control;
 
     // Only a form control has a control format.
-    public IControlFormat ControlFormat => ShapeType == ShapeType.FormControl ? control ??= new ControlShapeImpl() : null;
+    public IControlFormat ControlFormat => ShapeType == ShapeType.FormControl ? control ??= new ControlShapeImpl(this) : null;
 
-    // A control's value stays within its bounds.
-    public sealed class ControlShapeImpl : IControlFormat
+    // A control's value stays within its bounds (ShapeEditing.cs).
+    public sealed partial class ControlShapeImpl : IControlFormat
     {
-        double value;
-
         public string LinkedCell { get; set; }
         public string ListFillRange { get; set; }
         public int DropDownLines { get; set; } = 8;
@@ -40,7 +38,5 @@ public sealed partial class ShapeImpl
         public double Max { get; set; } = 100;
         public double SmallChange { get; set; } = 1;
         public double LargeChange { get; set; } = 10;
-        public double Value { get => value; set => this.value = Math.Max(Min, Math.Min(Max, value)); }
-        public int ListIndex { get; set; }
     }
 }

@@ -42,7 +42,7 @@ public partial class ChartImpl
     IShapes shapes;
 
     // The shapes drawn on the chart, kept apart from its sheet's.
-    public IShapes Shapes => shapes ??= new ShapesImpl(Sheet);
+    public IShapes Shapes => shapes ??= new ShapesImpl(this);
 }
 
 public sealed partial class ShapeRangeImpl

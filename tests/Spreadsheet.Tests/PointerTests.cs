@@ -9,7 +9,7 @@ public class PointerTests
     /// The views' test window with the host's pointer interaction attached; rows are 20 pixels
     /// high and columns 64 wide.
     /// </summary>
-    private sealed class Host
+    internal sealed class Host
     {
         internal ViewTests.Host Window;
         internal TestPointer Pointer;
@@ -47,7 +47,7 @@ public class PointerTests
         }
     }
 
-    private static 唶 Point(UiJob.鯾 kind, int x, int y) => new 唶(枢.鲁, 埅.鲁, kind, 0, x, y, 0, true, false, false, false);
+    internal static 唶 Point(UiJob.鯾 kind, int x, int y) => new 唶(枢.鲁, 埅.鲁, kind, 0, x, y, 0, true, false, false, false);
 
     private static int Divider(뇿 panel) => panel.Layout().Bounds().Right();
 

@@ -212,6 +212,7 @@ internal sealed class TestSheetView : WorksheetTarget
     // The keys of the cells, or of the shapes while the window has shapes selected.
     internal Client GridKeys, ShapeKeys;
     internal override Task<Client> GetKeyHandlerAsync(UiJob job) => Task.FromResult(Host().GetContext().ShapeRange() != null ? ShapeKeys : GridKeys);
+    internal override ShapeEditorBase CreateShapeEditor() => new TestShapeEditor(Host(), this);
 }
 
 internal sealed class TestChartView : ChartSheetView

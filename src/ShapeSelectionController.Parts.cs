@@ -1,0 +1,195 @@
+using System;
+using System.Threading.Tasks;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// The rest of ShapeSelectionController.cs: its owner, the editor of the layer below it (a chart's
+/// shapes) that it makes on first use, selecting a shape with the kind of interaction that selects
+/// it, ending and cancelling an edit of the layer, and finding the pointer state that takes a press
+/// on the layer: the resize state on a handle of the one selected shape, the drag state on a shape.
+/// </summary>
+internal abstract partial class ShapeSelectionController
+{
+    /// <summary>
+    /// The pixels around a corner of the selected shape that take a press as its handle.
+    /// </summary>
+    private const int HandleSize = 4;
+
+    private readonly IShapeEditor azr;
+    private ShapeEditorBase dataCache;
+
+    /// <summary>
+    /// Makes the editor of the layer of shapes below this one (the shapes of a chart in this layer),
+    /// whose sheet is this controller.
+    /// </summary>
+    internal abstract ShapeEditorBase __n9f1952de93d6589b13e54d89();
+
+    /// <summary>
+    /// Selects the shape, or no shape, for the kind of interaction that selects it (which the record
+    /// of the selection is kept for until it ends), and shows the change with the update; whether the
+    /// selection changed.
+    /// </summary>
+    internal async Task<bool> SetShapeVisibilityAsync(UiJob job, IShape shape, 檴 kind, 樱 flags, RefreshArea update)
+    {
+        IShapeRange before = GetShapeRange2();
+        bool changed = shape == null ? before != null : before == null || before.Count != 1 || before[0] != shape;
+        if (changed)
+        {
+            IShapeRange range = shape == null ? null : GetShapes().GetShapeRange(new[] { shape });
+            GetOwner().SelectShapes(range);
+            selectionRecord.鯾(false);
+            if (range != null)
+                selectionRecord.鯾(range);
+        }
+        dragKind = kind;
+        selectionFlags = flags;
+        if (update != RefreshArea.None)
+            await GetOwner().UpdateAsync(job, update);
+        return changed;
+    }
+
+    /// <summary>
+    /// Selects the frontmost shape at the point of the layer (or, extending, adds it to the shapes
+    /// selected); whether the selection changed.
+    /// </summary>
+    internal async Task<bool> SelectAtAsync(UiJob job, int x, int y, bool extend, RefreshArea update)
+    {
+        ShapeItem item = FindLayer()?.HitTest(x, y);
+        if (item == null || !extend || GetShapeRange2() == null)
+            return await SetShapeVisibilityAsync(job, item?.GetShape(), 檴.鴄, item == null ? 樱.鯾 : 樱.鲁 | 樱.鴄, update);
+        if (ContainsShape(item.GetShape()))
+            return false;
+        GetSelectionRecord().鯾(new ShapeRangeImpl(new[] { (ShapeImpl)item.GetShape() }));
+        GetOwner().SelectShapes(GetSelectedShapeRange());
+        await GetOwner().UpdateAsync(job, update);
+        return true;
+    }
+
+    /// <summary>
+    /// Ends the edit of the layer: a drag under way and the edit of the layer below end, and the
+    /// view shows the shapes where they are; whether an edit was under way.
+    /// </summary>
+    internal async Task<bool> ValidateAndApplyAsync(UiJob job)
+    {
+        bool pending = NeedsRefresh();
+        if (HasCache())
+            await GetCache().ApplyLayoutAsync(job, GetCache().GetTarget(job));
+        ResetDragState();
+        await GetOwner().UpdateAsync(job, RefreshArea.All);
+        return pending;
+    }
+
+    /// <summary>
+    /// Cancels the edit of the layer: the shapes dragged go back to where the drag began.
+    /// </summary>
+    internal async Task RunUpdateAsync(UiJob job)
+    {
+        // With no edge moved every shape takes back the place the drag began from.
+        if (AllShapesTracked() && lastShapeRange != null)
+            GetOwner().MoveShapes(lastShapeRange, selectedShapes, 0, 0, 0, 0, DragInfo.鶇);
+        selectedShapes = null;
+        lastShapeRange = null;
+        ResetDragState();
+        await GetOwner().UpdateAsync(job, RefreshArea.All);
+    }
+
+    // ---- The shape cache of the editor that owns this controller.
+
+    /// <summary>
+    /// The record is read again from the selection when it is next asked for, and the view redrawn.
+    /// </summary>
+    internal void Invalidate()
+    {
+        GetContext().GetOptions().Set(InvalidateFlags.Selection);
+        GetSheetView().Redraw();
+    }
+
+    /// <summary>
+    /// What of the layer is active: a shape while the record holds one, else nothing.
+    /// </summary>
+    internal Task<HitResult> ResolveAsync(UiJob job, ShapeItem.Layer layer)
+    {
+        return Task.FromResult(GetSelectionRecord().ꈢ() > 0 ? HitResult.Shape : null);
+    }
+
+    /// <summary>
+    /// The state that takes a press at the frame's point of the layer: the resize state on a corner
+    /// of the one shape selected, the drag state on a shape, else none.
+    /// </summary>
+    internal Task<醘> CollectAsync(UiJob job, ShapeItem.Layer layer, 唶 frame)
+    {
+        int x = frame.EndRow;
+        int y = frame.EndColumn;
+        IShapeRange selection = GetShapeRange2();
+        ShapeItem selected = selection != null && selection.Count == 1 ? layer.FindItem(selection[0]) : null;
+        DragInfo handle = selected == null ? null : HandleAt(selected.GetBounds(), x, y);
+        if (handle != null)
+        {
+            ((鐧)resizeState).Prepare(selected, handle);
+            return Task.FromResult(resizeState);
+        }
+        ShapeItem item = layer.HitTest(x, y);
+        if (item == null)
+            return Task.FromResult<醘>(null);
+        GetDragState().Prepare(item, DragInfo.鶇);
+        return Task.FromResult(dragState);
+    }
+
+    private static DragInfo HandleAt(PixelRect bounds, int x, int y)
+    {
+        bool left = Math.Abs(x - bounds.Left()) <= HandleSize;
+        bool right = Math.Abs(x - bounds.Right()) <= HandleSize;
+        bool top = Math.Abs(y - bounds.Top()) <= HandleSize;
+        bool bottom = Math.Abs(y - bounds.Bottom()) <= HandleSize;
+        if (top && left)
+            return DragInfo.TopLeft;
+        if (top && right)
+            return DragInfo.TopRight;
+        if (bottom && left)
+            return DragInfo.BottomLeft;
+        if (bottom && right)
+            return DragInfo.BottomRight;
+        return null;
+    }
+
+    /// <summary>
+    /// The layer the owner's items lie in, none while it has no shape.
+    /// </summary>
+    private ShapeItem.Layer FindLayer()
+    {
+        return GetOwner().GetItem(null, 0)?.GetLayer();
+    }
+
+    // ---- What the view's editing of shapes asks that the visible half leaves.
+
+    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, 唶 target, ShapeTarget current, bool force)
+    {
+        return Task.FromResult(new Tuple<bool, ShapeTarget>(false, current));
+    }
+
+    /// <summary>
+    /// The view of a chart of this layer may be edited while the chart's shape may be.
+    /// </summary>
+    Task<bool> IShapeViewHost.CanEditAsync(UiJob job, 衷 view)
+    {
+        return Task.FromResult(view.GetItem() != null && ShapeRules.IsEditable(view.GetItem().GetShape()));
+    }
+}
+
+/// <summary>
+/// The pointer states of a layer of shapes: the default one, the one of a locked layer, hovering, a
+/// drag and a resize.
+/// </summary>
+internal enum 榮 { 鯾, 鲁, 鴄, 鶇, 鸊 }
+
+/// <summary>
+/// The interaction that selected the shapes: none (鯾), the keys (鲁), the pointer (鴄), a drag
+/// (鶇), leaving the layer (鸊). While it is not none, the record of the selection waits.
+/// </summary>
+internal enum 檴 { 鯾, 鲁, 鴄, 鶇, 鸊 }
+
+/// <summary>
+/// What may be done with the selected shapes: move them (鲁), resize them (鴄).
+/// </summary>
+[Flags]
+internal enum 樱 { 鯾 = 0, 鲁 = 1, 鴄 = 2 }

@@ -1,0 +1,108 @@
+using System.Threading.Tasks;
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// A pointer state of a layer of shapes (also named 锭 for the locked layer's): the default state
+/// takes a press beside the shapes while some are selected and selects none; the others take a press
+/// on the shape (or the handle) they were prepared with, select it and drag it, moving or resizing
+/// the selected shapes by the pointer's move since the press.
+/// </summary>
+internal sealed class 鐧 : 醘
+{
+    private readonly ShapeSelectionController controller;
+    private readonly 榮 kind;
+    private ShapeItem item;
+    private DragInfo drag;
+    private int startX;
+    private int startY;
+    private bool dragging;
+
+    internal 鐧(ShapeSelectionController controller, 榮 kind) : base(controller.GetSheetView().GetInteraction())
+    {
+        this.controller = controller;
+        this.kind = kind;
+    }
+
+    /// <summary>
+    /// The shape under the press and what dragging it does.
+    /// </summary>
+    internal void Prepare(ShapeItem item, DragInfo drag)
+    {
+        this.item = item;
+        this.drag = drag;
+    }
+
+    /// <summary>
+    /// Begins a drag of the selected shapes with the drag info; false while none is selected.
+    /// </summary>
+    internal Task<bool> BeginAsync(UiJob job, DragInfo drag)
+    {
+        IShapeRange selection = controller.GetShapeRange2();
+        if (selection == null)
+            return Task.FromResult(false);
+        this.drag = drag;
+        item = null;
+        return Task.FromResult(true);
+    }
+
+    /// <summary>
+    /// Begins a drag of the item of the owner's layer with the id, selecting its shape first when
+    /// asked; false when there is no such item.
+    /// </summary>
+    internal async Task<bool> BeginAsync(UiJob job, int id, bool select)
+    {
+        ShapeItem found = controller.GetOwner().GetItem(job, id);
+        if (found == null)
+            return false;
+        Prepare(found, DragInfo.鶇);
+        if (select)
+            await controller.SetShapeVisibilityAsync(job, found.GetShape(), 檴.鴄, 樱.鲁 | 樱.鴄, RefreshArea.All);
+        return true;
+    }
+
+    internal override Task<bool> 瑭(UiJob job, 唶 point)
+    {
+        return Task.FromResult(kind == 榮.鯾 ? controller.GetShapeRange2() != null : item != null || drag != null);
+    }
+
+    internal override async Task<醘> 瓰(UiJob job, 唶 point)
+    {
+        if (kind == 榮.鯾)
+        {
+            await controller.SetShapeVisibilityAsync(job, null, 檴.鯾, 樱.鯾, RefreshArea.All);
+            return null;
+        }
+        if (item != null && !controller.ContainsShape(item.GetShape()))
+            await controller.SetShapeVisibilityAsync(job, item.GetShape(), 檴.鶇, 樱.鲁 | 樱.鴄, RefreshArea.All);
+        startX = point.EndRow;
+        startY = point.EndColumn;
+        controller.BeginShapeDrag();
+        dragging = true;
+        return this;
+    }
+
+    internal override Task 窑(UiJob job, 唶 point)
+    {
+        if (dragging)
+        {
+            drag.GetDeltas(point.EndRow - startX, point.EndColumn - startY, out int left, out int top, out int right, out int bottom);
+            controller.UpdateShapeDrag(left, top, right, bottom, drag);
+        }
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The release ends the drag where the pointer is; the view shows the shapes and their record
+    /// again.
+    /// </summary>
+    internal override async Task<醘> 畳(UiJob job, 唶 point)
+    {
+        await 窑(job, point);
+        dragging = false;
+        item = null;
+        drag = null;
+        controller.ResetDragState();
+        await controller.GetOwner().UpdateAsync(job, RefreshArea.All);
+        return null;
+    }
+}

@@ -209,12 +209,13 @@ internal abstract partial class CellEditor
 			return Editor.ReplayKeyAsync(job, Key);
 		}
 	}
-}
 
-/// <summary>
-/// How the text of a cell entry ended, or that no cell was being edited any more.
-/// </summary>
-internal enum EditResult { Committed, Rejected, Cancelled, NotEditing }
+	/// <summary>
+	/// How the text of a cell entry ended, or that no cell was being edited any more; a shape
+	/// editor's EditResult is another thing.
+	/// </summary>
+	internal enum EditResult { Committed, Rejected, Cancelled, NotEditing }
+}
 
 [Flags]
 internal enum EditFlags { None = 0, KeepEditing = 1 }

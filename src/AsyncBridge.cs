@@ -69,4 +69,40 @@ internal static class AsyncBridge
 
     internal static Task<T> Track<T>(UiJob job, Task<T> task) => task;
     internal static void Observe(bool continueOnCapturedContext, Task task) => Observe(task);
+
+    // ---- Entries of the pointer's trackers and the job runner.
+
+    internal static Task Completed => CompletedTask;
+    internal static Task Track(UiJob job, Task task) => task;
+    internal static Task<T> Wrap<T>(Task<T> task) => task;
+    internal static Task<T> WrapResult<T>(UiJob job, Task<T> task) => task;
+    internal static Task<T> RunAsync<T>(UiJob job, Task<T> task) => task;
+
+    /// <summary>
+    /// One step of a hand-built state machine of an async stub: the first starts the body and, while
+    /// it runs, waits for it; the step after it ends completes the builder.
+    /// </summary>
+    internal static void Step<TMachine>(ref TMachine machine, ref System.Runtime.CompilerServices.AsyncTaskMethodBuilder builder, ref System.Runtime.CompilerServices.TaskAwaiter awaiter, ref int state, Func<Task> body)
+        where TMachine : System.Runtime.CompilerServices.IAsyncStateMachine
+    {
+        try
+        {
+            if (state == -1)
+            {
+                awaiter = body().GetAwaiter();
+                state = 0;
+                if (!awaiter.IsCompleted)
+                {
+                    builder.AwaitUnsafeOnCompleted(ref awaiter, ref machine);
+                    return;
+                }
+            }
+            awaiter.GetResult();
+            builder.SetResult();
+        }
+        catch (Exception e)
+        {
+            builder.SetException(e);
+        }
+    }
 }

@@ -1,18 +1,33 @@
 using System.Threading.Tasks;
+using SheetNode = 魑;
+using UiCommandItem = DocumentCommandItem;
+using UiItem = 醘;
 
 abstract class AsyncCommandItem : UiCommandItem
 {
-    async private Task<UiItem> OnClickCommandAsync(UiJob job, CommandState state)
+    internal AsyncCommandItem(GridInteraction host, Document document) : base(host, document)
     {
-        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.ExecuteAsync(job, state));
+    }
+
+    /// <summary>
+    /// A press runs the click handler, and the ticks of the host's timer while it is held the toggle
+    /// handler, with the pane under the pointer.
+    /// </summary>
+    internal override Task<UiItem> 瓰(UiJob job, 唶 state) => OnClickCommandAsync(job, state);
+
+    internal override Task 碅(UiJob job, 唶 state, int ticks) => OnToggleCommandAsync(ticks, state, Parent);
+
+    async private Task<UiItem> OnClickCommandAsync(UiJob job, 唶 state)
+    {
+        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.瓰(job, state));
         // Refresh waits for the command to finish and runs only when the loader check returns
         // true.
-        if (await AsyncBridge.RunAsync<bool>(job, GetLoader().CheckAsync(job)))
+        if (await AsyncBridge.RunAsync<bool>(job, Loader.CheckAsync(job)))
             ((UiCommandItem)this).Refresh();
         return result;
     }
 
-    async private Task OnToggleCommandAsync(int level, CommandState state, SheetNode node)
+    async private Task OnToggleCommandAsync(int level, 唶 state, SheetNode node)
     {
         // Levels below 5 return without running anything or refreshing.
         if (level >= 5)

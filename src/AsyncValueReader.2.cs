@@ -7,7 +7,7 @@ internal abstract partial class AsyncValueReader : ViewComponent
   /// Returns the handler only when it agrees it can run in this context; otherwise null, so callers
   /// must treat null as "command not available".
   /// </summary>
-  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(
+  internal override async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(
     UiJob A_0,
     唶 A_1)
   {

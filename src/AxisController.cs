@@ -1,5 +1,10 @@
 using System.Threading.Tasks;
 using System;
+using AxisState = HandlerState;
+using ItemsContext = System.Object;
+using ItemsRequest = ItemsArgs;
+using ResetRequest = ResetArgs;
+using UiCollections = 魑;
 
 internal abstract partial class AxisController
 {
@@ -7,16 +12,16 @@ internal abstract partial class AxisController
 	{
 		// Only completed requests on a focused view are processed; anything else returns without
 		// marking the request handled.
-		if (request.GetStage() != RequestStage.Completed || !this.GetView().IsFocused())
+		if (request.GetStage() != RequestStage.Completed || !this.get_View().IsFocused())
 		{
 			return;
 		}
 		bool pending = true;
 		// Items are tried only while Pending; otherwise pending stays true and the axis is reset
 		// below.
-		if (this.GetState() == AxisState.Pending)
+		if (this.get_State() == AxisState.Pending)
 		{
-			await AsyncBridge.Wrap(job, ((CellFormat)this.format).RefreshAsync(job));
+			await AsyncBridge.Wrap(job, this.server.RefreshAsync(job));
 			bool strict = true;
 			// Up to two passes. The first needs an item both visible and enabled, the second
 			// accepts either one. The first match is applied and the search stops.
@@ -40,7 +45,7 @@ internal abstract partial class AxisController
 				}
 				strict = false;
 			}
-			request.SetHandled(true);
+			request.set_Handled(true);
 		}
 		// No item was applied, so the axis and primary item are reset, both flags cleared, and the
 		// state marked Applied.
@@ -48,25 +53,25 @@ internal abstract partial class AxisController
 		{
 			this.OnReset();
 			this.GetPrimaryItem().Reset();
-			this.IsBusy = this.IsClosed = false;
-			this.SetState(AxisState.Applied);
+			this.set_IsBusy(false); this.set_IsClosed(false);
+			this.set_State(AxisState.Applied);
 		}
 		else
 		{
-			this.HandleDefault(context, request);
+			this.OnApplyItems(context, request);
 		}
 	}
 
-	internal async Task RefreshAxes(ScrollRequest request, UiJob job)
+	internal async Task RefreshAxes(AxesArgs request, UiJob job)
 	{
-		if (request.GetStage() != RequestStage.Completed || !this.GetView().IsFocused())
+		if (request.GetStage() != RequestStage.Completed || !this.get_View().IsFocused())
 		{
 			return;
 		}
 		// Sets Pending so that the next ApplyItems tries the items.
-		this.SetState(AxisState.Pending);
+		this.set_State(AxisState.Pending);
 		var delta = request.GetDelta();
-		await AsyncBridge.Wrap(job, ((CellFormat)this.format).RefreshAsync(job));
+		await AsyncBridge.Wrap(job, this.server.RefreshAsync(job));
 		AxisItem item = this.GetPrimaryItem();
 		// Offsets along an axis the primary item lacks are zeroed.
 		float dx = item.HasHorizontal() ? delta.Offset.GetX() : 0f;
@@ -75,33 +80,33 @@ internal abstract partial class AxisController
 		bool changed = false;
 		// The flags latch: once true they stay set until ApplyItems clears them, and changed is
 		// true only when one turns on here.
-		if (!this.IsBusy)
+		if (!this.get_IsBusy())
 		{
-			this.IsBusy = dx != 0f;
-			changed |= this.IsBusy;
+			this.set_IsBusy(dx != 0f);
+			changed |= this.get_IsBusy();
 		}
-		if (!this.IsClosed)
+		if (!this.get_IsClosed())
 		{
-			this.IsClosed = dy != 0f;
-			changed |= this.IsClosed;
+			this.set_IsClosed(dy != 0f);
+			changed |= this.get_IsClosed();
 		}
 		if (await item.ScrollAsync(job, dx, dy, zoom, this) && request.IsRepeatable())
 		{
 			request.Repeat();
 		}
-		this.format.Invalidate(changed);
-		request.SetHandled(true);
+		this.server.Invalidate(changed);
+		request.set_Handled(true);
 	}
 
 	internal async Task Reset(ResetRequest request, UiJob job)
 	{
-		if (request.GetStage() != RequestStage.Completed || !this.GetView().IsFocused())
+		if (request.GetStage() != RequestStage.Completed || !this.get_View().IsFocused())
 		{
 			return;
 		}
 		this.OnReset();
-		this.SetState(AxisState.Reset);
-		request.SetHandled(true);
-		await AsyncBridge.Wrap(job, ((CellFormat)this.format).RefreshAsync(job));
+		this.set_State(AxisState.Reset);
+		request.set_Handled(true);
+		await AsyncBridge.Wrap(job, this.server.RefreshAsync(job));
 	}
 }

@@ -132,4 +132,64 @@ internal sealed class BorderStyle
         end = last <= band.Last() ? band.Start() + band.Measure(context, band.First(), last) : band.Start() + band.Size() + 1;
         return last >= band.First() && first <= band.Last();
     }
+
+    /// <summary>
+    /// The cell at a point, before the pane's first row or column or past its last too, and where
+    /// it lies.
+    /// </summary>
+    internal CellPosition HitTestCell(int x, int y, out PixelRect bounds)
+    {
+        Document view = pane.GetList().GetView();
+        DeviceContext context = view.AcquireDeviceContext();
+        try
+        {
+            Locate(context, true, y, out int row, out int top, out int height);
+            Locate(context, false, x, out int column, out int left, out int width);
+            bounds = new PixelRect(left, top, width, height);
+            return new CellPosition(row, column);
+        }
+        finally
+        {
+            view.ReleaseDeviceContext();
+        }
+    }
+
+    private void Locate(DeviceContext context, bool vertical, int position, out int index, out int start, out int size)
+    {
+        魑.Band band = pane.GetBand(vertical);
+        魑.jy list = pane.GetList();
+        int limit = vertical ? CellRange.MaxRow : CellRange.MaxColumn;
+        index = band.First();
+        start = band.Start();
+        size = list.PixelSize(context, vertical, index);
+        while (position >= start + size && index < limit)
+        {
+            start += size;
+            size = list.PixelSize(context, vertical, ++index);
+        }
+        while (position < start && index > 0)
+        {
+            size = list.PixelSize(context, vertical, --index);
+            start -= size;
+        }
+    }
+}
+
+/// <summary>
+/// The row and column of a cell.
+/// </summary>
+internal struct CellPosition
+{
+    private readonly int row;
+    private readonly int column;
+
+    internal CellPosition(int row, int column)
+    {
+        this.row = row;
+        this.column = column;
+    }
+
+    internal int Row() { return row; }
+
+    internal int Column() { return column; }
 }

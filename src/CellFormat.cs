@@ -245,12 +245,12 @@ internal class CellFormat
     internal bool IsMouseCaptured { get { return input.GetInputState().IsCaptured(); } }
 
     /// <summary>
-    /// Runs pointer work of a kind in a new job of the window and returns what it returns;
+    /// Runs pointer work of a kind in a new job (scope) of the window and returns what it returns;
     /// everything runs on the calling thread, so it runs at once.
     /// </summary>
     internal T RunJob<T>(UiJob.鯾 kind, Func<UiJob, T> work)
     {
-        return work(new UiJob(false, this, controller));
+        return work(new ActionScope(this));
     }
 
     /// <summary>
@@ -409,5 +409,52 @@ internal class CellFormat
             shapeSelection[index].Left += left;
             shapeSelection[index].Top += top;
         }
+    }
+
+    // ---- The pointer's trackers: whether cells may be dragged, the edit they end, the runner of
+    // the views' jobs, and the manipulation (pan and zoom) that runs in the window.
+
+    /// <summary>
+    /// Set by the host: whether the fill handle and the selection's border may be dragged.
+    /// </summary>
+    internal bool AllowDragFill { get; set; } = true;
+
+    internal bool AllowCellDrag { get; set; } = true;
+
+    private SheetJobRunner runner;
+    private ViewAxisController axes;
+
+    internal SheetJobRunner GetRunner() { return runner ??= new SheetJobRunner(this); }
+
+    internal ViewAxisController GetAxisController() { return axes ??= new ViewAxisController(this); }
+
+    /// <summary>
+    /// The edit cannot be ended while a manipulation runs in the window.
+    /// </summary>
+    internal bool IsLocked() { return execution.IsRunning(); }
+
+    internal Task<bool> TryEndEditAsync(UiJob job) { return ConfirmAsync(job, CancellationToken.None); }
+
+    /// <summary>
+    /// A manipulation starts or runs (it runs in the window until it ends), or has ended.
+    /// </summary>
+    internal void OnStateChanged(HandlerState state)
+    {
+        if (state == HandlerState.Starting || state == HandlerState.Running)
+            execution.Start();
+        else
+            execution.Reset();
+    }
+
+    internal Task RefreshAsync(UiJob job) { return controller.UpdateWindowAsync(job, this); }
+
+    /// <summary>
+    /// The views are drawn again after a manipulation; laid out again when it began to move along
+    /// an axis.
+    /// </summary>
+    internal void Invalidate(bool relayout)
+    {
+        commands.GetOptions().Set(relayout ? InvalidateFlags.Layout | InvalidateFlags.Scroll : InvalidateFlags.Scroll);
+        Redraw();
     }
 }

@@ -22,11 +22,22 @@ internal sealed class ChartView : IRenderable
         this.height = height;
     }
 
+    private ChartImpl.ChartElement selected;
+
     /// <summary>
-    /// The selected element of the chart: its chart area, the one element chosen until element
-    /// selection joins the view.
+    /// The selected element of the chart: its chart area until a click selects another.
     /// </summary>
-    internal ChartImpl.ChartElement GetSelection() { return host.GetChartElement(); }
+    internal ChartImpl.ChartElement GetSelection() { return selected ?? host.GetChartElement(); }
+
+    /// <summary>
+    /// Selects an element, or the chart area again with null; whether the selection changed.
+    /// </summary>
+    internal bool Select(ChartImpl.ChartElement element)
+    {
+        bool changed = GetSelection().GetElementId() != (element ?? host.GetChartElement()).GetElementId();
+        selected = element;
+        return changed;
+    }
 
     internal bool IsEditing() { return editor != null; }
 

@@ -1,7 +1,8 @@
 using System.Threading.Tasks;
 using System;
+using CommandHandler = Client;
 
-internal partial class CommandRunner
+internal partial class SheetJobRunner
 {
 	/// <summary>
 	/// Commit runs only after the handler's task completes, so an exception from the handler or
@@ -9,9 +10,9 @@ internal partial class CommandRunner
 	/// </summary>
 	internal async Task RunAndCommit(UiJob job, CommandContext context)
 	{
-		CommandHandler handler = await AsyncBridge.WrapResult(job, this.GetHandler(job));
-		await AsyncBridge.Wrap(job, handler.Execute(job, context));
-		this.GetCommitter().Commit(context);
+		CommandHandler handler = await AsyncBridge.WrapResult(job, this.ExecuteAsync(job));
+		await AsyncBridge.Wrap(job, handler.ExecuteCommandAsync(job, context.GetCommand(), false));
+		this.get_Editor().Commit();
 	}
 
 	/// <summary>
@@ -19,14 +20,14 @@ internal partial class CommandRunner
 	/// </summary>
 	internal async Task Run(UiJob job, CommandContext context)
 	{
-		CommandHandler handler = await AsyncBridge.WrapResult(job, this.GetHandler(job));
-		await AsyncBridge.Wrap(job, handler.ExecuteAlternate(job, context));
+		CommandHandler handler = await AsyncBridge.WrapResult(job, this.ExecuteAsync(job));
+		await AsyncBridge.Wrap(job, handler.ExecuteCommandAsync(job, context.GetCommand(), true));
 	}
 
 	internal async Task RunAndCommitAlt(UiJob job, CommandContext context)
 	{
-		CommandHandler handler = await AsyncBridge.WrapResult(job, this.GetHandler(job));
-		await AsyncBridge.Wrap(job, handler.ExecuteAlternate(job, context));
-		this.GetCommitter().Commit(context);
+		CommandHandler handler = await AsyncBridge.WrapResult(job, this.ExecuteAsync(job));
+		await AsyncBridge.Wrap(job, handler.ExecuteCommandAsync(job, context.GetCommand(), true));
+		this.get_Editor().Commit();
 	}
 }

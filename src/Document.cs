@@ -5,7 +5,7 @@ using SpreadsheetGear;
 /// <summary>
 /// A view of a workbook that holds ranges to select from.
 /// </summary>
-internal abstract class Document : SheetView
+internal abstract partial class Document : SheetView
 {
     protected Document(SheetCommandBase host) : base(host)
     {

@@ -1,11 +1,17 @@
 using System.Threading.Tasks;
+using CommandRunner = SheetJobRunner;
+using FormulaInfo = System.String;
+using SheetNode = 魑;
+using TextMetrics = DeviceScale;
+using UiItem = 醘;
+using WorkbookDocument = WorksheetTarget;
 
-abstract class DocumentCommandItem : UiItem
+abstract partial class DocumentCommandItem : UiItem
 {
     private Document _document;
     private SheetNode _cachedCell;
 
-    internal DocumentCommandItem(ViewHost host, Document document) : base(host)
+    internal DocumentCommandItem(GridInteraction host, Document document) : base(host)
     {
         _document = document;
     }
@@ -15,48 +21,48 @@ abstract class DocumentCommandItem : UiItem
     /// </summary>
     override internal bool IsEnabled { get => !Document.IsReadOnly(); }
 
-    override async internal Task<UiItem> ExecuteAsync(UiJob job, CommandState state)
+    override async internal Task<UiItem> 瓰(UiJob job, 唶 state)
     {
-        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.ExecuteAsync(job, state));
+        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.瓰(job, state));
         // Recorded only after the base command completes; if it throws, the previously cached cell
         // stays.
         _cachedCell = Parent;
         return result;
     }
 
-    override internal CommandState GetState(CommandState state) =>
-        DialogNames.Resolve(Function, state);
+    override internal 唶 GetState(唶 state) =>
+        UiUtility.ScaleLayout(Function, state);
     /// <summary>
     /// Resolves like GetState, but from the book's text metrics rather than the parent's.
     /// </summary>
-    internal CommandState GetBookState(CommandState state) =>
-        DialogNames.Resolve(Book.GetTextMetrics(), state);
+    internal 唶 GetBookState(唶 state) =>
+        UiUtility.ScaleLayout(Book.GetTextMetrics(), state);
 
-    override internal bool CanHandle(CommandState state) =>
+    override internal bool CanHandle(唶 state) =>
         Document.Supports(state);
 
     /// <summary>
     /// Each getter queries the document again on every access; only CachedCell is stored.
     /// </summary>
-    internal FormulaInfo Formula { get => Document.GetFormula(); }
-    internal CellRangeInfo Target { get => Parent.GetTarget(); }
+    internal FormulaInfo Formula { get => Document.AppContext().ActiveCell()?.Formula; }
+    internal CellRangeInfo Target { get => Parent.GetRangeInfo(); }
     internal SheetNode CachedCell { get => _cachedCell; }
-    internal SheetNode Book { get => Document.GetBook(); }
+    internal SheetNode Book { get => Document.GetParent(); }
     internal SheetNode Parent { get => Document.GetParent(); }
-    internal Area Area { get => Parent.GetArea(); }
-    internal SpreadsheetGear.IRange Range { get => Document.GetRange(); }
+    internal PixelRect Area { get => Parent.axk(); }
+    internal SpreadsheetGear.IRange Range { get => Document.AppContext().Selection(); }
     internal TextMetrics Function { get => Parent.GetTextMetrics(); }
-    internal BorderStyle Arguments { get => Parent.GetBorderStyle(); }
-    internal ShapeView Options { get => Document.GetShapeView(); }
-    internal ResultLoader Loader { get => Parent.GetContent().GetLoader(); }
+    internal BorderStyle Arguments { get => Parent.GetLayout(); }
+    internal InvalidationState Options { get => Document.ActiveRange(); }
+    internal ResultLoader Loader { get => Parent.GetContent().GetHitTester(); }
     /// <summary>
     /// Requires the document to be a WorkbookDocument; any other type throws InvalidCastException
     /// here, in GetRunner and in Refresh.
     /// </summary>
     internal WorkbookWindow Window { get => ((WorkbookDocument)Document).GetWindow(); }
-    internal SpreadsheetGear.IWorksheet Worksheet { get => Document.GetWorksheet(); }
-    internal RangeAdapter Adapter { get => Document.GetRangeAdapter(); }
-    internal SpreadsheetGear.IWorksheet ActiveWorksheet { get => Window.GetActiveWorksheet(); }
+    internal SpreadsheetGear.IWorksheet Worksheet { get => (SpreadsheetGear.IWorksheet)Document.ActiveSheet(); }
+    internal RangeAdapter Adapter { get => Document.ꖷ(); }
+    internal SpreadsheetGear.IWorksheet ActiveWorksheet { get => Window.Worksheet(); }
     internal Document Document { get => _document; }
 
     internal CommandRunner GetRunner() => ((WorkbookDocument)Document).GetRunner();

@@ -143,22 +143,10 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
 
         public void MoveNext()
         {
-            if (state == -1)
-            {
-                awaiter = owner.RefreshHostAsync(job, action).GetAwaiter();
-                state = 0;
-                if (!awaiter.IsCompleted)
-                {
-                    builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
-                    return;
-                }
-            }
-            try
-            {
-                awaiter.GetResult();
-                builder.SetResult();
-            }
-            catch (Exception e) { builder.SetException(e); }
+            ChartSheetView view = owner;
+            UiJob run = job;
+            RefreshArea area = action;
+            AsyncBridge.Step(ref this, ref builder, ref awaiter, ref state, () => view.RefreshHostAsync(run, area));
         }
 
         public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }

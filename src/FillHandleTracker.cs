@@ -3,8 +3,15 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Commands;
-using SpreadsheetGear.Commands.CommandRange;
+using static SpreadsheetGear.Commands.CommandRange;
 using CellValueType = SpreadsheetGear.Advanced.Cells.ValueType;
+using GridCommands = RangeCommand;
+using MouseState = 唶;
+using MouseTracker = 醘;
+using Numeric = System.Math;
+using SelectionTracker = DocumentCommandItem;
+using ViewContext = GridInteraction;
+using ViewSnapshot = WindowController.InputState;
 
 internal abstract class FillHandleTracker : SelectionTracker
 {
@@ -15,11 +22,11 @@ internal abstract class FillHandleTracker : SelectionTracker
 	{
 	}
 
-	internal override bool IsExclusive => false;
+	internal override bool 砂() => false;
 
-	internal override TrackerCursor GetCursor(MouseState state)
+	internal override TrackerCursor 珪(MouseState state)
 	{
-		if (state.Expanded2())
+		if (state.Expanded2)
 		{
 			if (!fillVertically)
 				return TrackerCursor.InsertColumns;
@@ -28,19 +35,19 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return TrackerCursor.FillHandle;
 	}
 
-	internal override TrackerCursor GetCursor(MouseState state, TrackerKeys keys)
+	internal override TrackerCursor 笔(MouseState state, TrackerKeys keys)
 	{
-		return GetCursor(state);
+		return 珪(state);
 	}
 
-	internal override Task<bool> HitTestAsync(UiJob job, MouseState state)
+	internal override Task<bool> 瑭(UiJob job, MouseState state)
 	{
-		return AsyncBridge.Wrap(Parent().FillTracker().HitTestAsync(state.X(), state.Y()));
+		return AsyncBridge.Wrap(Parent.FillTracker().HitTestAsync(state.EndRow, state.EndColumn));
 	}
 
-	internal override async Task<MouseTracker> ActivateSelectionAsync(UiJob job, MouseState state)
+	internal override async Task<MouseTracker> 瓰(UiJob job, MouseState state)
 	{
-		MouseTracker result = await AsyncBridge.Track(job, base.ActivateSelectionAsync(job, state));
+		MouseTracker result = await AsyncBridge.Track(job, base.瓰(job, state));
 		if (!AllowsDragFill() && !AllowsCellDrag())
 			return result;
 		// Dragging starts only if any open cell edit can be ended. Otherwise isDragging stays
@@ -55,22 +62,22 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return result;
 	}
 
-	internal override async Task ExtendSelectionAsync(UiJob job, MouseState state, int ticks)
+	internal override async Task 碅(UiJob job, MouseState state, int ticks)
 	{
 		if (!isDragging || ticks < 5)
 			return;
 		await AsyncBridge.Track(job, Host().AutoScrollAsync(job, state, true, true));
-		UpdateFillRange(ToSheetPoint(state));
+		UpdateFillRange(GetState(state));
 	}
 
-	internal override Task MoveSelectionAsync(UiJob job, MouseState state)
+	internal override Task 窑(UiJob job, MouseState state)
 	{
 		if (isDragging)
 		{
-			return ActionScope.For(job).Run(() =>
+			return ActionScope.FromJob(job).RunAsync(() =>
 			{
 				Host().TrackPointer(state);
-				UpdateFillRange(ToSheetPoint(state));
+				UpdateFillRange(GetState(state));
 			});
 		}
 		return AsyncBridge.Completed;
@@ -81,9 +88,9 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return !isDragging || InputState().IsIdle();
 	}
 
-	internal override async Task<MouseTracker> CommitSelectionAsync(UiJob job, MouseState state)
+	internal override async Task<MouseTracker> 畳(UiJob job, MouseState state)
 	{
-		MouseTracker result = await AsyncBridge.Track(job, base.CommitSelectionAsync(job, state));
+		MouseTracker result = await AsyncBridge.Track(job, base.畳(job, state));
 		if (isDragging)
 		{
 			FillRangeTracker tracker = FillTracker;
@@ -95,18 +102,18 @@ internal abstract class FillHandleTracker : SelectionTracker
 			Invalidate(RedrawArea.Panes, RedrawFlags.FillRange);
 			bool applied = await ShiftRangeAsync(job, source, target);
 			if (applied)
-				applied = await AsyncBridge.Track(job, ApplyRangeCommandAsync(job, source, target, state.Ready2(), state.Expanded2()));
+				applied = await AsyncBridge.Track(job, ApplyRangeCommandAsync(job, source, target, state.Ready2, state.Expanded2));
 			if (applied)
 			{
-				IRange range = NameValidator.RangeFor(Sheet(), target);
+				IRange range = NameValidator.RangeFor(Worksheet, target);
 				IWorksheetWindowInfo windowInfo = Host().WindowInfo();
 				windowInfo.SetSelection(range, windowInfo.ActiveCell, windowInfo.ActiveCellAreaIndex);
-				Events().RaiseSelectionChanged();
+				Document.Host().RaiseChanged(SelectionChange.Full);
 				Invalidate(RedrawArea.All, RedrawFlags.FillRange);
 			}
 			// Cleared whether or not the fill was applied.
 			isDragging = false;
-			state.SetHandled(true);
+			state.Handled = true;
 		}
 		Host().EndTracking();
 		return result;
@@ -117,11 +124,11 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return !isDragging || FillTracker.IsTargetVisible();
 	}
 
-	internal override async Task FinishEditAsync(UiJob job, bool commit)
+	internal override async Task 痶(UiJob job, bool commit)
 	{
 		if (isDragging)
 		{
-			await AsyncBridge.Track(job, job.WaitForAsync(UiJob.Stage.Exclusive));
+			await AsyncBridge.Track(job, job.BeginAsync(UiJob.LockMode.Exclusive));
 			try
 			{
 				ResetPanes();
@@ -129,14 +136,14 @@ internal abstract class FillHandleTracker : SelectionTracker
 			finally
 			{
 				// Released in finally so the exclusive stage is not held if the reset throws.
-				await AsyncBridge.Track(job, job.ReleaseAsync());
+				await AsyncBridge.Track(job, job.EndAsync());
 			}
 			isDragging = false;
 		}
 		Host().EndTracking();
 	}
 
-	private FillRangeTracker FillTracker => CachedCell().FillTracker();
+	private FillRangeTracker FillTracker => CachedCell.FillTracker();
 
 	private async Task<bool> ShiftRangeAsync(UiJob job, RangeArea source, RangeArea target)
 	{
@@ -161,12 +168,12 @@ internal abstract class FillHandleTracker : SelectionTracker
 				else if (target.TopRow() == source.TopRow() && target.LeftColumn() < source.LeftColumn())
 					target.SetRightColumn(source.LeftColumn() - 1);
 			}
-			allowed = Guard().CanChangeCells(target.TopRow(), target.LeftColumn(), target.BottomRow(), target.RightColumn(), true);
+			allowed = Document.CanChangeCells(target.TopRow(), target.LeftColumn(), target.BottomRow(), target.RightColumn(), true);
 		}
 		catch (Exception ex)
 		{
 			// Errors are reported and yield false, so no command runs.
-			await AsyncBridge.Track(job, ErrorSink().ReportAsync(job, ex));
+			await AsyncBridge.Track(job, Document.HostContext().ShowMessageAsync(job, AsyncBridge.GetMessage(ex), WorkbookControllerBase.MessageButtons.Ok));
 		}
 		return allowed;
 	}
@@ -184,7 +191,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 			// is applied.
 			if (!insertModifier)
 			{
-				IRange range = NameValidator.RangeFor(Sheet(), target);
+				IRange range = NameValidator.RangeFor(Worksheet, target);
 				if (fillVertically)
 					command = new GridCommands.FillDownCommand(range);
 				else
@@ -213,12 +220,12 @@ internal abstract class FillHandleTracker : SelectionTracker
 					area.SetRightColumn(source.LeftColumn() - 1);
 				direction = InsertShiftDirection.Right;
 			}
-			command = new Insert(NameValidator.RangeFor(Sheet(), area), direction);
+			command = new Insert(NameValidator.RangeFor(Worksheet, area), direction);
 		}
 		else
 		{
-			IRange sourceRange = NameValidator.RangeFor(Sheet(), source);
-			IRange targetRange = NameValidator.RangeFor(Sheet(), target);
+			IRange sourceRange = NameValidator.RangeFor(Worksheet, source);
+			IRange targetRange = NameValidator.RangeFor(Worksheet, target);
 			AutoFillType fillType;
 			if (copyModifier)
 			{
@@ -227,7 +234,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 				// other values are copied.
 				if (sourceRange.CellCount == 1L)
 				{
-					IValue value = NameValidator.ValueOf(sourceRange);
+					IValue value = NameValidator.GetValue(sourceRange);
 					if (value != null && !value.HasFormula && value.Type == CellValueType.Number)
 						fillType = AutoFillType.FillSeries;
 				}
@@ -236,7 +243,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 			{
 				fillType = AutoFillType.FillDefault;
 			}
-			command = new GridCommands.AutoFillCommand(sourceRange, targetRange, fillType);
+			command = new GridCommands.AutoFill(sourceRange, targetRange, fillType);
 		}
 		if (command == null)
 			return false;
@@ -245,12 +252,12 @@ internal abstract class FillHandleTracker : SelectionTracker
 
 	private void UpdateFillRange(MouseState state)
 	{
-		BorderStyle layout = Book().Layout();
+		BorderStyle layout = Book.GetLayout();
 		FillRangeTracker tracker = FillTracker;
 		RangeArea source = tracker.Source();
 		RangeArea target = source;
-		int x = state.X();
-		int y = state.Y();
+		int x = state.EndRow;
+		int y = state.EndColumn;
 		PixelRect cellBounds;
 		CellPosition cell = layout.HitTestCell(x, y, out cellBounds);
 		int row = cell.Row();
@@ -260,7 +267,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 			// A cell beyond the source joins the fill only once the pointer passes its midpoint
 			// toward the far side. For a cell spanning y 100–120, the middle is 110, so y=115
 			// above the source does not yet include it.
-			int middle = (cellBounds.Y() + cellBounds.Bottom()) / 2;
+			int middle = (cellBounds.Top() + cellBounds.Bottom()) / 2;
 			if (row < source.TopRow())
 			{
 				if (y > middle)
@@ -273,7 +280,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		}
 		if (cellBounds.Width() > 0)
 		{
-			int center = (cellBounds.X() + cellBounds.Right()) / 2;
+			int center = (cellBounds.Left() + cellBounds.Right()) / 2;
 			if (column < source.LeftColumn())
 			{
 				if (x > center)
@@ -336,7 +343,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 
 	private void ResetPanes()
 	{
-		Pane.PaneList panes = Host().Panes();
+		魑.jy panes = Host().Panes();
 		for (int i = 0; i < panes.Count; i++)
 			panes[i].FillTracker().Reset();
 	}
@@ -345,7 +352,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 	{
 		bool changed = false;
 		bool allPanes = Host().LinksAllPanes();
-		Pane.PaneList panes = Host().Panes();
+		魑.jy panes = Host().Panes();
 		for (int i = 0; i < panes.Count; i++)
 		{
 			FillRangeTracker tracker = panes[i].FillTracker();

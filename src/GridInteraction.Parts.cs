@@ -43,7 +43,10 @@ internal abstract partial class GridInteraction
         Owner().Redraw();
     }
 
-    private void Track(唶 point)
+    /// <summary>
+    /// Follows the pointer: its point is the one the cursor and the auto-scroll go by.
+    /// </summary>
+    internal void TrackPointer(唶 point)
     {
         pointerX = point.EndRow;
         pointerY = point.EndColumn;
@@ -56,6 +59,9 @@ internal abstract partial class GridInteraction
         if (CurrentState().砂())
             return CurrentState();
         醘 handler = await __n08480ab8f3de50c4f25a2960().GetHandlerAsync(job, point);
+        if (handler != null)
+            return handler;
+        handler = await Bounds().GetHandlerAsync(job, point);
         if (handler != null)
             return handler;
         return await DefaultState().瑭(job, point) ? DefaultState() : null;
@@ -77,7 +83,7 @@ internal abstract partial class GridInteraction
     /// </summary>
     private async Task RecalculateSheetAsync(UiJob job, 唶 point)
     {
-        Track(point);
+        TrackPointer(point);
         醘 target = await FindStateAsync(job, point);
         if (target == null)
             return;
@@ -95,7 +101,7 @@ internal abstract partial class GridInteraction
     /// </summary>
     private async Task ApplyEditAsync(UiJob job, 唶 point)
     {
-        Track(point);
+        TrackPointer(point);
         if (IsActive())
             ResetStatusIfReleased(point);
         if (IsActive())
@@ -114,7 +120,7 @@ internal abstract partial class GridInteraction
     /// </summary>
     private async Task ResolveAndSetAsync(UiJob job, 唶 point)
     {
-        Track(point);
+        TrackPointer(point);
         if (!IsActive())
             return;
         held = false;
@@ -134,7 +140,7 @@ internal abstract partial class GridInteraction
     {
         if (!IsActive() || !held)
             return Task.CompletedTask;
-        Track(point);
+        TrackPointer(point);
         return CurrentState().碅(job, point, ++pendingCount);
     }
 
@@ -154,6 +160,61 @@ internal abstract partial class GridInteraction
     {
         CommitUpdate();
         return Task.CompletedTask;
+    }
+
+    // ---- What the states of a worksheet view ask of the host: the point, the window's panes, the
+    // scrolling while they drag beyond the cells, and the guide marks of a resize.
+
+    private HeaderOverlay overlay;
+
+    internal int PointerX() { return pointerX; }
+
+    internal int PointerY() { return pointerY; }
+
+    internal SpreadsheetGear.IWorksheetWindowInfo WindowInfo() { return Owner().WindowInfo(); }
+
+    internal 魑.jy Panes() { return ((Document)Bounds()).ꌨ(); }
+
+    /// <summary>
+    /// Frozen panes are one view of the cells, so what one shows of a drag they all show.
+    /// </summary>
+    internal bool LinksAllPanes() { return Panes().IsFrozen(); }
+
+    internal HeaderOverlay Overlay() { return overlay ??= new HeaderOverlay(); }
+
+    /// <summary>
+    /// The press is over for the state that tracked it: the status is cleared and the pointer
+    /// released.
+    /// </summary>
+    internal void EndTracking()
+    {
+        ClearStatus();
+        Owner().GetController().GetInputState().SetCaptured(false);
+    }
+
+    /// <summary>
+    /// A tick while a point lies beyond the view's cells scrolls the panes that scroll one row (or
+    /// column) toward it, along the axes asked for.
+    /// </summary>
+    internal Task AutoScrollAsync(UiJob job, 唶 point, bool vertical, bool horizontal)
+    {
+        Document view = (Document)Bounds();
+        PixelRect cells = view.Viewport();
+        bool scrolled = vertical && Scroll(view.ꌨ(), true, point.EndColumn, cells.Top(), cells.Bottom());
+        scrolled |= horizontal && Scroll(view.ꌨ(), false, point.EndRow, cells.Left(), cells.Right());
+        if (scrolled)
+            view.Invalidate(InvalidateFlags.Layout | InvalidateFlags.Cells);
+        return Task.CompletedTask;
+    }
+
+    private static bool Scroll(魑.jy panes, bool vertical, int position, int start, int end)
+    {
+        魑.Band band = panes.鯾(false, vertical).GetBand(vertical);
+        int first = band.First() + (position < start ? -1 : position >= end ? 1 : 0);
+        if (first == band.First() || first < band.Min() || first > (vertical ? CellRange.MaxRow : CellRange.MaxColumn))
+            return false;
+        panes.Scroll(vertical, band, first);
+        return true;
     }
 }
 

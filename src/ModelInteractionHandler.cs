@@ -1,3 +1,6 @@
+using InteractionHandler = ShapeTarget;
+using UiElement = 唶;
+
 internal abstract class ModelInteractionHandler : InteractionHandler
 {
 	private DocumentModel model;

@@ -94,4 +94,12 @@ internal static class NameValidator
     {
         return range.GetAddress(false, false, ReferenceStyle.A1, false, null);
     }
+
+    /// <summary>
+    /// The value of the range's first cell as the engine holds it; null for an empty cell.
+    /// </summary>
+    internal static SpreadsheetGear.Advanced.Cells.IValue GetValue(IRange range)
+    {
+        return ((SpreadsheetGear.Advanced.Cells.IValues)range.Worksheet)[range.Row, range.Column];
+    }
 }

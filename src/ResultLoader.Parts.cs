@@ -16,6 +16,16 @@ internal partial class ResultLoader
             ? column >= region.GetColumn1() && column <= region.GetColumn2()
             : row >= region.GetRow1() && row <= region.GetRow2();
     }
+
+    /// <summary>
+    /// Whether the handles stand elsewhere than the selection now is, so the view must draw them
+    /// again.
+    /// </summary>
+    internal System.Threading.Tasks.Task<bool> CheckAsync(UiJob job)
+    {
+        System.Collections.Generic.List<CellRange> areas = this.GetDocument().GetSelection().Areas();
+        return System.Threading.Tasks.Task.FromResult(this.Region() == null || areas.Count != 1 || !areas[0].Equals(this.Region()));
+    }
 }
 
 /// <summary>

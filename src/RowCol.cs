@@ -1,8 +1,12 @@
 #nullable enable
 
 using System.Threading.Tasks;
+using AbstractAction = DocumentCommandItem;
+using AbstractManager = GridInteraction;
+using IUiState = 醘;
+using UiTransition = 唶;
 
-internal abstract class RowCol : AbstractAction
+internal abstract partial class RowCol : AbstractAction
 {
 	internal RowCol(AbstractManager manager, Document document, bool isColumn)
 		: base(manager, document)
@@ -26,7 +30,7 @@ internal abstract class RowCol : AbstractAction
 		set => calcWidthHeightCanFreeze = value;
 	}
 
-	internal override async Task<bool> CanEditAsync(UiJob job, UiTransition transition)
+	internal override async Task<bool> 瑭(UiJob job, UiTransition transition)
 	{
 		renderResult = CanFormat
 			? await AsyncBridge.Run(job, RenderAsync(job, transition))
@@ -35,16 +39,16 @@ internal abstract class RowCol : AbstractAction
 		return renderResult is not null;
 	}
 
-	internal override async Task<IUiState> ApplyRowsAsync(UiJob job, UiTransition transition)
+	internal override async Task<IUiState> 瓰(UiJob job, UiTransition transition)
 	{
-		IUiState next = await AsyncBridge.Run(job, base.ApplyRowsAsync(job, transition));
+		IUiState next = await AsyncBridge.Run(job, base.瓰(job, transition));
 		UpdateUndoRange = false;
 
-		if (((IUiState)this).IsActive && CanFormat)
+		if (IsActive && CanFormat)
 		{
 			// A double-click sizes to fit at once and returns without starting a drag, so
 			// UpdateUndoRange stays false.
-			if (transition.ClickCount == 2)
+			if (transition.Index == 2)
 			{
 				await AsyncBridge.Run(job, ResizeAsync(job, true));
 				return next;
@@ -57,12 +61,12 @@ internal abstract class RowCol : AbstractAction
 
 		// No drag started, so control goes back to the host's default state.
 		if (!UpdateUndoRange)
-			next = Host.DefaultState;
+			next = Host().DefaultState();
 
 		return next;
 	}
 
-	internal override Task RefreshAsync(UiJob job, UiTransition transition)
+	internal override Task 窑(UiJob job, UiTransition transition)
 	{
 		if (UpdateUndoRange)
 		{
@@ -81,12 +85,12 @@ internal abstract class RowCol : AbstractAction
 
 	internal override bool CanSkip(UiTransition transition)
 	{
-		return !UpdateUndoRange || ((IUiState)this).Selection.IsEmpty;
+		return !UpdateUndoRange || Document.GetSelection().Areas().Count == 0;
 	}
 
-	internal override async Task<IUiState> ApplyColumnsAsync(UiJob job, UiTransition transition)
+	internal override async Task<IUiState> 畳(UiJob job, UiTransition transition)
 	{
-		IUiState next = await AsyncBridge.Run(job, base.ApplyColumnsAsync(job, transition));
+		IUiState next = await AsyncBridge.Run(job, base.畳(job, transition));
 
 		if (UpdateUndoRange)
 		{
@@ -94,7 +98,7 @@ internal abstract class RowCol : AbstractAction
 			// them again.
 			UpdateUndoRange = false;
 			RepaintMarks();
-			transition.SetHandled(true);
+			transition.Handled = true;
 			if (CanFormat)
 				await AsyncBridge.Run(job, ResizeAsync(job, false));
 		}
@@ -102,7 +106,7 @@ internal abstract class RowCol : AbstractAction
 		return next;
 	}
 
-	internal override Task EndAsync(UiJob job, bool keep)
+	internal override Task 痶(UiJob job, bool keep)
 	{
 		if (!keep)
 		{
@@ -120,7 +124,7 @@ internal abstract class RowCol : AbstractAction
 	{
 		get
 		{
-			if (((IUiState)this).Context.IsReadOnly)
+			if (Document.IsReadOnly())
 				return false;
 
 			// An unprotected sheet allows resizing; a protected one defers to the row or column
@@ -157,8 +161,8 @@ internal abstract class RowCol : AbstractAction
 
 	void PaintMarks(HeaderMark first, HeaderMark second)
 	{
-		if (Host.Overlay.Update(first, second, this.Target, this.Options))
-			((IUiState)this).Invalidate(ChangeKind.View, ChangeFlags.Overlay);
+		if (Host().Overlay().Update(first, second, this.Target, this.Options))
+			Invalidate(RedrawArea.All, RedrawFlags.Overlay);
 	}
 
 	#region impl details for row width works

@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
 using System;
+using InteractionHandler = ShapeTarget;
+using UiElement = 唶;
 
 internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 {
@@ -43,13 +45,13 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		{
 			return result;
 		}
-		if (!await AsyncBridge.WrapResult(job, this.GetController().ConfirmAsync(job)))
+		if (!await AsyncBridge.WrapResult(job, this.GetController().ConfirmAsync(job, default)))
 		{
 			return result;
 		}
 		// Kind 2 elements are never resolved or selected. They can only open the chart explorer,
 		// and only when the options also allow it.
-		if (element.GetKind() == 2)
+		if (element.Index == 2)
 		{
 			if (this.OpensExplorer() && this.GetOptions().AllowChartExplorer)
 			{
@@ -60,7 +62,7 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		ResolveScope scope = ResolveScope.Local;
 		ResolveMode mode = ResolveMode.Update;
 		ResolveOptions options = ResolveOptions.All;
-		await AsyncBridge.WrapResult(job, this.Model.ResolveAsync(job, info, element.GetStart(), element.GetEnd(), scope, mode, options));
+		await AsyncBridge.WrapResult(job, this.Model.ResolveAsync(job, info, element.EndRow, element.EndColumn, scope, mode, options));
 		if (this.SelectsElement())
 		{
 			await AsyncBridge.WrapResult(job, this.Model.SelectAsync(job, info));
@@ -82,7 +84,7 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		}
 		else if (await AsyncBridge.WrapResult(job, this.Model.SelectAsync(job, info)))
 		{
-			element.MarkHandled(true);
+			element.Handled = true;
 		}
 		return result;
 	}

@@ -105,6 +105,7 @@ internal partial class SelectionRenderer : GridElement {
     internal void DrawOverlay(满 canvas) {
         if (this.GetDocument().떔())
             this.GetHitTester().Draw(canvas);
+        this.GetInteractionState()?.Overlay().Draw(canvas);
     }
     private void DrawRanges(满 canvas, __nd2f0282733347c9ca08715fb selection, bool highlight) {
         ꜫ areas = selection.Areas();

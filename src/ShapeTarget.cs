@@ -4,7 +4,7 @@ using EditTarget = 唶;
 /// <summary>
 /// What handles a pointer interaction with a view's shapes (also named ValueProvider).
 /// </summary>
-internal abstract class ShapeTarget
+internal abstract partial class ShapeTarget
 {
     internal abstract Task<bool> CanHandleAsync(UiJob job, EditTarget state);
 }

@@ -354,6 +354,18 @@ internal abstract class SheetView : ViewTree.Node
             UpdateLayout();
         return System.Threading.Tasks.Task.CompletedTask;
     }
+
+    // ---- The pointer: the state the view offers under a point, and whether it takes the input.
+
+    internal virtual System.Threading.Tasks.Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    {
+        return System.Threading.Tasks.Task.FromResult<醘>(null);
+    }
+
+    /// <summary>
+    /// The window's input goes to its active view.
+    /// </summary>
+    internal bool IsFocused() { return IsActive(); }
 }
 
 internal enum EventPhase { Before, After }

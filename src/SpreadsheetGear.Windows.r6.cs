@@ -1,15 +1,23 @@
+using CommandTarget = SheetView;
+using CommitRequest = CommandContext;
+using EditState = SelectionEditorBase;
+using JobResult = Client;
+using RunRequest = CommandContext;
+using SheetServer = CellFormat;
+using WorkbookModel = SpreadsheetGear.IWorkbook;
+
 internal partial class SheetJobRunner
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SheetView get_View()
 	{
-		return get_Server().get_View();
+		return get_Server().GetSheetView();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal EditState get_Editor()
 	{
-		return get_Server().get_Editor();
+		return get_Server().GetCloser().Editor();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -23,7 +31,7 @@ internal partial class SheetJobRunner
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SheetCommandBase get_Command()
 	{
-		return get_Server().get_Command();
+		return get_Server().GetSheetCommand();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -83,7 +91,7 @@ internal partial class SheetJobRunner
 	{
 		// The target is looked up again on each call, so the job runs against whatever target is
 		// active at that moment.
-		return get_Target().RunJobAsync(job);
+		return get_Target().GetKeyHandlerAsync(job);
 	}
 
 	internal SheetJobRunner(SheetServer server)
@@ -91,7 +99,7 @@ internal partial class SheetJobRunner
 		this.server = server;
 	}
 }
-internal abstract partial class InteractionHandler
+internal abstract partial class AxisController
 {
 	private bool isBusy;
 	private bool isClosed;
@@ -102,7 +110,7 @@ internal abstract partial class InteractionHandler
 
 	protected abstract void OnReset();
 
-	internal InteractionHandler(SheetServer server)
+	internal AxisController(SheetServer server)
 	{
 		this.server = server;
 		// A new handler starts with every mode bit set. Unlike State, a mode change never notifies
@@ -137,7 +145,7 @@ internal abstract partial class InteractionHandler
 	[System.Runtime.CompilerServices.SpecialName]
 	internal WorkbookModel get_Workbook()
 	{
-		return get_Document().GetWorkbook();
+		return get_Document().ActiveWorkbook();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -157,13 +165,13 @@ internal abstract partial class InteractionHandler
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SheetCommandBase get_Command()
 	{
-		return server.get_Command();
+		return server.GetSheetCommand();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal WorkbookCloser get_Closer()
 	{
-		return server.get_Closer();
+		return server.GetCloser();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -238,7 +246,7 @@ internal abstract partial class InteractionHandler
 	[System.Runtime.CompilerServices.SpecialName]
 	private SheetView get_View()
 	{
-		return server.get_View();
+		return server.GetSheetView();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -274,9 +282,11 @@ internal abstract class ResetArgs
 	internal abstract void set_Handled(bool value);
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal abstract SheetRange get_Range();
+	internal abstract SpreadsheetGear.IRange get_Range();
 
 	internal abstract void Complete();
+
+	internal abstract RequestStage GetStage();
 }
 internal abstract class AxesArgs
 {
@@ -296,9 +306,23 @@ internal abstract class AxesArgs
 	internal abstract bool get_IsRows();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal abstract SheetRange get_Range();
+	internal abstract SpreadsheetGear.IRange get_Range();
 
 	internal abstract void Complete();
+
+	// ---- What the axis controller asks of a move of the manipulation: its stage, whether it goes
+	// on by inertia, and how far it moved.
+
+	internal abstract RequestStage GetStage();
+
+	internal abstract bool IsRepeatable();
+
+	internal abstract void Repeat();
+
+	internal AxisInfo GetDelta()
+	{
+		return get_NewAxis().Minus(get_OldAxis());
+	}
 }
 internal abstract class HandledArgs
 {

@@ -28,6 +28,8 @@ internal sealed class ViewHost
         this.window = window;
     }
 
+    internal CellFormat Window() { return window; }
+
     internal ISheet GetSheet() { return window.ActiveSheet(); }
 
     internal IWorkbook GetWorkbook() { return window.Workbook(); }

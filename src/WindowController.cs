@@ -14,5 +14,20 @@ internal sealed class WindowController
         internal bool IsCaptured() { return captured; }
 
         internal void SetCaptured(bool value) { captured = value; }
+
+        /// <summary>
+        /// No button holds the pointer.
+        /// </summary>
+        internal bool IsIdle() { return !captured; }
+
+        /// <summary>
+        /// Set by the host: the fill handle fills down or right (copying the first row or column)
+        /// rather than continuing the cells as AutoFill does.
+        /// </summary>
+        internal bool UsesFillCommands() { return fillCommands; }
+
+        internal void SetUsesFillCommands(bool value) { fillCommands = value; }
+
+        private bool fillCommands;
     }
 }

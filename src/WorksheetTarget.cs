@@ -37,4 +37,11 @@ internal abstract class WorksheetTarget : Document
     {
         return SelectAsync(job, GetWorksheetWindowInfo().ActiveCell, change);
     }
+
+    /// <summary>
+    /// The window the view shows, and its job runner.
+    /// </summary>
+    internal WorkbookWindow GetWindow() { return (WorkbookWindow)AppContext(); }
+
+    internal SheetJobRunner GetRunner() { return AppContext().GetRunner(); }
 }

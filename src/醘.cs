@@ -78,13 +78,23 @@ internal abstract class 醘
     {
         host.ClearStatus();
     }
+
+    // ---- What a view asks of the states it offers: whether one is enabled and handles the point,
+    // and the point as the state sees it (the device's pixels).
+
+    internal virtual bool IsEnabled => true;
+
+    internal virtual bool CanHandle(唶 point) { return true; }
+
+    internal virtual 唶 GetState(唶 point) { return point; }
 }
 
 /// <summary>
 /// The cursor a pointer state asks for: 鴄 is the default arrow, SplitHandle the cursor over a
-/// splitter's handle, ꐮ the one over its secondary handle.
+/// splitter's handle, ꐮ the one over its secondary handle; the fill handle's, and its cursors
+/// while it inserts rows or columns.
 /// </summary>
-internal enum TrackerCursor { 鴄, SplitHandle, ꐮ }
+internal enum TrackerCursor { 鴄, SplitHandle, ꐮ, FillHandle, InsertRows, InsertColumns }
 
 /// <summary>
 /// What of the keys a pointer state is told: 鯾 is a change of the modifier keys.

@@ -113,6 +113,18 @@ internal sealed class 魑
         list.GetView().Invalidate(relayout ? InvalidateFlags.Layout | InvalidateFlags.Cells : InvalidateFlags.Cells);
     }
 
+    // ---- What the pointer's states ask of the pane: its fill handle, the selection's renderer
+    // with its touch handles, and the scale of its device.
+
+    private FillRangeTracker fillTracker;
+    private SelectionRenderer content;
+
+    internal FillRangeTracker FillTracker() { return fillTracker ??= new FillRangeTracker(this); }
+
+    internal SelectionRenderer GetContent() { return content ??= new SelectionRenderer(this); }
+
+    internal DeviceScale GetTextMetrics() { return GetContent().GetDevice().GetTextMetrics(); }
+
     /// <summary>
     /// A list of panes (or their views) as the pane layout hands them round.
     /// </summary>

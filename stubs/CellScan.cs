@@ -55,6 +55,7 @@ namespace SpreadsheetGear.Advanced.Cells
         double Number { get; }
         bool Logical { get; }
         ValueError Error { get; }
+        bool HasFormula { get; }
     }
 
     // The values of a sheet's cells, by row and column; null for an empty cell.
@@ -160,15 +161,16 @@ public partial class RangeAdapter : IValues
     {
         get
         {
-            XLCellValue v = XlCell(row, column).Value;
-            return v.IsBlank ? null : new CellValue(v);
+            IXLCell cell = XlCell(row, column);
+            return cell.Value.IsBlank ? null : new CellValue(cell.Value, cell.HasFormula);
         }
     }
 
     sealed class CellValue : IValue
     {
         readonly XLCellValue value;
-        internal CellValue(XLCellValue value) { this.value = value; }
+        internal CellValue(XLCellValue value, bool hasFormula) { this.value = value; HasFormula = hasFormula; }
+        public bool HasFormula { get; }
         public ValueType Type => value.IsBoolean ? ValueType.Logical : value.IsText ? ValueType.Text : value.IsError ? ValueType.Error : ValueType.Number;
         public double Number => (double)CellValues.ToObject(value);
         public bool Logical => value.GetBoolean();

@@ -212,6 +212,7 @@ namespace SpreadsheetGear
         int SplitColumns { get; set; }
         int ScrollRow { get; set; }
         int ScrollColumn { get; set; }
+        int ActiveCellAreaIndex { get; }
     }
 
     public interface IProtection

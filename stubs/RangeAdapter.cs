@@ -234,6 +234,21 @@ public partial class RangeAdapter : IWorksheet
             }
         }
 
+        // The area of the selection that holds the active cell.
+        public int ActiveCellAreaIndex
+        {
+            get
+            {
+                IRange selection = RangeSelection, active = ActiveCell;
+                for (int i = 0; i < selection.AreaCount; i++)
+                {
+                    IRange area = selection.GetArea(i);
+                    if (active.Row >= area.Row && active.Row < area.Row + area.RowCount && active.Column >= area.Column && active.Column < area.Column + area.ColumnCount) return i;
+                }
+                return 0;
+            }
+        }
+
         public void SetSelection(IRange range, IRange activeCell, int activeCellIndex)
         {
             var cursor = (AreaCursor)range;

@@ -60,6 +60,7 @@ public partial class RangeAdapter : SheetImpl
         public int SplitColumns { get; set; }
         public int ScrollRow { get; set; }
         public int ScrollColumn { get; set; }
+        public int ActiveCellAreaIndex => 0;
     }
 }
 

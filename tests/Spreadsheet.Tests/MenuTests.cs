@@ -183,7 +183,7 @@ public class MenuTests
     /// <summary>
     /// Makes tool windows that record, in the factory, the names they are told and their owner.
     /// </summary>
-    private sealed class TestTools : IToolFactory
+    internal sealed class TestTools : IToolFactory
     {
         internal readonly List<string> Names = new List<string>();
         internal object Owner;

@@ -9,7 +9,7 @@ public class PointerTests
     /// The views' test window with the host's pointer interaction attached; rows are 20 pixels
     /// high and columns 64 wide.
     /// </summary>
-    private sealed class Host
+    internal sealed class Host
     {
         internal ViewTests.Host Window;
         internal TestPointer Pointer;

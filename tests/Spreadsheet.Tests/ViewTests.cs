@@ -217,7 +217,7 @@ internal sealed class TestSheetView : WorksheetTarget
 internal sealed class TestChartView : ChartSheetView
 {
     internal TestChartView(SheetCommandBase host) : base(host) { }
-    internal override ShapeTarget CreateDefaultTarget() => null;
+    internal override ShapeTarget CreateDefaultTarget() => new ChartElementHandler(this);
     internal override SheetState CreateSheetState() => new TestSheetState();
     internal override HitResult HitTestPoint(HitTesting.Location location, IShape shape) => HitResult.None;
     internal override HitResult HitTestBounds(HitTesting.Location location, IShape shape) => HitResult.None;

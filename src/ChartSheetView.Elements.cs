@@ -1,0 +1,23 @@
+using System.Threading.Tasks;
+
+/// <summary>
+/// The elements of a chart sheet's chart (the rest of ChartSheetView.cs): the chart view that holds
+/// the selected one, where the chart is drawn, and the pointer state that hands clicks to the handler
+/// the view resolves for them.
+/// </summary>
+internal abstract partial class ChartSheetView
+{
+    private ChartClickState clickState;
+
+    internal ChartView GetChartView() { return EnsureChartView(); }
+
+    internal PixelRect GetChartBounds() { return GetFrameBounds(); }
+
+    internal SpreadsheetGear.Charts.IChart GetChartModel() { return GetChart(); }
+
+    internal override async Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    {
+        clickState ??= new ChartClickState(Window().GetInteraction(), this);
+        return await clickState.瑭(job, point) ? clickState : null;
+    }
+}

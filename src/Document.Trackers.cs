@@ -1,0 +1,65 @@
+using System;
+using System.Threading.Tasks;
+
+/// <summary>
+/// The pointer states a worksheet view offers (the rest of Document.cs): its touch handles, its fill
+/// handle and the edges of its column and row headers, each when it is enabled and takes the point;
+/// and the pane under the pointer, which they work in.
+/// </summary>
+internal abstract partial class Document
+{
+    private 醘[] trackers;
+
+    internal override async Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    {
+        GridInteraction host = AppContext().GetInteraction();
+        trackers ??= new 醘[] { new TouchHandleTracker(host, this), new GridFillTracker(host, this), new HeaderResizeTracker(host, this, true), new HeaderResizeTracker(host, this, false) };
+        foreach (醘 tracker in trackers)
+            if (tracker.IsEnabled && tracker.CanHandle(point) && await tracker.瑭(job, point))
+                return tracker;
+        return null;
+    }
+
+    internal bool IsReadOnly() { return ((IReadOnlyState)HostContext()).IsReadOnly(); }
+
+    /// <summary>
+    /// The view's states take the pointer while it shows a worksheet.
+    /// </summary>
+    internal bool Supports(唶 point) { return HasSource() && GetWorksheetWindowInfo() != null; }
+
+    /// <summary>
+    /// The pane under the pointer, or the one nearest it when it lies beyond the panes.
+    /// </summary>
+    internal 魑 GetParent()
+    {
+        GridInteraction host = AppContext().GetInteraction();
+        魑 nearest = null;
+        int best = int.MaxValue;
+        foreach (魑 pane in ꌨ())
+        {
+            int distance = Math.Max(0, Math.Max(pane.먯() - host.PointerX(), host.PointerX() - pane.랠() + 1))
+                + Math.Max(0, Math.Max(pane.리() - host.PointerY(), host.PointerY() - pane.렣() + 1));
+            if (distance < best)
+            {
+                best = distance;
+                nearest = pane;
+            }
+        }
+        return nearest;
+    }
+
+    /// <summary>
+    /// Whether the cells may be changed: always on an unprotected sheet, else only when none of them
+    /// is locked. A refusal throws the locked cells message when asked to.
+    /// </summary>
+    internal bool CanChangeCells(int row1, int column1, int row2, int column2, bool throwIfLocked)
+    {
+        SpreadsheetGear.IWorksheet sheet = (SpreadsheetGear.IWorksheet)ActiveSheet();
+        SpreadsheetGear.IRange cells = sheet.Cells[row1, column1, row2, column2];
+        if (!sheet.ProtectContents || (!cells.Locked && cells.LockedDefined))
+            return true;
+        if (throwIfLocked)
+            throw new InvalidOperationException(UiUtility.LockedCellsMessage);
+        return false;
+    }
+}

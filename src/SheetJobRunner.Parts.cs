@@ -1,0 +1,90 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using SpreadsheetGear;
+
+/// <summary>
+/// The rest of SheetJobRunner (also named CommandRunner, whose file holds the bodies its stubs run):
+/// the window it runs for, the state machines of its stubs, and the stretch of the selection a drag
+/// of a touch handle asks of it.
+/// </summary>
+internal partial class SheetJobRunner
+{
+    private readonly CellFormat server;
+
+    /// <summary>
+    /// A touch handle dragged past the threshold: the active view's selection stretches from its
+    /// active cell to the cell under the point in the pane.
+    /// </summary>
+    internal Task RunAsync(唶 point, 魑 pane)
+    {
+        IWorksheetWindowInfo info = server.WindowInfo();
+        CellPosition cell = pane.GetLayout().HitTestCell(point.EndRow, point.EndColumn, out PixelRect bounds);
+        IRange active = info.ActiveCell;
+        int row = Math.Clamp(cell.Row(), 0, CellRange.MaxRow);
+        int column = Math.Clamp(cell.Column(), 0, CellRange.MaxColumn);
+        info.SetSelection(active.Worksheet.Cells[Math.Min(row, active.Row), Math.Min(column, active.Column), Math.Max(row, active.Row), Math.Max(column, active.Column)], active, 0);
+        get_Command().RaiseChanged(SelectionChange.Full);
+        return Task.CompletedTask;
+    }
+
+    internal struct RunAndCommitStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder builder;
+        internal SheetJobRunner owner;
+        internal UiJob job;
+        internal CommandContext request;
+        internal int state;
+        private TaskAwaiter awaiter;
+
+        public void MoveNext()
+        {
+            SheetJobRunner runner = owner;
+            UiJob run = job;
+            CommandContext context = request;
+            AsyncBridge.Step(ref this, ref builder, ref awaiter, ref state, () => runner.RunAndCommit(run, context));
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+
+    internal struct RunStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder builder;
+        internal SheetJobRunner owner;
+        internal UiJob job;
+        internal CommandContext request;
+        internal int state;
+        private TaskAwaiter awaiter;
+
+        public void MoveNext()
+        {
+            SheetJobRunner runner = owner;
+            UiJob run = job;
+            CommandContext context = request;
+            AsyncBridge.Step(ref this, ref builder, ref awaiter, ref state, () => runner.Run(run, context));
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+
+    internal struct RunAndCommitAltStateMachine : IAsyncStateMachine
+    {
+        internal AsyncTaskMethodBuilder builder;
+        internal SheetJobRunner owner;
+        internal UiJob job;
+        internal CommandContext request;
+        internal int state;
+        private TaskAwaiter awaiter;
+
+        public void MoveNext()
+        {
+            SheetJobRunner runner = owner;
+            UiJob run = job;
+            CommandContext context = request;
+            AsyncBridge.Step(ref this, ref builder, ref awaiter, ref state, () => runner.RunAndCommitAlt(run, context));
+        }
+
+        public void SetStateMachine(IAsyncStateMachine machine) { builder.SetStateMachine(machine); }
+    }
+}

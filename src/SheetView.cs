@@ -383,6 +383,11 @@ internal abstract class SheetView : ViewTree.Node
             }
         });
     }
+
+    /// <summary>
+    /// The window's input goes to its active view.
+    /// </summary>
+    internal bool IsFocused() { return IsActive(); }
 }
 
 internal enum EventPhase { Before, After }

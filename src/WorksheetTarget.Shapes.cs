@@ -34,12 +34,13 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
     internal ShapeSelectionController GetShapeController() { return GetShapeEditor().GetShapeCache(); }
 
     /// <summary>
-    /// A press on the worksheet's shapes, in the layer's pixels: the window's shapes layer lies at
-    /// its offset in the view.
+    /// A press on the worksheet's shapes, in the layer's pixels (the window's shapes layer lies at
+    /// its offset in the view), else on the handles and header edges of its cells.
     /// </summary>
-    internal override Task<醘> GetHandlerAsync(UiJob job, EditTarget point)
+    internal override async Task<醘> GetHandlerAsync(UiJob job, EditTarget point)
     {
-        return GetShapeEditor().CollectShapesAsync(job, ((IShapeViewHost)this).GetChartView(job, 0), 0, point, -Shapes().GetOffsetX(), -Shapes().GetOffsetY());
+        return await GetShapeEditor().CollectShapesAsync(job, ((IShapeViewHost)this).GetChartView(job, 0), 0, point, -Shapes().GetOffsetX(), -Shapes().GetOffsetY())
+            ?? await base.GetHandlerAsync(job, point);
     }
 
     internal override string GetSelectionName()

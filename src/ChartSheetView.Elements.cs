@@ -2,8 +2,9 @@ using System.Threading.Tasks;
 
 /// <summary>
 /// The elements of a chart sheet's chart (the rest of ChartSheetView.cs): the chart view that holds
-/// the selected one, where the chart is drawn, and the pointer state that hands clicks to the handler
-/// the view resolves for them.
+/// the selected one, where the chart is drawn, and the pointer states: a press on the chart's shapes
+/// goes to the state the view's shape editor finds for it (in the chart's pixels), any other to the
+/// state that hands clicks to the handler the view resolves for them.
 /// </summary>
 internal abstract partial class ChartSheetView
 {
@@ -17,6 +18,9 @@ internal abstract partial class ChartSheetView
 
     internal override async Task<醘> GetHandlerAsync(UiJob job, 唶 point)
     {
+        醘 shapes = point.IsActive ? null : await ViewportFirstColumn().CollectShapesAsync(job, EnsureChartView(), position, point, -GetFrameBounds().Left(), -GetFrameBounds().Top());
+        if (shapes != null)
+            return shapes;
         clickState ??= new ChartClickState(Window().GetInteraction(), this);
         return await clickState.瑭(job, point) ? clickState : null;
     }

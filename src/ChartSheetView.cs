@@ -1,6 +1,9 @@
 using EditAction = RefreshArea;
 using EditTarget = 唶;
 using LayoutChange = InvalidateFlags;
+using ResolvedValue = HitResult;
+using SelectionInfo = ShapeSelectionController;
+using SheetState = ShapeEditorBase;
 using ViewChange = InvalidateFlags;
 
 internal abstract partial class ChartSheetView : SheetView, IChartViewHost, IShapeViewHost {
@@ -74,7 +77,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal SelectionInfo Style() {
-        return this.ViewportFirstColumn().GetSelectionInfo();
+        return this.ViewportFirstColumn().GetShapeCache();
     }
     /// <summary>
     /// Recomputes the chart frame only after it was reset. The chart size in points becomes pixels,
@@ -142,7 +145,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
             EnsureChartView().SetSize(bounds.Width(), bounds.Height());
         }
         // These run even when the frame was already laid out.
-        this.ViewportFirstColumn().Update();
+        this.Style().SyncSelection();
         InvalidateChart();
     }
     /// <summary>
@@ -459,7 +462,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         return bounds;
     }
     ShapeList IChartViewHost.GetShapes() {
-        return this.ViewportFirstColumn().GetSelectionInfo().GetShapeList();
+        return this.Style().GetShapeList();
     }
     void IChartViewHost.ReleaseDeviceContext() {
         base.ReleaseDeviceContext();

@@ -30,7 +30,7 @@ internal sealed partial class EditController
 		if (shapes != null)
 		{
 			ShapeEditSession shapeSession = new ShapeEditSession(this);
-			ShapeTextSession.TextFitting fitting = new ShapeTextSession.TextFitting(shapeSession, window, new ShapeSource(window), trigger, placement, text);
+			ShapeTextSession.TextFitting fitting = new ShapeTextSession.TextFitting(shapeSession, window, window.GetShapeController(), trigger, placement, text);
 			session = shapeSession;
 			if (!fitting.CanEdit())
 			{
@@ -69,6 +69,13 @@ internal sealed partial class EditController
 	}
 
 	/// <summary>
+	/// Whether an edit is open (侕), and its commit (鴄), as the keys of selected shapes call them.
+	/// </summary>
+	internal bool 侕() { return IsActive(); }
+
+	internal Task<bool> 鴄(UiJob job) { return CommitAsync(job); }
+
+	/// <summary>
 	/// Ends the edit as the controller was told to end it when it is ended from outside.
 	/// </summary>
 	internal override void Commit()
@@ -76,6 +83,12 @@ internal sealed partial class EditController
 		AsyncBridge.Block(EndEditAsync(new UiJob(false, Context(), host), commitMode == CommitMode.Cancel ? EditEnd.Cancel : EditEnd.Commit));
 	}
 }
+
+/// <summary>
+/// The mode of an edit: of the cell editor (Ready, Enter, Edit, Point), and what an edit edits (None, Cell,
+/// Shape, Comment).
+/// </summary>
+internal enum EditMode { None, Ready, Enter, Edit, Point, Cell, Shape, Comment }
 
 /// <summary>
 /// What started an edit: typing, F2 or a double click.

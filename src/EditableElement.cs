@@ -4,40 +4,37 @@ using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
 using EditTarget = 唶;
 using InteractionState = 唶;
+using ResolvedValue = HitResult;
+using SheetState = ShapeEditorBase;
 using ValueProvider = ShapeTarget;
 using ViewElement = SheetView;
 
 internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValueSource
 {
     /// <summary>
-    /// Tries the job-bound lookup at the current position first; only when it yields null does it
-    /// fall back to a detached lookup that takes no job or position.
+    /// Tries the shapes of the chart at the current position first; only when they yield nothing
+    /// does it fall back to the result of no hit, with no position active.
     /// </summary>
     internal async Task<ResolvedValue> ResolvePositionValueAsync(UiJob job)
     {
-        ResolvedValue value = await AsyncBridge.Await(job, ViewportFirstColumn().ResolveAsync(job, position, ActiveWorkbook()));
+        ResolvedValue value = await AsyncBridge.Await(job, ViewportFirstColumn().ResolveShapeAsync(job, chartView, position));
         if (value != null)
         {
             return value;
         }
-        return await AsyncBridge.Detach(ViewportFirstColumn().ResolveAsync(ActiveWorkbook()));
+        return ViewportFirstColumn().SetShapeIndex(-1);
     }
 
     /// <summary>
-    /// Order of preference: the active provider while the interaction is active, then a provider
-    /// found at the position, then the default provider if it accepts the state, else null.
+    /// Order of preference: the active provider while the interaction is active, then the default
+    /// provider if it accepts the state, else null. The shapes of the chart come before both: the
+    /// view offers the state of its shape editor first (GetHandlerAsync).
     /// </summary>
     internal async Task<ValueProvider> ResolveOrFallbackAsync(InteractionState state, UiJob job)
     {
         if (state.IsActive)
         {
             return executionTarget;
-        }
-        // Shape offsets are negated so the lookup works in unscrolled coordinates.
-        ValueProvider provider = await AsyncBridge.Await(job, ViewportFirstColumn().FindProviderAsync(job, position, ActiveWorkbook(), state, -Shapes().GetOffsetX(), -Shapes().GetOffsetY()));
-        if (provider != null)
-        {
-            return provider;
         }
         if (await AsyncBridge.Await(job, defaultTarget.CanHandleAsync(job, state)))
         {
@@ -47,16 +44,17 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
     }
 
     /// <summary>
-    /// Returns false without starting an edit when the element or its style settings forbid
-    /// editing; otherwise editing has already begun when true is returned.
+    /// Returns false without starting an edit when the sheet protects its contents or the window
+    /// allows no edit commands; otherwise the edit of the chart's layer has already begun (the
+    /// selection controller has its editor activate it) when true is returned.
     /// </summary>
     internal async Task<bool> CanEditAsync(UiJob job)
     {
-        if (!IsEditable() || !Style().GetSettings().AllowsEditing())
+        if (!IsEditable() || !Window().AllowEditCommands)
         {
             return false;
         }
-        await AsyncBridge.Await(job, Style().BeginEditAsync(job, (IShapeRange)null, EditMode.Begin));
+        await AsyncBridge.Await(job, ((IShapeViewHost)Style()).BeginEditAsync(job));
         return true;
     }
 

@@ -19,6 +19,14 @@ internal abstract partial class ShapeEditorBase
 
     internal abstract ShapeSelectionController CreateShapeCache();
 
+    /// <summary>
+    /// Whether the chart of a shape of the layer is being edited: the editor of the layer below holds it.
+    /// </summary>
+    internal bool IsChartSelected()
+    {
+        return HasShapeCache() && GetShapeCache().HasCache() && GetShapeCache().GetCache().HasStateChange();
+    }
+
     internal HitResult CreateEmptyResult()
     {
         return HitResult.None;

@@ -160,6 +160,22 @@ internal abstract partial class ShapeSelectionController
         return GetOwner().GetItem(null, 0)?.GetLayer();
     }
 
+    /// <summary>
+    /// The record is read again and the view redrawn (the refresh the text editor of a shape and a
+    /// chart sheet's view ask for).
+    /// </summary>
+    internal void Refresh() { Invalidate(); }
+
+    /// <summary>
+    /// The measures of the device the window's shapes are drawn on, for the text of a shape edited.
+    /// </summary>
+    internal DeviceScale GetMetrics() { return GetSheetView().GetMetrics(); }
+
+    /// <summary>
+    /// The shapes the record holds.
+    /// </summary>
+    internal ShapeList GetShapeList() { return new ShapeList(GetSelectionRecord().鸊().ConvertAll(shape => (ShapeImpl)shape).ToArray()); }
+
     // ---- What the view's editing of shapes asks that the visible half leaves.
 
     Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, 唶 target, ShapeTarget current, bool force)

@@ -11,12 +11,20 @@ internal static class ShapeSelectionHelper
         for (int index = 0; index < shapes.Count; index++)
         {
             kind |= shapes[index].HasChart ? ShapeSelectionKind.Chart : ShapeSelectionKind.Lined;
-            if (shapes[index].ShapeType == ShapeType.AutoShape || shapes[index].ShapeType == ShapeType.TextBox)
+            if (ꀖ(shapes[index]))
                 kind |= ShapeSelectionKind.Text;
             if (!shapes[index].HasChart && shapes[index].ShapeType != ShapeType.Line)
                 kind |= ShapeSelectionKind.Filled;
         }
         return kind;
+    }
+
+    /// <summary>
+    /// Whether the shape holds text: an AutoShape or a text box.
+    /// </summary>
+    internal static bool ꀖ(IShape shape)
+    {
+        return shape.ShapeType == ShapeType.AutoShape || shape.ShapeType == ShapeType.TextBox;
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using EditKey = KeyCode;
 using EditSelection = CellFormat;
 using RichTextRuns = RichRun.RichText;
 using ShapeCommands = ShapeCommand;
+using ShapeSource = ShapeSelectionController;
 using TextMetrics = DeviceScale;
 
 internal abstract class ShapeTextSession : EditSession

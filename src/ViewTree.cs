@@ -46,9 +46,9 @@ internal static class ViewTree
             return "";
         }
 
-        internal virtual Task<ResolvedValue> ResolveValueAsync(UiJob job)
+        internal virtual Task<HitResult> ResolveValueAsync(UiJob job)
         {
-            return Task.FromResult<ResolvedValue>(null);
+            return Task.FromResult<HitResult>(null);
         }
 
         internal virtual Task<ShapeTarget> ResolveOrFallbackAsync(UiJob job, EditTarget target)

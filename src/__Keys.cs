@@ -4,6 +4,7 @@ using AsyncContext = UiJob;
 using KeyboardParameter = KeyInput;
 using 亏 = CommandState;
 using 儞 = ShapeRangeCommand;
+using 腍 = ShapeSelectionHelper;
 using 攓 = KeyCode;
 using 觫 = Client;
 using 곡 = RefreshArea;
@@ -13,6 +14,20 @@ using 곡 = RefreshArea;
 /// </summary>
 internal abstract partial class 譴 : 觫
 {
+	/// <summary>
+	/// Runs the first step and, when the first item allows it, the second step.
+	/// </summary>
+	internal async Task ConditionalRunAsync(AsyncContext context)
+	{
+		// The first step is awaited before the condition is read, so the check sees the state
+		// after that step has run.
+		await AsyncBridge.鲁<bool>(context, 鼐().鴄(context));
+		if (腍.ꀖ(鯾()[0]))
+		{
+			await AsyncBridge.鴄(context, 鲁(context));
+		}
+	}
+
 	/// <summary>
 	/// The Left/Up/Right/Down arrow keys move the selected shapes by one point in the corresponding direction.
 	/// </summary>
@@ -132,6 +147,22 @@ internal abstract partial class 譴 : 觫
 				}
 			}
 			while (index != startIndex);
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Runs one of two navigation steps, depending on the current state.
+	/// </summary>
+	internal async Task<bool> NavigateAsync(AsyncContext context)
+	{
+		if (鼐().侕())
+		{
+			await AsyncBridge.鴄(context, 鯾(context));
+		}
+		else
+		{
+			await AsyncBridge.鴄(context, 鲁(context));
 		}
 		return true;
 	}

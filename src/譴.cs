@@ -1,4 +1,6 @@
+using System.Threading;
 using System.Threading.Tasks;
+using SpreadsheetGear.Shapes;
 
 /// <summary>
 /// The keys while shapes are selected that the base handler does not know: Escape and the key of
@@ -9,6 +11,19 @@ internal abstract partial class 譴
     internal 譴(CellFormat host) : base(host)
     {
     }
+
+    /// <summary>
+    /// The editor of the window's texts (鼐), the shapes the window has selected (鯾), and the two
+    /// steps of the keys that end the edit under way (鯾) or begin the edit of the first selected
+    /// shape's text (鲁).
+    /// </summary>
+    private EditController 鼐() { return (EditController)GetView().Controller.Editor(); }
+
+    private IShapeRange 鯾() { return GetView().ShapeRange(); }
+
+    private Task<bool> 鯾(UiJob job) { return GetView().ConfirmAsync(job, CancellationToken.None); }
+
+    private Task<bool> 鲁(UiJob job) { return GetView().BeginEditAsync(job, EditTrigger.Key); }
 
     /// <summary>
     /// Escape leaves the shapes: the window's cells are selected again.

@@ -170,7 +170,7 @@ public class ViewTests
     {
         Host host = await Host.OpenAsync();
         ChartSheetView view = await host.ShowChartAsync(300, 200);
-        Assert.Same(TestSheetState.Detached, await view.ResolveValueAsync(host.Session.Job));
+        Assert.Same(HitResult.None, await view.ResolveValueAsync(host.Session.Job));
 
         ((ChartWindowHost)host.Session.Workbook.ActiveSheet).ProtectContents = true;
         Assert.False(await ((IShapeViewHost)view).CanEditAsync(host.Session.Job, null));
@@ -219,29 +219,12 @@ internal sealed class TestChartView : ChartSheetView
 {
     internal TestChartView(SheetCommandBase host) : base(host) { }
     internal override ShapeTarget CreateDefaultTarget() => new ChartElementHandler(this);
-    internal override SheetState CreateSheetState() => new TestSheetState();
+    internal override ShapeEditorBase CreateSheetState() => new TestShapeEditor(Host(), this);
     internal override HitResult HitTestPoint(HitTesting.Location location, IShape shape) => HitResult.None;
     internal override HitResult HitTestBounds(HitTesting.Location location, IShape shape) => HitResult.None;
     internal override void Render(RenderContext context) { }
     internal override ScrollBarManager CreateHitTester() => null;
     internal override Task<Client> GetKeyHandlerAsync(UiJob job) => Task.FromResult<Client>(null);
-}
-
-/// <summary>
-/// The state of a chart sheet with nothing selected and no shapes cached; only a lookup that
-/// takes no position finds a value.
-/// </summary>
-internal sealed class TestSheetState : SheetState
-{
-    internal static readonly ResolvedValue Detached = new ResolvedValue();
-    internal override bool HasStateChange() => false;
-    internal override bool HasShapeCache() => false;
-    internal override bool IsChartSelected() => false;
-    internal override SelectionInfo GetSelectionInfo() => null;
-    internal override void Update() { }
-    internal override Task<ResolvedValue> ResolveAsync(UiJob job, int position, IWorkbook workbook) => Task.FromResult<ResolvedValue>(null);
-    internal override Task<ResolvedValue> ResolveAsync(IWorkbook workbook) => Task.FromResult(Detached);
-    internal override Task<ShapeTarget> FindProviderAsync(UiJob job, int position, IWorkbook workbook, EditTarget state, int offsetX, int offsetY) => Task.FromResult<ShapeTarget>(null);
 }
 
 internal sealed class TestPlaceholder : AsyncValueReader

@@ -15,6 +15,7 @@ using FormatHyperlinkPageLogic = HyperlinkFormatting.HyperlinkState;
 using FormatInteriorPageLogic = 㰸;
 using FormatNumberPageLogic = NumberFormatting.Options;
 using FormatValidationPageLogic = DataValidation.Settings;
+using RangeAddress = CellRange;
 using RangeUtil = EscWorksheetEventsSuppress;
 using WorksheetAPI = RangeAdapter.ProtectionImpl;
 using WorksheetCells = RangeAdapter;

@@ -34,7 +34,6 @@ public partial class RangeAdapter
         public IRange GetArea(int index) => sheet.Cursor(Areas[index]);
         public bool IsEntireRows => Areas.All(a => a.IsEntireRows);
         public bool IsEntireColumns => Areas.All(a => a.IsEntireColumns);
-        public IRange Cells => this;
         public string Address => GetAddress(true, true, ReferenceStyle.A1, false, null);
 
         public string GetAddress(bool rowAbsolute, bool columnAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
@@ -102,13 +101,22 @@ public partial class RangeAdapter
 
         public string Text => TopLeft.GetFormattedString(sheet.Culture);
 
+        // The codes of the built-in formats a cell may hold by number alone (dates take one when they are entered).
+        static readonly Dictionary<int, string> BuiltInFormats = new Dictionary<int, string>
+        {
+            [1] = "0", [2] = "0.00", [3] = "#,##0", [4] = "#,##0.00", [9] = "0%", [10] = "0.00%", [11] = "0.00E+00", [12] = "# ?/?", [13] = "# ??/??",
+            [14] = "m/d/yyyy", [15] = "d-mmm-yy", [16] = "d-mmm", [17] = "mmm-yy", [18] = "h:mm AM/PM", [19] = "h:mm:ss AM/PM", [20] = "h:mm", [21] = "h:mm:ss",
+            [22] = "m/d/yyyy h:mm", [37] = "#,##0 ;(#,##0)", [38] = "#,##0 ;[Red](#,##0)", [39] = "#,##0.00;(#,##0.00)", [40] = "#,##0.00;[Red](#,##0.00)",
+            [45] = "mm:ss", [46] = "[h]:mm:ss", [47] = "mmss.0", [48] = "##0.0E+0", [49] = "@",
+        };
+
         public string NumberFormat
         {
-            get { IXLNumberFormat f = TopLeft.Style.NumberFormat; return !string.IsNullOrEmpty(f.Format) ? f.Format : f.NumberFormatId == 0 ? "General" : "#" + f.NumberFormatId; }
+            get { IXLNumberFormat f = TopLeft.Style.NumberFormat; return !string.IsNullOrEmpty(f.Format) ? f.Format : BuiltInFormats.TryGetValue(f.NumberFormatId, out string code) ? code : "General"; }
             set { foreach (IXLRange r in XlAreas) r.Style.NumberFormat.Format = value; Touch(); }
         }
 
-        public IFont Font => new FontImpl(this);
+        public IFont Font => new XlFont(() => XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(TopLeft.Style.Font), () => Touch());
         public IInterior Interior => new InteriorImpl(this);
 
         public bool Locked
@@ -117,25 +125,7 @@ public partial class RangeAdapter
             set { foreach (IXLRange r in XlAreas) r.Style.Protection.Locked = value; Touch(); }
         }
 
-        // True when every cell has the same Locked value (cells without formats take the sheet's).
-        public bool LockedDefined
-        {
-            get
-            {
-                bool first = Locked, sheetDefault = sheet.Xl.Style.Protection.Locked;
-                long used = 0, total = 0;
-                foreach (IXLRange r in XlAreas)
-                {
-                    total += (long)r.RowCount() * r.ColumnCount();
-                    foreach (IXLCell c in r.CellsUsed(XLCellsUsedOptions.All))
-                    {
-                        used++;
-                        if (c.Style.Protection.Locked != first) return false;
-                    }
-                }
-                return used == total || sheetDefault == first;
-            }
-        }
+        public bool LockedDefined => Uniform(s => s.Protection.Locked);
 
         public bool MergeCells
         {
@@ -186,14 +176,6 @@ public partial class RangeAdapter
             List<IXLCell> Linked => range.sheet.Xl.CellsUsed(c => c.HasHyperlink).Where(c => range.Areas.Any(LinkSpans.Area(c).Intersects)).ToList();
             public int Count => Linked.Count;
             public IHyperlink this[int index] => new HyperlinkImpl(range.sheet, Linked[index]);
-
-            public IHyperlink Add(IRange anchor, string address)
-            {
-                var cursor = (AreaCursor)anchor;
-                cursor.TopLeft.SetHyperlink(LinkSpans.Set(new XLHyperlink(address), cursor.First));
-                cursor.sheet.Book.IsModified = true;
-                return new HyperlinkImpl(cursor.sheet, cursor.TopLeft);
-            }
 
             public void Delete()
             {
@@ -263,14 +245,6 @@ public partial class RangeAdapter
 
         public void Select() => sheet.GetWindowInfo().SetSelection(this, this[0, 0], 0);
 
-        public void Activate()
-        {
-            sheet.Select();
-            IRange selection = sheet.GetWindowInfo().RangeSelection;
-            if (((AreaCursor)selection).Areas.Any(a => a.Contains(Row, Column))) sheet.GetWindowInfo().SetSelection(selection, this[0, 0], 0);
-            else Select();
-        }
-
         public void CheckEditing()
         {
             if (sheet.Set.Editing) throw new InvalidOperationException("The operation cannot be performed while a cell is being edited.");
@@ -309,18 +283,6 @@ public partial class RangeAdapter
             internal RangeAdapter Sheet { get; }
             internal List<CellRange> Areas { get; }
             public CutState Snapshot() => new CutState(Sheet, Areas);
-        }
-
-        sealed partial class FontImpl : FontImplBase, IFont
-        {
-            readonly AreaCursor range;
-            internal FontImpl(AreaCursor range) { this.range = range; }
-            IXLFont Top => range.TopLeft.Style.Font;
-            void Set(Action<IXLFont> set) { foreach (IXLRange r in range.XlAreas) set(r.Style.Font); range.Touch(); }
-            public bool Bold { get => Top.Bold; set => Set(f => f.Bold = value); }
-            public bool Italic { get => Top.Italic; set => Set(f => f.Italic = value); }
-            public double Size { get => Top.FontSize; set => Set(f => f.FontSize = value); }
-            public string Name { get => Top.FontName; set => Set(f => f.FontName = value); }
         }
 
         sealed partial class InteriorImpl : IInterior

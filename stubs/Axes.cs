@@ -49,7 +49,6 @@ namespace SpreadsheetGear.Charts
 
     public interface IAxisTitle
     {
-        string Text { get; }
         bool IncludeInLayout { get; set; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the workbook engine, which can't be had: a rectangular block of cells (also CellBlock), 0-based and
-// inclusive, that can grow to include others.
+// Stand-in for the workbook engine, which can't be had: a rectangular block of cells (also CellBlock, RangeAddress),
+// 0-based and inclusive, that can grow to include others.
 public sealed partial class CellRange
 {
     public const int MaxRow = 1048575, MaxColumn = 16383;

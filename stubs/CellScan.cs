@@ -171,7 +171,7 @@ public partial class RangeAdapter : IValues
         readonly XLCellValue value;
         internal CellValue(XLCellValue value, bool hasFormula) { this.value = value; HasFormula = hasFormula; }
         public bool HasFormula { get; }
-        public ValueType Type => value.IsBoolean ? ValueType.Logical : value.IsText ? ValueType.Text : value.IsError ? ValueType.Error : ValueType.Number;
+        public ValueType Type => CellValues.KindOf(value);
         public double Number => (double)CellValues.ToObject(value);
         public bool Logical => value.GetBoolean();
         public ValueError Error => (ValueError)Array.IndexOf(Enum.GetValues<XLError>(), value.GetError());

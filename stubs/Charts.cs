@@ -10,7 +10,6 @@ namespace SpreadsheetGear.Charts
     {
         ISheet Sheet { get; }
         bool ProtectSelection { get; set; }
-        bool ProtectData { get; set; }
         bool ProtectFormatting { get; set; }
     }
 }
@@ -29,7 +28,7 @@ namespace SpreadsheetGear
 
     public interface IChartSheetWindowInfo
     {
-        IShapeRange ShapeSelection { get; set; }
+        IShapeRange ShapeSelection { get; }
     }
 }
 

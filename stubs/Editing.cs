@@ -131,16 +131,7 @@ public partial class RangeAdapter
     public sealed partial class AreaCursor
     {
         // The merged block that holds the first cell, or that cell alone.
-        public IRange MergeArea
-        {
-            get
-            {
-                IXLRange merged = TopLeft.MergedRange();
-                return merged == null ? sheet.Cursor(new CellRange(Row, Column, Row, Column))
-                    : sheet.Cursor(new CellRange(merged.RangeAddress.FirstAddress.RowNumber - 1, merged.RangeAddress.FirstAddress.ColumnNumber - 1,
-                        merged.RangeAddress.LastAddress.RowNumber - 1, merged.RangeAddress.LastAddress.ColumnNumber - 1));
-            }
-        }
+        public IRange MergeArea => sheet.Cursor(ToArea(TopLeft.MergedRange() ?? TopLeft.AsRange()));
 
         public int IndentLevel => TopLeft.Style.Alignment.Indent;
 

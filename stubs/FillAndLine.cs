@@ -181,9 +181,6 @@ internal sealed class FillFormatAdapter : FormatList<FillData>, IFillFormat, IGr
     public IColorFormat ForeColor => new ColorAdapter(() => First.Color, argb => Set(f => f.Color = argb));
     public double Transparency { get => First.Transparency; set => Set(f => f.Transparency = value); }
     public IGradientStops GradientStops => this;
-    public GradientData.鸊 GradientType => First.GradientType;
-    public GradientData.麍 GradientStyle => First.GradientStyle;
-    public double GradientAngle => First.GradientAngle;
 
     public void Solid() => Set(f => { f.Visible = true; f.Type = FillType.Solid; });
 

@@ -45,8 +45,6 @@ namespace SpreadsheetGear
         FormatConditionType Type { get; }
         FormatConditionOperator Operator { get; }
         string Formula1 { get; }
-        string Formula2 { get; }
-        string Text { get; }
         IRange AppliesTo { get; }
         bool StopIfTrue { get; set; }
         IFont Font { get; }
@@ -71,12 +69,12 @@ namespace SpreadsheetGear
     public interface ITop10 { TopBottom TopBottom { get; set; } bool Percent { get; set; } int Rank { get; set; } }
     public interface IUniqueValues { DupeUnique DupeUnique { get; set; } }
     public partial interface IIconSets { IIconSet this[IconSet iconSet] { get; } }
-    public interface IIconSet { IconSet ID { get; } int Count { get; } }
+    public interface IIconSet { IconSet ID { get; } }
     public interface IIconSetCondition { IIconSet IconSet { get; set; } bool ReverseOrder { get; set; } bool ShowIconOnly { get; set; } IIconCriteria IconCriteria { get; } }
-    public interface IIconCriteria { int Count { get; } IIconCriterion this[int index] { get; } }
+    public interface IIconCriteria { IIconCriterion this[int index] { get; } }
     public interface IIconCriterion { Icon Icon { get; set; } FormatConditionOperator Operator { get; set; } ConditionValueTypes Type { get; set; } object Value { get; set; } }
     public interface IFormatColor { int Color { get; set; } }
-    public interface IConditionValue { ConditionValueTypes Type { get; } object Value { get; } void Modify(ConditionValueTypes type, object value); }
+    public interface IConditionValue { void Modify(ConditionValueTypes type, object value); }
     public interface IDataBarBorder { DataBarBorderType Type { get; set; } IFormatColor Color { get; } }
     public interface INegativeBarFormat { DataBarNegativeColorType ColorType { get; set; } DataBarNegativeColorType BorderColorType { get; set; } IFormatColor Color { get; } IFormatColor BorderColor { get; } }
     public interface IDatabar
@@ -91,7 +89,7 @@ namespace SpreadsheetGear
         IConditionValue MaxPoint { get; }
     }
     public interface IColorScale { IColorScaleCriteria ColorScaleCriteria { get; } }
-    public interface IColorScaleCriteria { int Count { get; } IColorScaleCriterion this[int index] { get; } }
+    public interface IColorScaleCriteria { IColorScaleCriterion this[int index] { get; } }
     public interface IColorScaleCriterion { IFormatColor FormatColor { get; } ConditionValueTypes Type { get; set; } object Value { get; set; } }
 }
 
@@ -213,7 +211,6 @@ public partial class RangeAdapter
         public bool ReverseOrder { get; set; }
         public bool ShowIconOnly { get; set; }
         public IIconCriteria IconCriteria => this;
-        int IIconCriteria.Count => Icons.Count;
         IIconCriterion IIconCriteria.this[int index] => Icons[index];
 
         SpreadsheetGear.IconSet iconSet;
@@ -264,7 +261,6 @@ public partial class RangeAdapter
                     readonly ColorScaleModel model;
                     internal ColorScaleImpl(ColorScaleModel model) { this.model = model; }
                     public IColorScaleCriteria ColorScaleCriteria => this;
-                    public int Count => model.Points.Count;
                     public IColorScaleCriterion this[int index] => model.Points[index];
 
                     // Two colours go from lowest to highest; three add the 50th percentile between them.
@@ -313,7 +309,6 @@ public partial class RangeAdapter
     {
         internal IconSetImpl(IconSet id) { ID = id; }
         public IconSet ID { get; }
-        public int Count => CountOf(ID);
         internal static int CountOf(IconSet id) => id >= IconSet.FiveArrows ? 5 : id >= IconSet.FourArrows ? 4 : 3;
     }
 
@@ -330,7 +325,7 @@ public partial class RangeAdapter
         List<ConditionModel> ConditionsHere() => sheet.Conditions.Where(c => c.Ranges.Any(r => Areas.Any(r.Intersects))).ToList();
 
         // The range made of a rectangle of cells.
-        public static IRange GetRange(RangeAdapter sheet, RangeAddress address) => sheet.Cursor(address.ToCellRange());
+        public static IRange GetRange(RangeAdapter sheet, CellRange address) => sheet.Cursor(address);
 
         sealed class FormatConditionsImpl : IFormatConditions
         {
@@ -370,8 +365,6 @@ public partial class RangeAdapter
             public FormatConditionType Type => Model.Type;
             public FormatConditionOperator Operator => Model.Operator;
             public string Formula1 => Model.Formula1;
-            public string Formula2 => Model.Formula2;
-            public string Text => Model.Text;
             public IRange AppliesTo => new AreaCursor(range.sheet, new List<CellRange>(Model.Ranges));
             public bool StopIfTrue { get => Model.StopIfTrue; set { Model.StopIfTrue = value; Changed(); } }
             public IFont Font => Model.Font;
@@ -457,26 +450,18 @@ public partial class RangeAdapter
     }
 }
 
-// A block of cells that grows to take in the ranges put into it; it starts empty, its first corner past the
-// last cell of the sheet.
-public sealed class RangeAddress
+// A block of cells (also RangeAddress) that grows to take in the ranges put into it; it starts empty, at the last
+// cell of the sheet.
+public sealed partial class CellRange
 {
-    int row1, column1, row2 = -1, column2 = -1;
-
-    public RangeAddress(int lastColumn, int lastRow) { column1 = lastColumn; row1 = lastRow; }
+    public CellRange(int lastColumn, int lastRow) : this(lastRow, lastColumn, lastRow, lastColumn) { empty = true; }
 
     public void Union(RangeAdapter.AreaCursor range)
     {
         foreach (CellRange a in range.Areas)
-        {
-            row1 = Math.Min(row1, a.GetRow1());
-            column1 = Math.Min(column1, a.GetColumn1());
-            row2 = Math.Max(row2, a.GetRow2());
-            column2 = Math.Max(column2, a.GetColumn2());
-        }
+            if (empty) { Set(a.row1, a.col1, a.row2, a.col2); empty = false; }
+            else Include(a.row1, a.col1, a.row2, a.col2);
     }
-
-    internal CellRange ToCellRange() => new CellRange(row1, column1, Math.Max(row1, row2), Math.Max(column1, column2));
 }
 
 public partial class StreamingWorkbook

@@ -139,8 +139,6 @@ public partial class RangeAdapter
         enum Axis { Cells, Rows, Columns }
         Axis axis;
 
-        IEnumerable<IXLCell> XlCells => XlAreas.SelectMany(a => a.Cells(false));
-
         // True when every cell of the range has the value the top-left cell has (cells without a style take the sheet's).
         bool Uniform<T>(Func<IXLStyle, T> get)
         {
@@ -240,16 +238,6 @@ public partial class RangeAdapter
                 if (ByColumns) sheet.Xl.Columns(a.GetColumn1() + 1, a.GetColumn2() + 1).AdjustToContents();
                 else sheet.Xl.Rows(a.GetRow1() + 1, Math.Min(a.GetRow2(), sheet.GetUsedCellRange().GetRow2()) + 1).AdjustToContents();
             Touch();
-        }
-
-        sealed partial class FontImpl
-        {
-            public bool Strikethrough { get => Top.Strikethrough; set => Set(f => f.Strikethrough = value); }
-            public bool Superscript { get => Cell.Superscript; set => Cell.Superscript = value; }
-            public bool Subscript { get => Cell.Subscript; set => Cell.Subscript = value; }
-            public UnderlineStyle Underline { get => Cell.Underline; set => Cell.Underline = value; }
-            public int Color { get => Cell.Color; set => Cell.Color = value; }
-            XlFont Cell => new XlFont(() => range.XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(range.TopLeft.Style.Font), () => range.Touch());
         }
 
         sealed partial class InteriorImpl

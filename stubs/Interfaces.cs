@@ -24,7 +24,6 @@ namespace SpreadsheetGear
     {
         int Count { get; }
         IWorkbook this[int index] { get; }
-        IWorkbook this[string name] { get; }
         bool Contains(IWorkbook workbook);
         IWorkbook Add();
         IWorkbook Open(string path);
@@ -115,7 +114,6 @@ namespace SpreadsheetGear
     public interface IName
     {
         string Name { get; }
-        string RefersTo { get; }
         IRange RefersToRange { get; }
         bool Visible { get; }
     }
@@ -138,7 +136,6 @@ namespace SpreadsheetGear
         IRange this[int row, int column] { get; }
         IRange this[int row1, int column1, int row2, int column2] { get; }
         IRange this[string address] { get; }
-        IRange Cells { get; }
         object Value { get; set; }
         string Formula { get; set; }
         string Text { get; }
@@ -148,8 +145,6 @@ namespace SpreadsheetGear
         bool Locked { get; set; }
         bool LockedDefined { get; }
         bool MergeCells { get; set; }
-        void Merge();
-        void UnMerge();
         IComment Comment { get; }
         IHyperlinks Hyperlinks { get; }
         IComment AddComment(string text);
@@ -164,7 +159,6 @@ namespace SpreadsheetGear
         void Insert();
         void Insert(InsertShiftDirection shiftDirection);
         void Select();
-        void Activate();
         void AutoFilter();
         void AutoFilter(int field, object criteria1, AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown);
     }
@@ -187,7 +181,6 @@ namespace SpreadsheetGear
     {
         int Count { get; }
         IHyperlink this[int index] { get; }
-        IHyperlink Add(IRange anchor, string address);
         void Delete();
     }
 
@@ -232,7 +225,6 @@ namespace SpreadsheetGear
 
     public partial interface IAutoFilter
     {
-        IRange Range { get; }
         IFilters Filters { get; }
     }
 

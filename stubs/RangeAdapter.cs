@@ -183,7 +183,6 @@ public partial class RangeAdapter : IWorksheet
         readonly RangeAdapter sheet;
         internal AutoFilterNode(RangeAdapter sheet) { this.sheet = sheet; }
         public IRange GetRange() => sheet.Cursor(ToArea(sheet.Xl.AutoFilter.Range));
-        public IRange Range => GetRange();
         public IFilters Filters => this;
         int IFilters.Count => sheet.Xl.AutoFilter.Range.ColumnCount();
     }
@@ -227,7 +226,7 @@ public partial class RangeAdapter : IWorksheet
             get
             {
                 IXLCell cell = sheet.Xl.ActiveCell;
-                if (cell != null) return sheet.Cursor(new CellRange(cell.Address.RowNumber - 1, cell.Address.ColumnNumber - 1, cell.Address.RowNumber - 1, cell.Address.ColumnNumber - 1));
+                if (cell != null) return sheet.Cursor(ToArea(cell.AsRange()));
                 IXLRange first = sheet.Xl.SelectedRanges.FirstOrDefault();
                 CellRange a = first == null ? new CellRange(0, 0, 0, 0) : ToArea(first);
                 return sheet.Cursor(new CellRange(a.GetRow1(), a.GetColumn1(), a.GetRow1(), a.GetColumn1()));
@@ -256,11 +255,5 @@ public partial class RangeAdapter : IWorksheet
             foreach (CellRange area in cursor.Areas) sheet.Xl.SelectedRanges.Add(sheet.XlRange(area));
             sheet.Xl.ActiveCell = sheet.XlCell(activeCell.Row, activeCell.Column);
         }
-
-        public bool FreezePanes { get; set; }
-        public int SplitRows { get; set; }
-        public int SplitColumns { get; set; }
-        public int ScrollRow { get; set; }
-        public int ScrollColumn { get; set; }
     }
 }

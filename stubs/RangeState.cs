@@ -149,13 +149,13 @@ public partial class RangeAdapter
                     merges = sheet.Xl.MergedRanges.Select(ToArea).Where(m => m.Intersects(area)).ToList();
                     if (owner.Has(RangeStateFlags.RowInfo))
                     {
-                        int last = Math.Min(area.GetRow2(), Math.Max(sheet.Xl.LastRowUsed(XLCellsUsedOptions.All)?.RowNumber() ?? 0, area.GetRow1() + 256));
+                        int last = Math.Min(area.GetRow2(), Math.Max(sheet.Xl.LastRowUsed(XLCellsUsedOptions.All)?.RowNumber() - 1 ?? 0, area.GetRow1() + 256));
                         for (int r = area.GetRow1() + 1; r <= last + 1; r++)
                             rows.Add((r, sheet.Xl.Row(r).Height, sheet.Xl.Row(r).IsHidden, sheet.Xl.Row(r).OutlineLevel));
                     }
                     if (owner.Has(RangeStateFlags.ColumnInfo))
                     {
-                        int last = Math.Min(area.GetColumn2(), Math.Max(sheet.Xl.LastColumnUsed(XLCellsUsedOptions.All)?.ColumnNumber() ?? 0, area.GetColumn1() + 256));
+                        int last = Math.Min(area.GetColumn2(), Math.Max(sheet.Xl.LastColumnUsed(XLCellsUsedOptions.All)?.ColumnNumber() - 1 ?? 0, area.GetColumn1() + 256));
                         for (int c = area.GetColumn1() + 1; c <= last + 1; c++)
                             columns.Add((c, sheet.Xl.Column(c).Width, sheet.Xl.Column(c).IsHidden, sheet.Xl.Column(c).OutlineLevel));
                     }

@@ -25,7 +25,6 @@ namespace SpreadsheetGear.Charts
         string Name { get; }
         string Values { get; }
         string XValues { get; }
-        string BubbleSizes { get; }
         ChartType ChartType { get; }
         AxisGroup AxisGroup { get; set; }
         double Explosion { get; set; }

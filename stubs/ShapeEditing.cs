@@ -114,9 +114,12 @@ public sealed partial class ShapeImpl
         HorizontalFlip = flipHorizontal;
         VerticalFlip = flipVertical;
         ((StreamingWorkbook)Sheet.Workbook).IsModified = true;
-        ((SheetImpl)Sheet).Raise(ChangeEventArgs.ForShapes(resized ? ShapeChangeKind.Resized : ShapeChangeKind.Moved, new ShapeList(this), null));
+        ((SheetImpl)Sheet).Raise(ChangeEventArgs.ForShapes(resized ? ShapeChangeKind.Resized : ShapeChangeKind.Moved, new ShapeList(this), GetCellAnchor()));
         return true;
     }
+
+    // The cell under the shape's top-left corner, when the shape lies on a worksheet's own layer.
+    internal CellAnchor GetCellAnchor() => Owner.Layer is RangeAdapter sheet ? new CellAnchor(sheet.IndexAtPoints(Top, true), sheet.IndexAtPoints(Left, false)) : null;
 
     static double Scale(double to, double from) => from > 0 ? to / from : 1;
 }
@@ -160,13 +163,8 @@ public sealed partial class ShapeImpl
         internal ControlShapeImpl(ShapeImpl shape) { this.shape = shape; }
 
         // The cell the control keeps its value in, on its own sheet unless the reference names another.
-        public IRange GetLinkedCell()
-        {
-            if (string.IsNullOrEmpty(LinkedCell)) return null;
-            string sheetName = References.SplitSheet(LinkedCell.TrimStart('='), out string address);
-            IWorksheet sheet = sheetName == null ? shape.Sheet as IWorksheet : shape.Sheet.Workbook.Worksheets[sheetName];
-            return sheet?.Cells[address];
-        }
+        public IRange GetLinkedCell() =>
+            string.IsNullOrEmpty(LinkedCell) ? null : (shape.Sheet as IWorksheet ?? shape.Sheet.Workbook.Worksheets[0]).EvaluateRange(LinkedCell);
 
         // A linked control reads its value from its cell and writes it there.
         public int ListIndex

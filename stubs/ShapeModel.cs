@@ -115,7 +115,7 @@ public sealed partial class ShapeRangeImpl
     {
         foreach (ShapeImpl s in (order ?? shapes).ToList()) set(s);
         ((StreamingWorkbook)Sheet.Workbook).IsModified = true;
-        ((SheetImpl)Sheet).Raise(ChangeEventArgs.ForShapes(kind, new ShapeList(shapes.ToArray()), null));
+        ((SheetImpl)Sheet).Raise(ChangeEventArgs.ForShapes(kind, new ShapeList(shapes.ToArray()), shapes[0].GetCellAnchor()));
     }
 
     public AutoShapeType AutoShapeType { get => shapes[0].AutoShapeType; set => Set(s => s.AutoShapeType = value, ShapeChangeKind.Formatted); }

@@ -108,7 +108,7 @@ public sealed partial class ChartWindowHost : PlainSheet, IChartSheet
     {
         readonly RangeAdapter.WorksheetWindowInfo window;
         internal WindowInfo(RangeAdapter.WorksheetWindowInfo window) { this.window = window; }
-        public IShapeRange ShapeSelection { get => window.ShapeSelection; set => window.ShapeSelection = value; }
+        public IShapeRange ShapeSelection => window.ShapeSelection;
         public RangeAdapter.WorksheetWindowInfo GetWorksheetWindowInfo() => window;
     }
 }

@@ -151,11 +151,8 @@ public partial class StreamingWorkbook : IWorkbook
         ImagesLockedWhileSaving = new ImageLockState(images == null ? null : new ImageLock(images));
 }
 
-// A store of image data, keyed by name.
-public sealed class ImageStore
-{
-    internal readonly Dictionary<string, byte[]> Images = new Dictionary<string, byte[]>();
-}
+// A store of image data (the stand-in keeps each picture's image on its shape).
+public sealed class ImageStore { }
 
 public static class ImageUtil
 {
@@ -235,7 +232,6 @@ internal sealed class NameImpl : IName
     internal NameImpl(StreamingWorkbook book, IXLDefinedName name) { this.book = book; this.name = name; }
 
     public string Name => name.Name;
-    public string RefersTo => "=" + name.RefersTo;
     public bool Visible => name.Visible;
 
     // The cells the name refers to, when they are all on one sheet of this workbook.

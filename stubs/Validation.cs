@@ -44,6 +44,7 @@ public partial class RangeAdapter
 
 internal sealed class ValidationImpl : IValidation
 {
+    static readonly XLAllowedValues[] Types = { XLAllowedValues.AnyValue, XLAllowedValues.WholeNumber, XLAllowedValues.Decimal, XLAllowedValues.List, XLAllowedValues.Date, XLAllowedValues.Time, XLAllowedValues.TextLength, XLAllowedValues.Custom };
     static readonly XLOperator[] Operators = { XLOperator.Between, XLOperator.NotBetween, XLOperator.EqualTo, XLOperator.NotEqualTo, XLOperator.GreaterThan, XLOperator.LessThan, XLOperator.EqualOrGreaterThan, XLOperator.EqualOrLessThan };
     readonly RangeAdapter.AreaCursor range;
 
@@ -53,7 +54,7 @@ internal sealed class ValidationImpl : IValidation
     IXLDataValidation Rule => Cell.HasDataValidation ? Cell.GetDataValidation() : throw new InvalidOperationException("The cell has no validation.");
     void Change(Action<IXLDataValidation> change) { change(Rule); range.Touch(); }
 
-    public ValidationType Type => (ValidationType)(int)Rule.AllowedValues;
+    public ValidationType Type => (ValidationType)Array.IndexOf(Types, Rule.AllowedValues);
     public ValidationOperator Operator => (ValidationOperator)Array.IndexOf(Operators, Rule.Operator);
     public ValidationAlertStyle AlertStyle => Rule.ErrorStyle == XLErrorStyle.Warning ? ValidationAlertStyle.Warning : Rule.ErrorStyle == XLErrorStyle.Information ? ValidationAlertStyle.Information : ValidationAlertStyle.Stop;
     public string Formula1 => Rule.MinValue ?? "";
@@ -76,7 +77,7 @@ internal sealed class ValidationImpl : IValidation
             if (rule == null) rule = range.GetAdapter().XlRange(a).CreateDataValidation();
             else rule.AddRange(range.GetAdapter().XlRange(a));
         }
-        rule.AllowedValues = (XLAllowedValues)(int)type;
+        rule.AllowedValues = Types[(int)type];
         rule.Operator = Operators[(int)validationOperator];
         rule.ErrorStyle = alertStyle == ValidationAlertStyle.Warning ? XLErrorStyle.Warning : alertStyle == ValidationAlertStyle.Information ? XLErrorStyle.Information : XLErrorStyle.Stop;
         rule.MinValue = formula1 ?? "";

@@ -100,7 +100,6 @@ namespace SpreadsheetGear
     {
         public static IWorkbookSet GetWorkbookSet() => new WorkbookSetImpl(CultureInfo.CurrentCulture);
         public static IWorkbookSet GetWorkbookSet(CultureInfo culture) => new WorkbookSetImpl(culture);
-        public static IWorkbook GetWorkbook() => GetWorkbookSet().Workbooks.Add();
         public static IWorkbook GetWorkbook(CultureInfo culture) => GetWorkbookSet(culture).Workbooks.Add();
     }
 }

@@ -23,7 +23,6 @@ public sealed class WorkbooksImpl : IWorkbooks
 
     public int Count => list.Count;
     public IWorkbook this[int index] => list[index];
-    public IWorkbook this[string name] => list.Find(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(w.FullName, name, StringComparison.OrdinalIgnoreCase));
     public bool Contains(IWorkbook workbook) => workbook is StreamingWorkbook w && list.Contains(w);
     internal void Remove(StreamingWorkbook workbook) => list.Remove(workbook);
 

@@ -10,12 +10,8 @@ public sealed class CellStore
 
     internal CellStore(RangeAdapter sheet) { this.sheet = sheet; }
 
-    // What a stored cell holds.
-    public struct CellInfo
-    {
-        public bool HasFormula;
-        public bool HasRichText;
-    }
+    // What a stored cell holds (no caller reads more than whether it holds anything).
+    public struct CellInfo { }
 
     // The store that holds the cell when the cell is on this sheet, else null; found tells whether the cell holds anything.
     public CellStore Find(RangeAdapter.AreaCursor cell, out bool found)
@@ -33,15 +29,8 @@ public partial class RangeAdapter
 
     public bool IsDisposed => !IsAlive;
 
-    // False for a cell that holds nothing; else what it holds.
-    public bool GetCellInfo(int row, int column, ref CellStore.CellInfo info)
-    {
-        ClosedXML.Excel.IXLCell cell = XlCell(row, column);
-        if (cell.IsEmpty()) return false;
-        info.HasFormula = cell.HasFormula;
-        info.HasRichText = cell.HasRichText;
-        return true;
-    }
+    // False for a cell that holds nothing.
+    public bool GetCellInfo(int row, int column, ref CellStore.CellInfo info) => !XlCell(row, column).IsEmpty();
 
     public sealed partial class AreaCursor
     {

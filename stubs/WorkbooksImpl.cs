@@ -28,9 +28,9 @@ public sealed class WorkbooksImpl : IWorkbooks
 
     public IWorkbook Add()
     {
-        var xl = new XLWorkbook();
-        xl.AddWorksheet("Sheet1");
-        return Attach(xl, "Book" + (++untitled));
+        IWorkbook workbook = AddBlank();
+        workbook.FullName = "Book" + (++untitled);
+        return workbook;
     }
 
     // A workbook with one empty sheet and no name of its own (the caller names it).

@@ -116,7 +116,7 @@ public partial class RangeAdapter
             set { foreach (IXLRange r in XlAreas) r.Style.NumberFormat.Format = value; Touch(); }
         }
 
-        public IFont Font => new XlFont(() => XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(TopLeft.Style.Font), () => Touch());
+        public IFont Font => new XlFont(() => XlAreas.Select(r => (IXLFontBase)r.Style.Font).Prepend(TopLeft.Style.Font), this);
         public IInterior Interior => new InteriorImpl(this);
 
         public bool Locked
@@ -291,7 +291,7 @@ public partial class RangeAdapter
             internal InteriorImpl(AreaCursor range) { this.range = range; }
             public int Color
             {
-                get { IXLFill fill = range.TopLeft.Style.Fill; return fill.PatternType == XLFillPatternValues.None ? 0 : fill.BackgroundColor.Color.ToArgb(); }
+                get { IXLFill fill = range.TopLeft.Style.Fill; return fill.PatternType == XLFillPatternValues.None ? 0 : range.sheet.Argb(fill.BackgroundColor); }
                 set { foreach (IXLRange r in range.XlAreas) r.Style.Fill.BackgroundColor = XLColor.FromArgb(value); range.Touch(); }
             }
         }

@@ -235,7 +235,7 @@ public partial class RangeAdapter : IValues
         return automatic;
     }
 
-    Color ToColor(XLColor color) => Color.FromArgb((color.ColorType == XLColorType.Theme ? book.Xl.Theme.ResolveThemeColor(color.ThemeColor) : color).Color.ToArgb());
+    Color ToColor(XLColor color) => Color.FromArgb(Argb(color));
 
     // The icon that the first icon-set conditional format over the cell shows for its number.
     internal Icon GetCellIcon(int row, int column)

@@ -107,12 +107,12 @@ public sealed class PlainFont : FontImplBase, IFont
 public sealed class XlFont : FontImplBase, IFont
 {
     readonly Func<IEnumerable<IXLFontBase>> fonts;
-    readonly Action changed;
+    readonly RangeAdapter.AreaCursor range;
 
-    internal XlFont(Func<IEnumerable<IXLFontBase>> fonts, Action changed) { this.fonts = fonts; this.changed = changed; }
+    internal XlFont(Func<IEnumerable<IXLFontBase>> fonts, RangeAdapter.AreaCursor range) { this.fonts = fonts; this.range = range; }
 
     IXLFontBase Top => fonts().First();
-    void Set(Action<IXLFontBase> set) { foreach (IXLFontBase f in fonts()) set(f); changed(); }
+    void Set(Action<IXLFontBase> set) { foreach (IXLFontBase f in fonts()) set(f); range.Touch(); }
 
     public bool Bold { get => Top.Bold; set => Set(f => f.Bold = value); }
     public bool Italic { get => Top.Italic; set => Set(f => f.Italic = value); }
@@ -121,7 +121,7 @@ public sealed class XlFont : FontImplBase, IFont
     public bool Strikethrough { get => Top.Strikethrough; set => Set(f => f.Strikethrough = value); }
     public bool Superscript { get => Top.VerticalAlignment == XLFontVerticalTextAlignmentValues.Superscript; set => Set(f => f.VerticalAlignment = value ? XLFontVerticalTextAlignmentValues.Superscript : XLFontVerticalTextAlignmentValues.Baseline); }
     public bool Subscript { get => Top.VerticalAlignment == XLFontVerticalTextAlignmentValues.Subscript; set => Set(f => f.VerticalAlignment = value ? XLFontVerticalTextAlignmentValues.Subscript : XLFontVerticalTextAlignmentValues.Baseline); }
-    public int Color { get => Top.FontColor.Color.ToArgb(); set => Set(f => f.FontColor = XLColor.FromArgb(value)); }
+    public int Color { get => range.GetAdapter().Argb(Top.FontColor); set => Set(f => f.FontColor = XLColor.FromArgb(value)); }
 
     public UnderlineStyle Underline
     {
@@ -363,7 +363,7 @@ public partial class RangeAdapter
                     if (First == null) return 0;
                     var f = First.Value;
                     XLColor c = f.Side == BordersIndex.EdgeTop ? f.Border.TopBorderColor : f.Side == BordersIndex.EdgeBottom ? f.Border.BottomBorderColor : f.Side == BordersIndex.EdgeLeft ? f.Border.LeftBorderColor : f.Side == BordersIndex.EdgeRight ? f.Border.RightBorderColor : f.Border.DiagonalBorderColor;
-                    return c.Color.ToArgb();
+                    return range.sheet.Argb(c);
                 }
                 set => Set((b, side) => SetColor(b, side, XLColor.FromArgb(value)));
             }

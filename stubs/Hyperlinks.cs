@@ -70,7 +70,7 @@ public partial class RangeAdapter
                 }
             }
 
-            public IFont Font => new XlFont(() => Runs().Cast<IXLFontBase>(), () => range.Touch());
+            public IFont Font => new XlFont(() => Runs().Cast<IXLFontBase>(), range);
 
             public string Text
             {

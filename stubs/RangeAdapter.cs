@@ -50,6 +50,8 @@ public partial class RangeAdapter : IWorksheet
     internal IXLCell XlCell(int row, int col) => Xl.Cell(row + 1, col + 1);
     internal static CellRange ToArea(IXLRangeBase r) =>
         new CellRange(r.RangeAddress.FirstAddress.RowNumber - 1, r.RangeAddress.FirstAddress.ColumnNumber - 1, r.RangeAddress.LastAddress.RowNumber - 1, r.RangeAddress.LastAddress.ColumnNumber - 1);
+    // A ClosedXML colour as ARGB; a theme colour is looked up in the workbook's theme.
+    internal int Argb(XLColor color) => (color.ColorType == XLColorType.Theme ? book.Xl.Theme.ResolveThemeColor(color.ThemeColor) : color).Color.ToArgb();
 
     // An A1 reference (areas, optionally with this sheet's name) or a defined name; null if neither.
     public IRange EvaluateRange(string reference)

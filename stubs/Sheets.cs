@@ -16,7 +16,7 @@ public partial class RangeAdapter : ITab
 {
     public ITab Tab => this;
 
-    int ITab.Color => Xl.TabColor.HasValue ? Xl.TabColor.Color.ToArgb() : 0;
+    int ITab.Color => Xl.TabColor.HasValue ? Argb(Xl.TabColor) : 0;
 
     public void SetColor(ColorValue color)
     {

@@ -26,8 +26,6 @@ internal partial class CellFormat : CellEditorFormulaBarInternal.IReferenceTrack
         ((WorkbookSetImpl)WorkbookSet).Changed += OnEditChanged;
     }
 
-    internal IEditBox GetEditBox() { return editBox; }
-
     internal IEditBox Editor { get { return editBox; } }
 
     private Task<bool> InBox(Action<IEditBox> action)

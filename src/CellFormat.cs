@@ -25,8 +25,6 @@ internal partial class CellFormat
         host = new ViewHost(this);
     }
 
-    internal WorkbookCloser Controller { get { return controller; } }
-
     internal IWorkbookSet WorkbookSet { get { return workbook.WorkbookSet; } }
 
     internal IPlatformServices CommandManagerDelegate { get { return controller.Clipboard(); } }
@@ -259,14 +257,6 @@ internal partial class CellFormat
     internal bool IsTouchMode()
     {
         return interaction != null && interaction.Mode() == InteractionMode.Touch;
-    }
-
-    /// <summary>
-    /// While text is edited the selection is framed without shading.
-    /// </summary>
-    internal bool OutlinesSelection()
-    {
-        return controller.Editor().IsEditing();
     }
 
     // ---- The scroll bars: the facade that hands the host's bar calls to the active view's layout.

@@ -146,7 +146,7 @@ internal abstract partial class Client
         if (!request.IsSuppressed())
         {
             await AsyncBridge.Await(job,
-                GetView().Controller.Editor().HandleKeyDownAsync(job, this, request));
+                GetView().GetCloser().Editor().HandleKeyDownAsync(job, this, request));
         }
 
         // These keys are marked handled even when the request was suppressed, so the host does not
@@ -190,7 +190,7 @@ internal abstract partial class Client
     /// </summary>
     internal CellFormat GetView() { return host; }
 
-    internal CommandManager GetUndoManager() { return host.Controller.GetCommandManager(); }
+    internal CommandManager GetUndoManager() { return host.GetCloser().GetCommandManager(); }
 
     internal Task<EditState> GetEditStateAsync(UiJob job) { return GetUndoManager().GetActiveValidatorAsync(job); }
 
@@ -198,7 +198,7 @@ internal abstract partial class Client
     /// The tool window (explorer) of the name, which the host's tool factory makes and activates;
     /// none without a factory.
     /// </summary>
-    internal IWindow FindCommand(string name) { return host.Controller.HasToolFactory() ? host.Controller.GetWindow(host, name) : null; }
+    internal IWindow FindCommand(string name) { return host.GetCloser().HasToolFactory() ? host.GetCloser().GetWindow(host, name) : null; }
 
     /// <summary>
     /// Runs the command through the command manager; with selectCells, the window's cells are
@@ -261,6 +261,6 @@ internal abstract partial class Client
     /// </summary>
     internal virtual Task OnTextInputAsync(UiJob job, TextInput args)
     {
-        return host.Controller.TypeText(job, args.Text());
+        return host.GetCloser().TypeText(job, args.Text());
     }
 }

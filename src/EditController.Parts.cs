@@ -23,7 +23,7 @@ internal sealed partial class EditController
 		if (IsActive() && !await EndEditAsync(job, EditEnd.Commit))
 			return false;
 		CellFormat window = await job.RunAsync();
-		if (window == null || window.GetEditBox() == null)
+		if (window == null || window.Editor == null)
 			return false;
 		commitMode = end == EditEnd.Commit ? CommitMode.Commit : CommitMode.Cancel;
 		IShapeRange shapes = window.ShapeRange();

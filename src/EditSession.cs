@@ -95,7 +95,7 @@ internal partial class EditSession
 
 	internal System.Globalization.CultureInfo Culture() { return ((WorkbookSetImpl)Workbook().WorkbookSet).Culture; }
 
-	internal IEditBox EditBox() { return window?.GetEditBox(); }
+	internal IEditBox EditBox() { return window?.Editor; }
 
 	internal string EditorText { get { return EditBox().Text; } }
 

@@ -123,7 +123,7 @@ internal partial class SelectionRenderer : GridElement {
         this.DrawRanges(canvas, this.GetDocument().bgs(), false);
     }
     private void DrawSelection(满 canvas, __nd2f0282733347c9ca08715fb selection) {
-        if (this.GetAppContext().OutlinesSelection()) {
+        if (this.GetAppContext().IsEditing()) {
             this.DrawRanges(canvas, selection, true);
             return;
         }

@@ -53,7 +53,7 @@ internal abstract partial class ShapeTarget
     /// </summary>
     internal void OpenPanel(string name)
     {
-        WorkbookCloser controller = view.Window().Controller;
+        WorkbookCloser controller = view.Window().GetCloser();
         if (controller.HasToolFactory())
             controller.GetWindow(view.Window(), name);
     }

@@ -42,7 +42,7 @@ internal class UiJob
 
     internal WorkbookCloser Manager()
     {
-        return manager ?? format?.Controller;
+        return manager ?? format?.GetCloser();
     }
 
     /// <summary>

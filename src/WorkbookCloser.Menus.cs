@@ -64,7 +64,7 @@ internal sealed partial class WorkbookCloser : IReadOnlyState
     /// </summary>
     internal static async Task RunJob(CellFormat window, UiJob.Kind kind, Func<UiJob, Task> work)
     {
-        UiJob job = new UiJob(kind == UiJob.Kind.Modal, window, window.Controller);
+        UiJob job = new UiJob(kind == UiJob.Kind.Modal, window, window.GetCloser());
         await work(job);
         await window.RunJobHandlersAsync(job, kind);
     }

@@ -17,7 +17,7 @@ internal abstract partial class 譴
     /// steps of the keys that end the edit under way (鯾) or begin the edit of the first selected
     /// shape's text (鲁).
     /// </summary>
-    private EditController 鼐() { return (EditController)GetView().Controller.Editor(); }
+    private EditController 鼐() { return (EditController)GetView().GetCloser().Editor(); }
 
     private IShapeRange 鯾() { return GetView().ShapeRange(); }
 
@@ -41,7 +41,7 @@ internal abstract partial class 譴
     /// </summary>
     private async Task<bool> HandleProcessKeyAsync(UiJob job, KeyInput keys)
     {
-        await GetView().Controller.Editor().HandleKeyDownAsync(job, this, keys);
+        await GetView().GetCloser().Editor().HandleKeyDownAsync(job, this, keys);
         return GetView().IsEditing();
     }
 }

@@ -18,23 +18,7 @@ internal sealed partial class BorderStyle
     /// </summary>
     internal CellHit HitTest(int x, int y)
     {
-        Document view = pane.GetList().GetView();
-        DeviceContext context = view.AcquireDeviceContext();
-        try
-        {
-            return new CellHit(Index(context, ꯛ(), y, CellRange.MaxRow), Index(context, 걞(), x, CellRange.MaxColumn));
-        }
-        finally
-        {
-            view.ReleaseDeviceContext();
-        }
-    }
-
-    private static int Index(DeviceContext context, 魑.Band band, int pixel, int max)
-    {
-        int index = band.First();
-        while (index < max && band.Start() + band.Measure(context, band.First(), index) <= pixel)
-            index++;
-        return index;
+        CellPosition cell = HitTestCell(x, y, out PixelRect bounds);
+        return new CellHit(System.Math.Max(cell.Row(), ꧏ()), System.Math.Max(cell.Column(), Ꝁ()));
     }
 }

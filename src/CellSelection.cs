@@ -18,13 +18,8 @@ internal sealed class CellSelection
     {
         areas.Clear();
         for (int i = 0; range != null && i < range.Areas.Count; i++)
-            areas.Add(Block(range.Areas[i]));
-        activeCell = active == null ? null : Block(active);
-    }
-
-    private static CellRange Block(IRange range)
-    {
-        return new CellRange(range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
+            areas.Add(NameValidator.GetCellBlock(range.Areas[i]));
+        activeCell = active == null ? null : NameValidator.GetCellBlock(active);
     }
 
     internal List<CellRange> Areas() { return areas; }

@@ -69,15 +69,11 @@ internal sealed class InvalidationState
 
     internal CellBlock GetCells() { return cells; }
 
-    internal SheetEventArgs GetSheetLayers() { return sheetLayers; }
-
     internal OverlayFlags GetOverlays() { return overlays; }
 
     internal ChartParts GetChartParts() { return chartParts; }
 
     internal RepaintFlags GetRepaint() { return repaint; }
-
-    internal RepaintFlags GetUpdates() { return updates; }
 
     internal bool HasChanges()
     {

@@ -76,7 +76,7 @@ internal sealed class 魑
     internal CellRange GetSelection()
     {
         IRange selection = list.GetView().GetWorksheetWindowInfo().RangeSelection;
-        return selection == null ? null : new CellRange(selection.Row, selection.Column, selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
+        return selection == null ? null : NameValidator.GetCellBlock(selection);
     }
 
     internal CellRangeInfo GetRangeInfo()

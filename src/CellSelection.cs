@@ -26,7 +26,5 @@ internal sealed class CellSelection
 
     internal CellRange ActiveCell() { return activeCell; }
 
-    internal bool IsActiveShown() { return activeShown; }
-
     internal void SetActiveShown(bool value) { activeShown = value; }
 }

@@ -24,19 +24,15 @@ internal sealed class ChangeTracker
         repaint = handles = false;
     }
 
-    // ---- A change of the view's window being recorded, such as freezing panes: its kind, scope and
-    // options, and the freeze settings before and after it.
+    // ---- A change of the view's window being recorded, such as freezing panes: the freeze settings
+    // before and after it.
 
-    private WindowChangeKind recordedKind;
     private FreezeSettings freeze;
 
     internal void Begin(WindowChangeKind kind, ChangeScope scope, ChangeOptions options)
     {
-        recordedKind = kind;
         freeze = new FreezeSettings();
     }
-
-    internal WindowChangeKind RecordedKind() { return recordedKind; }
 
     internal FreezeSettings FreezeRecord() { return freeze; }
 
@@ -49,10 +45,6 @@ internal sealed class ChangeTracker
         internal void SetBefore(FreezeInfo value) { before = value; }
 
         internal void SetAfter(FreezeInfo value) { after = value; hasAfter = true; }
-
-        internal FreezeInfo Before() { return before; }
-
-        internal bool TryGetAfter(out FreezeInfo value) { value = after; return hasAfter; }
     }
 }
 

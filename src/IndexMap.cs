@@ -7,26 +7,21 @@ internal sealed class IndexMap
 {
     private int start = int.MaxValue;
     private int shift;
-    private ChangeSet.Entry entry;
 
     internal IndexMap(SheetCommandBase owner)
     {
     }
 
-    internal ChangeSet.Entry GetEntry() { return entry; }
-
     internal void Build(SheetChange change, ChangeSet.Entry entry)
     {
         start = change.GetStart();
         shift = change.GetCount();
-        this.entry = entry;
     }
 
     internal void Clear()
     {
         start = int.MaxValue;
         shift = 0;
-        entry = null;
     }
 
     internal int ToView(int index)

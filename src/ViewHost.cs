@@ -8,8 +8,6 @@ internal sealed class ViewHost
 {
     private WorkbookCloser controller;
 
-    internal WorkbookCloser Controller { get { return controller; } }
-
     /// <summary>
     /// Attaches to the controller, or detaches with null.
     /// </summary>

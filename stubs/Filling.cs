@@ -138,7 +138,7 @@ public partial class RangeAdapter
                 double v = start;
                 for (int i = 1; i < line.Count; i++)
                 {
-                    v = type == DataSeriesType.Growth ? start * Math.Pow(step, i) : type == DataSeriesType.Date ? NextDate(v, dateUnit, step) : start + step * i;
+                    v = type == DataSeriesType.Growth ? start * Math.Pow(step, i) : type == DataSeriesType.Date ? NextDate(start, v, dateUnit, step, i) : start + step * i;
                     if (step >= 0 ? v > stop : v < stop) break;
                     line[i].Value = v;
                     line[i].Style.NumberFormat = line[0].Style.NumberFormat;
@@ -147,14 +147,16 @@ public partial class RangeAdapter
             Touch();
         }
 
-        static double NextDate(double serial, DataSeriesDate unit, double step)
+        // The date count steps after the start: months and years count from the start date (a month's end stays one), days
+        // and weekdays from the previous date.
+        static double NextDate(double start, double previous, DataSeriesDate unit, double step, int count)
         {
-            DateTime d = DateTime.FromOADate(serial);
+            DateTime d = DateTime.FromOADate(previous);
             int n = (int)step;
             switch (unit)
             {
-                case DataSeriesDate.Month: return d.AddMonths(n).ToOADate();
-                case DataSeriesDate.Year: return d.AddYears(n).ToOADate();
+                case DataSeriesDate.Month: return DateTime.FromOADate(start).AddMonths(n * count).ToOADate();
+                case DataSeriesDate.Year: return DateTime.FromOADate(start).AddYears(n * count).ToOADate();
                 case DataSeriesDate.Weekday:
                     for (int i = 0; i < Math.Abs(n); i++)
                         do d = d.AddDays(Math.Sign(n)); while (d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday);

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using Xunit;
@@ -41,6 +42,15 @@ public class RangeJobTests
         Assert.Equal(new object[] { 5.0, 8.0, null }, new[] { s["H2"].Value, s["H3"].Value, s["H4"].Value });
         await s.Commands.UndoAsync(s.Job);
         Assert.Null(s["H2"].Value);
+    }
+
+    [Fact]
+    public async Task DataSeriesByMonthCountsFromTheStartDate()
+    {
+        var s = new TestSession();
+        s["A1"].Value = new DateTime(2024, 1, 31).ToOADate();
+        await s.Run(new RangeCommand.DataSeriesCommand(s["A1:A4"], DataSeriesType.Date, DataSeriesDate.Month, true, false, 1, double.MaxValue));
+        Assert.Equal(new object[] { new DateTime(2024, 3, 31).ToOADate(), new DateTime(2024, 4, 30).ToOADate() }, new[] { s["A3"].Value, s["A4"].Value });
     }
 
     [Fact]

@@ -270,6 +270,8 @@ public partial class RangeAdapter
         sealed class CellBorder : BorderImpl, IBorder
         {
             static readonly XLBorderStyleValues[] Styles = { XLBorderStyleValues.None, XLBorderStyleValues.Thin, XLBorderStyleValues.Dashed, XLBorderStyleValues.DashDot, XLBorderStyleValues.DashDotDot, XLBorderStyleValues.Dotted, XLBorderStyleValues.Double, XLBorderStyleValues.SlantDashDot };
+            // The same lines at medium weight and above: a dash pattern has a medium form, other lines one form.
+            static readonly XLBorderStyleValues[] MediumStyles = { XLBorderStyleValues.None, XLBorderStyleValues.Medium, XLBorderStyleValues.MediumDashed, XLBorderStyleValues.MediumDashDot, XLBorderStyleValues.MediumDashDotDot, XLBorderStyleValues.Dotted, XLBorderStyleValues.Double, XLBorderStyleValues.SlantDashDot };
             readonly AreaCursor range;
             readonly BordersIndex index;
             internal CellBorder(AreaCursor range, BordersIndex index) { this.range = range; this.index = index; }
@@ -330,29 +332,29 @@ public partial class RangeAdapter
                 }
             }
 
-            // Hairline, medium and thick lines are continuous lines of another weight.
+            // Hairline, medium and thick lines are continuous lines of another weight; medium dashes are dashes.
             public LineStyle LineStyle
             {
-                get
-                {
-                    XLBorderStyleValues style = FirstStyle;
-                    bool weighted = style == XLBorderStyleValues.Hair || style == XLBorderStyleValues.Medium || style == XLBorderStyleValues.Thick;
-                    return (LineStyle)Math.Max(0, Array.IndexOf(Styles, weighted ? XLBorderStyleValues.Thin : style));
-                }
+                get => LineStyleOf(FirstStyle);
                 set => Set((b, side) => SetStyle(b, side, Styles[(int)value]));
             }
+
+            static LineStyle LineStyleOf(XLBorderStyleValues style) =>
+                style == XLBorderStyleValues.Hair || style == XLBorderStyleValues.Thick ? LineStyle.Continuous : (LineStyle)Math.Max(0, Math.Max(Array.IndexOf(Styles, style), Array.IndexOf(MediumStyles, style)));
 
             public BorderWeight Weight
             {
                 get
                 {
                     XLBorderStyleValues style = FirstStyle;
-                    return style == XLBorderStyleValues.Hair ? BorderWeight.Hairline : style == XLBorderStyleValues.Medium ? BorderWeight.Medium : style == XLBorderStyleValues.Thick ? BorderWeight.Thick : BorderWeight.Thin;
+                    return style == XLBorderStyleValues.Hair ? BorderWeight.Hairline : style == XLBorderStyleValues.Thick ? BorderWeight.Thick : Array.IndexOf(Styles, style) < 0 ? BorderWeight.Medium : BorderWeight.Thin;
                 }
                 set => Set((b, side) =>
                 {
-                    if (GetStyle(b, side) == XLBorderStyleValues.None) return;
-                    SetStyle(b, side, value == BorderWeight.Hairline ? XLBorderStyleValues.Hair : value == BorderWeight.Medium ? XLBorderStyleValues.Medium : value == BorderWeight.Thick ? XLBorderStyleValues.Thick : XLBorderStyleValues.Thin);
+                    LineStyle line = LineStyleOf(GetStyle(b, side));
+                    if (line == LineStyle.None) return;
+                    if (line != LineStyle.Continuous) SetStyle(b, side, (value >= BorderWeight.Medium ? MediumStyles : Styles)[(int)line]);
+                    else SetStyle(b, side, value == BorderWeight.Hairline ? XLBorderStyleValues.Hair : value == BorderWeight.Medium ? XLBorderStyleValues.Medium : value == BorderWeight.Thick ? XLBorderStyleValues.Thick : XLBorderStyleValues.Thin);
                 });
             }
 

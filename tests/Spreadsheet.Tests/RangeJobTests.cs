@@ -105,6 +105,19 @@ public class RangeJobTests
     }
 
     [Fact]
+    public async Task BorderWeightKeepsTheDashes()
+    {
+        var s = new TestSession();
+        var borders = new RangeCommand.BordersCommand(s["B5:C6"]);
+        borders.Logic.SetPositions(BorderPositions.Top | BorderPositions.Bottom);
+        borders.Logic.SetLineStyle(LineStyle.Dash);
+        borders.Logic.SetWeight(BorderWeight.Medium);
+        await s.Run(borders);
+        IBorder top = s["C5"].Borders[BordersIndex.EdgeTop];
+        Assert.Equal((LineStyle.Dash, BorderWeight.Medium), (top.LineStyle, top.Weight));
+    }
+
+    [Fact]
     public async Task OutlineHideGroupDetailAndClear()
     {
         var s = new TestSession();

@@ -45,7 +45,10 @@ public partial class RangeAdapter
                 sheet = cursor.sheet;
                 area = cursor.First;
                 this.flags = flags;
-                foreach (CellRange a in cursor.Areas) AddArea(sheet, a);
+                // A borders change also clears the facing edges of the cells around each area, so those are saved too.
+                foreach (CellRange a in cursor.Areas)
+                    AddArea(sheet, !Has(RangeStateFlags.FormatBorders) ? a
+                        : new CellRange(Math.Max(0, a.GetRow1() - 1), Math.Max(0, a.GetColumn1() - 1), Math.Min(CellRange.MaxRow, a.GetRow2() + 1), Math.Min(CellRange.MaxColumn, a.GetColumn2() + 1)));
                 if (Has(RangeStateFlags.FormulaFixups)) RecordFormulaFixups(sheet.Book);
                 SaveConditions(sheet);
                 if (Has(RangeStateFlags.AutoFilters))

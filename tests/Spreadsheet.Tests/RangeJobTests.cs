@@ -118,6 +118,19 @@ public class RangeJobTests
     }
 
     [Fact]
+    public async Task UndoOfBordersPutsBackTheNeighboursEdge()
+    {
+        var s = new TestSession();
+        s["B4"].Borders[BordersIndex.EdgeBottom].LineStyle = LineStyle.Double;
+        var borders = new RangeCommand.BordersCommand(s["B5:C6"]);
+        borders.Logic.SetPositions(BorderPositions.Top);
+        borders.Logic.SetLineStyle(LineStyle.Continuous);
+        await s.Run(borders);
+        await s.Commands.UndoAsync(s.Job);
+        Assert.Equal(LineStyle.Double, s["B4"].Borders[BordersIndex.EdgeBottom].LineStyle);
+    }
+
+    [Fact]
     public async Task OutlineHideGroupDetailAndClear()
     {
         var s = new TestSession();

@@ -153,13 +153,14 @@ public partial class RangeAdapter
                     if (owner.Has(RangeStateFlags.RowInfo))
                     {
                         int last = Math.Min(area.GetRow2(), Math.Max(sheet.Xl.LastRowUsed(XLCellsUsedOptions.All)?.RowNumber() - 1 ?? 0, area.GetRow1() + 256));
-                        for (int r = area.GetRow1() + 1; r <= last + 1; r++)
+                        // Every row up to the used range plus 256, and past it each row that holds settings (so for columns).
+                        foreach (int r in Enumerable.Range(area.GetRow1() + 1, last - area.GetRow1() + 1).Union(sheet.Xl.Rows().Select(x => x.RowNumber()).Where(n => n > area.GetRow1() && n <= area.GetRow2() + 1)))
                             rows.Add((r, sheet.Xl.Row(r).Height, sheet.Xl.Row(r).IsHidden, sheet.Xl.Row(r).OutlineLevel));
                     }
                     if (owner.Has(RangeStateFlags.ColumnInfo))
                     {
                         int last = Math.Min(area.GetColumn2(), Math.Max(sheet.Xl.LastColumnUsed(XLCellsUsedOptions.All)?.ColumnNumber() - 1 ?? 0, area.GetColumn1() + 256));
-                        for (int c = area.GetColumn1() + 1; c <= last + 1; c++)
+                        foreach (int c in Enumerable.Range(area.GetColumn1() + 1, last - area.GetColumn1() + 1).Union(sheet.Xl.Columns().Select(x => x.ColumnNumber()).Where(n => n > area.GetColumn1() && n <= area.GetColumn2() + 1)))
                             columns.Add((c, sheet.Xl.Column(c).Width, sheet.Xl.Column(c).IsHidden, sheet.Xl.Column(c).OutlineLevel));
                     }
                     if (owner.Has(RangeStateFlags.Validation))

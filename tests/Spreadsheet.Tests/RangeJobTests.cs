@@ -159,6 +159,16 @@ public class RangeJobTests
     }
 
     [Fact]
+    public async Task UndoOfClearOutlinePutsBackGroupsPastTheUsedRows()
+    {
+        var s = new TestSession();
+        await s.Run(new RangeCommand.GroupRowOrColumn(s["A400:A410"], true));
+        await s.Run(new RangeCommand.ClearOutline(s["A300:A420"]));
+        await s.Commands.UndoAsync(s.Job);
+        Assert.Equal(1, Sheet(s).Xl.Row(405).OutlineLevel);
+    }
+
+    [Fact]
     public async Task CommentsHyperlinksAndValidation()
     {
         var s = new TestSession();

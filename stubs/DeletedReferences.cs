@@ -21,10 +21,13 @@ internal sealed class DeletedReferences : CopyVisitor
     }
 
     // Mends every formula of the workbook just before ClosedXML deletes the area of the sheet.
-    internal static void Mend(IXLWorksheet worksheet, CellRange area, bool vertical)
+    internal static void Mend(IXLWorksheet worksheet, CellRange area, bool vertical) =>
+        Rewrite(worksheet.Workbook, new DeletedReferences(worksheet.Name, area, vertical), cell => true);
+
+    // Passes every formula of the workbook in the cells kept through the references' visitor.
+    internal static void Rewrite(IXLWorkbook book, CopyVisitor references, Func<IXLCell, bool> kept)
     {
-        var references = new DeletedReferences(worksheet.Name, area, vertical);
-        foreach (IXLCell cell in worksheet.Workbook.Worksheets.SelectMany(w => w.CellsUsed(XLCellsUsedOptions.Contents)).Where(c => c.HasFormula).ToList())
+        foreach (IXLCell cell in book.Worksheets.SelectMany(w => w.CellsUsed(XLCellsUsedOptions.Contents)).Where(c => c.HasFormula && kept(c)).ToList())
         {
             string formula = FormulaConverter.ModifyA1(cell.FormulaA1, cell.Worksheet.Name, cell.Address.RowNumber, cell.Address.ColumnNumber, references);
             if (formula != cell.FormulaA1) cell.FormulaA1 = formula;

@@ -10,7 +10,8 @@ public partial class RangeAdapter
     public sealed partial class AreaCursor
     {
         // Copies this range's first area to the destination; a destination that is a whole multiple of the source repeats it.
-        // With a cut source the copy is a move: the cut cells outside the destination are cleared afterwards.
+        // With a cut source the copy is a move: the formulas that point at the cut cells follow them, and the cut cells
+        // outside the destination are cleared afterwards.
         public void PasteSpecial(IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose, AreaCursor cutSource)
         {
             CheckEditing();
@@ -30,6 +31,11 @@ public partial class RangeAdapter
             RangeState running = dst.sheet.Set.CurrentRangeState;
             if (cutSource != null && running != null)
                 foreach (CellRange a in cutSource.Areas) running.AddArea(cutSource.sheet, a);
+            if (cutSource != null && cutSource.sheet.Book == dst.sheet.Book)
+            {
+                running?.RecordFormulaFixups(cutSource.sheet.Book);
+                MovedReferences.Mend(cutSource.sheet.Xl, cutSource.First, dst.sheet.Xl, targets[0].GetRow1() - cutSource.First.GetRow1(), targets[0].GetColumn1() - cutSource.First.GetColumn1());
+            }
 
             XLWorkbook stage = null;
             IXLWorksheet from = sheet.Xl;

@@ -151,6 +151,19 @@ public class RangeCommandTests
     }
 
     [Fact]
+    public async Task CutAndPasteTakesTheReferencesAlong()
+    {
+        var s = new TestSession();
+        s["B2"].Value = 7.5;
+        s["C2"].Formula = "=B2*2";
+        await s.Run(new CommandRange.Cut(s["B2"]));
+        await s.Run(new CommandRange.Paste(s["D8"]));
+        Assert.Equal(("=D8*2", 15.0), (s["C2"].Formula, s["C2"].Value));
+        await s.Commands.UndoAsync(s.Job);
+        Assert.Equal("=B2*2", s["C2"].Formula);
+    }
+
+    [Fact]
     public async Task ClipboardRefusesWhatIsNotOurs()
     {
         var s = new TestSession();

@@ -80,7 +80,7 @@ public partial class RangeAdapter
             Reapply();
         }
 
-        // Shows the data rows that pass every column's criteria and hides the others.
+        // Shows the data rows that pass every column's criteria and hides the others, with the notice of rows hidden by hand.
         internal void Reapply()
         {
             CellRange area = ToArea(sheet.Xl.AutoFilter.Range);
@@ -91,7 +91,7 @@ public partial class RangeAdapter
                 if (columns.Values.All(f => f.Passes(row))) xlRow.Unhide(); else xlRow.Hide();
             }
             Release();
-            sheet.Book.IsModified = true;
+            ((AreaCursor)sheet.Cursor(area).EntireRow).Touch();
         }
 
         // Whether a row passes the criteria of every column but the given one (a sheet column).

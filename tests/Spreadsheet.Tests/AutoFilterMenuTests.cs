@@ -65,9 +65,9 @@ public class AutoFilterMenuTests
     }
 
     // A table in A1:C13: scrambled names, the numbers 1 to 12, and a column of text, numbers, dates and a blank.
-    static TestSession Table()
+    static TestSession Table(TestSession s = null)
     {
-        var s = new TestSession();
+        s = s ?? new TestSession();
         string[] names = { "Kim", "Bob", "Ida", "Ann", "Lea", "Cid", "Jon", "Dan", "Hal", "Eve", "Gus", "Fay" };
         object[] mixed = { "pear", 7.0, new DateTime(2023, 3, 5), "apple", null, 3.0, new DateTime(2023, 3, 20), new DateTime(2024, 1, 2), "Apple", 7.0, "pear", 3.0 };
         s["A1"].Value = "Name";
@@ -109,6 +109,16 @@ public class AutoFilterMenuTests
             UiUtility.UpdateParents(node);
         }
         await menu.HandleCommandAsync(s.Job, new DialogButton("buttonOK"));
+    }
+
+    [Fact]
+    public async Task OkInvalidatesTheWindowAsHidingRowsByHandDoes()
+    {
+        ViewTests.Host window = await ViewTests.Host.OpenAsync();
+        TestSession s = Table(window.Session);
+        await window.PaintAsync();
+        await Uncheck(s, "pear");
+        Assert.All(new[] { InvalidateFlags.Cells, InvalidateFlags.Layout, InvalidateFlags.Scroll }, f => Assert.True(window.Options.Has(f)));
     }
 
     [Fact]

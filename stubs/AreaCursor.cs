@@ -150,6 +150,7 @@ public partial class RangeAdapter
             if (sheet.Xl.AutoFilter.IsEnabled) sheet.Xl.AutoFilter.Clear();
             else sheet.XlRange(First).SetAutoFilter();
             sheet.filterNode = null;
+            sheet.PlaceFilterButtons();
             sheet.Book.IsModified = true;
         }
 
@@ -158,6 +159,7 @@ public partial class RangeAdapter
         public void AutoFilter(int field, object criteria1, AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
         {
             if (!sheet.Xl.AutoFilter.IsEnabled) sheet.XlRange(First).SetAutoFilter();
+            sheet.PlaceFilterButtons();
             ((AutoFilterNode)sheet.AutoFilter).SetFilter(field, criteria1, filterOperator, criteria2);
         }
 

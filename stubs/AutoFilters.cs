@@ -56,6 +56,27 @@ namespace SpreadsheetGear
 public partial class RangeAdapter
 {
     AutoFilterNode filterNode;
+    // The drop-down buttons over the header cells of the AutoFilter's columns, and the range they were made for.
+    List<ShapeImpl> filterButtons = new List<ShapeImpl>();
+    CellRange filterButtonsArea;
+
+    // Gives each column of the AutoFilter's range its drop-down button over the header cell, and takes them away
+    // when the AutoFilter is off.
+    internal void PlaceFilterButtons()
+    {
+        CellRange area = Xl.AutoFilter.IsEnabled ? ToArea(Xl.AutoFilter.Range) : null;
+        if (Equals(area, filterButtonsArea)) return;
+        if (filterButtons.Count > 0) new ShapeRangeImpl(filterButtons).Delete();
+        filterButtons.Clear();
+        filterButtonsArea = area;
+        if (area == null) return;
+        double top = PointsAt(area.GetRow1(), true), height = SizeInPoints(area.GetRow1(), true);
+        for (int column = area.GetColumn1(); column <= area.GetColumn2(); column++)
+        {
+            double size = Math.Min(height, SizeInPoints(column, false));
+            filterButtons.Add((ShapeImpl)Shapes.AddFormControl(SpreadsheetGear.Shapes.FormControlType.DropDown, PointsAt(column + 1, false) - size, top, size, size));
+        }
+    }
 
     public sealed partial class AutoFilterNode
     {

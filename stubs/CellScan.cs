@@ -291,6 +291,9 @@ public partial class RangeAdapter : IValues
         return index;
     }
 
+    // The distance in points from the sheet's top (or left) edge to a row (or column).
+    internal double PointsAt(int index, bool rows) => Enumerable.Range(0, index).Sum(i => SizeInPoints(i, rows));
+
     double SizeInPoints(int index, bool rows) =>
         rows ? (鸊(index) ? GetRowHeight(index) : 0) : (鼐(index) ? (GetColumnWidth(index) * 7 + 5) * 0.75 : 0);
 

@@ -95,6 +95,7 @@ public partial class RangeAdapter
                     if (sheet.Xl.AutoFilter.IsEnabled) sheet.Xl.AutoFilter.Range.SetAutoFilter(false);
                     if (autoFilterOn) sheet.XlRange(autoFilterArea).SetAutoFilter();
                     if (autoFilterOn) ((AutoFilterNode)sheet.AutoFilter).RestoreColumns(autoFilterColumns);
+                    sheet.PlaceFilterButtons();
                 }
                 if (fixups != null)
                     foreach (var pair in fixups)

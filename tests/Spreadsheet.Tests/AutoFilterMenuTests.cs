@@ -83,12 +83,12 @@ public class AutoFilterMenuTests
         return s;
     }
 
-    // The host opens a column's drop-down from the button shape over its header cell.
+    static IEnumerable<IShape> Buttons(TestSession s) => Enumerable.Range(0, s.Sheet.Shapes.Count).Select(i => s.Sheet.Shapes[i]);
+
+    // The host opens a column's drop-down from the engine's button shape over its header cell.
     static (AutoFilterMenu Menu, Host Host) Open(TestSession s, int column)
     {
-        var sheet = (RangeAdapter)s.Sheet;
-        double left = Enumerable.Range(0, column).Sum(c => (sheet.GetColumnWidth(c) * 7 + 5) * 0.75) + 1;
-        IShape button = s.Sheet.Shapes.AddFormControl(FormControlType.DropDown, left, 1, 12, 12);
+        IShape button = Buttons(s).Single(b => b.TopLeftCell.Column == column);
         var host = new Host();
         var menu = new AutoFilterMenu(host);
         menu.Attach(button);
@@ -119,6 +119,17 @@ public class AutoFilterMenuTests
         await window.PaintAsync();
         await Uncheck(s, "pear");
         Assert.All(new[] { InvalidateFlags.Cells, InvalidateFlags.Layout, InvalidateFlags.Scroll }, f => Assert.True(window.Options.Has(f)));
+    }
+
+    [Fact]
+    public async Task TurningTheFilterOffTakesItsDropDownsAwayAndUndoPutsThemBack()
+    {
+        var s = Table();
+        Assert.Equal("$A$1,$B$1,$C$1", string.Join(",", Buttons(s).Select(b => b.TopLeftCell.Address)));
+        Assert.True(await s.Run(new RangeCommand.AutoFilterOn(s["A1"], false)));
+        Assert.Empty(Buttons(s));
+        Assert.True(await s.Commands.UndoAsync(s.Job));
+        Assert.Equal(3, Buttons(s).Count(b => ((ShapeImpl)b).ShapeType == ShapeType.FormControl));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the workbook engine, which can't be had: the axes of a chart with their scale, ticks, crossing,
 // gridlines and title (plain in-memory objects that keep what is set).
+using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 
@@ -69,50 +70,53 @@ public sealed class AxisImpl : IAxis, ITickLabels
         Visible = visible;
     }
 
-    internal bool Visible { get; set; }
+    // Told of each change by the chart.
+    internal Action Changed;
+    internal bool Visible { get; set { field = value; Changed?.Invoke(); } }
     public AxisType Type { get; }
     public AxisGroup AxisGroup { get; }
     public ITickLabels TickLabels => this;
     public IFont Font => font;
-    public string NumberFormat { get; set; } = "General";
-    public bool NumberFormatLinked { get; set; } = true;
-    public int Orientation { get; set; }
+    public string NumberFormat { get; set { field = value; Changed?.Invoke(); } } = "General";
+    public bool NumberFormatLinked { get; set { field = value; Changed?.Invoke(); } } = true;
+    public int Orientation { get; set { field = value; Changed?.Invoke(); } }
     public IChartFormat Format { get; } = new ChartFormatImpl.LineFormatImpl();
 
-    public bool HasMajorGridlines { get; set; }
-    public bool HasMinorGridlines { get; set; }
-    public TickMark MajorTickMark { get; set; } = TickMark.Outside;
-    public TickMark MinorTickMark { get; set; }
-    public TickLabelPosition TickLabelPosition { get; set; } = TickLabelPosition.NextToAxis;
-    public bool ReversePlotOrder { get; set; }
-    public CategoryType CategoryType { get; set; }
-    public AxisCrosses Crosses { get; set; }
-    public double CrossesAt { get; set; }
-    public bool AxisBetweenCategories { get; set; } = true;
-    public int TickMarkSpacing { get; set; } = 1;
+    public bool HasMajorGridlines { get; set { field = value; Changed?.Invoke(); } }
+    public bool HasMinorGridlines { get; set { field = value; Changed?.Invoke(); } }
+    public TickMark MajorTickMark { get; set { field = value; Changed?.Invoke(); } } = TickMark.Outside;
+    public TickMark MinorTickMark { get; set { field = value; Changed?.Invoke(); } }
+    public TickLabelPosition TickLabelPosition { get; set { field = value; Changed?.Invoke(); } } = TickLabelPosition.NextToAxis;
+    public bool ReversePlotOrder { get; set { field = value; Changed?.Invoke(); } }
+    public CategoryType CategoryType { get; set { field = value; Changed?.Invoke(); } }
+    public AxisCrosses Crosses { get; set { field = value; Changed?.Invoke(); } }
+    public double CrossesAt { get; set { field = value; Changed?.Invoke(); } }
+    public bool AxisBetweenCategories { get; set { field = value; Changed?.Invoke(); } } = true;
+    public int TickMarkSpacing { get; set { field = value; Changed?.Invoke(); } } = 1;
     public int TickLabelSpacing { get => tickLabelSpacing; set { tickLabelSpacing = value; TickLabelSpacingIsAuto = false; } }
-    public bool TickLabelSpacingIsAuto { get; set; } = true;
+    public bool TickLabelSpacingIsAuto { get; set { field = value; Changed?.Invoke(); } } = true;
     public double MinimumScale { get => minimumScale; set { minimumScale = value; MinimumScaleIsAuto = false; } }
-    public bool MinimumScaleIsAuto { get; set; } = true;
+    public bool MinimumScaleIsAuto { get; set { field = value; Changed?.Invoke(); } } = true;
     public double MaximumScale { get => maximumScale; set { maximumScale = value; MaximumScaleIsAuto = false; } }
-    public bool MaximumScaleIsAuto { get; set; } = true;
+    public bool MaximumScaleIsAuto { get; set { field = value; Changed?.Invoke(); } } = true;
     public double MajorUnit { get => majorUnit; set { majorUnit = value; MajorUnitIsAuto = false; } }
-    public bool MajorUnitIsAuto { get; set; } = true;
+    public bool MajorUnitIsAuto { get; set { field = value; Changed?.Invoke(); } } = true;
     public double MinorUnit { get => minorUnit; set { minorUnit = value; MinorUnitIsAuto = false; } }
-    public bool MinorUnitIsAuto { get; set; } = true;
-    public TimeUnit MajorUnitScale { get; set; }
-    public TimeUnit MinorUnitScale { get; set; }
+    public bool MinorUnitIsAuto { get; set { field = value; Changed?.Invoke(); } } = true;
+    public TimeUnit MajorUnitScale { get; set { field = value; Changed?.Invoke(); } }
+    public TimeUnit MinorUnitScale { get; set { field = value; Changed?.Invoke(); } }
     public TimeUnit BaseUnit { get => baseUnit; set { baseUnit = value; BaseUnitIsAuto = false; } }
-    public bool BaseUnitIsAuto { get; set; } = true;
-    public ScaleType ScaleType { get; set; }
-    public double LogBase { get; set; } = 10;
-    public bool HasTitle { get; set; }
+    public bool BaseUnitIsAuto { get; set { field = value; Changed?.Invoke(); } } = true;
+    public ScaleType ScaleType { get; set { field = value; Changed?.Invoke(); } }
+    public double LogBase { get; set { field = value; Changed?.Invoke(); } } = 10;
+    public bool HasTitle { get; set { field = value; Changed?.Invoke(); } }
     public IAxisTitle AxisTitle { get; } = new AxisTitleImpl();
 
     public sealed class AxisTitleImpl : IAxisTitle
     {
+        internal Action Changed;
         public string Text { get; private set; } = "";
-        public bool IncludeInLayout { get; set; } = true;
-        public void SetText(string text) => Text = text;
+        public bool IncludeInLayout { get; set { field = value; Changed?.Invoke(); } } = true;
+        public void SetText(string text) { Text = text; Changed?.Invoke(); }
     }
 }

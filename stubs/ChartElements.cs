@@ -1,5 +1,6 @@
 // Stand-in for the workbook engine, which can't be had: the text elements of a chart (title, legend, axis labels),
 // plain in-memory objects.
+using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 
@@ -65,14 +66,14 @@ public partial class ChartImpl : ILegend, IAxes
         new AxisImpl(AxisType.Category, AxisGroup.Secondary, false), new AxisImpl(AxisType.Value, AxisGroup.Secondary, false),
     };
 
-    public bool HasTitle { get; set; }
+    public bool HasTitle { get; set { field = value; Changed(ChartChangeKind.Title); } }
     public IChartTitle ChartTitle => title;
-    public bool HasLegend { get; set; }
+    public bool HasLegend { get; set { field = value; Changed(ChartChangeKind.Legend); } }
     public ILegend Legend => this;
     public IAxes Axes => this;
     IFont ILegend.Font => legendFont;
-    LegendPosition ILegend.Position { get; set; } = LegendPosition.Right;
-    bool ILegend.IncludeInLayout { get; set; } = true;
+    LegendPosition ILegend.Position { get; set { field = value; Changed(ChartChangeKind.Legend); } } = LegendPosition.Right;
+    bool ILegend.IncludeInLayout { get; set { field = value; Changed(ChartChangeKind.Legend); } } = true;
     IAxis IAxes.this[AxisType type] => Axis(type, AxisGroup.Primary);
     IAxis IAxes.this[AxisType type, AxisGroup group] => Axis(type, group);
     internal AxisImpl Axis(AxisType type, AxisGroup group) => axes[(int)group * 2 + (int)type];
@@ -81,11 +82,12 @@ public partial class ChartImpl : ILegend, IAxes
     {
         readonly PlainFont font = new PlainFont { Size = 14 };
 
-        public string Text { get; set; } = "";
+        internal Action Changed;
+        public string Text { get; set { field = value; Changed?.Invoke(); } } = "";
         public IFont Font => font;
-        public int Orientation { get; set; }
+        public int Orientation { get; set { field = value; Changed?.Invoke(); } }
         public IChartFormat Format { get; } = new ChartFormatImpl();
-        public bool IncludeInLayout { get; set; } = true;
+        public bool IncludeInLayout { get; set { field = value; Changed?.Invoke(); } } = true;
         public void SetText(string text) => Text = text;
     }
 }

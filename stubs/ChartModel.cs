@@ -72,6 +72,7 @@ public partial class ChartImpl : IHasAxis, IChartGroups, ISeriesCollection
             chartType = value;
             foreach (SeriesImpl item in series)
                 item.SetChartType(value, false);
+            Changed(ChartChangeKind.Type);
         }
     }
 
@@ -98,12 +99,17 @@ public partial class ChartImpl : IHasAxis, IChartGroups, ISeriesCollection
     ISeries ISeriesCollection.Add() => AddSeries();
 
     internal int IndexOf(SeriesImpl item) => series.IndexOf(item);
-    internal void Remove(SeriesImpl item) => series.Remove(item);
+    internal void Remove(SeriesImpl item)
+    {
+        series.Remove(item);
+        Changed(ChartChangeKind.SeriesRemoved);
+    }
 
     SeriesImpl AddSeries()
     {
         var item = new SeriesImpl(this, ChartType, series.Count);
         series.Add(item);
+        Changed(ChartChangeKind.SeriesAdded);
         return item;
     }
 

@@ -1,4 +1,5 @@
 // Stand-in for the workbook engine, which can't be had: charts and chart sheets (plain in-memory objects).
+using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Printing;
@@ -35,7 +36,19 @@ namespace SpreadsheetGear
 // A chart on a worksheet (in a shape) or on a chart sheet; its protection applies while its sheet is protected.
 public partial class ChartImpl : IChart
 {
-    internal ChartImpl(ISheet sheet) { Sheet = sheet; }
+    internal ChartImpl(ISheet sheet)
+    {
+        Sheet = sheet;
+        // The parts tell of their changes with the kind of change the views redraw them for.
+        Action titleChanged = () => Changed(ChartChangeKind.Title), legendChanged = () => Changed(ChartChangeKind.Legend), axisChanged = () => Changed(ChartChangeKind.Axis);
+        title.Changed = ((PlainFont)title.Font).Changed = ((ChartFormatImpl)title.Format).Changed = titleChanged;
+        legendFont.Changed = legendFormat.Changed = legendChanged;
+        foreach (AxisImpl axis in axes)
+            axis.Changed = ((PlainFont)axis.Font).Changed = ((ChartFormatImpl)axis.Format).Changed = ((AxisImpl.AxisTitleImpl)axis.AxisTitle).Changed = axisChanged;
+    }
+
+    // Tells the views of a change to the chart.
+    internal void Changed(ChartChangeKind kind) => ((SheetImpl)Sheet).Raise(ChangeEventArgs.ForChart(kind, this));
 
     public ISheet Sheet { get; }
     public bool ProtectSelection { get; set; }

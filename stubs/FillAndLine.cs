@@ -127,12 +127,14 @@ public static class GradientData
 internal abstract class FormatList<T>
 {
     readonly List<T> items;
+    // Told of each change, when the formats' owner asks to be.
+    protected readonly Action Changed;
 
-    protected FormatList(List<T> items) { this.items = items; }
+    protected FormatList(List<T> items, Action changed = null) { this.items = items; Changed = changed; }
 
     protected List<T> Items => items;
     protected T First => items[0];
-    protected void Set(Action<T> set) { foreach (T item in items) set(item); }
+    protected void Set(Action<T> set) { foreach (T item in items) set(item); Changed?.Invoke(); }
     protected bool Same<V>(Func<T, V> get) => items.All(item => EqualityComparer<V>.Default.Equals(get(item), get(First)));
 }
 
@@ -172,7 +174,7 @@ internal sealed class FillFormatAdapter : FormatList<FillData>, IFillFormat, IGr
         [PresetGradientType.Silver] = new uint[] { 0xFFFFFFFF, 0xFFE6E6E6, 0xFF7D8496, 0xFFE6E6E6 },
     };
 
-    internal FillFormatAdapter(List<FillData> fills) : base(fills) { }
+    internal FillFormatAdapter(List<FillData> fills, Action changed = null) : base(fills, changed) { }
 
     public bool Visible { get => First.Visible; set => Set(f => f.Visible = value); }
     public bool VisibleDefined => Same(f => f.Visible);
@@ -211,13 +213,13 @@ internal sealed class FillFormatAdapter : FormatList<FillData>, IFillFormat, IGr
     void Gradient(Action<FillData> set) => Set(f => { f.Visible = true; f.Type = FillType.Gradient; set(f); });
 
     int IGradientStops.Count => First.Stops.Count;
-    IGradientStop IGradientStops.this[int index] => new GradientStopAdapter(Items.Select(f => f.Stops[index]).ToList());
+    IGradientStop IGradientStops.this[int index] => new GradientStopAdapter(Items.Select(f => f.Stops[index]).ToList(), Changed);
     void IGradientStops.InsertAt(int index, Color color, float position) => Set(f => f.Stops.Insert(index, new GradientData.龓(position, new ColorValue(color.ToArgb()), 0)));
     void IGradientStops.Delete(int index) => Set(f => f.Stops.RemoveAt(index));
 
     sealed class GradientStopAdapter : FormatList<GradientData.龓>, IGradientStop
     {
-        internal GradientStopAdapter(List<GradientData.龓> stops) : base(stops) { }
+        internal GradientStopAdapter(List<GradientData.龓> stops, Action changed) : base(stops, changed) { }
 
         public IColorFormat Color => new ColorAdapter(() => First.Color, argb => Set(s => s.Color = argb));
         public float Position { get => (float)First.Position; set => Set(s => s.Position = value); }
@@ -239,7 +241,7 @@ internal sealed class LineData
 
 internal sealed class LineFormatAdapter : FormatList<LineData>, ILineFormat
 {
-    internal LineFormatAdapter(List<LineData> lines) : base(lines) { }
+    internal LineFormatAdapter(List<LineData> lines, Action changed = null) : base(lines, changed) { }
 
     public bool Visible { get => First.Visible; set => Set(l => l.Visible = value); }
     public bool VisibleDefined => Same(l => l.Visible);
@@ -277,11 +279,13 @@ public partial class ChartFormatImpl : IChartFormat
 {
     FillData fill = new FillData { Visible = false };
     LineData line = new LineData();
+    // Told of each change by the chart element the format belongs to.
+    internal Action Changed;
 
     public ChartFormatImpl() { line.Visible = this is LineFormatImpl; }
 
-    public IFillFormat Fill => new FillFormatAdapter(new List<FillData> { fill });
-    public ILineFormat Line => new LineFormatAdapter(new List<LineData> { line });
+    public IFillFormat Fill => new FillFormatAdapter(new List<FillData> { fill }, Changed);
+    public ILineFormat Line => new LineFormatAdapter(new List<LineData> { line }, Changed);
     public double GetDefaultLineWeight() => 0.75;
     public bool AllowsAutomatic() => true;
 

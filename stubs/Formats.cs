@@ -91,15 +91,17 @@ public abstract class BorderImpl
 // A font kept in memory.
 public sealed class PlainFont : FontImplBase, IFont
 {
-    public string Name { get; set; } = "Calibri";
-    public double Size { get; set; } = 11;
-    public bool Bold { get; set; }
-    public bool Italic { get; set; }
-    public bool Strikethrough { get; set; }
-    public bool Superscript { get; set; }
-    public bool Subscript { get; set; }
-    public UnderlineStyle Underline { get; set; }
-    public int Color { get; set; }
+    // Told of each change, when the font's owner asks to be.
+    internal Action Changed;
+    public string Name { get; set { field = value; Changed?.Invoke(); } } = "Calibri";
+    public double Size { get; set { field = value; Changed?.Invoke(); } } = 11;
+    public bool Bold { get; set { field = value; Changed?.Invoke(); } }
+    public bool Italic { get; set { field = value; Changed?.Invoke(); } }
+    public bool Strikethrough { get; set { field = value; Changed?.Invoke(); } }
+    public bool Superscript { get; set { field = value; Changed?.Invoke(); } }
+    public bool Subscript { get; set { field = value; Changed?.Invoke(); } }
+    public UnderlineStyle Underline { get; set { field = value; Changed?.Invoke(); } }
+    public int Color { get; set { field = value; Changed?.Invoke(); } }
     public PlainFont Clone() => (PlainFont)MemberwiseClone();
 }
 

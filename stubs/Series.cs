@@ -80,7 +80,7 @@ public sealed class SeriesImpl : ISeries, ITrendlines
     internal SeriesImpl(ChartImpl chart, ChartType type, int index)
     {
         this.chart = chart;
-        Format = new ChartFormatImpl.ElementFormatImpl(Palette[index % Palette.Length]);
+        Format = new ChartFormatImpl.ElementFormatImpl(Palette[index % Palette.Length]) { Changed = () => chart.Changed(ChartChangeKind.SeriesFormat) };
         SetChartType(type, false);
     }
 
@@ -89,17 +89,17 @@ public sealed class SeriesImpl : ISeries, ITrendlines
     public string XValues { get; private set; }
     public string BubbleSizes { get; private set; }
     public ChartType ChartType { get; private set; }
-    public AxisGroup AxisGroup { get => group.AxisGroup; set => group = chart.GroupFor(ChartType, value); }
-    public double Explosion { get; set; }
-    public bool Smooth { get; set; }
+    public AxisGroup AxisGroup { get => group.AxisGroup; set { group = chart.GroupFor(ChartType, value); chart.Changed(ChartChangeKind.Type); } }
+    public double Explosion { get; set { field = value; chart.Changed(ChartChangeKind.SeriesFormat); } }
+    public bool Smooth { get; set { field = value; chart.Changed(ChartChangeKind.SeriesFormat); } }
     public ITrendlines Trendlines => this;
     public IChartFormat Format { get; }
     public void Delete() => chart.Remove(this);
 
-    public void SetNameFormula(string formula) => name = formula;
-    public void SetValuesFormula(string formula) => Values = formula;
-    public void SetCategoryLabelsFormula(string formula) => XValues = formula;
-    public void SetBubbleSizesFormula(string formula) => BubbleSizes = formula;
+    public void SetNameFormula(string formula) { name = formula; chart.Changed(ChartChangeKind.SeriesValues); }
+    public void SetValuesFormula(string formula) { Values = formula; chart.Changed(ChartChangeKind.SeriesValues); }
+    public void SetCategoryLabelsFormula(string formula) { XValues = formula; chart.Changed(ChartChangeKind.SeriesValues); }
+    public void SetBubbleSizesFormula(string formula) { BubbleSizes = formula; chart.Changed(ChartChangeKind.SeriesValues); }
 
     // Moves the series to the group of its new type; the stand-in keeps nothing else that depends on the type, so
     // keepFormat changes nothing.
@@ -107,6 +107,8 @@ public sealed class SeriesImpl : ISeries, ITrendlines
     {
         ChartType = type;
         group = chart.GroupFor(type, group?.AxisGroup ?? AxisGroup.Primary);
+        // A series being made tells of itself once it is added.
+        if (chart.IndexOf(this) >= 0) chart.Changed(ChartChangeKind.Type);
     }
 
     public ChartGroupImpl GetChartGroupImpl() => group;
@@ -119,6 +121,7 @@ public sealed class SeriesImpl : ISeries, ITrendlines
     {
         var trendline = new TrendlineImpl(this, Enum.IsDefined(type) ? type : TrendlineType.Linear);
         trendlines.Add(trendline);
+        chart.Changed(ChartChangeKind.Trendline);
         return trendline;
     }
 
@@ -152,20 +155,22 @@ public sealed class SeriesImpl : ISeries, ITrendlines
         }
 
         public TrendlineType Type { get; private set; }
-        public int Order { get; set; } = 2;
-        public int Period { get; set; } = 2;
-        public double Forward { get; set; }
-        public double Backward { get; set; }
+        public int Order { get; set { field = value; Changed(); } } = 2;
+        public int Period { get; set { field = value; Changed(); } } = 2;
+        public double Forward { get; set { field = value; Changed(); } }
+        public double Backward { get; set { field = value; Changed(); } }
         public double Intercept { get => intercept; set { intercept = value; InterceptIsAuto = false; } }
-        public bool InterceptIsAuto { get; set; } = true;
+        public bool InterceptIsAuto { get; set { field = value; Changed(); } } = true;
         public string Name { get => name; set { name = value; NameIsAuto = false; } }
-        public bool NameIsAuto { get; set; } = true;
-        public bool DisplayEquation { get; set; }
-        public bool DisplayRSquared { get; set; }
-        public void Delete() => series.trendlines.Remove(this);
+        public bool NameIsAuto { get; set { field = value; Changed(); } } = true;
+        public bool DisplayEquation { get; set { field = value; Changed(); } }
+        public bool DisplayRSquared { get; set { field = value; Changed(); } }
+        public void Delete() { series.trendlines.Remove(this); Changed(); }
 
         // The stand-in keeps no option that depends on the type, so keepOptions changes nothing.
-        public void SetType(TrendlineType type, bool keepOptions) => Type = type;
+        public void SetType(TrendlineType type, bool keepOptions) { Type = type; Changed(); }
+
+        void Changed() => series.chart.Changed(ChartChangeKind.Trendline);
     }
 }
 
@@ -176,12 +181,14 @@ public partial class ChartFormatImpl
     {
         if (automatic)
             fill = new FillData { Visible = false };
+        Changed?.Invoke();
     }
 
     public void ResetLine(bool automatic)
     {
         if (automatic)
             line = new LineData { Visible = this is LineFormatImpl };
+        Changed?.Invoke();
     }
 
     // The format of a series: its automatic fill and line have the series' colour.
@@ -200,12 +207,14 @@ public partial class ChartFormatImpl
         {
             if (automatic)
                 fill = new FillData { Color = color };
+            Changed?.Invoke();
         }
 
         public new void ResetLine(bool automatic)
         {
             if (automatic)
                 line = new LineData { Color = color };
+            Changed?.Invoke();
         }
     }
 }

@@ -163,7 +163,7 @@ public partial class ChartImpl
     {
         this.width = width;
         this.height = height;
-        ((SheetImpl)Sheet).Raise(ChangeEventArgs.ForChart(ChartChangeKind.Area, this));
+        Changed(ChartChangeKind.Area);
     }
 
     public ChartElement GetChartArea() => new ChartElement(ElementId.ChartArea);

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
@@ -9,9 +10,9 @@ public class ChartCommandTests
     const int Red = unchecked((int)0xFFFF0000);
 
     // A sheet with months down and two measures across, charted by columns, the chart selected.
-    static async Task<(TestSession, IChart)> ChartAsync()
+    static async Task<(TestSession, IChart)> ChartAsync(TestSession s = null)
     {
-        var s = new TestSession();
+        s = s ?? new TestSession();
         CellFormat window = await s.Closer.GetWindowAsync(s.Job, s.Workbook, true);
         s["B1"].Value = "Sales";
         s["C1"].Value = "Cost";
@@ -183,5 +184,41 @@ public class ChartCommandTests
         options.SetLinkedToSource(false);
         Assert.True(await s.Run(number));
         Assert.Equal(("0.0%", false), (labels.NumberFormat, labels.NumberFormatLinked));
+    }
+
+    [Fact]
+    public async Task EachChangeInvalidatesThePartsOfTheChartItChanges()
+    {
+        ViewTests.Host window = await ViewTests.Host.OpenAsync();
+        var (s, chart) = await ChartAsync(window.Session);
+        Command TitleFont()
+        {
+            new FontFormatting.FontTarget.ChartFontTarget(s.Closer, ChartElementId.ChartTitle).CreateCommand(out Command font, out FontFormatting.FontChanges changes);
+            changes.SetBold(true);
+            return font;
+        }
+        Command SeriesFill()
+        {
+            var fill = new ChartCommand.ChartFormatFillCommand(chart, chart.SeriesCollection[0].Format);
+            fill.GetState().SetSolid(㲻.Color, new ColorValue(Red), 0);
+            return fill;
+        }
+        var steps = new (Func<Command> Command, ChartParts Parts)[]
+        {
+            (() => new ChartCommand.AddSeriesCommand(chart), ChartParts.Series),
+            (() => new ChartCommand.AddTrendlineCommand(chart, chart.SeriesCollection[0]), ChartParts.Series),
+            (() => new ChartTypeSelection.Target.ChartTypeOfChartTarget(s.Closer).CreateCommand(ChartType.Line), ChartParts.All),
+            (() => new ChartCommand.ChartTitleCommand(chart, "Results"), ChartParts.Title),
+            (TitleFont, ChartParts.Title),
+            (() => new ChartCommand.LegendPositionCommand(chart, LegendPosition.Bottom, true), ChartParts.Legend),
+            (() => new ChartCommand.AxisGridlinesCommand(chart, AxisGroup.Primary, AxisType.Value, true, true, false), ChartParts.Axes),
+            (SeriesFill, ChartParts.Series | ChartParts.DataLabels),
+        };
+        foreach (var step in steps)
+        {
+            await window.PaintAsync();
+            Assert.True(await s.Run(step.Command()));
+            Assert.Equal(step.Parts, window.Options.GetChartParts());
+        }
     }
 }

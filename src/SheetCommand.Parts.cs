@@ -5,7 +5,8 @@ using SpreadsheetGear.Commands;
 
 internal abstract partial class SheetCommand : Command
 {
-    internal IWorksheet Worksheet() { return sheet as IWorksheet; }
+    // The sheet of any kind, whose tab the tab colour command reaches.
+    internal ISheet Worksheet() { return sheet; }
 
     /// <summary>
     /// Runs the action under the workbook set's lock.

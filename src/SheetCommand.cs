@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Commands;
 using ConfirmationKind = WorkbookControllerBase.MessageButtons;
 using PromptResult = MessageResult;
-using TabImpl = RangeAdapter;
+using TabImpl = SheetImpl;
 
 #nullable disable warnings
 

@@ -34,8 +34,20 @@ internal sealed class SheetTabs : ISheets
     public ISheet this[string name] => (ISheet)book.Worksheets[name] ?? book.PlainSheets.Find(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
 }
 
-public partial class PlainSheet
+// A sheet that is no worksheet is its tab too, with the colour kept in memory.
+public partial class PlainSheet : ITab
 {
+    int tabColor;
+
+    public ITab Tab => this;
+    int ITab.Color => tabColor;
+
+    public override void SetColor(ColorValue color)
+    {
+        tabColor = color.ToArgb();
+        book.IsModified = true;
+    }
+
     public void Delete()
     {
         book.PlainSheets.Remove(this);
@@ -53,6 +65,7 @@ public partial class PlainSheet
         var target = (StreamingWorkbook)sheet.Workbook;
         PlainSheet copy = Type == SheetType.Chart ? new ChartWindowHost(target, target.FreeName(Name)) : new PlainSheet(target, target.FreeName(Name), Type);
         copy.Visible = Visible;
+        copy.tabColor = tabColor;
         CopyInto(copy);
         copy.Place(sheet, after);
         return copy;

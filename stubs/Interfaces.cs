@@ -67,6 +67,7 @@ namespace SpreadsheetGear
         ISheet MoveBefore(ISheet sheet);
         ISheet MoveAfter(ISheet sheet);
         SheetType Type { get; }
+        ITab Tab { get; }
     }
 
     public partial interface IWorksheet : ISheet
@@ -86,7 +87,6 @@ namespace SpreadsheetGear
             bool allowSorting, bool allowFiltering, bool allowUsingPivotTables);
         void Unprotect(string password);
         SpreadsheetGear.Shapes.IShapes Shapes { get; }
-        ITab Tab { get; }
     }
 
     public interface IWorksheets

@@ -17,6 +17,9 @@ public abstract class SheetImpl
 {
     public abstract ISheet AsSheet();
 
+    // Every sheet is also its tab (TabImpl), whose colour a dialog sets.
+    public abstract void SetColor(ColorValue color);
+
     internal void Raise(ChangeEventArgs e) => ((WorkbookSetImpl)AsSheet().Workbook.WorkbookSet).Raise(e);
 }
 

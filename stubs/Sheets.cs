@@ -18,7 +18,7 @@ public partial class RangeAdapter : ITab
 
     int ITab.Color => Xl.TabColor.HasValue ? Argb(Xl.TabColor) : 0;
 
-    public void SetColor(ColorValue color)
+    public override void SetColor(ColorValue color)
     {
         Xl.TabColor = XLColor.FromArgb(color.ToArgb());
         book.IsModified = true;

@@ -44,6 +44,15 @@ public class SheetCommandTests
     }
 
     [Fact]
+    public async Task SetTheTabColorOfAChartSheet()
+    {
+        var s = new TestSession();
+        IChartSheet revenue = ((StreamingWorkbook)s.Workbook).AddChartSheet("Revenue");
+        Assert.True(await s.Run(new SheetCommand.TabColorCommand(revenue, new ColorValue(unchecked((int)0xFF00B050)))));
+        Assert.Equal(unchecked((int)0xFF00B050), revenue.Tab.Color);
+    }
+
+    [Fact]
     public async Task HideUnhideAndVeryHideAfterTheWarning()
     {
         var s = new TestSession();

@@ -1,6 +1,8 @@
-// Stand-in for the workbook engine, which can't be had: sheets other than worksheets (plain in-memory objects that
-// their workbook keeps after its worksheets in tab order) deleted, copied and moved, and chart-sheet protection.
+// Stand-in for the workbook engine, which can't be had: sheets other than worksheets (plain in-memory objects, each
+// in its place in the workbook's one tab order) deleted, copied and moved, and chart-sheet protection.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ClosedXML.Excel;
 using SpreadsheetGear;
 
@@ -14,6 +16,32 @@ public partial class StreamingWorkbook
         return sheet;
     }
 
+    // Every sheet in tab order: the worksheets in ClosedXML's order, and each other sheet after as many worksheets as
+    // its slot says.
+    internal List<ISheet> Tabs()
+    {
+        List<ISheet> tabs = SheetList().ToList<ISheet>();
+        int worksheets = tabs.Count;
+        for (int i = 0; i < PlainSheets.Count; i++) tabs.Insert(Math.Min(PlainSheets[i].Slot, worksheets) + i, PlainSheets[i]);
+        return tabs;
+    }
+
+    // Puts a sheet of this workbook before or after another in tab order; the worksheets take their ClosedXML
+    // positions from it, the other sheets their slots.
+    internal void Place(ISheet sheet, ISheet next, bool after)
+    {
+        if (sheet == next) return;
+        List<ISheet> tabs = Tabs();
+        tabs.Remove(sheet);
+        tabs.Insert(tabs.IndexOf(next) + (after ? 1 : 0), sheet);
+        PlainSheets.Clear();
+        int worksheets = 0;
+        foreach (ISheet s in tabs)
+            if (s is RangeAdapter worksheet) worksheet.Xl.Position = ++worksheets;
+            else { ((PlainSheet)s).Slot = worksheets; PlainSheets.Add((PlainSheet)s); }
+        IsModified = true;
+    }
+
     // The name if no sheet has it, else the first free "name (n)".
     internal string FreeName(string name)
     {
@@ -23,14 +51,14 @@ public partial class StreamingWorkbook
     }
 }
 
-// The sheets of a workbook in tab order: its worksheets, then its other sheets.
+// The sheets of a workbook in tab order.
 internal sealed class SheetTabs : ISheets
 {
     readonly StreamingWorkbook book;
     internal SheetTabs(StreamingWorkbook book) { this.book = book; }
 
     public int Count => book.Worksheets.Count + book.PlainSheets.Count;
-    public ISheet this[int index] => index < book.Worksheets.Count ? book.Worksheets[index] : book.PlainSheets[index - book.Worksheets.Count];
+    public ISheet this[int index] => book.Tabs()[index];
     public ISheet this[string name] => (ISheet)book.Worksheets[name] ?? book.PlainSheets.Find(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
 }
 
@@ -67,7 +95,7 @@ public partial class PlainSheet : ITab
         copy.Visible = Visible;
         copy.tabColor = tabColor;
         CopyInto(copy);
-        copy.Place(sheet, after);
+        target.Place(copy, sheet, after);
         return copy;
     }
 
@@ -83,18 +111,8 @@ public partial class PlainSheet : ITab
             Delete();
             return moved;
         }
-        book.PlainSheets.Remove(this);
-        Place(sheet, after);
+        book.Place(this, sheet, after);
         return this;
-    }
-
-    // Next to another such sheet, or first among them when the given sheet is a worksheet.
-    void Place(ISheet sheet, bool after)
-    {
-        var target = (StreamingWorkbook)sheet.Workbook;
-        int index = sheet is PlainSheet next ? target.PlainSheets.IndexOf(next) + (after ? 1 : 0) : 0;
-        target.PlainSheets.Insert(index, this);
-        target.IsModified = true;
     }
 }
 

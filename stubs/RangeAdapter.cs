@@ -30,7 +30,7 @@ public partial class RangeAdapter : IWorksheet
     internal CultureInfo Culture => book.Set.Culture;
 
     public string Name { get => Xl.Name; set { Xl.Name = value; book.IsModified = true; } }
-    public int Index => Xl.Position - 1;
+    public int Index => book.Tabs().IndexOf(this);
     public IWorkbook Workbook => book;
 
     public SheetVisibility Visible

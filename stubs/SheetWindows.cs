@@ -67,22 +67,25 @@ public partial class RangeAdapter : SheetImpl
     }
 }
 
-// A sheet that is not a worksheet, kept after the workbook's worksheets.
+// A sheet that is not a worksheet; a new one comes after every sheet in tab order.
 public partial class PlainSheet : SheetImpl, ISheet
 {
     readonly StreamingWorkbook book;
+    // How many worksheets come before it in tab order.
+    internal int Slot;
 
     internal PlainSheet(StreamingWorkbook book, string name, SheetType type)
     {
         this.book = book;
         Name = name;
         Type = type;
+        Slot = book.Worksheets.Count;
         Window = new RangeAdapter.WorksheetWindowInfo(this);
     }
 
     public string Name { get; set; }
     public SheetType Type { get; }
-    public int Index => book.Worksheets.Count + book.PlainSheets.IndexOf(this);
+    public int Index => book.Tabs().IndexOf(this);
     public IWorkbook Workbook => book;
     public SheetVisibility Visible { get; set; }
     public RangeAdapter.WorksheetWindowInfo Window { get; }

@@ -26,6 +26,7 @@ public partial class RangeAdapter : ITab
 
     public void Delete()
     {
+        foreach (PlainSheet sheet in book.PlainSheets) if (sheet.Slot >= Xl.Position) sheet.Slot--;
         Xl.Delete();
         book.IsModified = true;
     }
@@ -40,7 +41,7 @@ public partial class RangeAdapter : ITab
     {
         var target = (StreamingWorkbook)sheet.Workbook;
         RangeAdapter copy = target.Adapter(Xl.CopyTo(target.Xl, target.FreeName(Name)));
-        copy.Place(sheet, after);
+        target.Place(copy, sheet, after);
         return copy;
     }
 
@@ -49,20 +50,11 @@ public partial class RangeAdapter : ITab
     {
         if (sheet.Workbook == book)
         {
-            Place(sheet, after);
+            book.Place(this, sheet, after);
             return this;
         }
         RangeAdapter moved = CopyTo(sheet, after);
         Delete();
         return moved;
-    }
-
-    // Next to a worksheet, or after the last worksheet when the given sheet is a chart sheet.
-    void Place(ISheet sheet, bool after)
-    {
-        int position = sheet is RangeAdapter next ? next.Xl.Position + (after ? 1 : 0) : book.Xl.Worksheets.Count + 1;
-        if (Xl.Position < position) position--;
-        Xl.Position = position;
-        book.IsModified = true;
     }
 }

@@ -21,6 +21,16 @@ public class SheetCommandTests
     }
 
     [Fact]
+    public async Task MoveAChartSheetBeforeTheFirstWorksheet()
+    {
+        var s = new TestSession();
+        IChartSheet revenue = ((StreamingWorkbook)s.Workbook).AddChartSheet("Revenue");
+        Assert.True(await s.Run(new SheetCommand.CommandMoveSheet(revenue, s.Sheet, true)));
+        Assert.Equal(("Revenue", "Sheet1"), (s.Workbook.Sheets[0].Name, s.Workbook.Sheets[1].Name));
+        Assert.Equal((0, 1), (revenue.Index, s.Sheet.Index));
+    }
+
+    [Fact]
     public async Task DeleteASheetOnlyAfterTheWarning()
     {
         var s = new TestSession();

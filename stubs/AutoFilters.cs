@@ -56,6 +56,27 @@ namespace SpreadsheetGear
 public partial class RangeAdapter
 {
     AutoFilterNode filterNode;
+    // The drop-down buttons over the header cells of the AutoFilter's columns, and the range they were made for.
+    List<ShapeImpl> filterButtons = new List<ShapeImpl>();
+    CellRange filterButtonsArea;
+
+    // Gives each column of the AutoFilter's range its drop-down button over the header cell, and takes them away
+    // when the AutoFilter is off.
+    internal void PlaceFilterButtons()
+    {
+        CellRange area = Xl.AutoFilter.IsEnabled ? ToArea(Xl.AutoFilter.Range) : null;
+        if (Equals(area, filterButtonsArea)) return;
+        if (filterButtons.Count > 0) new ShapeRangeImpl(filterButtons).Delete();
+        filterButtons.Clear();
+        filterButtonsArea = area;
+        if (area == null) return;
+        double top = PointsAt(area.GetRow1(), true), height = SizeInPoints(area.GetRow1(), true);
+        for (int column = area.GetColumn1(); column <= area.GetColumn2(); column++)
+        {
+            double size = Math.Min(height, SizeInPoints(column, false));
+            filterButtons.Add((ShapeImpl)Shapes.AddFormControl(SpreadsheetGear.Shapes.FormControlType.DropDown, PointsAt(column + 1, false) - size, top, size, size));
+        }
+    }
 
     public sealed partial class AutoFilterNode
     {
@@ -80,7 +101,7 @@ public partial class RangeAdapter
             Reapply();
         }
 
-        // Shows the data rows that pass every column's criteria and hides the others.
+        // Shows the data rows that pass every column's criteria and hides the others, with the notice of rows hidden by hand.
         internal void Reapply()
         {
             CellRange area = ToArea(sheet.Xl.AutoFilter.Range);
@@ -91,7 +112,7 @@ public partial class RangeAdapter
                 if (columns.Values.All(f => f.Passes(row))) xlRow.Unhide(); else xlRow.Hide();
             }
             Release();
-            sheet.Book.IsModified = true;
+            ((AreaCursor)sheet.Cursor(area).EntireRow).Touch();
         }
 
         // Whether a row passes the criteria of every column but the given one (a sheet column).

@@ -21,6 +21,16 @@ public class SheetCommandTests
     }
 
     [Fact]
+    public async Task MoveAChartSheetBeforeTheFirstWorksheet()
+    {
+        var s = new TestSession();
+        IChartSheet revenue = ((StreamingWorkbook)s.Workbook).AddChartSheet("Revenue");
+        Assert.True(await s.Run(new SheetCommand.CommandMoveSheet(revenue, s.Sheet, true)));
+        Assert.Equal(("Revenue", "Sheet1"), (s.Workbook.Sheets[0].Name, s.Workbook.Sheets[1].Name));
+        Assert.Equal((0, 1), (revenue.Index, s.Sheet.Index));
+    }
+
+    [Fact]
     public async Task DeleteASheetOnlyAfterTheWarning()
     {
         var s = new TestSession();
@@ -41,6 +51,15 @@ public class SheetCommandTests
         var s = new TestSession();
         Assert.True(await s.Run(new SheetCommand.TabColorCommand(s.Sheet, new ColorValue(unchecked((int)0xFFFF0000)))));
         Assert.Equal(unchecked((int)0xFFFF0000), s.Sheet.Tab.Color);
+    }
+
+    [Fact]
+    public async Task SetTheTabColorOfAChartSheet()
+    {
+        var s = new TestSession();
+        IChartSheet revenue = ((StreamingWorkbook)s.Workbook).AddChartSheet("Revenue");
+        Assert.True(await s.Run(new SheetCommand.TabColorCommand(revenue, new ColorValue(unchecked((int)0xFF00B050)))));
+        Assert.Equal(unchecked((int)0xFF00B050), revenue.Tab.Color);
     }
 
     [Fact]

@@ -112,27 +112,82 @@ internal partial class CellFormat : CellEditorFormulaBarInternal.IReferenceTrack
             AsyncBridge.Observe(session._OnCellFormulaUIChanged(job));
     }
 
-    // ---- Moving the active cell after an entry, as the key that ended it moves it.
+    // ---- Moving the active cell by a key, or after an entry as the key that ended it moves it.
 
-    internal Task MoveActiveCellAsync(UiJob job, KeyInput key)
+    /// <summary>
+    /// Enter and Tab move down and right (Shift: back); an arrow moves one cell, with Ctrl to the
+    /// edge of the data region, and Home to the row's first column (Ctrl: to A1). With Shift an
+    /// arrow or Home moves the selection's far corner, the active cell staying its anchor. The cell
+    /// moved to is scrolled into view.
+    /// </summary>
+    internal async Task MoveActiveCellAsync(UiJob job, KeyInput key)
     {
         IRange cell = ActiveCell();
         int rows = 0, columns = 0;
+        bool stepped = false;
         switch (key.Key())
         {
             case KeyCode.Enter: rows = key.ShiftDown() ? -1 : 1; break;
             case KeyCode.Tab: columns = key.ShiftDown() ? -1 : 1; break;
             case KeyCode.PageUp:
             case KeyCode.PageDown:
-                return GetScrollLayout().ApplyAsync(job, !key.AltDown(), key.Key() == KeyCode.PageDown ? RefreshMode.Next : RefreshMode.Previous, true, 1);
+                await GetScrollLayout().ApplyAsync(job, !key.AltDown(), key.Key() == KeyCode.PageDown ? RefreshMode.Next : RefreshMode.Previous, true, 1);
+                return;
             default:
                 Step(key.Key(), ref rows, ref columns);
+                stepped = true;
                 break;
         }
-        if (cell == null || rows == 0 && columns == 0)
-            return Task.CompletedTask;
-        Worksheet().Cells[Clamp(cell.Row + rows, CellRange.MaxRow), Clamp(cell.Column + columns, CellRange.MaxColumn)].Select();
-        return UpdateAsync(job);
+        if (cell == null || rows == 0 && columns == 0 && key.Key() != KeyCode.Home)
+            return;
+        bool extend = stepped && key.ShiftDown();
+        CellRange block = NameValidator.GetCellBlock(Selection());
+        int row = !extend ? cell.Row : cell.Row == block.GetRow1() ? block.GetRow2() : block.GetRow1();
+        int column = !extend ? cell.Column : cell.Column == block.GetColumn1() ? block.GetColumn2() : block.GetColumn1();
+        if (key.Key() == KeyCode.Home)
+            (row, column) = (key.ControlDown() ? 0 : row, 0);
+        else if (stepped && key.ControlDown())
+            ToDataEdge(ref row, ref column, rows, columns);
+        else
+            (row, column) = (Clamp(row + rows, CellRange.MaxRow), Clamp(column + columns, CellRange.MaxColumn));
+        if (extend)
+            WindowInfo().SetSelection(Worksheet().Cells[cell.Row, cell.Column, row, column], cell, 0);
+        else
+            Worksheet().Cells[row, column].Select();
+        await ShowCellAsync(job, row, column);
+        await UpdateAsync(job);
+    }
+
+    /// <summary>
+    /// From a filled cell followed by another, the last filled cell that way; else the next filled
+    /// cell that way, or the sheet's edge. Cells outside the used range are empty.
+    /// </summary>
+    private void ToDataEdge(ref int row, ref int column, int rows, int columns)
+    {
+        CellRange used = ((RangeAdapter)Worksheet()).GetUsedCellRange();
+        bool run = HasData(used, row, column) && HasData(used, row + rows, column + columns);
+        if (!run && InSheet(row + rows, column + columns))
+            (row, column) = (row + rows, column + columns);
+        while (InSheet(row + rows, column + columns) && (run ? HasData(used, row + rows, column + columns) : !HasData(used, row, column)))
+            (row, column) = (row + rows, column + columns);
+    }
+
+    private bool HasData(CellRange used, int row, int column) { return used.Contains(row, column) && ((SpreadsheetGear.Advanced.Cells.IValues)Worksheet())[row, column] != null; }
+
+    private static bool InSheet(int row, int column) { return row >= 0 && column >= 0 && row <= CellRange.MaxRow && column <= CellRange.MaxColumn; }
+
+    /// <summary>
+    /// The panes that scroll move, along each axis, as little as shows the cell whole.
+    /// </summary>
+    private async Task ShowCellAsync(UiJob job, int row, int column)
+    {
+        foreach (bool vertical in new[] { true, false })
+        {
+            魑.Band band = ((Document)GetSheetView()).ꌨ().鯾(false, vertical).GetBand(vertical);
+            int index = vertical ? row : column, shown = band.ꀖ();
+            if (shown > 0 && index >= band.Min() && (index < band.First() || index >= band.First() + shown))
+                await GetScrollLayout().ActiveLayout().ScrollAsync(job, vertical, RefreshMode.Absolute, false, index < band.First() ? index : index - shown + 1, false);
+        }
     }
 
     private static void Step(KeyCode key, ref int rows, ref int columns)

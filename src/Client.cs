@@ -146,7 +146,7 @@ internal abstract partial class Client
         if (!request.IsSuppressed())
         {
             await AsyncBridge.Await(job,
-                GetView().GetCloser().Editor().HandleKeyDownAsync(job, this, request));
+                HandleKeyAsync(job, request));
         }
 
         // These keys are marked handled even when the request was suppressed, so the host does not
@@ -213,8 +213,17 @@ internal abstract partial class Client
     }
 
     /// <summary>
+    /// While an edit is open the editor takes the key; otherwise the key moves the active cell.
+    /// </summary>
+    internal Task HandleKeyAsync(UiJob job, KeyRequest request)
+    {
+        return host.IsEditing() ? host.GetCloser().Editor().HandleKeyDownAsync(job, this, request) : host.MoveActiveCellAsync(job, request);
+    }
+
+    /// <summary>
     /// The grid's keys: the Ctrl shortcuts and the page keys count as handled when they ran; any
-    /// other key goes to the editor, and the navigation keys count as handled.
+    /// other key goes to the open edit or moves the active cell, and the navigation keys count as
+    /// handled.
     /// </summary>
     internal virtual async Task OnKeyDownAsync(UiJob job, KeyInput args)
     {

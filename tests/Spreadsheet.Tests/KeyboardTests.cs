@@ -79,6 +79,34 @@ public class KeyboardTests
     }
 
     [Fact]
+    public async Task ArrowHomeAndTabKeysMoveTheActiveCellIntoView()
+    {
+        ViewTests.Host host = await OpenAsync();
+        TestSession s = host.Session;
+        IWorksheetWindowInfo info = s.Sheet.WindowInfo;
+        s["D4:D10"].Value = 1.0;
+        s["C3"].Select();
+
+        Assert.True(await PressAsync(host, KeyCode.Down));
+        Assert.Equal("$C$4", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Right));
+        Assert.True(await PressAsync(host, KeyCode.Right, shift: true));
+        Assert.Equal("$D$4:$E$4", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Tab, shift: true));
+        Assert.Equal("$C$4", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Tab));
+        Assert.True(await PressAsync(host, KeyCode.Down, control: true));
+        Assert.Equal("$D$10", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Down, control: true));
+        Assert.Equal("$D$1048576", info.RangeSelection.Address);
+        Assert.True(info.ScrollRow > 1048500);
+        Assert.True(await PressAsync(host, KeyCode.Home));
+        Assert.Equal("$A$1048576", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Home, control: true));
+        Assert.Equal(("$A$1", 0), (info.RangeSelection.Address, info.ScrollRow));
+    }
+
+    [Fact]
     public async Task CtrlPageKeysActivateTheNextVisibleSheet()
     {
         ViewTests.Host host = await OpenAsync();

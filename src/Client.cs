@@ -221,8 +221,8 @@ internal abstract partial class Client
     }
 
     /// <summary>
-    /// The grid's keys: the Ctrl shortcuts and the page keys count as handled when they ran; any
-    /// other key goes to the open edit or moves the active cell, and the navigation keys count as
+    /// The grid's keys: the Ctrl shortcuts, the page keys and Delete (which clears the selected
+    /// cells) count as handled when they ran; any other key goes to the open edit or moves the active cell, and the navigation keys count as
     /// handled.
     /// </summary>
     internal virtual async Task OnKeyDownAsync(UiJob job, KeyInput args)
@@ -242,6 +242,10 @@ internal abstract partial class Client
                 break;
             case KeyCode.F2 when !host.IsEditing():
                 args.SetHandled(await host.BeginEditAsync(job, EditTrigger.Key));
+                break;
+            case KeyCode.Delete when !host.IsEditing():
+                args.SetHandled(host.AllowEditCommands && (await GetEditStateAsync(job)).CanClearContents()
+                    && await host.ExecuteCommand(job, new CommandRange.ClearContents(host.Selection())));
                 break;
             default:
                 await HandleNavigationKeyAsync(job, args);

@@ -107,6 +107,26 @@ public class KeyboardTests
     }
 
     [Fact]
+    public async Task DeleteClearsTheSelectedCellsUnlessTheyAreLocked()
+    {
+        ViewTests.Host host = await OpenAsync();
+        TestSession s = host.Session;
+        s["E5"].Value = 7.5;
+        s["F5"].Formula = "=E5*2";
+        s["E5:F5"].Select();
+        s.Sheet.Protect(null);
+        Assert.False(await PressAsync(host, KeyCode.Delete));
+        Assert.Equal(15.0, s["F5"].Value);
+        s.Sheet.Unprotect(null);
+        s.Commands.ActiveValidator.MarkRefreshPending();
+
+        Assert.True(await PressAsync(host, KeyCode.Delete));
+        Assert.Equal((null, ""), (s["E5"].Value, s["F5"].Formula));
+        Assert.True(await s.Commands.UndoAsync(s.Job));
+        Assert.Equal(15.0, s["F5"].Value);
+    }
+
+    [Fact]
     public async Task CtrlPageKeysActivateTheNextVisibleSheet()
     {
         ViewTests.Host host = await OpenAsync();

@@ -64,6 +64,8 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal 醘 GetDefaultState() => defaultState;
     [System.Runtime.CompilerServices.SpecialName]
+    internal 觫 GetShapeState() => shapeState;
+    [System.Runtime.CompilerServices.SpecialName]
     internal 锭 GetLockedState() => lockedState as 锭;
     [System.Runtime.CompilerServices.SpecialName]
     internal 鐧 GetDragState() => (鐧)this.dragState;

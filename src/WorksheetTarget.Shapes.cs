@@ -8,8 +8,9 @@ using EditTarget = 唶;
 /// <summary>
 /// The shapes of the worksheet shown (the rest of WorksheetTarget.cs): the view shows the sheet's
 /// layer of shapes to the editor of those shapes, which the host makes with the view as its sheet;
-/// a press on a shape goes to the state the editor's selection controller finds for it, the name
-/// box names the selected shape, and the lists of form controls are read from their sheet.
+/// a press on a shape goes to the state the editor's selection controller finds for it, the keys
+/// to that controller's handler while shapes are selected, the name box names the selected shape,
+/// and the lists of form controls are read from their sheet.
 /// </summary>
 internal abstract partial class WorksheetTarget : IShapeViewHost
 {
@@ -32,6 +33,21 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
     }
 
     internal ShapeSelectionController GetShapeController() { return GetShapeEditor().GetShapeCache(); }
+
+    private Client defaultResult;
+
+    /// <summary>
+    /// The key handler of the cells, which the host makes.
+    /// </summary>
+    internal abstract Client CreateDefaultResult();
+
+    /// <summary>
+    /// While shapes are selected the keys go to the shape controller's handler, else to the cells'.
+    /// </summary>
+    internal override Task<Client> GetKeyHandlerAsync(UiJob job)
+    {
+        return Task.FromResult(Window().ShapeRange() != null ? GetShapeController().GetShapeState() : defaultResult ??= CreateDefaultResult());
+    }
 
     /// <summary>
     /// A press on the worksheet's shapes, in the layer's pixels (the window's shapes layer lies at

@@ -28,14 +28,11 @@ public class EditingTests
     }
 
     /// <summary>
-    /// A window with the grid's key handler and the host's edit box.
+    /// A window with the host's edit box.
     /// </summary>
     private static async Task<(ViewTests.Host Host, TestEditBox Box)> OpenAsync()
     {
         ViewTests.Host host = await ViewTests.Host.OpenAsync();
-        var view = (TestSheetView)host.Views.GetActiveTarget();
-        view.GridKeys = new KeyboardTests.GridKeys(host.Window);
-        view.ShapeKeys = new KeyboardTests.ShapeKeys(host.Window);
         var box = new TestEditBox();
         host.Window.Attach(box);
         return (host, box);

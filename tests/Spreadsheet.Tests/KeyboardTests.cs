@@ -17,9 +17,7 @@ public class KeyboardTests
     private static async Task<ViewTests.Host> OpenAsync(bool worksheetShapeKeys = false, int width = 800)
     {
         ViewTests.Host host = await ViewTests.Host.OpenAsync(width);
-        var view = (TestSheetView)host.Views.GetActiveTarget();
-        view.GridKeys = new GridKeys(host.Window);
-        view.ShapeKeys = worksheetShapeKeys ? new WorksheetShapeKeys(host.Window) : new ShapeKeys(host.Window);
+        ((TestSheetView)host.Views.GetActiveTarget()).WorksheetShapeKeys = worksheetShapeKeys;
         return host;
     }
 
@@ -159,6 +157,20 @@ public class KeyboardTests
         Assert.Equal(5, info.ScrollColumn);
         Assert.True(await PressAsync(host, KeyCode.PageUp));
         Assert.Equal(0, info.ScrollRow);
+    }
+
+    [Fact]
+    public async Task TheWorksheetViewGivesTheKeysToTheSelectedShapesElseToTheCells()
+    {
+        ViewTests.Host host = await ViewTests.Host.OpenAsync();
+        IShapes shapes = host.Session.Sheet.Shapes;
+        shapes.AddShape(AutoShapeType.Rectangle, 10, 10, 50, 50);
+        host.Window.SelectShapes(shapes.Range(0));
+
+        Assert.True(await PressAsync(host, KeyCode.Escape));
+        Assert.Null(host.Window.ShapeRange());
+        Assert.True(await PressAsync(host, KeyCode.Down));
+        Assert.Equal("$A$2", host.Session.Sheet.WindowInfo.ActiveCell.Address);
     }
 
     [Fact]

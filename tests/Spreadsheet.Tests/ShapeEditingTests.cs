@@ -139,7 +139,8 @@ internal sealed class TestShapeEditor : ShapeEditorBase
 internal sealed class TestShapeController : ShapeSelectionController
 {
     internal TestShapeController(SheetCommandBase context, IShapeEditor owner) : base(context, owner) { }
-    internal override Client CreateShapeState() => new KeyboardTests.ShapeKeys(GetSheetView());
+    internal override Client CreateShapeState() => GetContext().GetActiveTarget() is TestSheetView { WorksheetShapeKeys: true }
+        ? new KeyboardTests.WorksheetShapeKeys(GetSheetView()) : new KeyboardTests.ShapeKeys(GetSheetView());
     internal override 醘 CreateState(榮 kind) => new 鐧(this, kind);
     internal override ShapeEditorBase __n9f1952de93d6589b13e54d89() => new TestShapeEditor(GetContext(), this);
 }

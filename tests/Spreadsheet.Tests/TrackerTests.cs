@@ -180,8 +180,6 @@ public class TrackerTests
     public async Task TheJobRunnerRunsACommandThroughTheActiveViewsHandler()
     {
         Host host = await Host.OpenAsync();
-        var view = (TestSheetView)host.Window.Views.GetActiveTarget();
-        view.GridKeys = new KeyboardTests.SimpleKeys(host.Window.Window);
         host.Sheet.Cells["A1"].Value = 5.0;
         SheetJobRunner runner = host.Window.Window.GetRunner();
 

@@ -209,9 +209,9 @@ internal sealed class TestSheetView : WorksheetTarget
     internal override Task DrawAsync(UiJob job, RenderArgs args, bool fullRedraw) => Task.CompletedTask;
     internal override void Invalidate(RepaintFlags flags) => ActiveRange().Invalidate(flags);
     internal override Task CommitAsync(UiJob job) => Style().CommitAsync(job);
-    // The keys of the cells, or of the shapes while the window has shapes selected.
-    internal Client GridKeys, ShapeKeys;
-    internal override Task<Client> GetKeyHandlerAsync(UiJob job) => Task.FromResult(Host().GetContext().ShapeRange() != null ? ShapeKeys : GridKeys);
+    internal override Client CreateDefaultResult() => new KeyboardTests.GridKeys(Host().GetContext());
+    // Whether the keys of selected shapes go to the worksheet's handler of them (譴), else ShapeKeyHandler.
+    internal bool WorksheetShapeKeys;
     internal override ShapeEditorBase CreateShapeEditor() => new TestShapeEditor(Host(), this);
 }
 

@@ -29,6 +29,13 @@ partial class CommandState
           return HasSelection() && areaCount == 1 && selection.RowCount == 1 && selection.ColumnCount == 1;
      }
      /// <summary>
+     /// Shapes are selected that their sheet lets be deleted: it gives Full shape permission.
+     /// </summary>
+     internal bool CanDeleteShapes()
+     {
+          return HasShapes() && ShapeSelectionHelper.PermissionOf(ShapeRange().Sheet) == ShapePermission.Full;
+     }
+     /// <summary>
      /// Some selected shape has a shape in front of it (Forward) or behind it (Backward) that is not
      /// selected too.
      /// </summary>

@@ -81,14 +81,14 @@ internal abstract partial class 譴 : 觫
 		攓 key = keys.Key();
 		if (key == 攓.Back || key == 攓.Delete)
 		{
-			if ((await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).HasShapes())
+			if ((await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).CanDeleteShapes())
 			{
 				SpreadsheetGear.Commands.Command command = new 儞.ClearShapesCommand(GetView().ShapeRange());
 				await AsyncBridge.Await(context, ExecuteCommandAsync(context, command, true));
 				handled = true;
 			}
 		}
-		else if (key == 攓.D && keys.ControlDown() && !keys.ShiftDown() && (await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).HasShapes())
+		else if (key == 攓.D && keys.ControlDown() && !keys.ShiftDown() && (await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).CanDeleteShapes())
 		{
 			handled = true;
 		}

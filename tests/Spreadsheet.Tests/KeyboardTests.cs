@@ -199,6 +199,19 @@ public class KeyboardTests
         Assert.Null(host.Window.ShapeRange());
     }
 
+    [Fact]
+    public async Task TheWorksheetsShapeKeysKeepALockedShapeOfAProtectedSheet()
+    {
+        ViewTests.Host host = await OpenAsync(worksheetShapeKeys: true);
+        IWorksheet sheet = host.Session.Sheet;
+        sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 10, 50, 50);
+        host.Window.SelectShapes(sheet.Shapes.Range(0));
+        sheet.Protect(null);
+
+        Assert.False(await PressAsync(host, KeyCode.Delete));
+        Assert.Equal(1, sheet.Shapes.Count);
+    }
+
     private static IShape[] ShapesOf(IWorksheet sheet)
     {
         var shapes = new IShape[sheet.Shapes.Count];

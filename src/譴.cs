@@ -26,10 +26,13 @@ internal abstract partial class 譴
     private Task<bool> 鲁(UiJob job) { return GetView().BeginEditAsync(job, EditTrigger.Key); }
 
     /// <summary>
-    /// Escape leaves the shapes: the window's cells are selected again.
+    /// Escape cancels an open text edit, then leaves the shapes: the window's cells are selected
+    /// again.
     /// </summary>
     private async Task<bool> HandleEscapeAsync(UiJob job, KeyInput keys)
     {
+        if (鼐().侕())
+            await 鼐().CancelAsync(job);
         GetView().SelectShapes(null);
         await GetView().UpdateAsync(job, null);
         return true;

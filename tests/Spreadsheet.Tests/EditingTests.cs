@@ -126,6 +126,25 @@ public class EditingTests
     }
 
     [Fact]
+    public async Task EscapeEndsACommentsTextEditSoTypingGoesToTheCell()
+    {
+        var (host, box) = await OpenAsync();
+        ((TestSheetView)host.Views.GetActiveTarget()).WorksheetShapeKeys = true;
+        TestSession s = host.Session;
+        IShape note = s["C3"].AddComment("checked by Ann").Shape;
+        host.Window.SelectShapes(new ShapeRangeImpl(new[] { (ShapeImpl)note }));
+        Assert.True(await host.Window.BeginEditAsync(s.Job, EditTrigger.DoubleClick));
+        await TypeAsync(host, "!!");
+        await PressAsync(host, KeyCode.Escape);
+        Assert.False(s.Closer.Editor().IsEditing());
+
+        s["A12"].Select();
+        await TypeAsync(host, "5");
+        await PressAsync(host, KeyCode.Enter);
+        Assert.Equal(("checked by Ann", 5.0), (s["C3"].Comment.Text, s["A12"].Value));
+    }
+
+    [Fact]
     public async Task TypingIntoALockedCellOfAProtectedSheetIsRefused()
     {
         var (host, box) = await OpenAsync();

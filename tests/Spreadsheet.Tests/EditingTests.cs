@@ -28,14 +28,11 @@ public class EditingTests
     }
 
     /// <summary>
-    /// A window with the grid's key handler and the host's edit box.
+    /// A window with the host's edit box.
     /// </summary>
     private static async Task<(ViewTests.Host Host, TestEditBox Box)> OpenAsync()
     {
         ViewTests.Host host = await ViewTests.Host.OpenAsync();
-        var view = (TestSheetView)host.Views.GetActiveTarget();
-        view.GridKeys = new KeyboardTests.GridKeys(host.Window);
-        view.ShapeKeys = new KeyboardTests.ShapeKeys(host.Window);
         var box = new TestEditBox();
         host.Window.Attach(box);
         return (host, box);
@@ -126,6 +123,25 @@ public class EditingTests
         Assert.False(s.Closer.Editor().IsEditing());
         Assert.Equal("$A$1", s.Sheet.WindowInfo.ActiveCell.Address);
         Assert.False(s.Commands.UndoEnabled);
+    }
+
+    [Fact]
+    public async Task EscapeEndsACommentsTextEditSoTypingGoesToTheCell()
+    {
+        var (host, box) = await OpenAsync();
+        ((TestSheetView)host.Views.GetActiveTarget()).WorksheetShapeKeys = true;
+        TestSession s = host.Session;
+        IShape note = s["C3"].AddComment("checked by Ann").Shape;
+        host.Window.SelectShapes(new ShapeRangeImpl(new[] { (ShapeImpl)note }));
+        Assert.True(await host.Window.BeginEditAsync(s.Job, EditTrigger.DoubleClick));
+        await TypeAsync(host, "!!");
+        await PressAsync(host, KeyCode.Escape);
+        Assert.False(s.Closer.Editor().IsEditing());
+
+        s["A12"].Select();
+        await TypeAsync(host, "5");
+        await PressAsync(host, KeyCode.Enter);
+        Assert.Equal(("checked by Ann", 5.0), (s["C3"].Comment.Text, s["A12"].Value));
     }
 
     [Fact]

@@ -17,9 +17,7 @@ public class KeyboardTests
     private static async Task<ViewTests.Host> OpenAsync(bool worksheetShapeKeys = false, int width = 800)
     {
         ViewTests.Host host = await ViewTests.Host.OpenAsync(width);
-        var view = (TestSheetView)host.Views.GetActiveTarget();
-        view.GridKeys = new GridKeys(host.Window);
-        view.ShapeKeys = worksheetShapeKeys ? new WorksheetShapeKeys(host.Window) : new ShapeKeys(host.Window);
+        ((TestSheetView)host.Views.GetActiveTarget()).WorksheetShapeKeys = worksheetShapeKeys;
         return host;
     }
 
@@ -79,6 +77,54 @@ public class KeyboardTests
     }
 
     [Fact]
+    public async Task ArrowHomeAndTabKeysMoveTheActiveCellIntoView()
+    {
+        ViewTests.Host host = await OpenAsync();
+        TestSession s = host.Session;
+        IWorksheetWindowInfo info = s.Sheet.WindowInfo;
+        s["D4:D10"].Value = 1.0;
+        s["C3"].Select();
+
+        Assert.True(await PressAsync(host, KeyCode.Down));
+        Assert.Equal("$C$4", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Right));
+        Assert.True(await PressAsync(host, KeyCode.Right, shift: true));
+        Assert.Equal("$D$4:$E$4", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Tab, shift: true));
+        Assert.Equal("$C$4", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Tab));
+        Assert.True(await PressAsync(host, KeyCode.Down, control: true));
+        Assert.Equal("$D$10", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Down, control: true));
+        Assert.Equal("$D$1048576", info.RangeSelection.Address);
+        Assert.True(info.ScrollRow > 1048500);
+        Assert.True(await PressAsync(host, KeyCode.Home));
+        Assert.Equal("$A$1048576", info.RangeSelection.Address);
+        Assert.True(await PressAsync(host, KeyCode.Home, control: true));
+        Assert.Equal(("$A$1", 0), (info.RangeSelection.Address, info.ScrollRow));
+    }
+
+    [Fact]
+    public async Task DeleteClearsTheSelectedCellsUnlessTheyAreLocked()
+    {
+        ViewTests.Host host = await OpenAsync();
+        TestSession s = host.Session;
+        s["E5"].Value = 7.5;
+        s["F5"].Formula = "=E5*2";
+        s["E5:F5"].Select();
+        s.Sheet.Protect(null);
+        Assert.False(await PressAsync(host, KeyCode.Delete));
+        Assert.Equal(15.0, s["F5"].Value);
+        s.Sheet.Unprotect(null);
+        s.Commands.ActiveValidator.MarkRefreshPending();
+
+        Assert.True(await PressAsync(host, KeyCode.Delete));
+        Assert.Equal((null, ""), (s["E5"].Value, s["F5"].Formula));
+        Assert.True(await s.Commands.UndoAsync(s.Job));
+        Assert.Equal(15.0, s["F5"].Value);
+    }
+
+    [Fact]
     public async Task CtrlPageKeysActivateTheNextVisibleSheet()
     {
         ViewTests.Host host = await OpenAsync();
@@ -114,6 +160,20 @@ public class KeyboardTests
     }
 
     [Fact]
+    public async Task TheWorksheetViewGivesTheKeysToTheSelectedShapesElseToTheCells()
+    {
+        ViewTests.Host host = await ViewTests.Host.OpenAsync();
+        IShapes shapes = host.Session.Sheet.Shapes;
+        shapes.AddShape(AutoShapeType.Rectangle, 10, 10, 50, 50);
+        host.Window.SelectShapes(shapes.Range(0));
+
+        Assert.True(await PressAsync(host, KeyCode.Escape));
+        Assert.Null(host.Window.ShapeRange());
+        Assert.True(await PressAsync(host, KeyCode.Down));
+        Assert.Equal("$A$2", host.Session.Sheet.WindowInfo.ActiveCell.Address);
+    }
+
+    [Fact]
     public async Task DeleteRemovesSelectedShapesOnlyWhenTheSheetAllowsAndEscapeLeavesThem()
     {
         ViewTests.Host host = await OpenAsync();
@@ -137,6 +197,19 @@ public class KeyboardTests
         host.Window.SelectShapes(sheet.Shapes.Range(0));
         Assert.True(await PressAsync(host, KeyCode.Escape));
         Assert.Null(host.Window.ShapeRange());
+    }
+
+    [Fact]
+    public async Task TheWorksheetsShapeKeysKeepALockedShapeOfAProtectedSheet()
+    {
+        ViewTests.Host host = await OpenAsync(worksheetShapeKeys: true);
+        IWorksheet sheet = host.Session.Sheet;
+        sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 10, 50, 50);
+        host.Window.SelectShapes(sheet.Shapes.Range(0));
+        sheet.Protect(null);
+
+        Assert.False(await PressAsync(host, KeyCode.Delete));
+        Assert.Equal(1, sheet.Shapes.Count);
     }
 
     private static IShape[] ShapesOf(IWorksheet sheet)

@@ -3,8 +3,8 @@ using System.Threading.Tasks;
 
 /// <summary>
 /// The pointer states a worksheet view offers (the rest of Document.cs): its touch handles, its fill
-/// handle and the edges of its column and row headers, each when it is enabled and takes the point;
-/// and the pane under the pointer, which they work in.
+/// handle, the edges of its column and row headers and then its cells, each when it is enabled and
+/// takes the point; and the pane under the pointer, which they work in.
 /// </summary>
 internal abstract partial class Document
 {
@@ -13,7 +13,7 @@ internal abstract partial class Document
     internal override async Task<醘> GetHandlerAsync(UiJob job, 唶 point)
     {
         GridInteraction host = AppContext().GetInteraction();
-        trackers ??= new 醘[] { new TouchHandleTracker(host, this), new GridFillTracker(host, this), new HeaderResizeTracker(host, this, true), new HeaderResizeTracker(host, this, false) };
+        trackers ??= new 醘[] { new TouchHandleTracker(host, this), new GridFillTracker(host, this), new HeaderResizeTracker(host, this, true), new HeaderResizeTracker(host, this, false), new CellSelectionTracker(host, this) };
         foreach (醘 tracker in trackers)
             if (tracker.IsEnabled && tracker.CanHandle(point) && await tracker.瑭(job, point))
                 return tracker;

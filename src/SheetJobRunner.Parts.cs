@@ -13,17 +13,19 @@ internal partial class SheetJobRunner
     private readonly CellFormat server;
 
     /// <summary>
-    /// A touch handle dragged past the threshold: the active view's selection stretches from its
-    /// active cell to the cell under the point in the pane.
+    /// A touch handle dragged past the threshold, or a press dragged over the cells: the active
+    /// view's selection stretches from its active cell to the cell under the point in the pane,
+    /// after the areas kept (their address and a list separator, or none).
     /// </summary>
-    internal Task RunAsync(唶 point, 魑 pane)
+    internal Task RunAsync(唶 point, 魑 pane, string kept = "")
     {
         IWorksheetWindowInfo info = server.WindowInfo();
         CellPosition cell = pane.GetLayout().HitTestCell(point.EndRow, point.EndColumn, out PixelRect bounds);
         IRange active = info.ActiveCell;
         int row = Math.Clamp(cell.Row(), 0, CellRange.MaxRow);
         int column = Math.Clamp(cell.Column(), 0, CellRange.MaxColumn);
-        info.SetSelection(active.Worksheet.Cells[Math.Min(row, active.Row), Math.Min(column, active.Column), Math.Max(row, active.Row), Math.Max(column, active.Column)], active, 0);
+        IRange range = active.Worksheet.Cells[kept + active.Worksheet.Cells[Math.Min(row, active.Row), Math.Min(column, active.Column), Math.Max(row, active.Row), Math.Max(column, active.Column)].Address];
+        info.SetSelection(range, active, range.AreaCount - 1);
         get_Command().RaiseChanged(SelectionChange.Full);
         return Task.CompletedTask;
     }

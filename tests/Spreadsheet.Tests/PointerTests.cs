@@ -57,8 +57,8 @@ public class PointerTests
         Host host = await Host.OpenAsync();
         뇿 panel = host.EditPanel();
 
-        // A press beside the panel is taken by no state.
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 50, 50));
+        // A press beside the panel and the view is taken by no state.
+        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 900, 50));
         Assert.False(host.Pointer.IsActive());
 
         await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 100, 150));
@@ -76,6 +76,20 @@ public class PointerTests
         Assert.False(host.Pointer.IsMouseCaptured());
         Assert.Equal(1, host.Pointer.Committed);
         Assert.Equal(TrackerCursor.鴄, host.Pointer.Cursor);
+    }
+
+    [Fact]
+    public async Task PressOnACellSelectsItAndADragSelectsTheRange()
+    {
+        Host host = await Host.OpenAsync();
+        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 30, 10));
+        await host.Pointer.Post(Point(UiJob.鯾.Post, 150, 50));
+        await host.Pointer.Raise(Point(UiJob.鯾.Raise, 150, 50));
+        Assert.Equal("$A$1:$C$3", host.Sheet.WindowInfo.RangeSelection.Address);
+
+        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 220, 90));
+        await host.Pointer.Raise(Point(UiJob.鯾.Raise, 220, 90));
+        Assert.Equal("$D$5", host.Sheet.WindowInfo.RangeSelection.Address);
     }
 
     [Fact]

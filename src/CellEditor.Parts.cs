@@ -142,14 +142,7 @@ internal abstract partial class CellEditor
 			case KeyCode.Space:
 				if (IsTracking && (LastOutcome || _IsAfterFormulaActivationChar))
 				{
-					if (_editMode != EditMode.Point)
-					{
-						_ReferenceEditor.Reset();
-						_ReferenceEditor._StartEdit(_CellTracker, TargetText, _Caret, 0, false, true);
-						_ReferenceEditor._Redirect(_GridTracker);
-						await SetModeAsync(job, EditMode.Point);
-					}
-					((CellFormat)_GridTracker).Point(key);
+					(await PointAsync(job)).Point(key);
 					return;
 				}
 				if (key.Key() == KeyCode.Space)
@@ -158,6 +151,34 @@ internal abstract partial class CellEditor
 		}
 		if (await Controller().CommitAsync(job))
 			await window.MoveActiveCellAsync(job, key);
+	}
+
+	/// <summary>
+	/// A press on a cell while a reference may go at the caret points at the cell as an arrow key
+	/// does, or, with Shift or as the press moves, stretches the cells pointed at to it; other
+	/// presses are the session's.
+	/// </summary>
+	internal override async Task HandlePointerAsync(UiJob job, object sender, 唶 input)
+	{
+		if (IsTracking && _HasInitialFocus)
+			(await PointAsync(job)).Point(input.Row, input.Column, input.Expanded2);
+		else
+			await base.HandlePointerAsync(job, sender, input);
+	}
+
+	/// <summary>
+	/// The window's grid, once the editor points at cells for the reference at the caret.
+	/// </summary>
+	private async Task<CellFormat> PointAsync(UiJob job)
+	{
+		if (_editMode != EditMode.Point)
+		{
+			_ReferenceEditor.Reset();
+			_ReferenceEditor._StartEdit(_CellTracker, TargetText, _Caret, 0, false, true);
+			_ReferenceEditor._Redirect(_GridTracker);
+			await SetModeAsync(job, EditMode.Point);
+		}
+		return (CellFormat)_GridTracker;
 	}
 
 	// ---- The editor as the host's in-cell editor.

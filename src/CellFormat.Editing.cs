@@ -188,6 +188,17 @@ internal partial class CellFormat : CellEditorFormulaBarInternal.IReferenceTrack
         pointEditor._InsertReference(new SheetRange(area));
     }
 
+    /// <summary>
+    /// A press points at a cell as an arrow key that moves no further does, or with extend
+    /// stretches the cells pointed at to it.
+    /// </summary>
+    internal void Point(int row, int column, bool extend)
+    {
+        cornerRow = row;
+        cornerColumn = column;
+        Point(new KeyInput(KeyCode.None, false, false, extend));
+    }
+
     // ---- Where the editor goes over the cells: the panes' cells, hit and measured.
 
     internal Rect GetBounds(BorderStyle borders, CellRange block) { return Rect.From(borders.GetCellRect(block)); }

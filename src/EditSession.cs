@@ -158,7 +158,7 @@ internal partial class EditSession
 	/// The box places the caret for a press on the edited cell; a press elsewhere ends the edit as
 	/// the controller was told to end it.
 	/// </summary>
-	internal Task HandlePointerAsync(UiJob job, object sender, PointerInput input)
+	internal virtual Task HandlePointerAsync(UiJob job, object sender, PointerInput input)
 	{
 		if (Mode() == EditMode.Cell && NameValidator.GetCellBlock(flusher.TargetCell.MergeArea).Contains(input.Row, input.Column))
 			return Task.CompletedTask;

@@ -109,6 +109,23 @@ public class EditingTests
     }
 
     [Fact]
+    public async Task AClickPointsAtACellInAFormulaAndADragAtTheRange()
+    {
+        var (host, box) = await OpenAsync();
+        var pointer = new TestPointer(host.Window);
+        host.Window.Attach(pointer);
+        host.Session["D3"].Select();
+
+        await TypeAsync(host, "=SUM(");
+        await pointer.Dispatch(PointerTests.Point(UiJob.鯾.Dispatch, 100, 30));
+        Assert.Equal("=SUM(B2", box.Text);
+        await pointer.Post(PointerTests.Point(UiJob.鯾.Post, 100, 70));
+        await pointer.Raise(PointerTests.Point(UiJob.鯾.Raise, 100, 70));
+        Assert.Equal("=SUM(B2:B4", box.Text);
+        Assert.True(host.Session.Closer.Editor().IsEditing());
+    }
+
+    [Fact]
     public async Task EscapeCancelsTheEditAndLeavesTheCell()
     {
         var (host, box) = await OpenAsync();

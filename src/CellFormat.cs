@@ -16,7 +16,6 @@ internal partial class CellFormat
     private readonly IWorkbook workbook;
     private readonly ViewHost host;
     private readonly Thread ownerThread = Thread.CurrentThread;
-    private IShapeRange shapeSelection;
 
     internal CellFormat(WorkbookCloser controller, IWorkbook workbook)
     {
@@ -43,18 +42,19 @@ internal partial class CellFormat
 
     internal IChartSheetWindowInfo ChartSheetWindowInfo() { return ChartSheet()?.WindowInfo; }
 
-    internal IShapeRange ShapeRange() { return shapeSelection; }
+    internal IShapeRange ShapeRange() { return RangeAdapter.WindowOf(ActiveSheet()).ShapeSelection; }
 
     internal IRange Selection() { return WindowInfo()?.RangeSelection; }
 
     internal IRange ActiveCell() { return WindowInfo()?.ActiveCell; }
 
     /// <summary>
-    /// Selects shapes in place of cells, or goes back to the cells with null.
+    /// Selects shapes in place of cells, or goes back to the cells with null, in the active
+    /// sheet's window, where IShape.Select and IRange.Select select as well.
     /// </summary>
     internal void SelectShapes(IShapeRange shapes)
     {
-        shapeSelection = shapes;
+        RangeAdapter.WindowOf(ActiveSheet()).SetShapeSelection(Internals.Unwrap(shapes));
         controller.UpdateState();
     }
 
@@ -63,8 +63,8 @@ internal partial class CellFormat
     /// </summary>
     internal void Prepare()
     {
-        if (shapeSelection != null && shapeSelection.Sheet != ActiveSheet())
-            shapeSelection = null;
+        if (ShapeRange() != null && ShapeRange().Sheet != ActiveSheet())
+            RangeAdapter.WindowOf(ActiveSheet()).ShapeSelection = null;
     }
 
     /// <summary>
@@ -420,6 +420,7 @@ internal partial class CellFormat
     /// </summary>
     internal void MoveShapes(int left, int top)
     {
+        IShapeRange shapeSelection = ShapeRange();
         for (int index = 0; index < shapeSelection.Count; index++)
         {
             shapeSelection[index].Left += left;

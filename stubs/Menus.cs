@@ -56,7 +56,7 @@ public sealed partial class ShapeImpl
     // Selects the shape in its sheet's window, alone or (replace false) beside the shapes selected there.
     public void Select(bool replace)
     {
-        RangeAdapter.WorksheetWindowInfo window = Sheet is PlainSheet plain ? plain.Window : (RangeAdapter.WorksheetWindowInfo)((IWorksheet)Sheet).WindowInfo;
+        RangeAdapter.WorksheetWindowInfo window = RangeAdapter.WindowOf(Sheet);
         IEnumerable<ShapeImpl> selected = replace || window.ShapeSelection == null ? Enumerable.Empty<ShapeImpl>() : Enumerable.Range(0, window.ShapeSelection.Count).Select(i => (ShapeImpl)window.ShapeSelection[i]);
         window.SetShapeSelection(new ShapeRangeImpl(selected.Append(this)));
     }

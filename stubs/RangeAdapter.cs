@@ -207,6 +207,7 @@ public partial class RangeAdapter : IWorksheet
     }
 
     // Selection and active cell are kept on the ClosedXML sheet (so they travel in the file); panes and scrolling in memory.
+    // Selecting cells ends the shape selection.
     sealed class WindowInfoImpl : WorksheetWindowInfo, IWorksheetWindowInfo
     {
         readonly RangeAdapter sheet;
@@ -256,6 +257,7 @@ public partial class RangeAdapter : IWorksheet
             sheet.Xl.SelectedRanges.RemoveAll();
             foreach (CellRange area in cursor.Areas) sheet.Xl.SelectedRanges.Add(sheet.XlRange(area));
             sheet.Xl.ActiveCell = sheet.XlCell(activeCell.Row, activeCell.Column);
+            if (ShapeSelection != null) SetShapeSelection(null);
         }
     }
 }

@@ -25,6 +25,9 @@ public partial class RangeAdapter : SheetImpl
     public SheetType Type => SheetType.Worksheet;
     public override ISheet AsSheet() => this;
 
+    // The window of a sheet of any kind.
+    public static WorksheetWindowInfo WindowOf(ISheet sheet) => sheet is PlainSheet plain ? plain.Window : (WorksheetWindowInfo)((IWorksheet)sheet).WindowInfo;
+
     // The window of a sheet: the sheet it shows and its shape selection.
     public abstract class WindowInfo
     {

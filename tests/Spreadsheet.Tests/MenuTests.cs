@@ -91,6 +91,20 @@ public class MenuTests
     }
 
     [Fact]
+    public async Task TheWindowAndTheSheetKeepOneShapeSelection()
+    {
+        var (s, window, helper, state) = await OpenAsync();
+        Select(s, "A1");
+        await helper.AddShapeAsync(s.Job);
+        await helper.AddShapeAsync(s.Job);
+        Assert.Equal("Shap&e...", helper.GetFormatLabel(state));
+        Assert.True(await helper.SendBackwardAsync(s.Job));
+        window.SelectShapes(s.Sheet.Shapes.Range(0));
+        Select(s, "B2");
+        Assert.Equal("C&ells...", helper.GetFormatLabel(state));
+    }
+
+    [Fact]
     public async Task DialogsAndExplorersReachTheHost()
     {
         var (s, window, helper, _) = await OpenAsync();

@@ -21,6 +21,7 @@ internal abstract partial class GridContextMenu
 	{
 		ActiveValidator state = await _GetActiveValidator(job);
 		bool shapes = state.CanEditShapes();
+		bool comment = state.HasComment();
 		SetVisible(_cutMenuItem, state.CanCut());
 		SetVisible(_copyMenuItem, state.CanCopy());
 		SetVisible(_pasteMenuItem, await state.CanPasteAsync());
@@ -32,14 +33,21 @@ internal abstract partial class GridContextMenu
 		SetVisible(_shapeGroupMenuItem, shapes);
 		SetVisible(_shapeGroupGroupMenuItem, state.CanGroupShapes());
 		SetVisible(_shapeGroupUngroupMenuItem, state.CanUngroupShapes());
-		SetVisible(_deleteCommentsMenuItem, state.HasComment());
+		SetVisible(_insertCommentMenuItem, state.HasActiveCell() && !comment);
+		SetVisible(_editCommentMenuItem, comment);
+		SetVisible(_deleteCommentsMenuItem, comment);
+		SetVisible(_showCommentsMenuItem, comment);
+		SetVisible(_hideCommentsMenuItem, comment);
 		SetVisible(_gotoMenuItem, state.CanGoTo());
 		SetVisible(_findReplaceMenuItem, state.CanFind());
 		SetVisible(_rangeExplorerMenuItem, state.HasSelection());
 		SetVisible(_chartExplorerMenuItem, state.HasChart());
 		SetVisible(_shapeExplorerMenuItem, state.HasShapes());
 		SetVisible(_workbookExplorerMenuItem, state.CanUseWorkbook());
+		SetVisible(_workbookDesignerMenuItem, state.CanUseWorkbook());
 		SetVisible(_hyperlinkMenuItem, state.CanInsertHyperlink());
+		SetVisible(_buyNowMenuItem, false);
+		SetVisible(_aboutMenuItem, true);
 	}
 
 	private static void SetVisible(GridMenuItem item, bool visible)
@@ -50,7 +58,8 @@ internal abstract partial class GridContextMenu
 
 	/// <summary>
 	/// Runs the chosen item on the active selection: its command through the host, its explorer or
-	/// its dialog. With no item (the menu opening) nothing runs; the MenuUpdate handlers follow.
+	/// its dialog; Insert and Delete on cells that are not whole rows or columns open their dialog.
+	/// With no item (the menu opening) nothing runs; the MenuUpdate handlers follow.
 	/// </summary>
 	private async Task RunItemAsync(UiJob job, GridMenuItem item)
 	{
@@ -59,13 +68,15 @@ internal abstract partial class GridContextMenu
 		ActiveValidator state = await _GetActiveValidator(job);
 		IRange range = state.Selection();
 		IShapeRange shapes = state.ShapeRange();
+		CommandHelper helper = new CommandHelper(WorkbookCloser);
 		Command command = item.Name switch
 		{
 			"cutMenuItem" => new CommandRange.Cut(range),
 			"copyMenuItem" => new CommandRange.Copy(range),
 			"pasteMenuItem" => new CommandRange.Paste(range),
-			"insertCellsMenuItem" => new CommandRange.Insert(range),
-			"deleteCellsMenuItem" => new CommandRange.Delete(range),
+			"insertCellsMenuItem" when !helper.IsInsertCellsMode(state) => new CommandRange.Insert(range),
+			"deleteCellsMenuItem" when !helper.IsDeleteCellsMode(state) => new CommandRange.Delete(range),
+			"insertCommentMenuItem" => new RangeCommand.CommentInsertCommand(state.ActiveCell(), ""),
 			"clearMenuItem" => new CommandRange.ClearContents(range),
 			"deleteCommentsMenuItem" => new RangeCommand.ClearComments(range),
 			"shapeOrderBringToFrontMenuItem" => new ShapeRangeCommand.BringToFrontCommand(shapes),
@@ -78,18 +89,22 @@ internal abstract partial class GridContextMenu
 		};
 		string explorer = item.Name switch
 		{
-			"rangeExplorerMenuItem" => "RangeExplorer",
-			"chartExplorerMenuItem" => "ChartExplorer",
-			"shapeExplorerMenuItem" => "ShapeExplorer",
-			"workbookExplorerMenuItem" => "WorkbookExplorer",
+			"rangeExplorerMenuItem" => UiUtility.RangeExplorerName,
+			"chartExplorerMenuItem" => UiUtility.ChartExplorerName,
+			"shapeExplorerMenuItem" => UiUtility.ShapeExplorerName,
+			"workbookExplorerMenuItem" => UiUtility.WorkbookExplorerName,
+			"workbookDesignerMenuItem" => "WorkbookDesigner",
 			_ => null,
 		};
 		string dialog = item.Name switch
 		{
-			"pasteSpecialMenuItem" => "PasteSpecialDialog",
-			"gotoMenuItem" => "GotoDialog",
-			"findReplaceMenuItem" => "FindReplaceDialog",
+			"pasteSpecialMenuItem" => UiUtility.PasteSpecialDialogName,
+			"gotoMenuItem" => UiUtility.GotoDialogName,
+			"findReplaceMenuItem" => UiUtility.FindReplaceDialogName,
 			"hyperlinkMenuItem" => "Hyperlink",
+			"insertCellsMenuItem" => UiUtility.InsertCellsDialogName,
+			"deleteCellsMenuItem" => UiUtility.DeleteCellsDialogName,
+			"aboutMenuItem" => UiUtility.AboutDialogName,
 			_ => null,
 		};
 		if (command != null)
@@ -97,7 +112,15 @@ internal abstract partial class GridContextMenu
 		else if (explorer != null)
 			_GetWindow(explorer);
 		else if (dialog != null)
-			new CommandHelper(WorkbookCloser).ShowDialog(ActiveObject, dialog, null, true, false);
+			helper.ShowDialog(ActiveObject, dialog, null, true, false);
+		else if (item.Name == "showCommentsMenuItem" || item.Name == "hideCommentsMenuItem")
+			range.ShowComments(item.Name == "showCommentsMenuItem");
+		else if (item.Name == "editCommentMenuItem")
+		{
+			// The comment's shape is selected and its text edited, as a double click on it does.
+			state.ActiveComment().Shape.Select(true);
+			await _Window.BeginEditAsync(job, EditTrigger.DoubleClick);
+		}
 	}
 
 	private sealed partial class DispatchState

@@ -1,5 +1,5 @@
-// Stand-in for the workbook engine, which can't be had: hyperlink details and the cells a link covers, comments cleared and
-// rich text runs of a cell, over ClosedXML.
+// Stand-in for the workbook engine, which can't be had: hyperlink details and the cells a link covers, comments cleared,
+// shown and hidden, and rich text runs of a cell, over ClosedXML.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,7 @@ namespace SpreadsheetGear
     public partial interface IRange
     {
         void ClearComments();
+        void ShowComments(bool visible);
         ICharacters GetCharacters(int start, int length);
     }
 
@@ -46,6 +47,13 @@ public partial class RangeAdapter
         {
             foreach (IXLRange r in XlAreas) r.Clear(XLClearOptions.Comments);
             Touch();
+        }
+
+        // Shows or hides the shapes of the comments in the range's cells.
+        public void ShowComments(bool visible)
+        {
+            foreach (IXLRange r in XlAreas)
+                foreach (IXLCell c in r.CellsUsed(XLCellsUsedOptions.Comments)) sheet.CommentShape(c.GetComment()).Visible = visible;
         }
 
         public ICharacters GetCharacters(int start, int length) => new Characters(this, start, length);

@@ -160,6 +160,40 @@ public class MenuTests
         Assert.Equal(7.0, s["D4"].Value);
     }
 
+    [Fact]
+    public async Task ContextMenuCommentDialogAndToolItemsFollowAndRunOnTheSelection()
+    {
+        ViewTests.Host host = await ViewTests.Host.OpenAsync();
+        TestSession s = host.Session;
+        host.Window.Attach(new EditingTests.TestEditBox());
+        var tools = new TestTools();
+        s.Closer.SetToolFactory(tools);
+        var menu = new TestMenu(host.Window);
+        s["D8"].AddComment("note");
+        Select(s, "D8");
+        await menu.Choose(null);
+        Assert.False(menu["insertCommentMenuItem"].Shown || menu["buyNowMenuItem"].Shown);
+        Assert.True(menu["editCommentMenuItem"].Shown && menu["showCommentsMenuItem"].Shown && menu["hideCommentsMenuItem"].Shown && menu["aboutMenuItem"].Shown);
+        await menu.Choose("hideCommentsMenuItem");
+        Assert.False(s["D8"].Comment.Shape.Visible);
+        await menu.Choose("editCommentMenuItem");
+        Assert.Equal(EditMode.Comment, ((EditController)s.Closer.Editor()).Mode());
+        Assert.True(await host.Window.ConfirmAsync(s.Job, default));
+
+        Select(s, "E8:F9");
+        await menu.Choose(null);
+        Assert.True(menu["insertCommentMenuItem"].Shown);
+        Assert.False(menu["editCommentMenuItem"].Shown || menu["showCommentsMenuItem"].Shown || menu["hideCommentsMenuItem"].Shown);
+        await menu.Choose("insertCommentMenuItem");
+        Assert.NotNull(s["E8"].Comment);
+        await menu.Choose("insertCellsMenuItem");
+        await menu.Choose("deleteCellsMenuItem");
+        await menu.Choose("aboutMenuItem");
+        await menu.Choose("workbookDesignerMenuItem");
+        Assert.Equal(new[] { UiUtility.InsertCellsDialogName, UiUtility.DeleteCellsDialogName, UiUtility.AboutDialogName }, s.Dialogs.Opened.ConvertAll(d => (string)d.Target));
+        Assert.Equal(new[] { "WorkbookDesigner" }, tools.Names);
+    }
+
     private sealed class TestMenu : GridContextMenu
     {
         private readonly Dictionary<string, TestMenuItem> items = new Dictionary<string, TestMenuItem>();

@@ -134,8 +134,8 @@ internal sealed class 魑
 
     /// <summary>
     /// The panes of a worksheet view (also named Pane.PaneList and ViewHost), worked out from the
-    /// view's rectangle and its window's scroll position, splits and freeze; the position of a second
-    /// band is kept here, the first band's is the window's.
+    /// view's rectangle and its window's scroll position, splits and freeze; the positions of both
+    /// bands are the window's, so each sheet keeps its own.
     /// </summary>
     internal sealed class jy : UIList<魑>
     {
@@ -143,8 +143,6 @@ internal sealed class 魑
         private readonly ChangeTracker tracker = new ChangeTracker();
         private Band[] rows = new Band[0];
         private Band[] columns = new Band[0];
-        private int secondRow = -1;
-        private int secondColumn = -1;
         private bool frozen;
         private double zoom = 100;
 
@@ -182,8 +180,11 @@ internal sealed class 魑
             IWorksheetWindowInfo info = view.GetWorksheetWindowInfo();
             zoom = zoomLevel;
             frozen = info.FreezePanes && (info.SplitRows > 0 || info.SplitColumns > 0);
+            int secondRow = info.SecondScrollRow, secondColumn = info.SecondScrollColumn;
             rows = Split(context, true, info.ScrollRow, info.SplitRows, viewport.Top(), viewport.Height(), ref secondRow);
             columns = Split(context, false, info.ScrollColumn, info.SplitColumns, viewport.Left(), viewport.Width(), ref secondColumn);
+            info.SecondScrollRow = secondRow;
+            info.SecondScrollColumn = secondColumn;
             if (rightToLeft)
             {
                 // Columns run from the right: each band is mirrored within the view.
@@ -251,8 +252,8 @@ internal sealed class 魑
         }
 
         /// <summary>
-        /// Moves a band to a first row or column; the first band's position is the window's. The
-        /// band shows it from the next arrangement.
+        /// Moves a band to a first row or column in the window. The band shows it from the next
+        /// arrangement.
         /// </summary>
         internal void Scroll(bool vertical, Band band, int first)
         {
@@ -266,9 +267,9 @@ internal sealed class 魑
                     info.ScrollColumn = first;
             }
             else if (vertical)
-                secondRow = first;
+                info.SecondScrollRow = first;
             else
-                secondColumn = first;
+                info.SecondScrollColumn = first;
         }
 
         /// <summary>

@@ -206,6 +206,9 @@ namespace SpreadsheetGear
         int SplitColumns { get; set; }
         int ScrollRow { get; set; }
         int ScrollColumn { get; set; }
+        // The first row and column that the second pane of a split or freeze shows; -1 without one.
+        int SecondScrollRow { get; set; }
+        int SecondScrollColumn { get; set; }
         int ActiveCellAreaIndex { get; }
     }
 

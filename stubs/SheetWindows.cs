@@ -63,6 +63,8 @@ public partial class RangeAdapter : SheetImpl
         public int SplitColumns { get; set; }
         public int ScrollRow { get; set; }
         public int ScrollColumn { get; set; }
+        public int SecondScrollRow { get; set; } = -1;
+        public int SecondScrollColumn { get; set; } = -1;
         public int ActiveCellAreaIndex => 0;
     }
 }

@@ -131,6 +131,27 @@ public class ScrollTests
     }
 
     [Fact]
+    public async Task AFrozenPaneKeepsItsRowWhileAnotherSheetIsShown()
+    {
+        Host host = await Host.OpenAsync(320, 300);
+        host.Info.SplitRows = 5;
+        host.Info.FreezePanes = true;
+        await host.LayoutAsync();
+        Assert.True(await host.Bars.ApplyAsync(host.Job, true, RefreshMode.Forward, true, 1));
+        await host.LayoutAsync();
+        Assert.Equal(15, host.Bar(false, true).Value());
+
+        // Sheet2 is shown, then Sheet1 again.
+        foreach (ISheet sheet in new ISheet[] { host.Session.Workbook.Worksheets.Add(), host.Session.Sheet })
+        {
+            sheet.Select();
+            await host.Window.RunJobsAsync();
+            await host.LayoutAsync();
+        }
+        Assert.Equal(15, host.Bar(false, true).Value());
+    }
+
+    [Fact]
     public async Task EmptyViewHasFixedBarsAndDoesNotScroll()
     {
         Host host = await Host.OpenAsync(320, 600);

@@ -28,6 +28,9 @@ public partial class RangeAdapter : SheetImpl
     public SheetType Type => SheetType.Worksheet;
     public override ISheet AsSheet() => this;
 
+    // The window of a sheet of any kind.
+    public static WorksheetWindowInfo WindowOf(ISheet sheet) => sheet is PlainSheet plain ? plain.Window : (WorksheetWindowInfo)((IWorksheet)sheet).WindowInfo;
+
     // The window of a sheet: the sheet it shows and its shape selection.
     public abstract class WindowInfo
     {
@@ -63,6 +66,8 @@ public partial class RangeAdapter : SheetImpl
         public int SplitColumns { get; set; }
         public int ScrollRow { get; set; }
         public int ScrollColumn { get; set; }
+        public int SecondScrollRow { get; set; } = -1;
+        public int SecondScrollColumn { get; set; } = -1;
         public int ActiveCellAreaIndex => 0;
     }
 }

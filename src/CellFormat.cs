@@ -59,12 +59,11 @@ internal partial class CellFormat
     }
 
     /// <summary>
-    /// Drops a shape selection that no longer belongs to the active sheet.
+    /// Readies the window before the validator loads: nothing is left to drop, since the shape
+    /// selection read is always the active sheet's own.
     /// </summary>
     internal void Prepare()
     {
-        if (ShapeRange() != null && ShapeRange().Sheet != ActiveSheet())
-            RangeAdapter.WindowOf(ActiveSheet()).ShapeSelection = null;
     }
 
     /// <summary>

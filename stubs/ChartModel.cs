@@ -76,9 +76,9 @@ public partial class ChartImpl : IHasAxis, IChartGroups, ISeriesCollection
         }
     }
 
-    public DisplayBlanksAs DisplayBlanksAs { get; set; }
-    public bool PlotVisibleOnly { get; set; } = true;
-    public double GapDepth { get; set; } = 150;
+    public DisplayBlanksAs DisplayBlanksAs { get; set { field = value; Changed(ChartChangeKind.Points); } }
+    public bool PlotVisibleOnly { get; set { field = value; Changed(ChartChangeKind.Points); } } = true;
+    public double GapDepth { get; set { field = value; Changed(ChartChangeKind.Plot); } } = 150;
     public IHasAxis HasAxis => this;
     public IChartGroups ChartGroups => this;
     public ISeriesCollection SeriesCollection => this;
@@ -155,24 +155,28 @@ public sealed class ChartGroupImpl : IChartGroup
 {
     internal ChartGroupImpl(ChartImpl chart, ChartType type, AxisGroup axisGroup)
     {
-        Chart = chart;
+        this.chart = chart;
         Type = type;
         AxisGroup = axisGroup;
     }
 
+    readonly ChartImpl chart;
+
     internal ChartType Type { get; }
     internal AxisGroup AxisGroup { get; }
-    public IChart Chart { get; }
-    public double GapWidth { get; set; } = 150;
-    public double Overlap { get; set; }
-    public double FirstSliceAngle { get; set; }
-    public double DoughnutHoleSize { get; set; } = 50;
-    public double BubbleScale { get; set; } = 100;
-    public SizeRepresents SizeRepresents { get; set; }
-    public bool ShowNegativeBubbles { get; set; }
-    public bool HasDropLines { get; set; }
-    public bool HasHiLoLines { get; set; }
-    public bool HasUpDownBars { get; set; }
-    public bool HasRadarAxisLabels { get; set; }
-    public bool VaryByCategories { get; set; }
+    public IChart Chart => chart;
+    public double GapWidth { get; set { field = value; Changed(); } } = 150;
+    public double Overlap { get; set { field = value; Changed(); } }
+    public double FirstSliceAngle { get; set { field = value; Changed(); } }
+    public double DoughnutHoleSize { get; set { field = value; Changed(); } } = 50;
+    public double BubbleScale { get; set { field = value; Changed(); } } = 100;
+    public SizeRepresents SizeRepresents { get; set { field = value; Changed(); } }
+    public bool ShowNegativeBubbles { get; set { field = value; Changed(); } }
+    public bool HasDropLines { get; set { field = value; Changed(); } }
+    public bool HasHiLoLines { get; set { field = value; Changed(); } }
+    public bool HasUpDownBars { get; set { field = value; Changed(); } }
+    public bool HasRadarAxisLabels { get; set { field = value; Changed(); } }
+    public bool VaryByCategories { get; set { field = value; Changed(); } }
+
+    void Changed() => chart.Changed(ChartChangeKind.Plot);
 }

@@ -10,8 +10,8 @@ public partial class RangeAdapter
     public sealed partial class AreaCursor
     {
         // Copies this range's first area to the destination; a destination that is a whole multiple of the source repeats it.
-        // With a cut source the copy is a move: the formulas that point at the cut cells follow them, and the cut cells
-        // outside the destination are cleared afterwards.
+        // With a cut source the copy is a move: the formulas that point at the cut cells follow them, the moved formulas
+        // keep what they point at, and the cut cells outside the destination are cleared afterwards.
         public void PasteSpecial(IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose, AreaCursor cutSource)
         {
             CheckEditing();
@@ -31,10 +31,11 @@ public partial class RangeAdapter
             RangeState running = dst.sheet.Set.CurrentRangeState;
             if (cutSource != null && running != null)
                 foreach (CellRange a in cutSource.Areas) running.AddArea(cutSource.sheet, a);
+            MovedReferences moved = null;
             if (cutSource != null && cutSource.sheet.Book == dst.sheet.Book)
             {
                 running?.RecordFormulaFixups(cutSource.sheet.Book);
-                MovedReferences.Mend(cutSource.sheet.Xl, cutSource.First, dst.sheet.Xl, targets[0].GetRow1() - cutSource.First.GetRow1(), targets[0].GetColumn1() - cutSource.First.GetColumn1());
+                moved = MovedReferences.Mend(cutSource.sheet.Xl, cutSource.First, dst.sheet.Xl, targets[0].GetRow1() - cutSource.First.GetRow1(), targets[0].GetColumn1() - cutSource.First.GetColumn1());
             }
 
             XLWorkbook stage = null;
@@ -62,6 +63,7 @@ public partial class RangeAdapter
                                 int r = s.Address.RowNumber - 1 - src.GetRow1(), c = s.Address.ColumnNumber - 1 - src.GetColumn1();
                                 IXLCell d = transpose ? dst.sheet.XlCell(top + c, left + r) : dst.sheet.XlCell(top + r, left + c);
                                 PasteCell(s, d, pasteType, pasteOperation, skipBlanks, neverRecalc);
+                                if (moved != null && s.HasFormula && d.HasFormula) d.FormulaA1 = moved.Follow(s);
                             }
                             if (pasteType == PasteType.All || pasteType == PasteType.Formats)
                                 foreach (CellRange m in merges)

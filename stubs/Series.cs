@@ -127,10 +127,17 @@ public sealed class SeriesImpl : ISeries, ITrendlines
 
     // Error bars in one direction replace those there before.
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount) =>
-        errorBars[(int)direction] = new ErrorBarsImpl { Include = include, Type = type, Amount = amount };
+        SetErrorBars(direction, new ErrorBarsImpl { Include = include, Type = type, Amount = amount });
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, string plusValues, string minusValues) =>
-        errorBars[(int)direction] = new ErrorBarsImpl { Include = include, Type = type, PlusValues = plusValues, MinusValues = minusValues };
+        SetErrorBars(direction, new ErrorBarsImpl { Include = include, Type = type, PlusValues = plusValues, MinusValues = minusValues });
+
+    IErrorBars SetErrorBars(ErrorBarDirection direction, ErrorBarsImpl bars)
+    {
+        errorBars[(int)direction] = bars;
+        chart.Changed(ChartChangeKind.SeriesFormat);
+        return bars;
+    }
 
     sealed class ErrorBarsImpl : IErrorBars
     {

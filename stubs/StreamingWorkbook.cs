@@ -22,6 +22,9 @@ public partial class StreamingWorkbook : IWorkbook
         this.fullName = fullName;
         sheets = new SheetsImpl(this);
         ImagesLockedWhileSaving = new ImageLockState(null);
+        // An AutoFilter read from the file gets its drop-down buttons, which leave the workbook unchanged.
+        foreach (RangeAdapter sheet in SheetList()) sheet.PlaceFilterButtons();
+        IsModified = false;
     }
 
     internal XLWorkbook Xl { get; }

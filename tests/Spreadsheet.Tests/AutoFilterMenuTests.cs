@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using SpreadsheetGear;
@@ -130,6 +131,19 @@ public class AutoFilterMenuTests
         Assert.Empty(Buttons(s));
         Assert.True(await s.Commands.UndoAsync(s.Job));
         Assert.Equal(3, Buttons(s).Count(b => ((ShapeImpl)b).ShapeType == ShapeType.FormControl));
+    }
+
+    [Fact]
+    public void AnOpenedWorkbooksFilterHasItsDropDownsAndIsUnchanged()
+    {
+        var s = Table();
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+        s.Workbook.SaveAs(path, FileFormat.OpenXMLWorkbook);
+        IWorksheet opened = s.Workbook.WorkbookSet.Workbooks.Open(path).Worksheets[0];
+        File.Delete(path);
+        Assert.Equal(3, opened.AutoFilter.Filters.Count);
+        Assert.Equal("$A$1,$B$1,$C$1", string.Join(",", Enumerable.Range(0, opened.Shapes.Count).Select(i => opened.Shapes[i].TopLeftCell.Address)));
+        Assert.False(opened.Workbook.IsModified);
     }
 
     [Fact]

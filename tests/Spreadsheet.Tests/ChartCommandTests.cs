@@ -221,4 +221,25 @@ public class ChartCommandTests
             Assert.Equal(step.Parts, window.Options.GetChartParts());
         }
     }
+
+    [Fact]
+    public async Task GroupOptionsDataOptionsAndErrorBarsInvalidateTheChart()
+    {
+        ViewTests.Host window = await ViewTests.Host.OpenAsync();
+        var (s, chart) = await ChartAsync(window.Session);
+        var options = new ChartCommand.ChartGroupOptionsCommand(chart.ChartGroups[0]);
+        options.SetGapWidth(40);
+        var steps = new (Command Command, ChartParts Parts)[]
+        {
+            (options, ChartParts.Series | ChartParts.PlotArea | ChartParts.ChartArea),
+            (new ChartCommand.ChartDataOptionsCommand(chart, DisplayBlanksAs.Zero, false), ChartParts.Series),
+            (new ChartCommand.FormatErrorBarsCommand(chart, chart.SeriesCollection[0], ErrorBarDirection.Y, ErrorBarInclude.Both, ErrorBarType.FixedValue, EndStyleCap.Cap, 2, null, null), ChartParts.Series | ChartParts.DataLabels),
+        };
+        foreach (var step in steps)
+        {
+            await window.PaintAsync();
+            Assert.True(await s.Run(step.Command));
+            Assert.Equal(step.Parts, window.Options.GetChartParts());
+        }
+    }
 }

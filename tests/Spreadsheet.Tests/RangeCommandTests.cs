@@ -164,6 +164,21 @@ public class RangeCommandTests
     }
 
     [Fact]
+    public async Task ACutFormulaKeepsWhatItPointsAt()
+    {
+        var s = new TestSession();
+        s["A1"].Value = 3.0;
+        s["B1"].Value = 4.0;
+        s["H1"].Value = 3.0;
+        s["A2"].Formula = "=H1*B1";
+        await s.Run(new CommandRange.Cut(s["A2"]));
+        await s.Run(new CommandRange.Paste(s["C7"]));
+        Assert.Equal(("=H1*B1", 12.0, null), (s["C7"].Formula, s["C7"].Value, s["A2"].Value));
+        await s.Commands.UndoAsync(s.Job);
+        Assert.Equal("=H1*B1", s["A2"].Formula);
+    }
+
+    [Fact]
     public async Task ClipboardRefusesWhatIsNotOurs()
     {
         var s = new TestSession();

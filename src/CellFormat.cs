@@ -172,25 +172,13 @@ internal partial class CellFormat
     }
 
     /// <summary>
-    /// Shows the active sheet in the view that fits it when the target is to be resolved again;
-    /// the controller chooses it while updates are suspended.
+    /// Shows the active sheet in the view that fits it when the target is to be resolved again.
     /// </summary>
     private Task UpdateAsync(UiJob job)
     {
         updateQueued = false;
-        InvalidationState options = commands.GetOptions();
-        if (options.Has(InvalidateFlags.Target))
-        {
-            options.Suspend();
-            try
-            {
-                commands.Commit();
-            }
-            finally
-            {
-                options.Resume();
-            }
-        }
+        if (commands.GetOptions().Has(InvalidateFlags.Target))
+            commands.Commit();
         Redraw();
         return Task.CompletedTask;
     }

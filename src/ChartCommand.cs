@@ -96,7 +96,7 @@ internal abstract partial class ChartCommand :
 
 		protected override bool Execute()
 		{
-			this.series.Trendlines.Add((TrendlineType)(-1));
+			this.series.Trendlines.Add(TrendlineType.Linear);
 			return true;
 		}
 

@@ -200,14 +200,13 @@ internal partial class CommandClipboard
         Stream stream)
     {
       // The data is opened in a separate workbook set that never recalculates; the using block
-      // below disposes it.
+      // disposes it, also when the data fails to open.
       IWorkbookSet workbookSet = WorkbookSetImpl.GetFactory().Create(destinationRange.WorkbookSet.Culture);
-      workbookSet.NeverRecalc = true;
-      var workbook = workbookSet.Workbooks.OpenFromStream(stream);
-      workbook.FullName = "__biff8";
-
-      using (workbook.WorkbookSet)
+      using (workbookSet)
       {
+        workbookSet.NeverRecalc = true;
+        var workbook = workbookSet.Workbooks.OpenFromStream(stream);
+        workbook.FullName = "__biff8";
         var worksheet = (RangeAdapter)workbook.Worksheets[0];
         var selection = worksheet.GetWindowInfo().RangeSelection;
         worksheet.InvalidateUsedRange();

@@ -322,9 +322,10 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
                     }
                 } else {
                     hasBlanks = true;
+                    isNew = false;
                 }
-                // Duplicates and errors leave the counts unchanged. timeCount is a subset of
-                // dateCount.
+                // Duplicates, blanks and errors leave the counts unchanged. timeCount is a subset
+                // of dateCount.
                 if (isNew && !item.IsError()) {
                     switch (item.GetKind()) {
                     case ValueKind.Date:

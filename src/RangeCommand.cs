@@ -178,7 +178,7 @@ abstract partial class RangeCommand : CommandRange
 		/// <returns>true if the command should be added to the undo manager; false otherwise</returns>
 		protected override bool Execute()
 		{
-			this.formatCondition = this.Range.FormatConditions.Add(type, condition, formula1, formula2);
+			this.formatCondition = this.targetRange.FormatConditions.Add(type, condition, formula1, formula2);
 			return true;
 		}
 	}
@@ -1776,11 +1776,11 @@ abstract partial class RangeCommand : CommandRange
 			IAboveAverage aboveAverage = this.formatCondition.AboveAverage;
 			if ((this.flags & AboveAverageFlags.HasAboveBelow) != 0)
 				aboveAverage.AboveBelow = this.aboveBelow;
-			// NumStdDev is written only for the standard-deviation variants. The aboveBelow value
-			// checked here is its default unless SetAboveBelowValue was called.
+			// NumStdDev is written only for the standard-deviation variants, as the condition now
+			// stands.
 			if ((this.flags & AboveAverageFlags.HasNumStdDev) != 0)
 			{
-				switch (this.aboveBelow)
+				switch (aboveAverage.AboveBelow)
 				{
 					case AboveBelow.AboveStdDev:
 					case AboveBelow.BelowStdDev:

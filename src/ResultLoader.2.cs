@@ -60,6 +60,7 @@ internal partial class ResultLoader
       this.GetDevice().Resume();
       await AsyncBridge.Wrap(A_0, A_0.EndAsync());
     }
+    A_4.SetComplete(true);
     return result;
   }
 }

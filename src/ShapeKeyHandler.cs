@@ -26,7 +26,7 @@ abstract class ShapeKeyHandler : KeyHandler
     bool handled = await AsyncBridge.Await(job, base.HandleEditKeyAsync(job, args));
     // Only a plain or Shift Delete acts here, and only when edit commands are allowed. Any other
     // key keeps the base result.
-    if (handled || args.AltDown() || !GetView().AllowEditCommands || args.Key() != KeyCode.Delete)
+    if (handled || args.AltDown() || args.ControlDown() || !GetView().AllowEditCommands || args.Key() != KeyCode.Delete)
       return handled;
     ShapeSelection selection = CurrentSelection(job);
     if (selection is null)

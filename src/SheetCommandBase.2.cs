@@ -50,17 +50,23 @@ internal abstract partial class SheetCommandBase
     ChangeSet.Entry A_2,
     bool A_3)
   {
-    // Begin and End bracket the whole commit. A throw from ApplyAsync skips End, the index map
-    // clear and AfterCommit.
+    // Begin and End bracket the whole commit. A throw from ApplyAsync still runs the index map
+    // clear, AfterCommit and End.
     A_0.Batch().Begin();
     this.BeforeCommit(A_1);
-    // The index map is built from the change and entry, handed to the target, then cleared once
-    // the apply has finished, so it holds data only during one commit.
-    this.indexMap.Build(A_1, A_2);
-    this.GetActiveTarget().Attach(this.indexMap);
-    await AsyncBridge.Wrap(A_0, this.GetActiveTarget().ApplyAsync(A_0, this.indexMap, A_3));
-    this.indexMap.Clear();
-    this.AfterCommit(A_1);
-    A_0.Batch().End();
+    try
+    {
+      // The index map is built from the change and entry, handed to the target, then cleared
+      // once the apply has finished, so it holds data only during one commit.
+      this.indexMap.Build(A_1, A_2);
+      this.GetActiveTarget().Attach(this.indexMap);
+      await AsyncBridge.Wrap(A_0, this.GetActiveTarget().ApplyAsync(A_0, this.indexMap, A_3));
+    }
+    finally
+    {
+      this.indexMap.Clear();
+      this.AfterCommit(A_1);
+      A_0.Batch().End();
+    }
   }
 }

@@ -936,12 +936,12 @@ internal abstract partial class SheetCommandBase
 	}
 
 	/// <summary>
-	/// Target selection only happens while the options report suspended. A worksheet without a
-	/// window falls back to the workbook target.
+	/// Target selection is skipped while updates are suspended, and the target flag stays set. A
+	/// worksheet without a window falls back to the workbook target.
 	/// </summary>
 	private void ResolveTarget()
 	{
-		if (GetOptions().IsSuspended())
+		if (!GetOptions().IsSuspended())
 		{
 			ViewTarget previous = GetActiveTarget();
 			ViewportInfo viewport = this.GetSelection();

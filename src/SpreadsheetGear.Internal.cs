@@ -542,14 +542,13 @@ internal partial class UiUtility
 		}
 	}
 	/// <summary>
-	/// Only the first existing entry is removed before the new items are appended, so any other
-	/// existing entries stay in front of them.
+	/// Every existing entry is removed before the new items are appended.
 	/// </summary>
 	internal static void ReplaceItems(IList target, FilterTreeNode[] items)
 	{
 		if (target.Count > 0)
 		{
-			target.RemoveAt(0);
+			target.Clear();
 		}
 		for (int i = 0; i < items.Length; i++)
 		{

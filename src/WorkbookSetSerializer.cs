@@ -32,7 +32,15 @@ internal class WorkbookSetSerializer : IDisposable
 	internal WorkbookSetSerializer(byte[] data)
 	{
 		_workbookSet = WorkbookSetFactory.Instance().CreateWorkbookSet();
-		Deserialize(data);
+		try
+		{
+			Deserialize(data);
+		}
+		catch
+		{
+			((IDisposable)this).Dispose();
+			throw;
+		}
 	}
 
 	internal IWorkbookSet WorkbookSet
@@ -160,7 +168,7 @@ internal class WorkbookSetSerializer : IDisposable
 	private static byte[] ReadBytes(Stream stream, int count)
 	{
 		byte[] buffer = new byte[count];
-		stream.Read(buffer, 0, count);
+		stream.ReadExactly(buffer, 0, count);
 		return buffer;
 	}
 

@@ -116,10 +116,9 @@ public sealed class SeriesImpl : ISeries, ITrendlines
     int ITrendlines.Count => trendlines.Count;
     ITrendline ITrendlines.this[int index] => trendlines[index];
 
-    // A type that is none of the known ones gives the default, a linear trendline.
     ITrendline ITrendlines.Add(TrendlineType type)
     {
-        var trendline = new TrendlineImpl(this, Enum.IsDefined(type) ? type : TrendlineType.Linear);
+        var trendline = new TrendlineImpl(this, type);
         trendlines.Add(trendline);
         chart.Changed(ChartChangeKind.Trendline);
         return trendline;

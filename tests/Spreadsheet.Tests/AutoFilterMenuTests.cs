@@ -158,6 +158,16 @@ public class AutoFilterMenuTests
     }
 
     [Fact]
+    public void AnEmptyTextIsABlankAndCountsAsNoText()
+    {
+        var s = Table();
+        s["B13"].Formula = "=\"\"";
+        var (menu, host) = Open(s, 1);
+        Assert.EndsWith("11,(Blanks)]", host.Root.ToString());
+        Assert.False(host.Find("filterByTextMenuItem").Shown);
+    }
+
+    [Fact]
     public async Task UncheckingTwoValuesAndOkFiltersTheColumn()
     {
         var s = Table();

@@ -239,6 +239,19 @@ public class RangeJobTests
         await s.Commands.UndoAsync(s.Job);
         await s.Commands.UndoAsync(s.Job);
         Assert.Equal(0, range.FormatConditions.Count);
+
+        // A condition goes to its target range, not the active cell; a later count of standard
+        // deviations alone keeps the condition's above/below.
+        var add2 = new RangeCommand.FormatConditionAddCommand(s["A1"], s["C1:C3"], FormatConditionType.AboveAverageCondition, FormatConditionOperator.None, null, null);
+        await s.Run(add2);
+        Assert.Equal((0, 1), (s["A1"].FormatConditions.Count, s["C2"].FormatConditions.Count));
+        var above = new RangeCommand.AboveAverageConditionCommand(s["C1:C3"], add2.FormatCondition);
+        above.SetAboveBelowValue(AboveBelow.BelowStdDev);
+        await s.Run(above);
+        var count = new RangeCommand.AboveAverageConditionCommand(s["C1:C3"], add2.FormatCondition);
+        count.SetNumStdDevValue(2);
+        await s.Run(count);
+        Assert.Equal(2, s["C2"].FormatConditions[0].AboveAverage.NumStdDev);
     }
 
     [Fact]

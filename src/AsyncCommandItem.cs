@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using SheetNode = 魑;
+using SheetNode = Pane;
 using UiCommandItem = DocumentCommandItem;
 using UiItem = 醘;
 

@@ -50,7 +50,7 @@ internal abstract partial class AsyncValueReader : 鿬 {
                 this.placeholderStyle = new 깕();
             }
             this.placeholderPainter.鯾(this.GetPlaceholderMessage());
-            this.placeholderPainter.鲁(this.ViewportOriginX(), this.ViewportLeft(), this.ViewportFirstRow(), this.ViewportFirstColumn());
+            this.placeholderPainter.鲁(this.ViewportOriginX(), this.ViewportTop(), this.ViewportWidth(), this.ViewportHeight());
             this.placeholderPainter.鲁(canvas, this.placeholderStyle);
             this.placeholderPainter.䍢(canvas, this.placeholderStyle, background, null);
         }

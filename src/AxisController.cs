@@ -4,7 +4,7 @@ using AxisState = HandlerState;
 using ItemsContext = System.Object;
 using ItemsRequest = ItemsArgs;
 using ResetRequest = ResetArgs;
-using UiCollections = 魑;
+using UiCollections = Pane;
 
 internal abstract partial class AxisController
 {

@@ -3,12 +3,12 @@
 /// </summary>
 internal sealed class AxisLayout
 {
-    private readonly 魑.UIList<AxisItem> items = new 魑.UIList<AxisItem>();
+    private readonly Pane.UIList<AxisItem> items = new Pane.UIList<AxisItem>();
 
     internal AxisLayout(AxisItem primary)
     {
         items.Add(primary);
     }
 
-    internal 魑.UIList<AxisItem> GetItems() { return items; }
+    internal Pane.UIList<AxisItem> GetItems() { return items; }
 }

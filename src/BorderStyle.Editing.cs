@@ -19,6 +19,6 @@ internal sealed partial class BorderStyle
     internal CellHit HitTest(int x, int y)
     {
         CellPosition cell = HitTestCell(x, y, out PixelRect bounds);
-        return new CellHit(System.Math.Max(cell.Row(), ꧏ()), System.Math.Max(cell.Column(), Ꝁ()));
+        return new CellHit(System.Math.Max(cell.Row(), FirstRow()), System.Math.Max(cell.Column(), FirstColumn()));
     }
 }

@@ -11,12 +11,12 @@ internal sealed partial class BorderStyle
     /// </summary>
     internal enum Side { Left, Top, Right, Bottom }
 
-    private readonly 魑 pane;
+    private readonly Pane pane;
     private readonly CellState state = new CellState();
     private int headerWidth;
     private int headerHeight;
 
-    internal BorderStyle(魑 pane)
+    internal BorderStyle(Pane pane)
     {
         this.pane = pane;
     }
@@ -26,44 +26,44 @@ internal sealed partial class BorderStyle
     /// <summary>
     /// The pane's band of rows and band of columns.
     /// </summary>
-    internal 魑.Band ꯛ() { return pane.GetBand(true); }
+    internal Pane.Band RowBand() { return pane.GetBand(true); }
 
-    internal 魑.Band 걞() { return pane.GetBand(false); }
+    internal Pane.Band ColumnBand() { return pane.GetBand(false); }
 
     /// <summary>
     /// The first row shown and the last shown at all; the same for columns.
     /// </summary>
-    internal int ꧏ() { return ꯛ().First(); }
+    internal int FirstRow() { return RowBand().First(); }
 
-    internal int ꌨ() { return ꯛ().Last(); }
+    internal int LastRow() { return RowBand().Last(); }
 
-    internal int Ꝁ() { return 걞().First(); }
+    internal int FirstColumn() { return ColumnBand().First(); }
 
-    internal int ꀖ() { return 걞().Last(); }
+    internal int LastColumn() { return ColumnBand().Last(); }
 
     /// <summary>
     /// The first row (or column) to scroll to so that the given one ends the pane.
     /// </summary>
-    internal int 鯾(DeviceContext measure, int lastRow) { return ꯛ().FirstToShow(measure, lastRow); }
+    internal int FirstRowToShow(DeviceContext measure, int lastRow) { return RowBand().FirstToShow(measure, lastRow); }
 
-    internal int 鲁(DeviceContext measure, int lastColumn) { return 걞().FirstToShow(measure, lastColumn); }
+    internal int FirstColumnToShow(DeviceContext measure, int lastColumn) { return ColumnBand().FirstToShow(measure, lastColumn); }
 
     /// <summary>
     /// The width of the row headers and the height of the column headers (none when headers are
     /// hidden), and the gaps between this pane and the next to its right and below it.
     /// </summary>
-    internal int 렣() { return headerWidth; }
+    internal int HeaderWidth() { return headerWidth; }
 
-    internal int 랠() { return headerHeight; }
+    internal int HeaderHeight() { return headerHeight; }
 
-    internal int 뒎() { return Gap(false); }
+    internal int RightGap() { return Gap(false); }
 
-    internal int 딑() { return Gap(true); }
+    internal int BottomGap() { return Gap(true); }
 
     private int Gap(bool vertical)
     {
-        魑.Band band = pane.GetBand(vertical);
-        魑.Band[] bands = vertical ? pane.GetList().Rows() : pane.GetList().Columns();
+        Pane.Band band = pane.GetBand(vertical);
+        Pane.Band[] bands = vertical ? pane.GetList().Rows() : pane.GetList().Columns();
         int next = System.Array.IndexOf(bands, band) + 1;
         return next < bands.Length ? bands[next].Start() - band.Start() - band.Size() : 0;
     }
@@ -75,12 +75,12 @@ internal sealed partial class BorderStyle
     /// </summary>
     internal void Arrange(DeviceContext context, PixelRect viewport, double zoom, bool showHeaders, bool rightToLeft)
     {
-        魑.jy list = pane.GetList();
+        Pane.PaneList list = pane.GetList();
         IWorksheetWindowInfo info = list.GetView().GetWorksheetWindowInfo();
         list.Arrange(context, viewport, zoom, rightToLeft);
         headerWidth = showHeaders ? context.PointsToPixelsX((8.43 * 7 + 5) * 0.75 * zoom / 100) : 0;
         headerHeight = showHeaders ? context.PointsToPixelsY(15 * zoom / 100) : 0;
-        state.Update(pane.axk(), ꯛ(), 걞(), list.IsFrozen(), info, pane.GetSelection());
+        state.Update(pane.Bounds(), RowBand(), ColumnBand(), list.IsFrozen(), info, pane.GetSelection());
     }
 
     // ---- Where the pane's cells are, in the view's pixels: what a selection is painted and hit in.
@@ -88,13 +88,13 @@ internal sealed partial class BorderStyle
     /// <summary>
     /// The pane's cells.
     /// </summary>
-    internal PixelRect 뢦() { return pane.axk(); }
+    internal PixelRect ClientBounds() { return pane.Bounds(); }
 
-    internal bool Contains(int x, int y) { return pane.axk().Contains(x, y); }
+    internal bool Contains(int x, int y) { return pane.Bounds().Contains(x, y); }
 
-    internal int ClientRight() { return pane.랠(); }
+    internal int ClientRight() { return pane.Right(); }
 
-    internal int ClientBottom() { return pane.렣(); }
+    internal int ClientBottom() { return pane.Bottom(); }
 
     /// <summary>
     /// The rows and the columns a freeze keeps in view.
@@ -115,8 +115,8 @@ internal sealed partial class BorderStyle
         DeviceContext context = view.AcquireDeviceContext();
         try
         {
-            if (!Span(context, ꯛ(), block.GetRow1(), block.GetRow2(), out int top, out int bottom)
-                || !Span(context, 걞(), block.GetColumn1(), block.GetColumn2(), out int left, out int right))
+            if (!Span(context, RowBand(), block.GetRow1(), block.GetRow2(), out int top, out int bottom)
+                || !Span(context, ColumnBand(), block.GetColumn1(), block.GetColumn2(), out int left, out int right))
                 return PixelRect.Empty;
             return PixelRect.FromLTRB(left, top, right, bottom);
         }
@@ -126,7 +126,7 @@ internal sealed partial class BorderStyle
         }
     }
 
-    private static bool Span(DeviceContext context, 魑.Band band, int first, int last, out int start, out int end)
+    private static bool Span(DeviceContext context, Pane.Band band, int first, int last, out int start, out int end)
     {
         start = first >= band.First() ? band.Start() + band.Measure(context, band.First(), first - 1) : band.Start() - 1;
         end = last <= band.Last() ? band.Start() + band.Measure(context, band.First(), last) : band.Start() + band.Size() + 1;
@@ -156,8 +156,8 @@ internal sealed partial class BorderStyle
 
     private void Locate(DeviceContext context, bool vertical, int position, out int index, out int start, out int size)
     {
-        魑.Band band = pane.GetBand(vertical);
-        魑.jy list = pane.GetList();
+        Pane.Band band = pane.GetBand(vertical);
+        Pane.PaneList list = pane.GetList();
         int limit = vertical ? CellRange.MaxRow : CellRange.MaxColumn;
         index = band.First();
         start = band.Start();

@@ -183,8 +183,8 @@ internal partial class CellFormat : CellEditorFormulaBarInternal.IReferenceTrack
     {
         foreach (bool vertical in new[] { true, false })
         {
-            魑.Band band = ((Document)GetSheetView()).ꌨ().鯾(false, vertical).GetBand(vertical);
-            int index = vertical ? row : column, shown = band.ꀖ();
+            Pane.Band band = ((Document)GetSheetView()).GetPanes().GetBarPane(false, vertical).GetBand(vertical);
+            int index = vertical ? row : column, shown = band.WholeCount();
             if (shown > 0 && index >= band.Min() && (index < band.First() || index >= band.First() + shown))
                 await GetScrollLayout().ActiveLayout().ScrollAsync(job, vertical, RefreshMode.Absolute, false, index < band.First() ? index : index - shown + 1, false);
         }
@@ -265,7 +265,7 @@ internal partial class CellFormat : CellEditorFormulaBarInternal.IReferenceTrack
     /// </summary>
     internal void GetVisibleBounds(CellData cell, bool wrap, int left, int right, out int visibleLeft, out int visibleTop, out int visibleRight, out int visibleBottom)
     {
-        PixelRect pane = cell.GetBorderStyle().뢦();
+        PixelRect pane = cell.GetBorderStyle().ClientBounds();
         visibleLeft = wrap ? left : pane.Left();
         visibleRight = wrap ? right : pane.Right();
         visibleTop = pane.Top();

@@ -224,7 +224,7 @@ internal partial class CellFormat
 
     internal GridSelection GetEditingPanel()
     {
-        return editingPanel ??= new 뇿(this);
+        return editingPanel ??= new EditingPanel(this);
     }
 
     internal bool IsMouseCaptured { get { return input.GetInputState().IsCaptured(); } }

@@ -5,7 +5,7 @@
 /// </summary>
 internal sealed class CellRangeInfo
 {
-    private readonly 魑 pane;
+    private readonly Pane pane;
     private readonly int row;
     private readonly int column;
     private readonly int splitRows;
@@ -13,7 +13,7 @@ internal sealed class CellRangeInfo
     private readonly int rows;
     private readonly int columns;
 
-    internal CellRangeInfo(魑 pane, int row, int column, int splitRows, int splitColumns, int rows, int columns)
+    internal CellRangeInfo(Pane pane, int row, int column, int splitRows, int splitColumns, int rows, int columns)
     {
         this.pane = pane;
         this.row = row;
@@ -42,17 +42,17 @@ internal sealed class CellRangeInfo
 
     // ---- The pane the blocks are split from, in the view's pixels, and the lines of a freeze.
 
-    internal int Left() { return pane.먯(); }
+    internal int Left() { return pane.Left(); }
 
-    internal int Top() { return pane.리(); }
+    internal int Top() { return pane.Top(); }
 
-    internal int Right() { return pane.랠(); }
+    internal int Right() { return pane.Right(); }
 
-    internal int Bottom() { return pane.렣(); }
+    internal int Bottom() { return pane.Bottom(); }
 
-    internal int Width() { return pane.뤩(); }
+    internal int Width() { return pane.Width(); }
 
-    internal int Height() { return pane.뢦(); }
+    internal int Height() { return pane.Height(); }
 
     /// <summary>
     /// Whether the blocks are frozen in place.
@@ -62,7 +62,7 @@ internal sealed class CellRangeInfo
     /// <summary>
     /// Draws the lines that end the frozen rows and columns, on the pane that shows them.
     /// </summary>
-    internal void 鶇(Canvas canvas)
+    internal void DrawFreezeLines(Canvas canvas)
     {
         if (!IsAnchored())
             return;

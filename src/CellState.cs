@@ -27,13 +27,13 @@ internal sealed class CellState
     /// <summary>
     /// Left, top, width and height of the pane's cells.
     /// </summary>
-    internal int 鸊() { return bounds.Left(); }
+    internal int Left() { return bounds.Left(); }
 
-    internal int 鶇() { return bounds.Top(); }
+    internal int Top() { return bounds.Top(); }
 
-    internal int 鴄() { return bounds.Width(); }
+    internal int Width() { return bounds.Width(); }
 
-    internal int 鲁() { return bounds.Height(); }
+    internal int Height() { return bounds.Height(); }
 
     internal bool IsLayoutChanged() { return layoutChanged; }
 
@@ -81,7 +81,7 @@ internal sealed class CellState
     /// <summary>
     /// Records one arrangement of the pane against the one before.
     /// </summary>
-    internal void Update(PixelRect rect, 魑.Band rows, 魑.Band columns, bool isFrozen, IWorksheetWindowInfo info, CellRange selected)
+    internal void Update(PixelRect rect, Pane.Band rows, Pane.Band columns, bool isFrozen, IWorksheetWindowInfo info, CellRange selected)
     {
         CellRange shown = CellRange.Create(rows.First(), columns.First(), rows.Last() - rows.First() + (rect.Height() > 0 ? 1 : 0), columns.Last() - columns.First() + (rect.Width() > 0 ? 1 : 0));
         after = FreezeInfo.Of(info);

@@ -92,8 +92,8 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
             ChartImpl.Size chartSize = this.GetChartImpl().GetChartSize();
             int chartWidth = context.PointsToPixelsX(chartSize.Width());
             int chartHeight = context.PointsToPixelsY(chartSize.Height());
-            int viewWidth = ViewportFirstRow();
-            int viewHeight = base.ViewportFirstColumn();
+            int viewWidth = ViewportWidth();
+            int viewHeight = base.ViewportHeight();
             int marginX = context.TwipsToPixelsX(ChartSheetView.MarginTwips);
             int marginY = context.TwipsToPixelsY(ChartSheetView.MarginTwips);
             int totalWidth = chartWidth + marginX * 2;
@@ -119,7 +119,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
                 scrollState.Reset(true, false);
                 left += (viewWidth - totalWidth) / 2;
             }
-            int top = ViewportLeft() + marginY;
+            int top = ViewportTop() + marginY;
             if (totalHeight > viewHeight) {
                 scrollState.SetVerticalMax(totalHeight - viewHeight);
                 if (!scrollState.HasVerticalOffset()) {
@@ -299,7 +299,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         int offsetX, offsetY;
         if (args.GetPhase() == DrawPhase.Background) {
             CanvasState state = canvas.SaveState(StateParts.All);
-            background.SetBounds(base.ViewportOriginX(), ViewportLeft(), ViewportFirstRow(), base.ViewportFirstColumn());
+            background.SetBounds(base.ViewportOriginX(), ViewportTop(), ViewportWidth(), base.ViewportHeight());
             ((IRenderable)background).Render(canvas, state, (RenderOptions)null);
         }
         ((IRenderable.IBounded)frame).BeginDraw(canvas, true);
@@ -395,7 +395,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     /// fit.
     /// </summary>
     private void ZoomToFit() {
-        if (WindowInfo().SizeWithWindow() && ViewportFirstRow() > 0 && base.ViewportFirstColumn() > 0) {
+        if (WindowInfo().SizeWithWindow() && ViewportWidth() > 0 && base.ViewportHeight() > 0) {
             DeviceContext context = base.AcquireDeviceContext();
             // The device context is released even if reading the chart size throws.
             try {
@@ -404,8 +404,8 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
                 double heightPoints = chartSize.Height();
                 double widthPixels = widthPoints * context.DpiX() / 72d;
                 double heightPixels = heightPoints * context.DpiY() / 72d;
-                double zoomX = System.Math.Round(ViewportFirstRow() * 100d / widthPixels);
-                double zoomY = System.Math.Round(base.ViewportFirstColumn() * 100d / heightPixels);
+                double zoomX = System.Math.Round(ViewportWidth() * 100d / widthPixels);
+                double zoomY = System.Math.Round(base.ViewportHeight() * 100d / heightPixels);
                 ushort zoom = (ushort)System.Math.Min(zoomX, zoomY);
                 if (zoom < 10) {
                     zoom = 10;
@@ -457,7 +457,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     /// </summary>
     PixelRect IChartViewHost.TransformBounds(PixelRect bounds, CoordinateSpace space) {
         if (space == CoordinateSpace.Window || space == CoordinateSpace.Client || space == CoordinateSpace.Screen) {
-            return new PixelRect(base.ViewportOriginX() - this.GetFrameBounds().Left(), ViewportLeft() - this.GetFrameBounds().Top(), ViewportFirstRow(), base.ViewportFirstColumn());
+            return new PixelRect(base.ViewportOriginX() - this.GetFrameBounds().Left(), ViewportTop() - this.GetFrameBounds().Top(), ViewportWidth(), base.ViewportHeight());
         }
         return bounds;
     }

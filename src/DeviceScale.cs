@@ -13,9 +13,9 @@ internal class DeviceScale
 
 	private double scaleY;
 
-	internal DeviceScale(SheetCommandBase A_0)
+	internal DeviceScale(SheetCommandBase host)
 	{
-		command = A_0;
+		command = host;
 		mode = 欷.None;
 	}
 
@@ -37,25 +37,25 @@ internal class DeviceScale
 		mode = 欷.None;
 	}
 
-	internal void Set(满 A_0, 欷 A_1)
+	internal void Set(满 canvas, 欷 phase)
 	{
-		layout = A_0;
-		mode = A_1;
+		layout = canvas;
+		mode = phase;
 		// 1440 twips make an inch. With 96 units per inch the factor is 96 / 1440, so 720 twips
 		// scale to 48.
-		scaleX = A_0.GetDeviceContext().DpiX() / 1440.0;
-		scaleY = A_0.GetDeviceContext().DpiY() / 1440.0;
+		scaleX = canvas.GetDeviceContext().DpiX() / 1440.0;
+		scaleY = canvas.GetDeviceContext().DpiY() / 1440.0;
 	}
 
-	internal int ScaleX(int A_0)
+	internal int ScaleX(int twips)
 	{
 		// Math.Round uses banker's rounding, so halves go to the even value. Before any Set the
 		// factor is 0, so every result is 0; Reset does not clear it.
-		return (int)System.Math.Round((double)A_0 * scaleX);
+		return (int)System.Math.Round((double)twips * scaleX);
 	}
 
-	internal int ScaleY(int A_0)
+	internal int ScaleY(int twips)
 	{
-		return (int)System.Math.Round((double)A_0 * scaleY);
+		return (int)System.Math.Round((double)twips * scaleY);
 	}
 }

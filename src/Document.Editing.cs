@@ -19,9 +19,9 @@ internal abstract partial class Document
     /// </summary>
     internal CellData GetCell(int row, int column, CellDataKind kind, bool arrange)
     {
-        魑.jy list = arrange || panes == null ? ꌨ() : panes;
-        魑 found = list[0];
-        foreach (魑 pane in list)
+        Pane.PaneList list = arrange || panes == null ? GetPanes() : panes;
+        Pane found = list[0];
+        foreach (Pane pane in list)
         {
             if (row >= pane.GetBand(true).First() && row <= pane.GetBand(true).Last() && column >= pane.GetBand(false).First() && column <= pane.GetBand(false).Last())
             {
@@ -29,6 +29,6 @@ internal abstract partial class Document
                 break;
             }
         }
-        return new CellData(found.GetLayout(), ꖷ().Cells[row, column].IndentLevel);
+        return new CellData(found.GetLayout(), GetWorksheet().Cells[row, column].IndentLevel);
     }
 }

@@ -30,15 +30,15 @@ internal abstract partial class Document
     /// <summary>
     /// The pane under the pointer, or the one nearest it when it lies beyond the panes.
     /// </summary>
-    internal 魑 GetParent()
+    internal Pane GetParent()
     {
         GridInteraction host = AppContext().GetInteraction();
-        魑 nearest = null;
+        Pane nearest = null;
         int best = int.MaxValue;
-        foreach (魑 pane in ꌨ())
+        foreach (Pane pane in GetPanes())
         {
-            int distance = Math.Max(0, Math.Max(pane.먯() - host.PointerX(), host.PointerX() - pane.랠() + 1))
-                + Math.Max(0, Math.Max(pane.리() - host.PointerY(), host.PointerY() - pane.렣() + 1));
+            int distance = Math.Max(0, Math.Max(pane.Left() - host.PointerX(), host.PointerX() - pane.Right() + 1))
+                + Math.Max(0, Math.Max(pane.Top() - host.PointerY(), host.PointerY() - pane.Bottom() + 1));
             if (distance < best)
             {
                 best = distance;

@@ -21,19 +21,19 @@ internal abstract partial class Document : SheetView
 
     // ---- The panes of a worksheet view, which its scroll layout lays its bars out for and scrolls.
 
-    private 魑.jy panes;
+    private Pane.PaneList panes;
 
     /// <summary>
     /// The worksheet shown.
     /// </summary>
-    internal RangeAdapter ꖷ() { return (RangeAdapter)ActiveSheet(); }
+    internal RangeAdapter GetWorksheet() { return (RangeAdapter)ActiveSheet(); }
 
     /// <summary>
     /// The panes, laid out for the view's rectangle and its window as they are now.
     /// </summary>
-    internal 魑.jy ꌨ()
+    internal Pane.PaneList GetPanes()
     {
-        panes ??= new 魑.jy(this);
+        panes ??= new Pane.PaneList(this);
         DeviceContext context = AcquireDeviceContext();
         try
         {
@@ -51,38 +51,38 @@ internal abstract partial class Document : SheetView
     /// Whether the panes are frozen, and whether the window is split across columns (Ꝁ) or rows
     /// (ꚽ).
     /// </summary>
-    internal bool 뚚() { return panes.IsFrozen(); }
+    internal bool IsFrozen() { return panes.IsFrozen(); }
 
-    internal bool Ꝁ() { return panes.Columns().Length > 1; }
+    internal bool HasColumnSplit() { return panes.Columns().Length > 1; }
 
-    internal bool ꚽ() { return panes.Rows().Length > 1; }
+    internal bool HasRowSplit() { return panes.Rows().Length > 1; }
 
     /// <summary>
     /// The top and the width of the view's cells.
     /// </summary>
-    internal int tj() { return Viewport().Top(); }
+    internal int CellsTop() { return Viewport().Top(); }
 
-    internal int tk() { return Viewport().Width(); }
+    internal int CellsWidth() { return Viewport().Width(); }
 
     /// <summary>
     /// The shown row (or column) nearest a hidden one: before it (ꂙ, ꄜ) or after it (龓, ꀖ), the
     /// other way when there is none that way.
     /// </summary>
-    internal int ꂙ(int row) { return Shown(true, row, -1); }
+    internal int PreviousShownRow(int row) { return Shown(true, row, -1); }
 
-    internal int 龓(int row) { return Shown(true, row, 1); }
+    internal int NextShownRow(int row) { return Shown(true, row, 1); }
 
-    internal int ꄜ(int column) { return Shown(false, column, -1); }
+    internal int PreviousShownColumn(int column) { return Shown(false, column, -1); }
 
-    internal int ꀖ(int column) { return Shown(false, column, 1); }
+    internal int NextShownColumn(int column) { return Shown(false, column, 1); }
 
     private int Shown(bool rows, int index, int step)
     {
-        RangeAdapter sheet = ꖷ();
+        RangeAdapter sheet = GetWorksheet();
         int limit = rows ? CellRange.MaxRow : CellRange.MaxColumn;
         for (int pass = 0; pass < 2; pass++, step = -step)
             for (int i = index; i >= 0 && i <= limit; i += step)
-                if (rows ? sheet.鸊(i) : sheet.鼐(i))
+                if (rows ? sheet.IsRowShown(i) : sheet.IsColumnShown(i))
                     return i;
         return index;
     }
@@ -105,7 +105,7 @@ internal abstract partial class Document : SheetView
     /// <summary>
     /// The range that a cut marks on the view's sheet until it is pasted.
     /// </summary>
-    internal CellSelection bgs()
+    internal CellSelection GetCutSelection()
     {
         IRange cut = CommandClipboard.CutRange;
         marked.Set(cut != null && cut.Worksheet == ActiveSheet() ? cut : null, null);
@@ -116,9 +116,9 @@ internal abstract partial class Document : SheetView
     /// Whether the view shows its selection (it is the window's view), and whether its cells are
     /// selected rather than shapes.
     /// </summary>
-    internal bool 떔() { return IsActive(); }
+    internal bool ShowsSelection() { return IsActive(); }
 
-    internal bool 딑() { return AppContext().ShapeRange() == null; }
+    internal bool HasCellSelection() { return AppContext().ShapeRange() == null; }
 
     internal RegionLayout GetRegionLayout() { return new RegionLayout(this); }
 }

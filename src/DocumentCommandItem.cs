@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using CommandRunner = SheetJobRunner;
 using FormulaInfo = System.String;
-using SheetNode = 魑;
+using SheetNode = Pane;
 using TextMetrics = DeviceScale;
 using UiItem = 醘;
 using WorkbookDocument = WorksheetTarget;
@@ -49,7 +49,7 @@ abstract partial class DocumentCommandItem : UiItem
     internal SheetNode CachedCell { get => _cachedCell; }
     internal SheetNode Book { get => Document.GetParent(); }
     internal SheetNode Parent { get => Document.GetParent(); }
-    internal PixelRect Area { get => Parent.axk(); }
+    internal PixelRect Area { get => Parent.Bounds(); }
     internal SpreadsheetGear.IRange Range { get => Document.AppContext().Selection(); }
     internal TextMetrics Function { get => Parent.GetTextMetrics(); }
     internal BorderStyle Arguments { get => Parent.GetLayout(); }
@@ -61,7 +61,7 @@ abstract partial class DocumentCommandItem : UiItem
     /// </summary>
     internal WorkbookWindow Window { get => ((WorkbookDocument)Document).GetWindow(); }
     internal SpreadsheetGear.IWorksheet Worksheet { get => (SpreadsheetGear.IWorksheet)Document.ActiveSheet(); }
-    internal RangeAdapter Adapter { get => Document.ꖷ(); }
+    internal RangeAdapter Adapter { get => Document.GetWorksheet(); }
     internal SpreadsheetGear.IWorksheet ActiveWorksheet { get => Window.Worksheet(); }
     internal Document Document { get => _document; }
 

@@ -7,7 +7,7 @@ internal sealed class DragInfo
     /// <summary>
     /// A move: every edge goes with the pointer.
     /// </summary>
-    internal static readonly DragInfo 鶇 = new DragInfo(true, true, true, true);
+    internal static readonly DragInfo Move = new DragInfo(true, true, true, true);
 
     internal static readonly DragInfo TopLeft = new DragInfo(true, true, false, false);
 
@@ -30,7 +30,7 @@ internal sealed class DragInfo
         this.bottom = bottom;
     }
 
-    internal bool IsMoveOnly() { return this == 鶇; }
+    internal bool IsMoveOnly() { return this == Move; }
 
     /// <summary>
     /// The moves of the left, top, right and bottom edges for a move of the pointer by dx and dy.

@@ -6,17 +6,17 @@ using 鱗 = ScrollBarManager;
 /// no pane data is read.
 /// </summary>
 internal class EmptyScrollLayout : 鱗 {
-    internal EmptyScrollLayout(ScrollLayoutHost A_0) : base(A_0) {
+    internal EmptyScrollLayout(ScrollLayoutHost host) : base(host) {
     }
-    internal override void LayoutScrollBars(double A_0, int A_1, int A_2, bool A_3,
-        bool A_4, bool A_5) {
-        int TW = Command().GetFirstRow();
-        int H  = Command().GetFirstColumn();
-        int BL = Command().GetColumnCount();
-        int BR = Command().GetLastColumn();
-        int TL = Command().GetLastRow();
+    internal override void LayoutScrollBars(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox,
+        bool showHorizontal, bool showVertical) {
+        int viewLeft = Command().GetFirstRow();
+        int viewTop  = Command().GetFirstColumn();
+        int viewRight = Command().GetColumnCount();
+        int viewHeight = Command().GetLastColumn();
+        int viewWidth = Command().GetLastRow();
 
-        int W = Command().GetRowCount();
+        int viewBottom = Command().GetRowCount();
 
         // Both bars of the second pane are first hidden with zeroed geometry, so nothing from an
         // earlier layout is left showing there.
@@ -31,19 +31,19 @@ internal class EmptyScrollLayout : 鱗 {
             0,0,0,0,
             0,0);
 
-        int R;
-        if (A_5)
+        int boxRight;
+        if (showVertical)
         {
-            int L = BL;
-            int T = H;
-            int WB = A_1;
-            int BW = W;
+            int left = viewRight;
+            int top = viewTop;
+            int width = verticalBarWidth;
+            int height = viewBottom;
             ScrollBars().Configure(
                 true, true,
                 true, false,
-                L,    L,
-                T,    T,
-                WB,   BW);
+                left,    left,
+                top,    top,
+                width,   height);
         }
         else
         {
@@ -57,38 +57,38 @@ internal class EmptyScrollLayout : 鱗 {
 
         // R ends as the right edge of the split box; it starts at BL, grows by A_1 when the
         // vertical bar is shown, and is replaced by the scaled width when the box is shown.
-        R = BL;
-        if (A_5)
+        boxRight = viewRight;
+        if (showVertical)
         {
-            R += A_1;
+            boxRight += verticalBarWidth;
         }
 
-        if (A_4)
+        if (showHorizontal)
         {
-            int T;
+            int left;
 
-            if (A_3)
+            if (showBox)
             {
                 // A_0 scales TL; with A_0 = 0.5 and TL = 400 the bar starts at 200, and the split
                 // box ends there too.
-                T = (int)(A_0 * TL);
-                R = T;
+                left = (int)(boxRatio * viewWidth);
+                boxRight = left;
             }
             else
             {
-                T = TW;
+                left = viewLeft;
             }
-            int L = BR;
+            int top = viewHeight;
             // The width is BL minus the start, so it is negative whenever the start passes BL.
-            int WB = BL - T;
-            int BW2 = A_2;
+            int width = viewRight - left;
+            int height = horizontalBarHeight;
 
             ScrollBars().Configure(
                 true, false,
                 true, false,
-                T, T,
-                L, L,
-                WB, BW2);
+                left, left,
+                top, top,
+                width, height);
         }
         else
         {
@@ -99,17 +99,17 @@ internal class EmptyScrollLayout : 鱗 {
                 0,0,0,0);
         }
 
-        if (A_3)
+        if (showBox)
         {
-            int L  = TW;
-            int RB = BR;
-            int WB = R - L;
-            int BW2 = A_2;
+            int left  = viewLeft;
+            int top = viewHeight;
+            int width = boxRight - left;
+            int height = horizontalBarHeight;
             ScrollBars().Configure(
                 true,
-                L,
-                RB,
-                WB, BW2);
+                left,
+                top,
+                width, height);
         }
         else
         {
@@ -122,14 +122,14 @@ internal class EmptyScrollLayout : 鱗 {
         }
     }
 
-    internal override void UpdateScrollBar(bool A_0, bool A_1)
+    internal override void UpdateScrollBar(bool primary, bool vertical)
     {
         // Range is set only when the bar reports true for this pane and direction; a blank view
         // always gets range 0..9, small step 1, large step 10, value 0.
-        if (ScrollBars().Configure(A_0, A_1))
+        if (ScrollBars().Configure(primary, vertical))
         {
             ScrollBars().Configure(
-                A_0, A_1,
+                primary, vertical,
                 0,
                 9,
                 1,
@@ -142,15 +142,15 @@ internal class EmptyScrollLayout : 鱗 {
     /// A blank view has nothing to refresh, so both refresh calls finish at once with false.
     /// </summary>
     internal override Task<bool> ScrollAsync(
-        UiJob A_0, bool A_1, RefreshMode A_2,
-        bool A_3, int A_4, bool A_5)
+        UiJob job, bool vertical, RefreshMode mode,
+        bool byPage, int amount, bool animate)
     {
         return AsyncBridge.FromResult(false);
     }
 
     internal override Task<bool> ScrollByAsync(
-        UiJob A_0, bool A_1, bool A_2,
-        RefreshMode A_3, bool A_4, int A_5, bool A_6, bool A_7)
+        UiJob job, bool primary, bool vertical,
+        RefreshMode mode, bool byPage, int amount, bool animate, bool select)
     {
         return AsyncBridge.FromResult(false);
     }

@@ -343,7 +343,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 
 	private void ResetPanes()
 	{
-		魑.jy panes = Host().Panes();
+		Pane.PaneList panes = Host().Panes();
 		for (int i = 0; i < panes.Count; i++)
 			panes[i].FillTracker().Reset();
 	}
@@ -352,7 +352,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 	{
 		bool changed = false;
 		bool allPanes = Host().LinksAllPanes();
-		魑.jy panes = Host().Panes();
+		Pane.PaneList panes = Host().Panes();
 		for (int i = 0; i < panes.Count; i++)
 		{
 			FillRangeTracker tracker = panes[i].FillTracker();

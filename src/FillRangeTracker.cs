@@ -6,11 +6,11 @@ using System.Threading.Tasks;
 /// </summary>
 internal sealed class FillRangeTracker
 {
-    private readonly 魑 pane;
+    private readonly Pane pane;
     private RangeArea target;
     private bool hasTarget;
 
-    internal FillRangeTracker(魑 pane)
+    internal FillRangeTracker(Pane pane)
     {
         this.pane = pane;
     }

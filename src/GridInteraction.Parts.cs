@@ -170,7 +170,7 @@ internal abstract partial class GridInteraction
 
     internal SpreadsheetGear.IWorksheetWindowInfo WindowInfo() { return Owner().WindowInfo(); }
 
-    internal 魑.jy Panes() { return ((Document)Bounds()).ꌨ(); }
+    internal Pane.PaneList Panes() { return ((Document)Bounds()).GetPanes(); }
 
     /// <summary>
     /// Frozen panes are one view of the cells, so what one shows of a drag they all show.
@@ -197,16 +197,16 @@ internal abstract partial class GridInteraction
     {
         Document view = (Document)Bounds();
         PixelRect cells = view.Viewport();
-        bool scrolled = vertical && Scroll(view.ꌨ(), true, point.EndColumn, cells.Top(), cells.Bottom());
-        scrolled |= horizontal && Scroll(view.ꌨ(), false, point.EndRow, cells.Left(), cells.Right());
+        bool scrolled = vertical && Scroll(view.GetPanes(), true, point.EndColumn, cells.Top(), cells.Bottom());
+        scrolled |= horizontal && Scroll(view.GetPanes(), false, point.EndRow, cells.Left(), cells.Right());
         if (scrolled)
             view.Invalidate(InvalidateFlags.Layout | InvalidateFlags.Cells);
         return Task.CompletedTask;
     }
 
-    private static bool Scroll(魑.jy panes, bool vertical, int position, int start, int end)
+    private static bool Scroll(Pane.PaneList panes, bool vertical, int position, int start, int end)
     {
-        魑.Band band = panes.鯾(false, vertical).GetBand(vertical);
+        Pane.Band band = panes.GetBarPane(false, vertical).GetBand(vertical);
         int first = band.First() + (position < start ? -1 : position >= end ? 1 : 0);
         if (first == band.First() || first < band.Min() || first > (vertical ? CellRange.MaxRow : CellRange.MaxColumn))
             return false;

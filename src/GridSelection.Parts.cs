@@ -23,7 +23,7 @@ internal abstract partial class GridSelection
     /// <summary>
     /// The area where the splitter's handles take the pointer.
     /// </summary>
-    internal abstract IHandle 脸();
+    internal abstract IHandle HandleZone();
 
     internal Frame Model() { return frame; }
 
@@ -60,7 +60,7 @@ internal abstract partial class GridSelection
 
     internal interface IHandle
     {
-        bool 鴄(int x, int y);
+        bool Contains(int x, int y);
     }
 
     internal interface IBackgroundPainter
@@ -107,17 +107,17 @@ internal abstract partial class GridSelection
 
         internal void SetBounds(PixelRect value) { bounds = value; }
 
-        internal int StartRow() { return bounds.Left(); }
+        internal int Left() { return bounds.Left(); }
 
-        internal int EndRow() { return bounds.Top(); }
+        internal int Top() { return bounds.Top(); }
 
-        internal int EndColumn() { return bounds.Width(); }
+        internal int Width() { return bounds.Width(); }
 
-        internal int StartColumn() { return bounds.Height(); }
+        internal int Height() { return bounds.Height(); }
 
-        internal int TotalRows() { return bounds.Right(); }
+        internal int Right() { return bounds.Right(); }
 
-        internal int SheetColumnCount() { return bounds.Bottom(); }
+        internal int Bottom() { return bounds.Bottom(); }
 
         public void FillBackground(Canvas canvas, 巾 brush, CanvasPen pen)
         {

@@ -9,8 +9,8 @@ using SheetWindow = CellFormat;
 
 internal abstract partial class GridSelection : GridElement
 {
-  internal GridSelection(SheetWindow A_0)
-    : base((CellFormat) A_0)
+  internal GridSelection(SheetWindow window)
+    : base((CellFormat) window)
   {
     this.inactiveHandler = this.CreateHandler(false);
     this.activeHandler = this.CreateHandler(true);
@@ -20,53 +20,53 @@ internal abstract partial class GridSelection : GridElement
   internal override CellRect GetSelectionRect() => this.Model().Bounds();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal override void SetSelectionRect(CellRect A_0)
+  internal override void SetSelectionRect(CellRect value)
   {
     // Setting an equal rectangle is a no-op and skips the relayout below.
-    if (!CellRect.Differs(this.GetSelectionRect(), A_0))
+    if (!CellRect.Differs(this.GetSelectionRect(), value))
       return;
-    this.Model().SetBounds(A_0);
-    int nSheetRow;
-    int nFirstColumn;
-    int nCount;
+    this.Model().SetBounds(value);
+    int areaHeight;
+    int innerHeight;
+    int panelHeight;
     if (this.IsSimpleStyle())
     {
-      nSheetRow = this.StartColumn();
-      nFirstColumn = this.StartColumn();
-      nCount = this.StartColumn();
+      areaHeight = this.FrameHeight();
+      innerHeight = this.FrameHeight();
+      panelHeight = this.FrameHeight();
     }
     else
     {
       // In the non-simple style the row, first column and count are taken one, two and one less
       // than StartColumn; with StartColumn 5 that gives 4, 3 and 4.
-      nSheetRow = this.StartColumn() - 1;
-      nFirstColumn = this.StartColumn() - 2;
-      nCount = this.StartColumn() - 1;
+      areaHeight = this.FrameHeight() - 1;
+      innerHeight = this.FrameHeight() - 2;
+      panelHeight = this.FrameHeight() - 1;
     }
-    int num = this.Layout().Arrange(this.StartRow(), this.EndRow(), nSheetRow, nFirstColumn);
+    int panelLeft = this.Layout().Arrange(this.FrameLeft(), this.FrameTop(), areaHeight, innerHeight);
     // The panel gets the rows the layout did not use: with 20 total rows and 6 arranged, it spans
     // 14.
-    int nRow = this.TotalRows() - num;
-    this.Panel().SetBounds(new CellRect(num, this.EndRow(), nRow, nCount));
+    int panelWidth = this.FrameRight() - panelLeft;
+    this.Panel().SetBounds(new CellRect(panelLeft, this.FrameTop(), panelWidth, panelHeight));
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal int StartRow() => this.Model().StartRow();
+  internal int FrameLeft() => this.Model().Left();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal int EndRow() => this.Model().EndRow();
+  internal int FrameTop() => this.Model().Top();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal int EndColumn() => this.Model().EndColumn();
+  internal int FrameWidth() => this.Model().Width();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal int StartColumn() => this.Model().StartColumn();
+  internal int FrameHeight() => this.Model().Height();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal int SheetColumnCount() => this.Model().SheetColumnCount();
+  internal int FrameBottom() => this.Model().Bottom();
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal int TotalRows() => this.Model().TotalRows();
+  internal int FrameRight() => this.Model().Right();
 
   [System.Runtime.CompilerServices.SpecialName]
   internal SheetDescriptor SheetInfo() => this.ActiveSheet().GetActiveSheetInfo();
@@ -81,7 +81,7 @@ internal abstract partial class GridSelection : GridElement
   internal bool IsEditing() => this.editing;
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetEditing(bool A_0) => this.editing = A_0;
+  internal void SetEditing(bool value) => this.editing = value;
 
   [System.Runtime.CompilerServices.SpecialName]
   internal SheetWindow ActiveSheet() => (SheetWindow) this.Owner();
@@ -100,90 +100,90 @@ internal abstract partial class GridSelection : GridElement
     this.pendingChanges = false;
   }
 
-  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob A_0, 唶 A_1)
+  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob job, 唶 point)
   {
     // A read-only sheet offers no handler at all, whatever the context.
     if (!this.Commands().GetActiveTarget().IsEditable())
       return (GridHandler) null;
     // Active and inactive contexts each consult their own handler, created once in the
     // constructor.
-    if (A_1.IsActive)
+    if (point.IsActive)
     {
-      if (await AsyncBridge.Wrap<bool>(A_0, this.activeHandler.瑭(A_0, A_1)))
+      if (await AsyncBridge.Wrap<bool>(job, this.activeHandler.瑭(job, point)))
         return this.activeHandler;
       return (GridHandler) null;
     }
-    if (await AsyncBridge.Wrap<bool>(A_0, this.inactiveHandler.瑭(A_0, A_1)))
+    if (await AsyncBridge.Wrap<bool>(job, this.inactiveHandler.瑭(job, point)))
       return this.inactiveHandler;
     return (GridHandler) null;
   }
 
   internal void MarkPending() => this.pendingChanges = true;
 
-  internal override void OnSelectionChanged(SelectionChange A_0) => this.RaiseSelectionChanged(this.GetSelectionRect(), A_0);
+  internal override void OnSelectionChanged(SelectionChange change) => this.RaiseSelectionChanged(this.GetSelectionRect(), change);
 
-  internal override void Paint(GridCanvas A_0)
+  internal override void Paint(GridCanvas canvas)
   {
     // Deferred reset from ApplyPending runs before anything is drawn, so the paint below uses the
     // fresh layout.
     if (this.needsReset)
     {
-      this.Prepare(A_0, RefreshKind.None);
+      this.Prepare(canvas, RefreshKind.None);
       this.ResetLayout();
       this.needsReset = false;
     }
-    this.DrawBackground(A_0);
-    this.BeginPaint(A_0, true);
+    this.DrawBackground(canvas);
+    this.BeginPaint(canvas, true);
     if (this.IsEditing())
     {
-      if (A_0.IsVisible(this.GetSelectionRect()))
+      if (canvas.IsVisible(this.GetSelectionRect()))
       {
         // Zoom and scale are forced to 100 while the frame is drawn and restored afterwards; the
         // clip is pushed and popped in the same span, so an exception in between leaves them
         // altered.
-        CanvasState state = A_0.State();
-        int num1 = state.Zoom();
-        int num2 = A_0.Scale();
+        CanvasState state = canvas.State();
+        int zoom = state.Zoom();
+        int scale = canvas.Scale();
         state.SetZoom(100);
-        A_0.SetScale(100);
-        A_0.PushClip(this.GetSelectionRect());
+        canvas.SetScale(100);
+        canvas.PushClip(this.GetSelectionRect());
         if (!this.IsSimpleStyle())
         {
-          CanvasBrush brush = A_0.__n566740bf94e7154d70afd76c(昮.Window);
-          ((IBackgroundPainter) this.Model()).FillBackground(A_0, brush, (CanvasPen) null);
+          CanvasBrush brush = canvas.__n566740bf94e7154d70afd76c(昮.Window);
+          ((IBackgroundPainter) this.Model()).FillBackground(canvas, brush, (CanvasPen) null);
         }
-        this.Panel().PaintHeader(A_0);
+        this.Panel().PaintHeader(canvas);
         if (!this.IsSimpleStyle())
         {
-          CanvasPen pen = A_0.GetPen(LineKind.Grid);
-          A_0.DrawRectangle(pen, this.StartRow(), this.EndRow(), this.EndColumn() - 1, this.StartColumn() - 1);
+          CanvasPen pen = canvas.GetPen(LineKind.Grid);
+          canvas.DrawRectangle(pen, this.FrameLeft(), this.FrameTop(), this.FrameWidth() - 1, this.FrameHeight() - 1);
         }
-        this.Panel().PaintBody(A_0);
-        this.Layout().Paint(A_0);
+        this.Panel().PaintBody(canvas);
+        this.Layout().Paint(canvas);
         if (!this.IsSimpleStyle())
         {
           // The divider lines start at the bottom of the header area.
           int row = this.Panel().HeaderBounds().Bottom();
-          CanvasPen pen = A_0.GetPen(LineKind.Grid);
-          A_0.DrawLine(pen, this.StartRow(), this.EndRow(), row, this.EndRow());
-          A_0.DrawLine(pen, row, this.EndRow(), row, this.SheetColumnCount());
+          CanvasPen pen = canvas.GetPen(LineKind.Grid);
+          canvas.DrawLine(pen, this.FrameLeft(), this.FrameTop(), row, this.FrameTop());
+          canvas.DrawLine(pen, row, this.FrameTop(), row, this.FrameBottom());
         }
-        A_0.PopClip();
-        state.SetZoom(num1);
-        A_0.SetScale(num2);
+        canvas.PopClip();
+        state.SetZoom(zoom);
+        canvas.SetScale(scale);
       }
     }
     else
     {
-      this.Panel().PaintInactive(A_0);
-      this.Layout().PaintInactive(A_0);
+      this.Panel().PaintInactive(canvas);
+      this.Layout().PaintInactive(canvas);
     }
-    this.EndPaint(A_0, true);
+    this.EndPaint(canvas, true);
   }
 
   internal async System.Threading.Tasks.Task DispatchAsync(
-    UiJob A_0,
-    bool A_1)
+    UiJob job,
+    bool forward)
   {
     // Navigation only applies while editing.
     if (!this.IsEditing())
@@ -192,7 +192,7 @@ internal abstract partial class GridSelection : GridElement
     {
       // Moving onto a disabled target alerts and stops before ending the current edit, so the edit
       // stays open.
-      NavigationTarget target = A_1 ? this.Panel().NextTarget() : this.Panel().PreviousTarget();
+      NavigationTarget target = forward ? this.Panel().NextTarget() : this.Panel().PreviousTarget();
       if (target != null && !target.IsEnabled())
       {
         Dialogs.Alert();
@@ -200,12 +200,12 @@ internal abstract partial class GridSelection : GridElement
       }
     }
     // If ending the edit is refused, the cursor does not move.
-    if (!await AsyncBridge.Wrap<bool>(A_0, this.ActiveSheet().ConfirmAsync(A_0, default)))
+    if (!await AsyncBridge.Wrap<bool>(job, this.ActiveSheet().ConfirmAsync(job, default)))
       return;
-    if (A_1)
-      await AsyncBridge.Wrap(A_0, this.Panel().MoveNextAsync(A_0));
+    if (forward)
+      await AsyncBridge.Wrap(job, this.Panel().MoveNextAsync(job));
     else
-      await AsyncBridge.Wrap(A_0, this.Panel().MovePreviousAsync(A_0));
+      await AsyncBridge.Wrap(job, this.Panel().MovePreviousAsync(job));
   }
 
   [System.Runtime.CompilerServices.SpecialName]
@@ -220,11 +220,11 @@ internal abstract partial class GridSelection : GridElement
   [System.Runtime.CompilerServices.SpecialName]
   private WorkbookCloser Closer() => this.ActiveSheet().GetCloser();
 
-  protected override void RaiseSelectionChanged(CellRect A_0, SelectionChange A_1)
+  protected override void RaiseSelectionChanged(CellRect rect, SelectionChange change)
   {
     // Selection notifications are suppressed while not editing.
     if (!this.IsEditing())
       return;
-    this.ActiveSheet().GetSheetCommand().RaiseChanged(A_1);
+    this.ActiveSheet().GetSheetCommand().RaiseChanged(change);
   }
 }

@@ -16,7 +16,7 @@ internal interface IShapeEditor
 
     Task EndDragAsync(UiJob job, 唶 frame);
 
-    Task<Tuple<ShapeItem, 魑>> GetPairAsync(UiJob job, Canvas area, IShape shape, bool exact);
+    Task<Tuple<ShapeItem, Pane>> GetPairAsync(UiJob job, Canvas area, IShape shape, bool exact);
 
     void Reset();
 

@@ -41,15 +41,15 @@ internal struct PixelRect
     /// <summary>
     /// Moves the rectangle to a left and top, keeping its size.
     /// </summary>
-    internal void 鯾(int newLeft, int newTop)
+    internal void MoveTo(int newLeft, int newTop)
     {
         left = newLeft;
         top = newTop;
     }
 
-    internal void 鶇(int newWidth) { width = newWidth; }
+    internal void SetWidth(int newWidth) { width = newWidth; }
 
-    internal void 鴄(int newHeight) { height = newHeight; }
+    internal void SetHeight(int newHeight) { height = newHeight; }
 
     // ---- What the frames and handles of a selection do with their rectangles.
 
@@ -84,13 +84,13 @@ internal struct PixelRect
     /// <summary>
     /// Moves the left (麍) or the top (鸊) edge, keeping the right or the bottom.
     /// </summary>
-    internal void 麍(int newLeft)
+    internal void SetLeft(int newLeft)
     {
         width += left - newLeft;
         left = newLeft;
     }
 
-    internal void 鸊(int newTop)
+    internal void SetTop(int newTop)
     {
         height += top - newTop;
         top = newTop;
@@ -99,7 +99,7 @@ internal struct PixelRect
     /// <summary>
     /// Keeps only the part that lies inside another rectangle.
     /// </summary>
-    internal void 鲁(PixelRect other)
+    internal void Intersect(PixelRect other)
     {
         int right = System.Math.Min(Right(), other.Right());
         int bottom = System.Math.Min(Bottom(), other.Bottom());

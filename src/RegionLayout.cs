@@ -20,11 +20,11 @@ internal sealed class RegionLayout
     /// </summary>
     internal bool IsHidden(CellRange region)
     {
-        RangeAdapter sheet = view.ꖷ();
-        int row = view.龓(region.GetRow1());
-        int column = view.ꀖ(region.GetColumn1());
-        return row < region.GetRow1() || row > region.GetRow2() || !sheet.鸊(row)
-            || column < region.GetColumn1() || column > region.GetColumn2() || !sheet.鼐(column);
+        RangeAdapter sheet = view.GetWorksheet();
+        int row = view.NextShownRow(region.GetRow1());
+        int column = view.NextShownColumn(region.GetColumn1());
+        return row < region.GetRow1() || row > region.GetRow2() || !sheet.IsRowShown(row)
+            || column < region.GetColumn1() || column > region.GetColumn2() || !sheet.IsColumnShown(column);
     }
 
     internal PixelRect GetRightRect(CellRange region) { return Bar(region, false); }
@@ -53,13 +53,13 @@ internal sealed class RegionLayout
         return PixelRect.FromLTRB(rect.Left(), rect.Bottom() + margin, rect.Right(), rect.Bottom() + margin + thickness);
     }
 
-    private 魑 PaneOf(CellRange region)
+    private Pane PaneOf(CellRange region)
     {
-        魑.jy panes = view.ꌨ();
-        foreach (魑 pane in panes)
+        Pane.PaneList panes = view.GetPanes();
+        foreach (Pane pane in panes)
         {
-            魑.Band rows = pane.GetBand(true);
-            魑.Band columns = pane.GetBand(false);
+            Pane.Band rows = pane.GetBand(true);
+            Pane.Band columns = pane.GetBand(false);
             if (region.GetRow2() >= rows.First() && region.GetRow2() <= rows.Last() && region.GetColumn2() >= columns.First() && region.GetColumn2() <= columns.Last())
                 return pane;
         }

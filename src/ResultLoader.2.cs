@@ -51,9 +51,9 @@ internal partial class ResultLoader
     try
     {
       if (!A_3)
-        result = this.GetBorderStyle().ꯛ().Measure(span);
+        result = this.GetBorderStyle().RowBand().Measure(span);
       else
-        result = this.GetBorderStyle().걞().Measure(span);
+        result = this.GetBorderStyle().ColumnBand().Measure(span);
     }
     finally
     {

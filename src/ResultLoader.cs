@@ -230,8 +230,8 @@ internal partial class ResultLoader
         this.SetBottomRect(this.GetRegionLayout().GetBottomRect(this.Region()));
         // Used in place of the corner's X when swapped; the viewport row is halved before the
         // pixel conversion, so this is not the plain viewport edge.
-        int swappedX = this.GetTextMetrics().ScaleX(((ViewBase)document).ViewportTop() + document.ViewportFirstRow() / 2);
-        int mirroredY = this.GetTextMetrics().ScaleY(document.ViewportLeft() + ((ViewBase)document).ViewportFirstColumn() / 2);
+        int swappedX = this.GetTextMetrics().ScaleX(((ViewBase)document).ViewportLeft() + document.ViewportWidth() / 2);
+        int mirroredY = this.GetTextMetrics().ScaleY(document.ViewportTop() + ((ViewBase)document).ViewportHeight() / 2);
         int x = this.IsSwapped() ? swappedX : cornerRight;
         int y = this.IsMirrored() ? mirroredY : cornerBottom;
         // A handle is placed only when its centre, shifted by one border, lies inside the border

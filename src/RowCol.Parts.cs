@@ -19,8 +19,8 @@ internal abstract partial class RowCol
     /// </summary>
     private Task<RenderResult> RenderAsync(UiJob job, 唶 point)
     {
-        魑 pane = Parent;
-        PixelRect cells = pane.axk();
+        Pane pane = Parent;
+        PixelRect cells = pane.Bounds();
         int along = isColumn ? point.EndRow : point.EndColumn;
         int across = isColumn ? point.EndColumn : point.EndRow;
         int start = isColumn ? cells.Top() : cells.Left();

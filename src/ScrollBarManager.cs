@@ -26,7 +26,7 @@ internal abstract partial class ScrollBarManager
     /// <summary>
     /// The host reports what one of the window's bars did; the view scrolls with it.
     /// </summary>
-    internal Task 鯾(UiJob job, object sender, ScrollRequest scroll, bool primary, bool vertical)
+    internal Task OnBarScrollAsync(UiJob job, object sender, ScrollRequest scroll, bool primary, bool vertical)
     {
         scrollJob = job;
         scrollPrimary = primary;
@@ -38,7 +38,7 @@ internal abstract partial class ScrollBarManager
     /// <summary>
     /// Scrolls for the bar being used.
     /// </summary>
-    internal Task<bool> ScrollToAsync(bool isAsync, 魑.jy host, IList<魑> layouts, RefreshMode mode, bool byPage, int amount, bool animate, bool select)
+    internal Task<bool> ScrollToAsync(bool isAsync, Pane.PaneList host, IList<Pane> layouts, RefreshMode mode, bool byPage, int amount, bool animate, bool select)
     {
         return ScrollByAsync(scrollJob, scrollPrimary, scrollVertical, mode, byPage, amount, animate, select);
     }
@@ -46,7 +46,7 @@ internal abstract partial class ScrollBarManager
     /// <summary>
     /// A dragged thumb's position held within its bar's range, then moved to one the view can show.
     /// </summary>
-    internal int ClampScrollPosition(魑.jy host, IList<魑> layouts, bool pastEnd, int position)
+    internal int ClampScrollPosition(Pane.PaneList host, IList<Pane> layouts, bool pastEnd, int position)
     {
         ScrollBarSet.Bar bar = ScrollBars().GetBar(scrollPrimary, scrollVertical);
         return AdjustScrollValue(scrollPrimary, scrollVertical, pastEnd, UiUtility.Clamp(bar.Minimum(), position, bar.Maximum()));
@@ -55,7 +55,7 @@ internal abstract partial class ScrollBarManager
     /// <summary>
     /// The scroll is over: the bars, held while the thumb was dragged, show where the view is.
     /// </summary>
-    internal void CommitScroll(魑.jy host, IList<魑> layouts)
+    internal void CommitScroll(Pane.PaneList host, IList<Pane> layouts)
     {
         UpdateScrollBars();
     }

@@ -11,8 +11,8 @@ using 鿬 = SheetView;
 internal class ScrollLayoutHost {
     private 衢 context;
 
-    internal ScrollLayoutHost(衢 A_0) {
-        context = A_0;
+    internal ScrollLayoutHost(衢 window) {
+        context = window;
     }
 
     internal bool IsEditable() {
@@ -27,8 +27,8 @@ internal class ScrollLayoutHost {
         return ActiveLayout().Enabled();
     }
 
-    internal void SetSuspended(bool A_0) {
-        ActiveLayout().Enabled(A_0);
+    internal void SetSuspended(bool suspended) {
+        ActiveLayout().Enabled(suspended);
     }
 
     internal 鱗 ActiveLayout() {
@@ -51,9 +51,9 @@ internal class ScrollLayoutHost {
         ActiveLayout().RefreshIfNeeded();
     }
 
-    internal Task RunAsync(UiJob A_0, object A_1, 喹 A_2, bool A_3, bool A_4) {
+    internal Task RunAsync(UiJob job, object sender, 喹 scroll, bool primary, bool vertical) {
         return AsyncBridge.Wrap(
-            A_0, ActiveLayout().鯾(A_0, A_1, A_2, A_3, A_4));
+            job, ActiveLayout().OnBarScrollAsync(job, sender, scroll, primary, vertical));
     }
 
     /// <summary>
@@ -62,17 +62,17 @@ internal class ScrollLayoutHost {
     internal void Release() {
     }
 
-    internal void Layout(double A_0, int A_1, int A_2, bool A_3, bool A_4, bool A_5) {
-        ActiveLayout().LayoutScrollBars(A_0,A_1,A_2,A_3,A_4,A_5);
+    internal void Layout(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox, bool showHorizontal, bool showVertical) {
+        ActiveLayout().LayoutScrollBars(boxRatio,verticalBarWidth,horizontalBarHeight,showBox,showHorizontal,showVertical);
         // Bars just placed take their ranges with the next paint.
         Command().GetOptions().Update(RepaintFlags.ScrollBars);
     }
 
     internal Task<bool> ApplyAsync(
-        UiJob A_0, bool A_1, RefreshMode A_2, bool A_3, int A_4) {
+        UiJob job, bool vertical, RefreshMode mode, bool byPage, int amount) {
         // Refresh from the host always passes true as the last flag.
-        return AsyncBridge.Wrap(A_0, ActiveLayout().ScrollAsync(
-            A_0, A_1, A_2, A_3, A_4, true));
+        return AsyncBridge.Wrap(job, ActiveLayout().ScrollAsync(
+            job, vertical, mode, byPage, amount, true));
     }
 
     // ---- The model of the window's scroll bars, which the host's bar controls show.

@@ -7,17 +7,17 @@ using 衢 = CellFormat;
 using 鿬 = SheetView;
 
 internal partial class SelectionRenderer : GridElement {
-    private 魑 owner;
+    private Pane owner;
     private 䩷 painter;
     private ResultLoader hitTester;
-    private 뢦 cellSet;
-    internal SelectionRenderer(魑 owner) {
+    private CellSet cellSet;
+    internal SelectionRenderer(Pane owner) {
         this.owner = owner;
         this.painter = new 䩷(this);
         this.hitTester = new ResultLoader(this);
         // The set is sized from the largest zero-based column and row indexes, 16383 and 1048575,
         // so it can hold any cell on the sheet.
-        this.cellSet = new 뢦(16383, 1048575);
+        this.cellSet = new CellSet(16383, 1048575);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal 䩷 GetPainter() => this.painter;
@@ -25,25 +25,25 @@ internal partial class SelectionRenderer : GridElement {
     internal ResultLoader GetHitTester() => this.hitTester;
     [System.Runtime.CompilerServices.SpecialName]
     internal 眑 CalculateSelectionRect() {
-        魑 view = this.GetOwner();
+        Pane view = this.GetOwner();
         // The rectangle starts as the whole view, moved back by the scroll offsets so it lines up
         // with the cell coordinates.
-        眑 rect = new 眑(-view.뮸(), -view.묵(), view.뤩(), view.뢦());
-        眑 clip = this.GetBorderStyle().뢦();
-        clip.鯾(-view.뮸(), -view.묵());
-        rect.鲁(clip);
+        眑 rect = new 眑(-view.OffsetX(), -view.OffsetY(), view.Width(), view.Height());
+        眑 clip = this.GetBorderStyle().ClientBounds();
+        clip.MoveTo(-view.OffsetX(), -view.OffsetY());
+        rect.Intersect(clip);
         // Each edge is pulled in by one pixel, so the outline stays inside the clipped area and
         // does not draw over the headers or the border.
-        rect.麍(rect.Left() + 1);
-        rect.鸊(rect.Top() + 1);
-        rect.鶇(rect.Width() - 1);
-        rect.鴄(rect.Height() - 1);
+        rect.SetLeft(rect.Left() + 1);
+        rect.SetTop(rect.Top() + 1);
+        rect.SetWidth(rect.Width() - 1);
+        rect.SetHeight(rect.Height() - 1);
         return rect;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal CellRangeInfo GetRangeInfo() => this.GetOwner().GetRangeInfo();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 魑 GetOwner() => this.owner;
+    internal Pane GetOwner() => this.owner;
     [System.Runtime.CompilerServices.SpecialName]
     internal BorderStyle GetBorderStyle() => this.GetOwner().GetLayout();
     [System.Runtime.CompilerServices.SpecialName]
@@ -80,8 +80,8 @@ internal partial class SelectionRenderer : GridElement {
         this.GetPainter().ꀖ();
         Document document = this.GetDocument();
         __nd2f0282733347c9ca08715fb selection = document.GetSelection();
-        bool showSelection = document.떔() && this.IsSelectionAllowed(document.ꖷ(), document.GetWorksheetWindowInfo());
-        bool showActive = showSelection && document.딑();
+        bool showSelection = document.ShowsSelection() && this.IsSelectionAllowed(document.GetWorksheet(), document.GetWorksheetWindowInfo());
+        bool showActive = showSelection && document.HasCellSelection();
         if (showSelection) {
             // The clip set here is only popped inside this branch; if the push and the pop are
             // moved apart the canvas state stack gets out of balance.
@@ -96,14 +96,14 @@ internal partial class SelectionRenderer : GridElement {
         // This runs even when nothing is drawn, so the selection's state always matches whether
         // the active outline was shown.
         selection.SetActiveShown(showActive);
-        魑 view = this.GetOwner();
-        canvas.PushClip(new 眑(-view.뮸(), -view.묵(), view.뤩(), view.뢦()));
-        this.GetRangeInfo().鶇(canvas);
+        Pane view = this.GetOwner();
+        canvas.PushClip(new 眑(-view.OffsetX(), -view.OffsetY(), view.Width(), view.Height()));
+        this.GetRangeInfo().DrawFreezeLines(canvas);
         canvas.PopClip();
         base.EndPaint(canvas, true);
     }
     internal void DrawOverlay(满 canvas) {
-        if (this.GetDocument().떔())
+        if (this.GetDocument().ShowsSelection())
             this.GetHitTester().Draw(canvas);
         this.GetInteractionState()?.Overlay().Draw(canvas);
     }
@@ -120,7 +120,7 @@ internal partial class SelectionRenderer : GridElement {
         }
     }
     private void DrawSecondarySelection(满 canvas) {
-        this.DrawRanges(canvas, this.GetDocument().bgs(), false);
+        this.DrawRanges(canvas, this.GetDocument().GetCutSelection(), false);
     }
     private void DrawSelection(满 canvas, __nd2f0282733347c9ca08715fb selection) {
         if (this.GetAppContext().IsEditing()) {
@@ -129,27 +129,27 @@ internal partial class SelectionRenderer : GridElement {
         }
         ꜫ areas = selection.Areas();
         倭 activeCell = selection.ActiveCell();
-        bool excludeActive = this.GetOwner().ꆟ();
+        bool excludeActive = this.GetOwner().ShowsActiveCell();
         int areaCount = areas.Count;
         // The reused cell set is cleared first, so areas from the last paint do not carry over.
-        this.cellSet.鲁();
+        this.cellSet.Clear();
         for (int i = 0; i < areaCount; i++)
-            this.cellSet.麍(areas[i]);
+            this.cellSet.Add(areas[i]);
         // The active cell is cut out of the union here, so the shaded fill leaves it clear.
         if (excludeActive)
-            this.cellSet.鲁(activeCell);
+            this.cellSet.Remove(activeCell);
         湞 path = canvas.獼();
         try {
             path.__n2336dd55f2249b13e196476f();
-            뢦.Blocks blocks = new 뢦.Blocks(this.cellSet);
-            while (blocks.鴄()) {
-                blocks.鯾(out 倭 block);
+            CellSet.Blocks blocks = new CellSet.Blocks(this.cellSet);
+            while (blocks.HasNext()) {
+                blocks.Next(out 倭 block);
                 眑 rect = this.GetCellRect(block, false);
                 if (!rect.IsEmpty()) {
                     // Right and bottom are pushed out by one, so that blocks next to each other
                     // touch and the path fills without gaps.
-                    rect.鶇(rect.Width() + 1);
-                    rect.鴄(rect.Height() + 1);
+                    rect.SetWidth(rect.Width() + 1);
+                    rect.SetHeight(rect.Height() + 1);
                     path.__n67a84fddc709bbe64ee234d4(rect);
                 }
             }

@@ -86,7 +86,7 @@ internal abstract partial class ShapeSelectionController
     {
         // With no edge moved every shape takes back the place the drag began from.
         if (AllShapesTracked() && lastShapeRange != null)
-            GetOwner().MoveShapes(lastShapeRange, selectedShapes, 0, 0, 0, 0, DragInfo.鶇);
+            GetOwner().MoveShapes(lastShapeRange, selectedShapes, 0, 0, 0, 0, DragInfo.Move);
         selectedShapes = null;
         lastShapeRange = null;
         ResetDragState();
@@ -131,7 +131,7 @@ internal abstract partial class ShapeSelectionController
         ShapeItem item = layer.HitTest(x, y);
         if (item == null)
             return Task.FromResult<醘>(null);
-        GetDragState().Prepare(item, DragInfo.鶇);
+        GetDragState().Prepare(item, DragInfo.Move);
         return Task.FromResult(dragState);
     }
 

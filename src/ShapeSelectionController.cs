@@ -124,7 +124,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
             this.GetContext().GetOptions().Clear((깪)32);
         }
     }
-    internal System.Threading.Tasks.Task<System.Tuple<蕥, 魑>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool flag) {
+    internal System.Threading.Tasks.Task<System.Tuple<蕥, Pane>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool flag) {
         // The canvas is disposed as soon as the task has been created, so the owner has to be done
         // using it synchronously.
         using (满 canvas = this.GetContext().CreateAction())
@@ -144,11 +144,11 @@ internal abstract partial class ShapeSelectionController : 缬 {
         int x = outerBounds.Left();
         int y = outerBounds.Top();
         this.GetOwner().AdjustPosition(shape, index, ref x, ref y);
-        outerBounds.鯾(x, y);
+        outerBounds.MoveTo(x, y);
         x = innerBounds.Left();
         y = innerBounds.Top();
         this.GetOwner().AdjustPosition(shape, index, ref x, ref y);
-        innerBounds.鯾(x, y);
+        innerBounds.MoveTo(x, y);
     }
     internal 浘 GetShapeLayer() => this.GetOwner().BeginMeasure();
     internal void RefreshOwner() => this.GetOwner().EndMeasure();

@@ -77,13 +77,13 @@ internal abstract partial class SheetCommandBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetFirstRow()
 	{
-		return GetActiveTarget().ViewportTop();
+		return GetActiveTarget().ViewportLeft();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetFirstColumn()
 	{
-		return GetActiveTarget().ViewportLeft();
+		return GetActiveTarget().ViewportTop();
 	}
 
 	/// <summary>
@@ -93,25 +93,25 @@ internal abstract partial class SheetCommandBase
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetLastRow()
 	{
-		return GetActiveTarget().ViewportFirstRow();
+		return GetActiveTarget().ViewportWidth();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetLastColumn()
 	{
-		return GetActiveTarget().ViewportFirstColumn();
+		return GetActiveTarget().ViewportHeight();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetRowCount()
 	{
-		return GetActiveTarget().ViewportVisibleRows();
+		return GetActiveTarget().ViewportBottom();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetColumnCount()
 	{
-		return GetActiveTarget().ViewportVisibleColumns();
+		return GetActiveTarget().ViewportRight();
 	}
 
 	internal SheetView GetSheetView()
@@ -239,7 +239,7 @@ internal abstract partial class SheetCommandBase
 		ViewTarget target = GetActiveTarget();
 		// Only a change of size counts. A viewport that only moves does not reset the target or
 		// force a full invalidate.
-		if (target.ViewportFirstRow() != viewport.Width() || target.ViewportFirstColumn() != viewport.Height())
+		if (target.ViewportWidth() != viewport.Width() || target.ViewportHeight() != viewport.Height())
 		{
 			target.SetViewport(viewport);
 			OnTargetChanged();

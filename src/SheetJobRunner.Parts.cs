@@ -17,7 +17,7 @@ internal partial class SheetJobRunner
     /// view's selection stretches from its active cell to the cell under the point in the pane,
     /// after the areas kept (their address and a list separator, or none).
     /// </summary>
-    internal Task RunAsync(唶 point, 魑 pane, string kept = "")
+    internal Task RunAsync(唶 point, Pane pane, string kept = "")
     {
         IWorksheetWindowInfo info = server.WindowInfo();
         CellPosition cell = pane.GetLayout().HitTestCell(point.EndRow, point.EndColumn, out PixelRect bounds);

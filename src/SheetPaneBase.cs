@@ -2,10 +2,10 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using LayoutContext = DeviceContext;
-using PaneLayout = 魑;
-using PaneUI = 魑;
+using PaneLayout = Pane;
+using PaneUI = Pane;
 using ViewportInfo = PixelRect;
-using WorksheetView = 魑;
+using WorksheetView = Pane;
 
 internal abstract partial class SheetScrollLayout : ScrollBarManager
 {
@@ -133,7 +133,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager
     /// </summary>
     private async Task<bool> RefreshLayoutAsync(
         bool isAsync,
-        魑.jy host,
+        Pane.PaneList host,
         IList<PaneLayout> layouts,
         bool fullUpdate,
         LayoutContext context,

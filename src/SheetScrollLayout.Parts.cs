@@ -16,16 +16,16 @@ internal abstract partial class SheetScrollLayout
     /// one in the direction of the move. The view is drawn again and the bars follow, unless a thumb
     /// drag holds them. False when nothing moved. Nothing animates, and the selection stays.
     /// </summary>
-    internal Task<bool> RefreshAsync(UiJob job, 魑.jy panes, List<魑> cells, bool vertical, RefreshMode mode, bool byPage, int amount, bool animate, bool select)
+    internal Task<bool> RefreshAsync(UiJob job, Pane.PaneList panes, List<Pane> cells, bool vertical, RefreshMode mode, bool byPage, int amount, bool animate, bool select)
     {
         if (cells.Count == 0)
             return AsyncBridge.FromResult(false);
-        魑.Band band = cells[0].GetBand(vertical);
+        Pane.Band band = cells[0].GetBand(vertical);
         int first = band.First();
         int target = amount;
         if (mode != RefreshMode.Absolute)
         {
-            int step = byPage ? amount * Math.Max(band.ꀖ(), 1) : amount;
+            int step = byPage ? amount * Math.Max(band.WholeCount(), 1) : amount;
             target = mode == RefreshMode.Forward ? first + step : first - step;
         }
         target = UiUtility.Clamp(band.Min(), target, vertical ? CellRange.MaxRow : CellRange.MaxColumn);
@@ -51,12 +51,12 @@ internal abstract partial class SheetScrollLayout
     /// <summary>
     /// The panes are drawn again, once, when paints were held.
     /// </summary>
-    internal Task ResumeRefreshAsync(bool isAsync, 魑.UIList<魑> views)
+    internal Task ResumeRefreshAsync(bool isAsync, Pane.UIList<Pane> views)
     {
         if (refreshSuspended)
         {
             refreshSuspended = false;
-            foreach (魑 pane in views)
+            foreach (Pane pane in views)
                 pane.Invalidate(false);
             ActiveSheet().EndRefresh();
         }
@@ -66,7 +66,7 @@ internal abstract partial class SheetScrollLayout
     /// <summary>
     /// The cells a pane showed and those it shows now are drawn again.
     /// </summary>
-    internal void ApplyRange(魑 view, CellRange oldRange, CellRange newRange)
+    internal void ApplyRange(Pane view, CellRange oldRange, CellRange newRange)
     {
         foreach (CellRange range in new[] { oldRange, newRange })
             if (range != null && !range.IsEmpty())
@@ -85,11 +85,11 @@ internal abstract partial class SheetScrollLayout
     /// <summary>
     /// Applies a new arrangement of the panes: what changed is drawn again and recorded.
     /// </summary>
-    internal abstract Task ApplyLayoutAsync(bool isAsync, 魑.jy host, IList<魑> layouts, bool selectionChanged, bool sizeChanged, bool frozenChanged);
+    internal abstract Task ApplyLayoutAsync(bool isAsync, Pane.PaneList host, IList<Pane> layouts, bool selectionChanged, bool sizeChanged, bool frozenChanged);
 
     internal abstract partial class PaneLayoutBase
     {
-        internal override Task ApplyLayoutAsync(bool isAsync, 魑.jy host, IList<魑> layouts, bool selectionChanged, bool sizeChanged, bool frozenChanged)
+        internal override Task ApplyLayoutAsync(bool isAsync, Pane.PaneList host, IList<Pane> layouts, bool selectionChanged, bool sizeChanged, bool frozenChanged)
         {
             return ApplyRangesAsync(isAsync, selectionChanged, sizeChanged | frozenChanged, host, layouts);
         }

@@ -9,14 +9,14 @@ internal abstract partial class SheetScrollLayout : 鱗 {
     /// <summary>
     /// Refresh reuses this one list; the pane set fills it before each refresh pass.
     /// </summary>
-    private readonly List<魑> cells;
+    private readonly List<Pane> cells;
 
-    internal SheetScrollLayout(ScrollLayoutHost A_0) : base(A_0) {
-        cells = new List<魑>(1);
+    internal SheetScrollLayout(ScrollLayoutHost host) : base(host) {
+        cells = new List<Pane>(1);
     }
 
-    internal 魑.jy GetPanes() {
-        return GetDocument().ꌨ();
+    internal Pane.PaneList GetPanes() {
+        return GetDocument().GetPanes();
     }
 
     internal Document GetDocument() {
@@ -28,166 +28,166 @@ internal abstract partial class SheetScrollLayout : 鱗 {
     /// document, the call chosen by A_1 and A_2; a valid index comes back unchanged.
     /// </summary>
     internal override int AdjustScrollValue(
-        bool A_0, bool A_1, bool A_2, int A_3) {
-        Document obj = GetDocument();
-        RangeAdapter x = obj.ꖷ();
-        if ((!A_1) ? (!x.鼐(A_3)) : (!x.鸊(A_3))) {
-            A_3 = ((A_1) ? (A_2 ? obj.ꂙ(A_3): obj.龓(A_3)) : 
-                    (A_2? obj.ꄜ(A_3): obj.ꀖ(A_3)));
+        bool primary, bool vertical, bool backward, int index) {
+        Document view = GetDocument();
+        RangeAdapter sheet = view.GetWorksheet();
+        if ((!vertical) ? (!sheet.IsColumnShown(index)) : (!sheet.IsRowShown(index))) {
+            index = ((vertical) ? (backward ? view.PreviousShownRow(index): view.NextShownRow(index)) : 
+                    (backward? view.PreviousShownColumn(index): view.NextShownColumn(index)));
         }
-        return A_3;
+        return index;
     }
 
-    internal override void LayoutScrollBars(double A_0, int A_1, int A_2, bool A_3,
-        bool A_4, bool A_5) {
-        魑.jy jy = GetPanes();
-        bool  Shared  = GetDocument().뚚();
-        bool  AddBtn  = A_4 && GetDocument().Ꝁ();
-        bool  RemBtn  = A_5 && GetDocument().ꚽ();
+    internal override void LayoutScrollBars(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox,
+        bool showHorizontal, bool showVertical) {
+        Pane.PaneList panes = GetPanes();
+        bool  frozen  = GetDocument().IsFrozen();
+        bool  secondaryHorizontal  = showHorizontal && GetDocument().HasColumnSplit();
+        bool  secondaryVertical  = showVertical && GetDocument().HasRowSplit();
         // In shared mode only one of drop bar and button bar shows per direction; without it both
         // may show.
-        bool  AddDrop = A_4 && (    !AddBtn || !Shared); 
-        bool  RemDrop = A_5 && (!RemBtn || !Shared); 
+        bool  primaryHorizontal = showHorizontal && (    !secondaryHorizontal || !frozen); 
+        bool  primaryVertical = showVertical && (!secondaryVertical || !frozen); 
         // Marks that both bars of a direction are shown together and must divide the space.
-        bool  NumDrop = AddDrop && AddBtn;
-        bool  ListDrop= RemDrop && RemBtn;
+        bool  sharedHorizontal = primaryHorizontal && secondaryHorizontal;
+        bool  sharedVertical= primaryVertical && secondaryVertical;
 
-        int TW = Command().GetFirstRow();
-        int H  = Command().GetFirstColumn();
-        int BL = Command().GetColumnCount();
-        int BR = Command().GetLastColumn();
+        int viewLeft = Command().GetFirstRow();
+        int viewTop  = Command().GetFirstColumn();
+        int viewRight = Command().GetColumnCount();
+        int viewHeight = Command().GetLastColumn();
 
-        if (RemDrop)
+        if (primaryVertical)
         {
-            魑 BI = jy.鯾(true, true);
-            int L  = BL;
-            int T  = L;
-            int WB = BI.리();
-            int BW = BI.axk().Right();
-            int BW2= A_1;
-            int RW = BI.뢦();
+            Pane pane = panes.GetBarPane(true, true);
+            int left  = viewRight;
+            int alignLeft  = left;
+            int top = pane.Top();
+            int alignTop = pane.Bounds().Right();
+            int width= verticalBarWidth;
+            int height = pane.Height();
             UpdateBar(
                 true, true, true,
-                ListDrop,
-                L,  T,
-                WB, BW, BW2, RW);
+                sharedVertical,
+                left,  alignLeft,
+                top, alignTop, width, height);
         }
         else
         {
             UpdateBar(
                 true, true, false,
-                ListDrop,
+                sharedVertical,
                 0,  0,
                 0,  0, 0, 0);
         }
-        if (RemBtn)
+        if (secondaryVertical)
         {
-            魑 RI2 = jy.鯾(false, true);
-            int L  = BL;
-            int T  = L;
+            Pane pane = panes.GetBarPane(false, true);
+            int left  = viewRight;
+            int alignLeft  = left;
             // Next to a drop bar the button bar starts one past its end; alone it starts at the
             // document position.
-            int WB = RemDrop ? RI2.리() + 1 : GetDocument().tj();
-            int BW = RI2.axk().Right();
-            int BW2= A_1;
+            int top = primaryVertical ? pane.Top() + 1 : GetDocument().CellsTop();
+            int alignTop = pane.Bounds().Right();
+            int width= verticalBarWidth;
             // Length is the pane end minus the start; UpdateBar clamps a negative result to zero.
-            int RW = RI2.렣() - WB;
+            int height = pane.Bottom() - top;
             UpdateBar(
                 false, true, true,
-                ListDrop,
-                L,  T,
-                WB, BW, BW2, RW);
+                sharedVertical,
+                left,  alignLeft,
+                top, alignTop, width, height);
         }
         else
         {
             UpdateBar(
                 false, true, false,
-                ListDrop,
+                sharedVertical,
                 0,  0,
                 0,  0, 0, 0);
         }
 
-        int R = BL;
-        if (A_5)
+        int boxRight = viewRight;
+        if (showVertical)
         {
-            R += A_1;
+            boxRight += verticalBarWidth;
         }
-        if (AddDrop)
+        if (primaryHorizontal)
         {
-            魑 J = jy.鯾(true, false);
-            int L;
-            if (A_3)
+            Pane pane = panes.GetBarPane(true, false);
+            int left;
+            if (showBox)
             {
                 // With a split box the bar begins at the scaled pane width, and the box ends at
                 // that point.
-                L = (int)(A_0 * J.뤩());
-                R = L;
+                left = (int)(boxRatio * pane.Width());
+                boxRight = left;
             }
             else
             {
-                L = J.먯();
+                left = pane.Left();
             }
-            int T  = J.axk().Height();
-            int RB = BR;
-            int WB = J.뤩();
-            int BW = J.랠() - L;
-            int BW2= A_2;
+            int alignLeft  = pane.Bounds().Height();
+            int top = viewHeight;
+            int alignTop = pane.Width();
+            int width = pane.Right() - left;
+            int height= horizontalBarHeight;
             UpdateBar(
                 true, false, true,
-                NumDrop,
-                L,  T,
-                RB, WB, BW, BW2);
+                sharedHorizontal,
+                left,  alignLeft,
+                top, alignTop, width, height);
         }
         else
         {
             UpdateBar(
                 true, false, false,
-                NumDrop,
+                sharedHorizontal,
                 0,  0,
                 0,  0, 0, 0);
         }
-        if (AddBtn)
+        if (secondaryHorizontal)
         {
-            魑 AI = jy.鯾(false, false);
-            int L;
-            if (AddDrop) {
+            Pane pane = panes.GetBarPane(false, false);
+            int left;
+            if (primaryHorizontal) {
                 // Follows right after the drop bar, so the two never overlap.
-                L = (AI.먯()) + 1;
-            } else if (A_3) {
-                L = (int)(A_0 * GetDocument().tk());
-                R = L;
+                left = (pane.Left()) + 1;
+            } else if (showBox) {
+                left = (int)(boxRatio * GetDocument().CellsWidth());
+                boxRight = left;
             } else {
-                L = ((鿬)GetDocument()).ViewportOriginX();
+                left = ((鿬)GetDocument()).ViewportOriginX();
             }
-            int T  = AI.axk().Height();
-            int RB = BR;
-            int WB = GetDocument().tk();
-            int BW = AI.랠() - L;
-            int BW2= A_2;
+            int alignLeft  = pane.Bounds().Height();
+            int top = viewHeight;
+            int alignTop = GetDocument().CellsWidth();
+            int width = pane.Right() - left;
+            int height= horizontalBarHeight;
             UpdateBar(
                 false, false, true,
-                NumDrop,
-                L,  T,
-                RB, WB, BW, BW2);
+                sharedHorizontal,
+                left,  alignLeft,
+                top, alignTop, width, height);
         }
         else
         {
             UpdateBar(
                 false, false, false,
-                NumDrop,
+                sharedHorizontal,
                 0, 0,
                 0, 0, 0, 0);
         }
-        if (A_3)
+        if (showBox)
         {
-            int ML = TW;
-            int RW = BR;
+            int left = viewLeft;
+            int top = viewHeight;
             // Split box width runs from TW to R, where R is the last bar edge set above.
-            int WB = R-ML;
-            int BW2= A_2;
+            int width = boxRight-left;
+            int height= horizontalBarHeight;
             UpdateBox(
-                true, ML,
-                RW, WB, BW2);
+                true, left,
+                top, width, height);
         }
         else
         {
@@ -197,61 +197,61 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         }
     }
 
-    internal override void UpdateScrollBar(bool A_0, bool A_1)
+    internal override void UpdateScrollBar(bool primary, bool vertical)
     {
-        if (ScrollBars().Configure(A_0, A_1))
+        if (ScrollBars().Configure(primary, vertical))
         {
-            魑 Pane = GetPanes().鯾(A_0, A_1);
-            BorderStyle Style = Pane.GetLayout();
+            Pane pane = GetPanes().GetBarPane(primary, vertical);
+            BorderStyle layout = pane.GetLayout();
             // A pane with no visible rows or columns keeps its old range.
-            int Visible = A_1 ? Style.ꯛ().ꀖ() : Style.걞().ꀖ();
-            if (Visible > 0)
+            int shown = vertical ? layout.RowBand().WholeCount() : layout.ColumnBand().WholeCount();
+            if (shown > 0)
             {
-                SpreadsheetGear.IRange Used = GetDocument().ꖷ().UsedRange;
-                int First, Current, Minimum, Limit, UsedLast, MinimumLast;
-                if (A_1)
+                SpreadsheetGear.IRange used = GetDocument().GetWorksheet().UsedRange;
+                int first, lastShown, minimum, limit, usedLast, minimumLast;
+                if (vertical)
                 {
-                    First = Style.ꧏ();
-                    Current = Style.ꌨ();
-                    Minimum = Pane.굤();
-                    Limit = Pane.꽰();
+                    first = layout.FirstRow();
+                    lastShown = layout.LastRow();
+                    minimum = pane.MinScrollRow();
+                    limit = pane.MaxScrollRow();
                     // Last used row or column, 0-based: used area starting at 5 with 10 rows gives
                     // 14.
-                    UsedLast = Used.Row + Used.RowCount - 1;
+                    usedLast = used.Row + used.RowCount - 1;
                     // The range always reaches at least row 20 or column 8, so a small sheet can
                     // still scroll a little; it never goes past the pane limit.
-                    MinimumLast = 20;
+                    minimumLast = 20;
                 }
                 else
                 {
-                    First = Style.Ꝁ();
-                    Current = Style.ꀖ();
-                    Minimum = Pane.깪();
-                    Limit = Pane.끶();
-                    UsedLast = Used.Column + Used.ColumnCount - 1;
-                    MinimumLast = 8;
+                    first = layout.FirstColumn();
+                    lastShown = layout.LastColumn();
+                    minimum = pane.MinScrollColumn();
+                    limit = pane.MaxScrollColumn();
+                    usedLast = used.Column + used.ColumnCount - 1;
+                    minimumLast = 8;
                 }
-                int Min = Minimum;
-                int Max = Current;
-                Max = System.Math.Max(Max, UsedLast);
-                Max = System.Math.Max(Max, MinimumLast);
-                Max = System.Math.Min(Max, Limit);
-                int Small = 1;
-                int Large = Max - Min - 1;
-                int Value;
-                if (Current < Max)
+                int min = minimum;
+                int max = lastShown;
+                max = System.Math.Max(max, usedLast);
+                max = System.Math.Max(max, minimumLast);
+                max = System.Math.Min(max, limit);
+                int smallChange = 1;
+                int largeChange = max - min - 1;
+                int value;
+                if (lastShown < max)
                 {
-                    浘 Measure = ((鿬)GetDocument()).AcquireDeviceContext();
+                    浘 measure = ((鿬)GetDocument()).AcquireDeviceContext();
                     try
                     {
                         // When the position is below the end, the large step becomes what fits on
                         // screen, measured back from Max; the measure context is released even if
                         // measuring throws.
-                        int Last = Max;
-                        int Fit = (A_1 ? Style.鯾(Measure, Last) : Style.鲁(Measure, Last)) - First;
-                        if (Fit > 0)
+                        int last = max;
+                        int fit = (vertical ? layout.FirstRowToShow(measure, last) : layout.FirstColumnToShow(measure, last)) - first;
+                        if (fit > 0)
                         {
-                            Large = Max - Fit - First + 1;
+                            largeChange = max - fit - first + 1;
                         }
                     }
                     finally
@@ -262,110 +262,110 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                 else
                 {
                     // At or past the end, the page is capped at the visible count.
-                    Large = System.Math.Min(Large, Visible);
+                    largeChange = System.Math.Min(largeChange, shown);
                 }
-                Large = System.Math.Max(Large, 1);
-                Value = UiUtility.Clamp(Min, First, Max);
+                largeChange = System.Math.Max(largeChange, 1);
+                value = UiUtility.Clamp(min, first, max);
                 // An empty or reversed range falls back to 1 for every value so the bar gets a
                 // valid state.
-                if (Max <= Min)
+                if (max <= min)
                 {
-                    Large = 1;
-                    Small = 1;
-                    Value = 1;
-                    Max = 1;
-                    Min = 1;
+                    largeChange = 1;
+                    smallChange = 1;
+                    value = 1;
+                    max = 1;
+                    min = 1;
                 }
-                ScrollBars().Configure(A_0, A_1, Min, Max, Small, Large, Value);
+                ScrollBars().Configure(primary, vertical, min, max, smallChange, largeChange, value);
             }
         }
     }
 
     private void UpdateBar(
-        bool A_0, bool A_1,  bool A_2, bool A_3,  int A_4, int A_5,
-        int A_6, int A_7, int A_8, int A_9) {
+        bool primary, bool vertical,  bool visible, bool shared,  int left, int alignLeft,
+        int top, int alignTop, int width, int height) {
         // Negative lengths are clamped to zero, since width sums above can go below it.
-        if (A_8 < 0)
-            A_8 = 0;
-        if (A_9 < 0)
-            A_9 = 0;
-        ScrollBars().Configure(A_0, A_1, A_2, A_3, A_4, A_5,
-            A_6, A_7, A_8, A_9);
+        if (width < 0)
+            width = 0;
+        if (height < 0)
+            height = 0;
+        ScrollBars().Configure(primary, vertical, visible, shared, left, alignLeft,
+            top, alignTop, width, height);
     }
 
     private void UpdateBox(
-        bool A_0,  int A_1, int A_2,  int A_3, int A_4) {
-        if (A_3 < 0)
-            A_3 = 0;
-        if (A_4 < 0)
-            A_4 = 0;
-        ScrollBars().Configure(A_0, A_1, A_2, A_3, A_4);
+        bool visible,  int left, int top,  int width, int height) {
+        if (width < 0)
+            width = 0;
+        if (height < 0)
+            height = 0;
+        ScrollBars().Configure(visible, left, top, width, height);
     }
 
     internal override Task<bool> ScrollAsync(
-        UiJob A_0, bool A_1, RefreshMode A_2,
-        bool A_3, int A_4, bool A_5)
+        UiJob job, bool vertical, RefreshMode mode,
+        bool byPage, int amount, bool animate)
     {
-        魑.jy jy = GetPanes();
+        Pane.PaneList panes = GetPanes();
         // The pane set fills the reused list before the async refresh reads it.
-        jy.鯾(cells, A_1);
+        panes.GetScrollingPanes(cells, vertical);
 
-        return AsyncBridge.Wrap(A_0, RefreshAsync(A_0, jy, cells, A_1, A_2, A_3, A_4, A_5, true));
+        return AsyncBridge.Wrap(job, RefreshAsync(job, panes, cells, vertical, mode, byPage, amount, animate, true));
     }
 
     internal override Task<bool> ScrollByAsync(
-        UiJob A_0, bool A_1, bool A_2,
-        RefreshMode A_3, bool A_4, int A_5, bool A_6, bool A_7)
+        UiJob job, bool primary, bool vertical,
+        RefreshMode mode, bool byPage, int amount, bool animate, bool select)
     {
-        魑.jy jy = GetPanes();
-        jy.鯾(cells, A_1, A_2);
+        Pane.PaneList panes = GetPanes();
+        panes.GetScrollingPanes(cells, primary, vertical);
 
-        return AsyncBridge.Wrap(A_0, RefreshAsync(A_0, jy, cells, A_2, A_3, A_4, A_5, A_6, A_7));
+        return AsyncBridge.Wrap(job, RefreshAsync(job, panes, cells, vertical, mode, byPage, amount, animate, select));
     }
 
     internal abstract partial class PaneLayoutBase : SheetScrollLayout {
-        internal PaneLayoutBase(ScrollLayoutHost A_0) : base(A_0) {}
+        internal PaneLayoutBase(ScrollLayoutHost host) : base(host) {}
 
         /// <summary>
         /// Lays out one pane from its cell state, then trims both sizes by the larger overflow on
         /// each axis so that the sizes stay consistent.
         /// </summary>
-        internal void LayoutPane(魑 A_0, 眑 A_1, 眑 A_2) {
-            CellState bl = A_0.GetLayout().GetState();
-            A_2.鯾(
-                bl.鸊(),
-                bl.鶇());
-            int W  = A_0.鲁(false);
-            int H  = A_0.鯾(false);
-            A_1.鯾(W, H);
+        internal void LayoutPane(Pane pane, 眑 size, 眑 position) {
+            CellState state = pane.GetLayout().GetState();
+            position.MoveTo(
+                state.Left(),
+                state.Top());
+            int width  = pane.GetWidth(false);
+            int height  = pane.GetHeight(false);
+            size.MoveTo(width, height);
 
-            int BL = A_0.GetLayout().렣() + bl.鴄() + 1;
-            int BR = A_0.GetLayout().뒎() + 1;
-            int WD = A_2.Right() - (bl.鸊() + BL);
-            int WD2= A_1.Right() - (W + BR);
+            int spanX = pane.GetLayout().HeaderWidth() + state.Width() + 1;
+            int gapX = pane.GetLayout().RightGap() + 1;
+            int overX = position.Right() - (state.Left() + spanX);
+            int sizeOverX= size.Right() - (width + gapX);
             // A positive value means one of the two sizes passes its border; both are shrunk by
             // that amount.
-            int OverAmt = System.Math.Max(WD, WD2);
-            if (OverAmt > 0)
+            int over = System.Math.Max(overX, sizeOverX);
+            if (over > 0)
             {
-                A_2.鶇(A_2.Width()-OverAmt);
-                A_1.鶇(A_1.Width()-OverAmt);
+                position.SetWidth(position.Width()-over);
+                size.SetWidth(size.Width()-over);
             }
 
-            int BT = A_0.GetLayout().랠() + bl.鲁() + 1;
-            int BB = A_0.GetLayout().딑() + 1;
-            int HT = A_2.Bottom() - (bl.鶇() + BT);
-            int HT2 = A_1.Bottom() - (H + BB);
-            OverAmt = System.Math.Max(HT, HT2);
-            if (OverAmt > 0)
+            int spanY = pane.GetLayout().HeaderHeight() + state.Height() + 1;
+            int gapY = pane.GetLayout().BottomGap() + 1;
+            int overY = position.Bottom() - (state.Top() + spanY);
+            int sizeOverY = size.Bottom() - (height + gapY);
+            over = System.Math.Max(overY, sizeOverY);
+            if (over > 0)
             {
-                A_2.鴄(A_2.Height()-OverAmt);
-                A_1.鴄(A_1.Height()-OverAmt);
+                position.SetHeight(position.Height()-over);
+                size.SetHeight(size.Height()-over);
             }
-            ApplyPaneSizes(A_1, A_2);
+            ApplyPaneSizes(size, position);
         }
 
-        internal abstract void UpdatePanes(bool A_0);
-        internal abstract void ApplyPaneSizes(眑 A_0, 眑 A_1);
+        internal abstract void UpdatePanes(bool layout);
+        internal abstract void ApplyPaneSizes(眑 size, 眑 position);
     }
 }

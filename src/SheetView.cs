@@ -48,17 +48,17 @@ internal abstract class SheetView : ViewTree.Node
 
     internal void SetViewport(ViewportInfo value) { viewport = value; }
 
-    internal int ViewportTop() { return viewport.Left(); }
+    internal int ViewportLeft() { return viewport.Left(); }
 
-    internal int ViewportLeft() { return viewport.Top(); }
+    internal int ViewportTop() { return viewport.Top(); }
 
-    internal int ViewportFirstRow() { return viewport.Width(); }
+    internal int ViewportWidth() { return viewport.Width(); }
 
-    internal int ViewportFirstColumn() { return viewport.Height(); }
+    internal int ViewportHeight() { return viewport.Height(); }
 
-    internal int ViewportVisibleRows() { return viewport.Bottom(); }
+    internal int ViewportBottom() { return viewport.Bottom(); }
 
-    internal int ViewportVisibleColumns() { return viewport.Right(); }
+    internal int ViewportRight() { return viewport.Right(); }
 
     internal ViewStyle Style() { return HostContext().GetStyle(); }
 
@@ -111,14 +111,14 @@ internal abstract class SheetView : ViewTree.Node
     /// <summary>
     /// Both clamps rely on ViewHelpers.Clamp and the viewport set by Attach.
     /// </summary>
-    internal int ClampColumn(int column)
+    internal int ClampX(int x)
     {
-        return Math.Clamp(column, ViewportTop(), ViewportVisibleColumns());
+        return Math.Clamp(x, ViewportLeft(), ViewportRight());
     }
 
-    internal int ClampRow(int row)
+    internal int ClampY(int y)
     {
-        return Math.Clamp(row, ViewportLeft(), ViewportVisibleRows());
+        return Math.Clamp(y, ViewportTop(), ViewportBottom());
     }
 
     internal virtual void OnLayout()

@@ -6,9 +6,9 @@ internal abstract class SplitterDragState : 醘
 	{
 	}
 
-	internal 뇿.PrimaryHandle Primary()
+	internal EditingPanel.PrimaryHandle Primary()
 	{
-		return ((뇿)Selection()).鲁();
+		return ((EditingPanel)Selection()).GetPrimaryHandle();
 	}
 
 	internal GridSelection Selection()
@@ -16,9 +16,9 @@ internal abstract class SplitterDragState : 醘
 		return base.鯾().__n08480ab8f3de50c4f25a2960();
 	}
 
-	internal 뇿.SecondaryHandle Secondary()
+	internal EditingPanel.SecondaryHandle Secondary()
 	{
-		return ((뇿)Selection()).鴄();
+		return ((EditingPanel)Selection()).GetSecondaryHandle();
 	}
 
 	/// <summary>
@@ -27,11 +27,11 @@ internal abstract class SplitterDragState : 醘
 	/// </summary>
 	internal override 巩 珪(唶 A_0)
 	{
-		if (Primary().鴄(A_0.EndRow, A_0.EndColumn))
+		if (Primary().Contains(A_0.EndRow, A_0.EndColumn))
 		{
 			return 巩.SplitHandle;
 		}
-		if (Secondary().鯾(A_0.EndRow, A_0.EndColumn))
+		if (Secondary().Contains(A_0.EndRow, A_0.EndColumn))
 		{
 			return 巩.ꐮ;
 		}
@@ -40,7 +40,7 @@ internal abstract class SplitterDragState : 醘
 
 	internal override System.Threading.Tasks.Task<bool> 瑭(UiJob A_0, 唶 A_1)
 	{
-		return AsyncBridge.FromResult(Selection().IsEditing() && Selection().脸().鴄(A_1.EndRow, A_1.EndColumn));
+		return AsyncBridge.FromResult(Selection().IsEditing() && Selection().HandleZone().Contains(A_1.EndRow, A_1.EndColumn));
 	}
 
 	internal override System.Threading.Tasks.Task 碅(UiJob A_0, 唶 A_1, int A_2)
@@ -49,7 +49,7 @@ internal abstract class SplitterDragState : 醘
 		// place.
 		if (A_2 >= 5)
 		{
-			Primary().鲁(A_1.EndRow, A_1.EndColumn);
+			Primary().MoveTo(A_1.EndRow, A_1.EndColumn);
 		}
 		return AsyncBridge.CompletedTask;
 	}
@@ -57,12 +57,12 @@ internal abstract class SplitterDragState : 醘
 	internal override void 税(System.EventArgs A_0)
 	{
 		base.税(A_0);
-		Primary().鯾();
+		Primary().ClearHot();
 	}
 
 	internal override System.Threading.Tasks.Task 窑(UiJob A_0, 唶 A_1)
 	{
-		Primary().鯾(A_1.EndRow, A_1.EndColumn);
+		Primary().UpdateHot(A_1.EndRow, A_1.EndColumn);
 		return AsyncBridge.CompletedTask;
 	}
 
@@ -71,15 +71,15 @@ internal abstract class SplitterDragState : 醘
 		// The base result is taken before the primary is reset and moved to the final point, and
 		// the point is flagged only after that.
 		System.Threading.Tasks.Task<醘> e = AsyncBridge.Detach<醘>(base.畳(A_0, A_1));
-		Primary().鯾();
-		Primary().鯾(A_1.EndRow, A_1.EndColumn);
+		Primary().ClearHot();
+		Primary().UpdateHot(A_1.EndRow, A_1.EndColumn);
 		A_1.Handled = true;
 		return e;
 	}
 
 	internal override System.Threading.Tasks.Task 痶(UiJob A_0, bool A_1)
 	{
-		Primary().鯾();
+		Primary().ClearHot();
 		return AsyncBridge.CompletedTask;
 	}
 
@@ -118,7 +118,7 @@ internal abstract class SplitterDragState : 醘
 				e = 醘.ass;
 			}
 			// The primary is reset on both branches, so a cancelled drag leaves nothing pending.
-			Primary().鯾();
+			Primary().ClearHot();
 			return e;
 		}
 	}

@@ -800,13 +800,13 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		{
 			position = scrollExtent.GetVerticalOffset();
 			range = scrollExtent.GetVerticalMax();
-			first = ((SheetView)ActiveWorksheetView()).ViewportFirstColumn();
+			first = ((SheetView)ActiveWorksheetView()).ViewportHeight();
 		}
 		else
 		{
 			position = scrollExtent.GetHorizontalOffset();
 			range = scrollExtent.GetHorizontalMax();
-			first = ActiveWorksheetView().ViewportFirstRow();
+			first = ActiveWorksheetView().ViewportWidth();
 		}
 		int minimum = 0;
 		int maximum = first + range;

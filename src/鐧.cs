@@ -54,7 +54,7 @@ internal sealed class 鐧 : 醘
         ShapeItem found = controller.GetOwner().GetItem(job, id);
         if (found == null)
             return false;
-        Prepare(found, DragInfo.鶇);
+        Prepare(found, DragInfo.Move);
         if (select)
             await controller.SetShapeVisibilityAsync(job, found.GetShape(), 檴.鴄, 樱.鲁 | 樱.鴄, RefreshArea.All);
         return true;

@@ -8,14 +8,14 @@ using SpreadsheetGear;
 /// frozen across rows has two bands of rows, across columns two bands of columns. Positions are
 /// the view's pixels.
 /// </summary>
-internal sealed class 魑
+internal sealed class Pane
 {
-    private readonly jy list;
+    private readonly PaneList list;
     private readonly int row;
     private readonly int column;
     private readonly BorderStyle layout;
 
-    internal 魑(jy list, int row, int column)
+    internal Pane(PaneList list, int row, int column)
     {
         this.list = list;
         this.row = row;
@@ -23,7 +23,7 @@ internal sealed class 魑
         layout = new BorderStyle(this);
     }
 
-    internal jy GetList() { return list; }
+    internal PaneList GetList() { return list; }
 
     /// <summary>
     /// The band of rows (vertical) or of columns the pane lies in.
@@ -35,40 +35,40 @@ internal sealed class 魑
     /// <summary>
     /// Top, height and bottom of the pane.
     /// </summary>
-    internal int 리() { return GetBand(true).Start(); }
+    internal int Top() { return GetBand(true).Start(); }
 
-    internal int 뢦() { return GetBand(true).Size(); }
+    internal int Height() { return GetBand(true).Size(); }
 
-    internal int 렣() { return 리() + 뢦(); }
+    internal int Bottom() { return Top() + Height(); }
 
     /// <summary>
     /// Left, width and right of the pane.
     /// </summary>
-    internal int 먯() { return GetBand(false).Start(); }
+    internal int Left() { return GetBand(false).Start(); }
 
-    internal int 뤩() { return GetBand(false).Size(); }
+    internal int Width() { return GetBand(false).Size(); }
 
-    internal int 랠() { return 먯() + 뤩(); }
+    internal int Right() { return Left() + Width(); }
 
-    internal PixelRect axk() { return new PixelRect(먯(), 리(), 뤩(), 뢦()); }
+    internal PixelRect Bounds() { return new PixelRect(Left(), Top(), Width(), Height()); }
 
     /// <summary>
     /// The first row and column the pane may scroll to, and the last of the sheet.
     /// </summary>
-    internal int 굤() { return GetBand(true).Min(); }
+    internal int MinScrollRow() { return GetBand(true).Min(); }
 
-    internal int 꽰() { return CellRange.MaxRow; }
+    internal int MaxScrollRow() { return CellRange.MaxRow; }
 
-    internal int 깪() { return GetBand(false).Min(); }
+    internal int MinScrollColumn() { return GetBand(false).Min(); }
 
-    internal int 끶() { return CellRange.MaxColumn; }
+    internal int MaxScrollColumn() { return CellRange.MaxColumn; }
 
     /// <summary>
     /// The width and the height of the pane, or with whole of all the panes together.
     /// </summary>
-    internal int 鲁(bool whole) { return whole ? list.Extent(false) : 뤩(); }
+    internal int GetWidth(bool whole) { return whole ? list.Extent(false) : Width(); }
 
-    internal int 鯾(bool whole) { return whole ? list.Extent(true) : 뢦(); }
+    internal int GetHeight(bool whole) { return whole ? list.Extent(true) : Height(); }
 
     /// <summary>
     /// The first area of the window's selection.
@@ -82,21 +82,21 @@ internal sealed class 魑
     internal CellRangeInfo GetRangeInfo()
     {
         IWorksheetWindowInfo info = list.GetView().GetWorksheetWindowInfo();
-        return new CellRangeInfo(this, GetBand(true).First(), GetBand(false).First(), info.SplitRows, info.SplitColumns, GetBand(true).ꀖ(), GetBand(false).ꀖ());
+        return new CellRangeInfo(this, GetBand(true).First(), GetBand(false).First(), info.SplitRows, info.SplitColumns, GetBand(true).WholeCount(), GetBand(false).WholeCount());
     }
 
     /// <summary>
     /// The offsets of the pane's cells: their rectangles are in the view's pixels, so the pane lies
     /// at minus these.
     /// </summary>
-    internal int 뮸() { return -먯(); }
+    internal int OffsetX() { return -Left(); }
 
-    internal int 묵() { return -리(); }
+    internal int OffsetY() { return -Top(); }
 
     /// <summary>
     /// Whether the pane shows the active cell, which its selection leaves clear.
     /// </summary>
-    internal bool ꆟ()
+    internal bool ShowsActiveCell()
     {
         IRange active = list.GetView().GetWorksheetWindowInfo().ActiveCell;
         return active != null && active.Row >= GetBand(true).First() && active.Row <= GetBand(true).Last()
@@ -137,7 +137,7 @@ internal sealed class 魑
     /// view's rectangle and its window's scroll position, splits and freeze; the positions of both
     /// bands are the window's, so each sheet keeps its own.
     /// </summary>
-    internal sealed class jy : UIList<魑>
+    internal sealed class PaneList : UIList<Pane>
     {
         private readonly Document view;
         private readonly ChangeTracker tracker = new ChangeTracker();
@@ -146,7 +146,7 @@ internal sealed class 魑
         private bool frozen;
         private double zoom = 100;
 
-        internal jy(Document view)
+        internal PaneList(Document view)
         {
             this.view = view;
         }
@@ -196,7 +196,7 @@ internal sealed class 魑
                 Clear();
                 for (int r = 0; r < rows.Length; r++)
                     for (int c = 0; c < columns.Length; c++)
-                        Add(new 魑(this, r, c));
+                        Add(new Pane(this, r, c));
             }
         }
 
@@ -222,7 +222,7 @@ internal sealed class 魑
         /// The pane whose rows (vertical) or columns a bar shows: the first or the second band, on
         /// the side of the view where the bars are.
         /// </summary>
-        internal 魑 鯾(bool primary, bool vertical)
+        internal Pane GetBarPane(bool primary, bool vertical)
         {
             int last = rows.Length * columns.Length - 1;
             if (vertical)
@@ -234,19 +234,19 @@ internal sealed class 魑
         /// The panes that scroll together when the view is scrolled along an axis: those of the last
         /// band, where the cells go on.
         /// </summary>
-        internal void 鯾(List<魑> cells, bool vertical)
+        internal void GetScrollingPanes(List<Pane> cells, bool vertical)
         {
-            鯾(cells, false, vertical);
+            GetScrollingPanes(cells, false, vertical);
         }
 
         /// <summary>
         /// The panes that scroll with the band a bar shows.
         /// </summary>
-        internal void 鯾(List<魑> cells, bool primary, bool vertical)
+        internal void GetScrollingPanes(List<Pane> cells, bool primary, bool vertical)
         {
             cells.Clear();
-            Band band = 鯾(primary, vertical).GetBand(vertical);
-            foreach (魑 pane in this)
+            Band band = GetBarPane(primary, vertical).GetBand(vertical);
+            foreach (Pane pane in this)
                 if (pane.GetBand(vertical) == band)
                     cells.Add(pane);
         }
@@ -289,10 +289,10 @@ internal sealed class 魑
         /// </summary>
         internal int PixelSize(DeviceContext context, bool vertical, int index)
         {
-            RangeAdapter sheet = view.ꖷ();
+            RangeAdapter sheet = view.GetWorksheet();
             if (vertical)
-                return sheet.鸊(index) ? context.PointsToPixelsY(sheet.GetRowHeight(index) * zoom / 100) : 0;
-            return sheet.鼐(index) ? context.PointsToPixelsX((sheet.GetColumnWidth(index) * 7 + 5) * 0.75 * zoom / 100) : 0;
+                return sheet.IsRowShown(index) ? context.PointsToPixelsY(sheet.GetRowHeight(index) * zoom / 100) : 0;
+            return sheet.IsColumnShown(index) ? context.PointsToPixelsX((sheet.GetColumnWidth(index) * 7 + 5) * 0.75 * zoom / 100) : 0;
         }
     }
 
@@ -302,7 +302,7 @@ internal sealed class 魑
     /// </summary>
     internal sealed class Band
     {
-        private readonly jy list;
+        private readonly PaneList list;
         private readonly bool vertical;
         private int first;
         private int min;
@@ -311,7 +311,7 @@ internal sealed class 魑
         private int count;
         private int last;
 
-        internal Band(jy list, bool vertical)
+        internal Band(PaneList list, bool vertical)
         {
             this.list = list;
             this.vertical = vertical;
@@ -330,7 +330,7 @@ internal sealed class 魑
         /// <summary>
         /// How many rows or columns the band shows whole.
         /// </summary>
-        internal int ꀖ() { return count; }
+        internal int WholeCount() { return count; }
 
         internal void Move(int newStart) { start = newStart; }
 

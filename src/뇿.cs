@@ -4,24 +4,24 @@
 /// the panel's header. The pointer's handlers are the splitter's drag states: the active one, and
 /// the guarded one that takes only confirming presses.
 /// </summary>
-internal sealed class 뇿 : GridSelection
+internal sealed class EditingPanel : GridSelection
 {
     private readonly PrimaryHandle primary;
     private readonly SecondaryHandle secondary;
     private readonly Zone zone;
 
-    internal 뇿(CellFormat window) : base(window)
+    internal EditingPanel(CellFormat window) : base(window)
     {
         primary = new PrimaryHandle(this);
         secondary = new SecondaryHandle(this);
         zone = new Zone(this);
     }
 
-    internal PrimaryHandle 鲁() { return primary; }
+    internal PrimaryHandle GetPrimaryHandle() { return primary; }
 
-    internal SecondaryHandle 鴄() { return secondary; }
+    internal SecondaryHandle GetSecondaryHandle() { return secondary; }
 
-    internal override IHandle 脸() { return zone; }
+    internal override IHandle HandleZone() { return zone; }
 
     internal override 醘 CreateHandler(bool active)
     {
@@ -44,10 +44,10 @@ internal sealed class 뇿 : GridSelection
 
     internal sealed class PrimaryHandle
     {
-        private readonly 뇿 owner;
+        private readonly EditingPanel owner;
         private bool hot;
 
-        internal PrimaryHandle(뇿 owner)
+        internal PrimaryHandle(EditingPanel owner)
         {
             this.owner = owner;
         }
@@ -63,12 +63,12 @@ internal sealed class 뇿 : GridSelection
 
         internal bool IsHot() { return hot; }
 
-        internal bool 鴄(int x, int y) { return Bounds().Contains(x, y); }
+        internal bool Contains(int x, int y) { return Bounds().Contains(x, y); }
 
         /// <summary>
         /// Moves the divider to a point, within the frame.
         /// </summary>
-        internal void 鲁(int x, int y)
+        internal void MoveTo(int x, int y)
         {
             PixelRect frame = owner.GetSelectionRect();
             owner.Layout().SetWidth(System.Math.Clamp(x - frame.Left(), 0, frame.Width()));
@@ -79,9 +79,9 @@ internal sealed class 뇿 : GridSelection
         /// <summary>
         /// The handle is hot while the pointer is over it (鯾 at a point), and no longer after 鯾().
         /// </summary>
-        internal void 鯾(int x, int y) { SetHot(鴄(x, y)); }
+        internal void UpdateHot(int x, int y) { SetHot(Contains(x, y)); }
 
-        internal void 鯾() { SetHot(false); }
+        internal void ClearHot() { SetHot(false); }
 
         private void SetHot(bool value)
         {
@@ -93,9 +93,9 @@ internal sealed class 뇿 : GridSelection
 
     internal sealed class SecondaryHandle
     {
-        private readonly 뇿 owner;
+        private readonly EditingPanel owner;
 
-        internal SecondaryHandle(뇿 owner)
+        internal SecondaryHandle(EditingPanel owner)
         {
             this.owner = owner;
         }
@@ -103,7 +103,7 @@ internal sealed class 뇿 : GridSelection
         /// <summary>
         /// The edge under the panel's header, two pixels on each side of it.
         /// </summary>
-        internal bool 鯾(int x, int y)
+        internal bool Contains(int x, int y)
         {
             PixelRect header = owner.Panel().HeaderBounds();
             return new PixelRect(header.Left(), header.Bottom() - 2, header.Width(), 5).Contains(x, y);
@@ -112,14 +112,14 @@ internal sealed class 뇿 : GridSelection
 
     private sealed class Zone : IHandle
     {
-        private readonly 뇿 owner;
+        private readonly EditingPanel owner;
 
-        internal Zone(뇿 owner)
+        internal Zone(EditingPanel owner)
         {
             this.owner = owner;
         }
 
-        public bool 鴄(int x, int y) { return owner.primary.鴄(x, y) || owner.secondary.鯾(x, y); }
+        public bool Contains(int x, int y) { return owner.primary.Contains(x, y) || owner.secondary.Contains(x, y); }
     }
 
     private sealed class DragState : SplitterDragState

@@ -5,13 +5,13 @@ using System.Collections.Generic;
 /// what is cut out of it), kept as blocks that do not overlap; its enumerator hands the blocks
 /// out one by one.
 /// </summary>
-internal sealed class 뢦
+internal sealed class CellSet
 {
     private readonly int lastColumn;
     private readonly int lastRow;
     private readonly List<CellRange> blocks = new List<CellRange>();
 
-    internal 뢦(int lastColumn, int lastRow)
+    internal CellSet(int lastColumn, int lastRow)
     {
         this.lastColumn = lastColumn;
         this.lastRow = lastRow;
@@ -20,24 +20,24 @@ internal sealed class 뢦
     /// <summary>
     /// Empties the set.
     /// </summary>
-    internal void 鲁() { blocks.Clear(); }
+    internal void Clear() { blocks.Clear(); }
 
     /// <summary>
     /// Adds the cells of a block.
     /// </summary>
-    internal void 麍(CellRange block)
+    internal void Add(CellRange block)
     {
         if (block.GetRow1() > lastRow || block.GetColumn1() > lastColumn)
             return;
         CellRange bounded = new CellRange(block.GetRow1(), block.GetColumn1(), System.Math.Min(block.GetRow2(), lastRow), System.Math.Min(block.GetColumn2(), lastColumn));
-        鲁(bounded);
+        Remove(bounded);
         blocks.Add(bounded);
     }
 
     /// <summary>
     /// Takes the cells of a block out of the set.
     /// </summary>
-    internal void 鲁(CellRange block)
+    internal void Remove(CellRange block)
     {
         for (int i = blocks.Count - 1; i >= 0; i--)
         {
@@ -65,7 +65,7 @@ internal sealed class 뢦
         private readonly List<CellRange> blocks;
         private int next;
 
-        internal Blocks(뢦 set)
+        internal Blocks(CellSet set)
         {
             blocks = new List<CellRange>(set.blocks);
         }
@@ -73,8 +73,8 @@ internal sealed class 뢦
         /// <summary>
         /// Whether a block is left.
         /// </summary>
-        internal bool 鴄() { return next < blocks.Count; }
+        internal bool HasNext() { return next < blocks.Count; }
 
-        internal void 鯾(out CellRange block) { block = blocks[next++]; }
+        internal void Next(out CellRange block) { block = blocks[next++]; }
     }
 }

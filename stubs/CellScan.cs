@@ -295,7 +295,7 @@ public partial class RangeAdapter : IValues
     internal double PointsAt(int index, bool rows) => Enumerable.Range(0, index).Sum(i => SizeInPoints(i, rows));
 
     double SizeInPoints(int index, bool rows) =>
-        rows ? (鸊(index) ? GetRowHeight(index) : 0) : (鼐(index) ? (GetColumnWidth(index) * 7 + 5) * 0.75 : 0);
+        rows ? (IsRowShown(index) ? GetRowHeight(index) : 0) : (IsColumnShown(index) ? (GetColumnWidth(index) * 7 + 5) * 0.75 : 0);
 
     internal sealed partial class IconSetsImpl
     {

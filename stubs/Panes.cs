@@ -8,9 +8,9 @@ public partial class RangeAdapter
     public IRange UsedRange => Cursor(GetUsedCellRange());
 
     // Whether a row (鸊) or a column (鼐) is shown, that is not hidden.
-    public bool 鸊(int row) => !Xl.Row(row + 1).IsHidden;
+    public bool IsRowShown(int row) => !Xl.Row(row + 1).IsHidden;
 
-    public bool 鼐(int column) => !Xl.Column(column + 1).IsHidden;
+    public bool IsColumnShown(int column) => !Xl.Column(column + 1).IsHidden;
 
     // A row's height in points, and a column's width in characters of the standard font.
     public double GetRowHeight(int row) => Xl.Row(row + 1).Height;

@@ -29,9 +29,9 @@ public class PointerTests
         /// <summary>
         /// The editing panel framed at (100, 100, 400, 200) and edited; its divider starts at its left.
         /// </summary>
-        internal 뇿 EditPanel()
+        internal EditingPanel EditPanel()
         {
-            var panel = (뇿)Window.Window.GetEditingPanel();
+            var panel = (EditingPanel)Window.Window.GetEditingPanel();
             panel.SetSelectionRect(new PixelRect(100, 100, 400, 200));
             panel.SetEditing(true);
             return panel;
@@ -43,19 +43,19 @@ public class PointerTests
         internal SelectionRenderer Renderer()
         {
             var view = (TestSheetView)Window.Views.GetActiveTarget();
-            return new SelectionRenderer(view.ꌨ()[0]);
+            return new SelectionRenderer(view.GetPanes()[0]);
         }
     }
 
     internal static 唶 Point(UiJob.鯾 kind, int x, int y) => new 唶(枢.鲁, 埅.鲁, kind, 0, x, y, 0, true, false, false, false);
 
-    private static int Divider(뇿 panel) => panel.Layout().Bounds().Right();
+    private static int Divider(EditingPanel panel) => panel.Layout().Bounds().Right();
 
     [Fact]
     public async Task PressMoveAndReleaseReachTheStateThatTookThePress()
     {
         Host host = await Host.OpenAsync();
-        뇿 panel = host.EditPanel();
+        EditingPanel panel = host.EditPanel();
 
         // A press beside the panel and the view is taken by no state.
         await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 900, 50));
@@ -67,7 +67,7 @@ public class PointerTests
         Assert.Equal(1, host.Pointer.Begun);
 
         await host.Pointer.Post(Point(UiJob.鯾.Post, 101, 150));
-        Assert.True(panel.鲁().IsHot());
+        Assert.True(panel.GetPrimaryHandle().IsHot());
 
         唶 release = Point(UiJob.鯾.Raise, 102, 150);
         await host.Pointer.Raise(release);
@@ -96,7 +96,7 @@ public class PointerTests
     public async Task SplitterTakesTheSplitCursorAndMovesAfterFiveTicks()
     {
         Host host = await Host.OpenAsync();
-        뇿 panel = host.EditPanel();
+        EditingPanel panel = host.EditPanel();
 
         await host.Pointer.Post(Point(UiJob.鯾.Post, 101, 150));
         Assert.Equal(TrackerCursor.SplitHandle, host.Pointer.Cursor);
@@ -110,7 +110,7 @@ public class PointerTests
 
     private static async Task Drag(Host host, int ticks)
     {
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, Divider((뇿)host.Window.Window.GetEditingPanel()), 150));
+        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, Divider((EditingPanel)host.Window.Window.GetEditingPanel()), 150));
         for (int i = 0; i < ticks; i++)
             await host.Pointer.React(Point(UiJob.鯾.React, 250, 150));
         await host.Pointer.Raise(Point(UiJob.鯾.Raise, 250, 150));

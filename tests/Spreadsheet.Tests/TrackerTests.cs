@@ -196,7 +196,7 @@ public class TrackerTests
         host.Pointer.SetMode(InteractionMode.Touch);
         host.Sheet.Cells["B2:C3"].Select();
         var view = (TestSheetView)host.Window.Views.GetActiveTarget();
-        view.ꌨ()[0].GetContent().DrawOverlay(host.Window.Canvas);
+        view.GetPanes()[0].GetContent().DrawOverlay(host.Window.Canvas);
 
         // The first handle is centred on the region's bottom right corner, 192,60 grown by 5; five
         // ticks of the timer stretch the selection to the cell under the finger, E7.

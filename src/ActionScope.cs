@@ -8,7 +8,7 @@ using TaskObserver = AsyncBridge;
 /// </summary>
 internal sealed class ActionScope : UiJob
 {
-  internal static ActionScope FromJob(UiJob A_0) => (ActionScope) A_0;
+  internal static ActionScope FromJob(UiJob job) => (ActionScope) job;
 
   [System.Runtime.CompilerServices.SpecialName]
   internal SheetWindow GetSheetWindow() => (SheetWindow) this.Format;
@@ -16,17 +16,17 @@ internal sealed class ActionScope : UiJob
   [System.Runtime.CompilerServices.SpecialName]
   internal WorkbookCloser GetCloser() => (WorkbookCloser) this.Manager();
 
-  internal ActionScope(SheetWindow A_0)
-    : base(false, (CellFormat) A_0, (JobManager) null)
+  internal ActionScope(SheetWindow window)
+    : base(false, (CellFormat) window, (JobManager) null)
   {
   }
 
-  internal ActionScope(WorkbookCloser A_0)
-    : base(false, (CellFormat) null, (JobManager) A_0)
+  internal ActionScope(WorkbookCloser closer)
+    : base(false, (CellFormat) null, (JobManager) closer)
   {
   }
 
-  internal void Enter(UiJob.EnterMode A_0 = UiJob.EnterMode.Outermost)
+  internal void Enter(UiJob.EnterMode mode = UiJob.EnterMode.Outermost)
   {
     // Windows check thread access; closer-only scopes touch the manager instead.
     SheetWindow sheetWindow = this.GetSheetWindow();
@@ -37,19 +37,19 @@ internal sealed class ActionScope : UiJob
     this.Depth = this.Depth + 1;
     // Starts the job with Always on every entry, or with Outermost only when this entry made the
     // depth 1; nested entries just count.
-    if (A_0 != UiJob.EnterMode.Always && (this.Depth != 1 || A_0 != UiJob.EnterMode.Outermost))
+    if (mode != UiJob.EnterMode.Always && (this.Depth != 1 || mode != UiJob.EnterMode.Outermost))
       return;
     TaskObserver.Observe(((JobManager) this.GetCloser()).RunAsync((UiJob) this));
   }
 
   internal void Run(
-    System.Action A_0,
-    UiJob.EnterMode A_1 = UiJob.EnterMode.Outermost)
+    System.Action action,
+    UiJob.EnterMode mode = UiJob.EnterMode.Outermost)
   {
-    this.Enter(A_1);
+    this.Enter(mode);
     try
     {
-      A_0.Invoke();
+      action.Invoke();
     }
     finally
     {
@@ -57,12 +57,12 @@ internal sealed class ActionScope : UiJob
     }
   }
 
-  internal System.Threading.Tasks.Task RunAsync(System.Action A_0)
+  internal System.Threading.Tasks.Task RunAsync(System.Action action)
   {
     this.Enter(UiJob.EnterMode.Outermost);
     try
     {
-      A_0.Invoke();
+      action.Invoke();
     }
     finally
     {
@@ -71,14 +71,14 @@ internal sealed class ActionScope : UiJob
     return AsyncBridge.CompletedTask;
   }
 
-  internal System.Threading.Tasks.Task RunAsync(System.Func<System.Threading.Tasks.Task> A_0)
+  internal System.Threading.Tasks.Task RunAsync(System.Func<System.Threading.Tasks.Task> work)
   {
     this.Enter(UiJob.EnterMode.Outermost);
     try
     {
       // The returned task is observed, not awaited, so this method completes before the delegate's
       // work does.
-      TaskObserver.Observe(A_0.Invoke());
+      TaskObserver.Observe(work.Invoke());
       return AsyncBridge.CompletedTask;
     }
     finally
@@ -87,9 +87,9 @@ internal sealed class ActionScope : UiJob
     }
   }
 
-  internal override System.Threading.Tasks.Task BeginAsync(UiJob.EnterMode A_0)
+  internal override System.Threading.Tasks.Task BeginAsync(UiJob.EnterMode mode)
   {
-    this.Enter(A_0);
+    this.Enter(mode);
     return AsyncBridge.CompletedTask;
   }
 

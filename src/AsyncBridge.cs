@@ -81,8 +81,8 @@ internal static class AsyncBridge
 
     // ---- Entries of the shape editors and form controls.
 
-    internal static Task<T> 鲁<T>(UiJob job, Task<T> task) => task;
-    internal static Task 鴄(UiJob job, Task task) => task;
+    internal static Task<T> Join<T>(UiJob job, Task<T> task) => task;
+    internal static Task Join(UiJob job, Task task) => task;
     internal static Task Attach(UiJob job, Task task) => task;
     internal static Task<T> ResultOf<T>(T value) => Task.FromResult(value);
 

@@ -1,4 +1,4 @@
-using GridHandler = 醘;
+using GridHandler = PointerState;
 using ViewComponent = SheetView;
 
 internal abstract partial class AsyncValueReader : ViewComponent
@@ -8,10 +8,10 @@ internal abstract partial class AsyncValueReader : ViewComponent
   /// must treat null as "command not available".
   /// </summary>
   internal override async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(
-    UiJob A_0,
-    唶 A_1)
+    UiJob job,
+    PointerInput point)
   {
-    if (await AsyncBridge.Wrap<bool>(A_0, this.defaultState.瑭(A_0, A_1)))
+    if (await AsyncBridge.Wrap<bool>(job, this.defaultState.AcceptsAsync(job, point)))
       return this.defaultState;
     return (GridHandler) null;
   }

@@ -78,7 +78,7 @@ internal abstract partial class AsyncValueReader : 鿬 {
     private 걉 placeholderPainter;
     private 깕 placeholderStyle;
     private 觫 defaultResult;
-    private 醘 defaultState;
+    private PointerState defaultState;
     internal abstract 觫 CreateDefaultResult();
-    internal abstract 醘 CreateDefaultState();
+    internal abstract PointerState CreateDefaultState();
 }

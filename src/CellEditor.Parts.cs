@@ -158,10 +158,10 @@ internal abstract partial class CellEditor
 	/// does, or, with Shift or as the press moves, stretches the cells pointed at to it; other
 	/// presses are the session's.
 	/// </summary>
-	internal override async Task HandlePointerAsync(UiJob job, object sender, 唶 input)
+	internal override async Task HandlePointerAsync(UiJob job, object sender, PointerInput input)
 	{
 		if (IsTracking && _HasInitialFocus)
-			(await PointAsync(job)).Point(input.Row, input.Column, input.Expanded2);
+			(await PointAsync(job)).Point(input.Row, input.Column, input.ShiftDown);
 		else
 			await base.HandlePointerAsync(job, sender, input);
 	}

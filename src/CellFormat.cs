@@ -233,7 +233,7 @@ internal partial class CellFormat
     /// Runs pointer work of a kind in a new job (scope) of the window and returns what it returns;
     /// everything runs on the calling thread, so it runs at once.
     /// </summary>
-    internal T RunJob<T>(UiJob.鯾 kind, Func<UiJob, T> work)
+    internal T RunJob<T>(UiJob.PointerKind kind, Func<UiJob, T> work)
     {
         return work(new ActionScope(this));
     }

@@ -16,42 +16,42 @@ internal sealed class CellSelectionTracker : DocumentCommandItem
     {
     }
 
-    internal override Task<bool> 瑭(UiJob job, 唶 point)
+    internal override Task<bool> AcceptsAsync(UiJob job, PointerInput point)
     {
-        return Task.FromResult(Document.Viewport().Contains(point.EndRow, point.EndColumn));
+        return Task.FromResult(Document.Viewport().Contains(point.PixelX, point.PixelY));
     }
 
-    internal override async Task<醘> 瓰(UiJob job, 唶 point)
+    internal override async Task<PointerState> PressAsync(UiJob job, PointerInput point)
     {
-        醘 result = await base.瓰(job, point);
-        唶 cell = AtCell(point, point.Expanded2);
+        PointerState result = await base.PressAsync(job, point);
+        PointerInput cell = AtCell(point, point.ShiftDown);
         pointing = Editor().IsTracking() && Editor().Target()?._HasInitialFocus == true;
         if (pointing)
             await Editor().HandlePointerAsync(job, this, cell);
         selecting = !pointing && !CellEditor().IsLocked() && await CellEditor().TryEndEditAsync(job);
         if (!selecting)
             return result;
-        kept = point.Ready2 ? Range.Address + Adapter.Set.GetCulture().GetListSeparator() : "";
-        if (!point.Expanded2)
+        kept = point.ControlDown ? Range.Address + Adapter.Set.GetCulture().GetListSeparator() : "";
+        if (!point.ShiftDown)
             Worksheet.Cells[cell.Row, cell.Column].Select();
         CellEditor().SelectShapes(null);
-        await 窑(job, point);
+        await MoveAsync(job, point);
         return result;
     }
 
-    internal override Task 窑(UiJob job, 唶 point)
+    internal override Task MoveAsync(UiJob job, PointerInput point)
     {
         if (pointing)
             return Editor().HandlePointerAsync(job, this, AtCell(point, true));
         return selecting ? GetRunner().RunAsync(point, Parent, kept) : Task.CompletedTask;
     }
 
-    internal override async Task 碅(UiJob job, 唶 point, int ticks)
+    internal override async Task TickAsync(UiJob job, PointerInput point, int ticks)
     {
         if (!selecting && !pointing || ticks < 5)
             return;
         await Host().AutoScrollAsync(job, point, true, true);
-        await 窑(job, point);
+        await MoveAsync(job, point);
     }
 
     private EditController Editor() { return (EditController)CellEditor().GetCloser().Editor(); }
@@ -60,9 +60,9 @@ internal sealed class CellSelectionTracker : DocumentCommandItem
     /// The cell under the point (its row and column), with the modifier keys of the point and
     /// Shift as asked.
     /// </summary>
-    private 唶 AtCell(唶 point, bool shift)
+    private PointerInput AtCell(PointerInput point, bool shift)
     {
-        CellPosition cell = Parent.GetLayout().HitTestCell(point.EndRow, point.EndColumn, out PixelRect bounds);
-        return new 唶(point.Frame2, 0, cell.Row(), cell.Column(), 0, point.Ready2, point.Selected2, shift);
+        CellPosition cell = Parent.GetLayout().HitTestCell(point.PixelX, point.PixelY, out PixelRect bounds);
+        return new PointerInput(point.Button, 0, cell.Row(), cell.Column(), 0, point.ControlDown, point.AltDown, shift);
     }
 }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 /// point, which resolves the element it hits (or falls back when no handler takes it) and is told
 /// whether the click was handled.
 /// </summary>
-internal sealed class ChartClickState : 醘
+internal sealed class ChartClickState : PointerState
 {
     private readonly ChartSheetView view;
 
@@ -14,17 +14,17 @@ internal sealed class ChartClickState : 醘
         this.view = view;
     }
 
-    internal override async Task<bool> 瑭(UiJob job, 唶 point)
+    internal override async Task<bool> AcceptsAsync(UiJob job, PointerInput point)
     {
         return await view.ResolveOrFallbackAsync(job, point) != null;
     }
 
-    internal override async Task<醘> 瓰(UiJob job, 唶 point)
+    internal override async Task<PointerState> PressAsync(UiJob job, PointerInput point)
     {
         ShapeTarget target = await view.ResolveOrFallbackAsync(job, point);
         if (target != null && target.CanResolve)
         {
-            唶 element = target.TranslateElement(point);
+            PointerInput element = target.TranslateElement(point);
             if (target.OwnsElement(element) && target.GetHitBehavior(element) != HitBehavior.Ignore)
             {
                 ShapeTarget next = await target.ResolveElement(job, element);
@@ -33,6 +33,6 @@ internal sealed class ChartClickState : 醘
                 await target.NotifyChanged(job, next != null || element.Handled);
             }
         }
-        return await base.瓰(job, point);
+        return await base.PressAsync(job, point);
     }
 }

@@ -16,12 +16,12 @@ internal abstract partial class ChartSheetView
 
     internal SpreadsheetGear.Charts.IChart GetChartModel() { return GetChart(); }
 
-    internal override async Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    internal override async Task<PointerState> GetHandlerAsync(UiJob job, PointerInput point)
     {
-        醘 shapes = point.IsActive ? null : await ViewportFirstColumn().CollectShapesAsync(job, EnsureChartView(), position, point, -GetFrameBounds().Left(), -GetFrameBounds().Top());
+        PointerState shapes = point.IsActive ? null : await ViewportFirstColumn().CollectShapesAsync(job, EnsureChartView(), position, point, -GetFrameBounds().Left(), -GetFrameBounds().Top());
         if (shapes != null)
             return shapes;
         clickState ??= new ChartClickState(Window().GetInteraction(), this);
-        return await clickState.瑭(job, point) ? clickState : null;
+        return await clickState.AcceptsAsync(job, point) ? clickState : null;
     }
 }

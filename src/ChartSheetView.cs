@@ -1,5 +1,5 @@
 using EditAction = RefreshArea;
-using EditTarget = 唶;
+using EditTarget = PointerInput;
 using LayoutChange = InvalidateFlags;
 using ResolvedValue = HitResult;
 using SelectionInfo = ShapeSelectionController;

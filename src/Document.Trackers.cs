@@ -8,14 +8,14 @@ using System.Threading.Tasks;
 /// </summary>
 internal abstract partial class Document
 {
-    private 醘[] trackers;
+    private PointerState[] trackers;
 
-    internal override async Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    internal override async Task<PointerState> GetHandlerAsync(UiJob job, PointerInput point)
     {
         GridInteraction host = AppContext().GetInteraction();
-        trackers ??= new 醘[] { new TouchHandleTracker(host, this), new GridFillTracker(host, this), new HeaderResizeTracker(host, this, true), new HeaderResizeTracker(host, this, false), new CellSelectionTracker(host, this) };
-        foreach (醘 tracker in trackers)
-            if (tracker.IsEnabled && tracker.CanHandle(point) && await tracker.瑭(job, point))
+        trackers ??= new PointerState[] { new TouchHandleTracker(host, this), new GridFillTracker(host, this), new HeaderResizeTracker(host, this, true), new HeaderResizeTracker(host, this, false), new CellSelectionTracker(host, this) };
+        foreach (PointerState tracker in trackers)
+            if (tracker.IsEnabled && tracker.CanHandle(point) && await tracker.AcceptsAsync(job, point))
                 return tracker;
         return null;
     }
@@ -25,7 +25,7 @@ internal abstract partial class Document
     /// <summary>
     /// The view's states take the pointer while it shows a worksheet.
     /// </summary>
-    internal bool Supports(唶 point) { return HasSource() && GetWorksheetWindowInfo() != null; }
+    internal bool Supports(PointerInput point) { return HasSource() && GetWorksheetWindowInfo() != null; }
 
     /// <summary>
     /// The pane under the pointer, or the one nearest it when it lies beyond the panes.

@@ -8,7 +8,7 @@ using SpreadsheetGear.Commands;
 /// </summary>
 abstract partial class DocumentCommandItem
 {
-    internal GridInteraction Host() { return 鯾(); }
+    internal GridInteraction Host() { return GetHost(); }
 
     /// <summary>
     /// Whether the view is its window's active view.
@@ -18,11 +18,11 @@ abstract partial class DocumentCommandItem
     /// <summary>
     /// Whether the tracking may stop, a hint may show, and a move may pass the state by.
     /// </summary>
-    internal virtual bool CanStop(唶 point) { return true; }
+    internal virtual bool CanStop(PointerInput point) { return true; }
 
-    internal virtual bool CanShowHint(唶 point) { return true; }
+    internal virtual bool CanShowHint(PointerInput point) { return true; }
 
-    internal virtual bool CanSkip(唶 point) { return true; }
+    internal virtual bool CanSkip(PointerInput point) { return true; }
 
     internal bool AllowsDragFill() { return Document.AppContext().AllowDragFill; }
 

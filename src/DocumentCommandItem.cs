@@ -3,13 +3,13 @@ using CommandRunner = SheetJobRunner;
 using FormulaInfo = System.String;
 using SheetNode = Pane;
 using TextMetrics = DeviceScale;
-using UiItem = 醘;
+using UiItem = PointerState;
 using WorkbookDocument = WorksheetTarget;
 
 abstract partial class DocumentCommandItem : UiItem
 {
     private Document _document;
-    private SheetNode _cachedCell;
+    private SheetNode _pressedPane;
 
     internal DocumentCommandItem(GridInteraction host, Document document) : base(host)
     {
@@ -21,24 +21,24 @@ abstract partial class DocumentCommandItem : UiItem
     /// </summary>
     override internal bool IsEnabled { get => !Document.IsReadOnly(); }
 
-    override async internal Task<UiItem> 瓰(UiJob job, 唶 state)
+    override async internal Task<UiItem> PressAsync(UiJob job, PointerInput state)
     {
-        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.瓰(job, state));
+        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.PressAsync(job, state));
         // Recorded only after the base command completes; if it throws, the previously cached cell
         // stays.
-        _cachedCell = Parent;
+        _pressedPane = Parent;
         return result;
     }
 
-    override internal 唶 GetState(唶 state) =>
-        UiUtility.ScaleLayout(Function, state);
+    override internal PointerInput GetState(PointerInput state) =>
+        UiUtility.ScaleLayout(Metrics, state);
     /// <summary>
     /// Resolves like GetState, but from the book's text metrics rather than the parent's.
     /// </summary>
-    internal 唶 GetBookState(唶 state) =>
+    internal PointerInput GetBookState(PointerInput state) =>
         UiUtility.ScaleLayout(Book.GetTextMetrics(), state);
 
-    override internal bool CanHandle(唶 state) =>
+    override internal bool CanHandle(PointerInput state) =>
         Document.Supports(state);
 
     /// <summary>
@@ -46,13 +46,13 @@ abstract partial class DocumentCommandItem : UiItem
     /// </summary>
     internal FormulaInfo Formula { get => Document.AppContext().ActiveCell()?.Formula; }
     internal CellRangeInfo Target { get => Parent.GetRangeInfo(); }
-    internal SheetNode CachedCell { get => _cachedCell; }
+    internal SheetNode PressedPane { get => _pressedPane; }
     internal SheetNode Book { get => Document.GetParent(); }
     internal SheetNode Parent { get => Document.GetParent(); }
     internal PixelRect Area { get => Parent.Bounds(); }
     internal SpreadsheetGear.IRange Range { get => Document.AppContext().Selection(); }
-    internal TextMetrics Function { get => Parent.GetTextMetrics(); }
-    internal BorderStyle Arguments { get => Parent.GetLayout(); }
+    internal TextMetrics Metrics { get => Parent.GetTextMetrics(); }
+    internal BorderStyle Layout { get => Parent.GetLayout(); }
     internal InvalidationState Options { get => Document.ActiveRange(); }
     internal ResultLoader Loader { get => Parent.GetContent().GetHitTester(); }
     /// <summary>

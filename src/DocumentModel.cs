@@ -10,7 +10,7 @@ internal sealed class DocumentModel
 {
     private readonly ChartSheetView view;
     private readonly SheetModel sheet;
-    private 唶 point;
+    private PointerInput point;
 
     internal DocumentModel(ChartSheetView view)
     {
@@ -25,13 +25,13 @@ internal sealed class DocumentModel
     /// <summary>
     /// A click's point, which the element info is then found at.
     /// </summary>
-    internal 唶 MapElement(唶 element)
+    internal PointerInput MapElement(PointerInput element)
     {
         point = element;
         return element;
     }
 
-    internal ElementInfo GetElementInfo(UiJob job) { return point == null ? null : ElementAt(point.EndRow, point.EndColumn); }
+    internal ElementInfo GetElementInfo(UiJob job) { return point == null ? null : ElementAt(point.PixelX, point.PixelY); }
 
     internal ElementInfo ElementAt(int x, int y)
     {

@@ -6,7 +6,6 @@ using EditContext = CellFormat;
 using EditorHost = WorkbookCloser;
 using EditSelection = CellFormat;
 using KeyPressInput = TextInput;
-using PointerInput = 唶;
 
 internal sealed partial class EditController : SelectionEditorBase
 {

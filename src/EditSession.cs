@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 using EditSelection = CellFormat;
 using KeyPressInput = TextInput;
-using PointerInput = 唶;
 using RichTextRuns = RichRun.RichText;
 using UpdateCellDetails = EditRequest;
 

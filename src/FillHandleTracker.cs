@@ -6,8 +6,8 @@ using SpreadsheetGear.Commands;
 using static SpreadsheetGear.Commands.CommandRange;
 using CellValueType = SpreadsheetGear.Advanced.Cells.ValueType;
 using GridCommands = RangeCommand;
-using MouseState = 唶;
-using MouseTracker = 醘;
+using MouseState = PointerInput;
+using MouseTracker = PointerState;
 using Numeric = System.Math;
 using SelectionTracker = DocumentCommandItem;
 using ViewContext = GridInteraction;
@@ -22,11 +22,11 @@ internal abstract class FillHandleTracker : SelectionTracker
 	{
 	}
 
-	internal override bool 砂() => false;
+	internal override bool IsExclusive() => false;
 
-	internal override TrackerCursor 珪(MouseState state)
+	internal override TrackerCursor GetCursor(MouseState state)
 	{
-		if (state.Expanded2)
+		if (state.ShiftDown)
 		{
 			if (!fillVertically)
 				return TrackerCursor.InsertColumns;
@@ -35,19 +35,19 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return TrackerCursor.FillHandle;
 	}
 
-	internal override TrackerCursor 笔(MouseState state, TrackerKeys keys)
+	internal override TrackerCursor GetCursor(MouseState state, TrackerKeys keys)
 	{
-		return 珪(state);
+		return GetCursor(state);
 	}
 
-	internal override Task<bool> 瑭(UiJob job, MouseState state)
+	internal override Task<bool> AcceptsAsync(UiJob job, MouseState state)
 	{
-		return AsyncBridge.Wrap(Parent.FillTracker().HitTestAsync(state.EndRow, state.EndColumn));
+		return AsyncBridge.Wrap(Parent.FillTracker().HitTestAsync(state.PixelX, state.PixelY));
 	}
 
-	internal override async Task<MouseTracker> 瓰(UiJob job, MouseState state)
+	internal override async Task<MouseTracker> PressAsync(UiJob job, MouseState state)
 	{
-		MouseTracker result = await AsyncBridge.Track(job, base.瓰(job, state));
+		MouseTracker result = await AsyncBridge.Track(job, base.PressAsync(job, state));
 		if (!AllowsDragFill() && !AllowsCellDrag())
 			return result;
 		// Dragging starts only if any open cell edit can be ended. Otherwise isDragging stays
@@ -62,7 +62,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return result;
 	}
 
-	internal override async Task 碅(UiJob job, MouseState state, int ticks)
+	internal override async Task TickAsync(UiJob job, MouseState state, int ticks)
 	{
 		if (!isDragging || ticks < 5)
 			return;
@@ -70,7 +70,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		UpdateFillRange(GetState(state));
 	}
 
-	internal override Task 窑(UiJob job, MouseState state)
+	internal override Task MoveAsync(UiJob job, MouseState state)
 	{
 		if (isDragging)
 		{
@@ -88,9 +88,9 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return !isDragging || InputState().IsIdle();
 	}
 
-	internal override async Task<MouseTracker> 畳(UiJob job, MouseState state)
+	internal override async Task<MouseTracker> ReleaseAsync(UiJob job, MouseState state)
 	{
-		MouseTracker result = await AsyncBridge.Track(job, base.畳(job, state));
+		MouseTracker result = await AsyncBridge.Track(job, base.ReleaseAsync(job, state));
 		if (isDragging)
 		{
 			FillRangeTracker tracker = FillTracker;
@@ -102,7 +102,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 			Invalidate(RedrawArea.Panes, RedrawFlags.FillRange);
 			bool applied = await ShiftRangeAsync(job, source, target);
 			if (applied)
-				applied = await AsyncBridge.Track(job, ApplyRangeCommandAsync(job, source, target, state.Ready2, state.Expanded2));
+				applied = await AsyncBridge.Track(job, ApplyRangeCommandAsync(job, source, target, state.ControlDown, state.ShiftDown));
 			if (applied)
 			{
 				IRange range = NameValidator.RangeFor(Worksheet, target);
@@ -124,7 +124,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return !isDragging || FillTracker.IsTargetVisible();
 	}
 
-	internal override async Task 痶(UiJob job, bool commit)
+	internal override async Task LeaveAsync(UiJob job, bool commit)
 	{
 		if (isDragging)
 		{
@@ -143,7 +143,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		Host().EndTracking();
 	}
 
-	private FillRangeTracker FillTracker => CachedCell.FillTracker();
+	private FillRangeTracker FillTracker => PressedPane.FillTracker();
 
 	private async Task<bool> ShiftRangeAsync(UiJob job, RangeArea source, RangeArea target)
 	{
@@ -256,8 +256,8 @@ internal abstract class FillHandleTracker : SelectionTracker
 		FillRangeTracker tracker = FillTracker;
 		RangeArea source = tracker.Source();
 		RangeArea target = source;
-		int x = state.EndRow;
-		int y = state.EndColumn;
+		int x = state.PixelX;
+		int y = state.PixelY;
 		PixelRect cellBounds;
 		CellPosition cell = layout.HitTestCell(x, y, out cellBounds);
 		int row = cell.Row();

@@ -11,14 +11,14 @@ using System.Threading.Tasks;
 /// </summary>
 internal abstract partial class GridInteraction
 {
-    private readonly CellFormat avr;
-    private 醘 defaultState;
+    private readonly CellFormat owner;
+    private PointerState defaultState;
     private InteractionMode mode;
 
     /// <summary>
     /// The idle state, which takes no press.
     /// </summary>
-    internal 醘 DefaultState()
+    internal PointerState DefaultState()
     {
         return defaultState ??= new PassiveState(this, false);
     }
@@ -26,7 +26,7 @@ internal abstract partial class GridInteraction
     /// <summary>
     /// The window's editing panel, whose splitter the pointer drags.
     /// </summary>
-    internal GridSelection __n08480ab8f3de50c4f25a2960()
+    internal GridSelection EditingPanel()
     {
         return Owner().GetEditingPanel();
     }
@@ -46,114 +46,114 @@ internal abstract partial class GridInteraction
     /// <summary>
     /// Follows the pointer: its point is the one the cursor and the auto-scroll go by.
     /// </summary>
-    internal void TrackPointer(唶 point)
+    internal void TrackPointer(PointerInput point)
     {
-        pointerX = point.EndRow;
-        pointerY = point.EndColumn;
-        pointerButtons = (int)point.Frame2;
+        pointerX = point.PixelX;
+        pointerY = point.PixelY;
+        pointerButtons = (int)point.Button;
         state ??= DefaultState();
     }
 
-    private async Task<醘> FindStateAsync(UiJob job, 唶 point)
+    private async Task<PointerState> FindStateAsync(UiJob job, PointerInput point)
     {
-        if (CurrentState().砂())
+        if (CurrentState().IsExclusive())
             return CurrentState();
-        醘 handler = await __n08480ab8f3de50c4f25a2960().GetHandlerAsync(job, point) ?? await Bounds().GetHandlerAsync(job, point);
+        PointerState handler = await EditingPanel().GetHandlerAsync(job, point) ?? await ActiveView().GetHandlerAsync(job, point);
         if (handler != null)
             return handler;
-        return await DefaultState().瑭(job, point) ? DefaultState() : null;
+        return await DefaultState().AcceptsAsync(job, point) ? DefaultState() : null;
     }
 
     /// <summary>
     /// Leaves the current state for the next one, the default state when there is none.
     /// </summary>
-    private async Task EnterAsync(UiJob job, 醘 next)
+    private async Task EnterAsync(UiJob job, PointerState next)
     {
         next ??= DefaultState();
         if (next != state)
-            await state.痶(job, false);
+            await state.LeaveAsync(job, false);
         state = next;
     }
 
     /// <summary>
     /// A press: the state that takes it tracks the pointer, which the window holds captured.
     /// </summary>
-    private async Task RecalculateSheetAsync(UiJob job, 唶 point)
+    private async Task OnPressAsync(UiJob job, PointerInput point)
     {
         TrackPointer(point);
-        醘 target = await FindStateAsync(job, point);
+        PointerState target = await FindStateAsync(job, point);
         if (target == null)
             return;
-        status = point.Frame2;
+        status = point.Button;
         held = true;
         Owner().GetController().GetInputState().SetCaptured(true);
         BeginUpdate();
-        await EnterAsync(job, await target.瓰(job, point));
-        SetState(CurrentState().珪(point));
+        await EnterAsync(job, await target.PressAsync(job, point));
+        SetState(CurrentState().GetCursor(point));
     }
 
     /// <summary>
     /// A move: while a press is held it goes to the state that tracks it; otherwise the cursor is
     /// the one of the state that would take a press there.
     /// </summary>
-    private async Task ApplyEditAsync(UiJob job, 唶 point)
+    private async Task OnMoveAsync(UiJob job, PointerInput point)
     {
         TrackPointer(point);
         if (IsActive())
             ResetStatusIfReleased(point);
         if (IsActive())
         {
-            await CurrentState().窑(job, point);
-            SetState(CurrentState().珪(point));
+            await CurrentState().MoveAsync(job, point);
+            SetState(CurrentState().GetCursor(point));
             return;
         }
-        醘 target = await FindStateAsync(job, point);
-        SetState((target ?? CurrentState()).珪(point));
+        PointerState target = await FindStateAsync(job, point);
+        SetState((target ?? CurrentState()).GetCursor(point));
     }
 
     /// <summary>
     /// A release ends the press: the timer stops, the capture is released and the state the release
     /// returns follows.
     /// </summary>
-    private async Task ResolveAndSetAsync(UiJob job, 唶 point)
+    private async Task OnReleaseAsync(UiJob job, PointerInput point)
     {
         TrackPointer(point);
         if (!IsActive())
             return;
         held = false;
-        醘 next = await CurrentState().畳(job, point);
+        PointerState next = await CurrentState().ReleaseAsync(job, point);
         ClearStatus();
         CommitBegin();
         CommitUpdate();
         Owner().GetController().GetInputState().SetCaptured(false);
         await EnterAsync(job, next);
-        QueueUpdateCache();
+        QueueCursorUpdate();
     }
 
     /// <summary>
     /// A tick of the host's timer while the press is held.
     /// </summary>
-    private Task LoadValueAsync(UiJob job, 唶 point)
+    private Task OnTickAsync(UiJob job, PointerInput point)
     {
         if (!IsActive() || !held)
             return Task.CompletedTask;
         TrackPointer(point);
-        return CurrentState().碅(job, point, ++pendingCount);
+        return CurrentState().TickAsync(job, point, ++pendingCount);
     }
 
     /// <summary>
     /// The cursor of the current state at the last point.
     /// </summary>
-    private Task UpdateCacheAsync(UiJob job)
+    private Task UpdateCursorAsync(UiJob job)
     {
-        SetState(CurrentState().珪(new 唶((枢)pointerButtons, 0, pointerX, pointerY, 0, false, false, false)));
+        SetState(CurrentState().GetCursor(new PointerInput((PointerButton)pointerButtons, 0, pointerX, pointerY, 0, false, false, false)));
         return Task.CompletedTask;
     }
 
     /// <summary>
     /// The update of the pointer's display that QueueRefresh started is committed.
     /// </summary>
-    private Task RefreshEntriesAsync(UiJob job)
+    private Task CommitRefreshAsync(UiJob job)
     {
         CommitUpdate();
         return Task.CompletedTask;
@@ -170,7 +170,7 @@ internal abstract partial class GridInteraction
 
     internal SpreadsheetGear.IWorksheetWindowInfo WindowInfo() { return Owner().WindowInfo(); }
 
-    internal Pane.PaneList Panes() { return ((Document)Bounds()).GetPanes(); }
+    internal Pane.PaneList Panes() { return ((Document)ActiveView()).GetPanes(); }
 
     /// <summary>
     /// Frozen panes are one view of the cells, so what one shows of a drag they all show.
@@ -193,12 +193,12 @@ internal abstract partial class GridInteraction
     /// A tick while a point lies beyond the view's cells scrolls the panes that scroll one row (or
     /// column) toward it, along the axes asked for.
     /// </summary>
-    internal Task AutoScrollAsync(UiJob job, 唶 point, bool vertical, bool horizontal)
+    internal Task AutoScrollAsync(UiJob job, PointerInput point, bool vertical, bool horizontal)
     {
-        Document view = (Document)Bounds();
+        Document view = (Document)ActiveView();
         PixelRect cells = view.Viewport();
-        bool scrolled = vertical && Scroll(view.GetPanes(), true, point.EndColumn, cells.Top(), cells.Bottom());
-        scrolled |= horizontal && Scroll(view.GetPanes(), false, point.EndRow, cells.Left(), cells.Right());
+        bool scrolled = vertical && Scroll(view.GetPanes(), true, point.PixelY, cells.Top(), cells.Bottom());
+        scrolled |= horizontal && Scroll(view.GetPanes(), false, point.PixelX, cells.Left(), cells.Right());
         if (scrolled)
             view.Invalidate(InvalidateFlags.Layout | InvalidateFlags.Cells);
         return Task.CompletedTask;

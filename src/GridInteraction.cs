@@ -9,9 +9,9 @@ using 鿬 = SheetView;
 
 internal abstract partial class GridInteraction
 {
-	private 醘 state;
+	private PointerState state;
 
-	private 枢 status;
+	private PointerButton status;
 
 	private int left;
 
@@ -41,7 +41,7 @@ internal abstract partial class GridInteraction
 
 	private int committedUpdate;
 
-	internal abstract void SetState(巩 A_0);
+	internal abstract void SetState(巩 cursor);
 
 	internal abstract void OnCommitBegin();
 
@@ -51,13 +51,13 @@ internal abstract partial class GridInteraction
 
 	internal abstract void OnUpdate();
 
-	internal GridInteraction(衢 A_0)
+	internal GridInteraction(衢 window)
 	{
-		avr = A_0;
+		owner = window;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 枢 Status()
+	internal PointerButton Status()
 	{
 		return status;
 	}
@@ -92,9 +92,9 @@ internal abstract partial class GridInteraction
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 癹 RenderSnapshot()
+	internal 癹 Editor()
 	{
-		return LayoutSource().Editor();
+		return Closer().Editor();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -124,11 +124,11 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsReady()
 	{
-		return status == 枢.鲁;
+		return status == PointerButton.Left;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 醘 CurrentState()
+	internal PointerState CurrentState()
 	{
 		return state;
 	}
@@ -136,29 +136,29 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsFinished()
 	{
-		return status == 枢.鴄;
+		return status == PointerButton.Right;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 鷠 ControlSnapshot()
+	internal 鷠 Controller()
 	{
 		return Owner().GetController();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 鿬 Bounds()
+	internal 鿬 ActiveView()
 	{
-		return DisplaySource().GetActiveTarget();
+		return SheetCommand().GetActiveTarget();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal SheetCommandBase DisplaySource()
+	internal SheetCommandBase SheetCommand()
 	{
 		return Owner().GetSheetCommand();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal WorkbookCloser LayoutSource()
+	internal WorkbookCloser Closer()
 	{
 		return Owner().GetCloser();
 	}
@@ -166,48 +166,48 @@ internal abstract partial class GridInteraction
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 衢 Owner()
 	{
-		return avr;
+		return owner;
 	}
 
 	internal virtual void Prepare()
 	{
 	}
 
-	internal void HandleModifiers(吰 A_0)
+	internal void HandleModifiers(吰 key)
 	{
 		// Acts only when one of these two flags is set and a state exists. The built point carries
 		// zero coordinates and buttons.
-		if (A_0.ControlDown() || A_0.ShiftDown())
+		if (key.ControlDown() || key.ShiftDown())
 		{
 			if (HasCurrentState())
 			{
-				唶 e = new 唶(枢.鯾, 0, 0, 0, 0, A_0.ControlDown(), A_0.AltDown(), A_0.ShiftDown());
-				Transition(e, 淆.鯾);
+				PointerInput point = new PointerInput(PointerButton.None, 0, 0, 0, 0, key.ControlDown(), key.AltDown(), key.ShiftDown());
+				UpdateCursorForKeys(point, 淆.ModifiersChanged);
 			}
 		}
 	}
 
-	internal System.Threading.Tasks.Task Dispatch(唶 A_0)
+	internal System.Threading.Tasks.Task Dispatch(PointerInput point)
 	{
-		return Owner().RunJob(UiJob.鯾.Dispatch, job => RecalculateSheetAsync(job, A_0));
+		return Owner().RunJob(UiJob.PointerKind.Dispatch, job => OnPressAsync(job, point));
 	}
 
-	internal System.Threading.Tasks.Task Post(唶 A_0)
+	internal System.Threading.Tasks.Task Post(PointerInput point)
 	{
-		return Owner().RunJob(UiJob.鯾.Post, job => ApplyEditAsync(job, A_0));
+		return Owner().RunJob(UiJob.PointerKind.Post, job => OnMoveAsync(job, point));
 	}
 
-	internal System.Threading.Tasks.Task Raise(唶 A_0)
+	internal System.Threading.Tasks.Task Raise(PointerInput point)
 	{
-		return Owner().RunJob(UiJob.鯾.Raise, job => ResolveAndSetAsync(job, A_0));
+		return Owner().RunJob(UiJob.PointerKind.Raise, job => OnReleaseAsync(job, point));
 	}
 
 	/// <summary>
 	/// Returns nothing, so callers cannot observe when the queued job finishes.
 	/// </summary>
-	protected void QueueUpdateCache()
+	protected void QueueCursorUpdate()
 	{
-		AsyncBridge.Observe(Owner().RunJob<System.Threading.Tasks.Task>(UiJob.鯾.UpdateCache, UpdateCacheAsync));
+		AsyncBridge.Observe(Owner().RunJob<System.Threading.Tasks.Task>(UiJob.PointerKind.UpdateCache, UpdateCursorAsync));
 	}
 
 	protected void QueueRefresh()
@@ -215,27 +215,27 @@ internal abstract partial class GridInteraction
 		// OnUpdate runs without advancing updateCount, and it runs before the refresh job is
 		// queued.
 		Update(false);
-		AsyncBridge.Observe(Owner().RunJob(UiJob.鯾.Refresh, RefreshEntriesAsync));
+		AsyncBridge.Observe(Owner().RunJob(UiJob.PointerKind.Refresh, CommitRefreshAsync));
 	}
 
-	internal void ResetStatusIfReleased(唶 A_0)
+	internal void ResetStatusIfReleased(PointerInput point)
 	{
 		// Status is cleared when the point's frame differs from it or the mouse is no longer
 		// captured.
-		if (A_0.Frame2 != Status() || !IsMouseCaptured())
+		if (point.Button != Status() || !IsMouseCaptured())
 		{
 			ClearStatus();
 		}
 	}
 
-	internal System.Threading.Tasks.Task React(唶 A_0)
+	internal System.Threading.Tasks.Task React(PointerInput point)
 	{
-		return Owner().RunJob(UiJob.鯾.React, job => LoadValueAsync(job, A_0));
+		return Owner().RunJob(UiJob.PointerKind.React, job => OnTickAsync(job, point));
 	}
 
 	internal void ClearStatus()
 	{
-		status = 枢.鯾;
+		status = PointerButton.None;
 	}
 
 	private void CommitBegin()
@@ -262,9 +262,9 @@ internal abstract partial class GridInteraction
 		OnCommitUpdate();
 	}
 
-	private void Update(bool A_0)
+	private void Update(bool count)
 	{
-		if (A_0)
+		if (count)
 		{
 			updateCount++;
 		}
@@ -277,9 +277,9 @@ internal abstract partial class GridInteraction
 		Update(true);
 	}
 
-	private void Transition(唶 A_0, 淆 A_1)
+	private void UpdateCursorForKeys(PointerInput point, 淆 keys)
 	{
 		// Requires a current state; the caller checks HasCurrentState first.
-		SetState(CurrentState().笔(A_0, A_1));
+		SetState(CurrentState().GetCursor(point, keys));
 	}
 }

@@ -15,10 +15,10 @@ internal abstract partial class GridSelection
     private bool editing;
     private bool pendingChanges;
     private bool needsReset;
-    private 醘 activeHandler;
-    private 醘 inactiveHandler;
+    private PointerState activeHandler;
+    private PointerState inactiveHandler;
 
-    internal abstract 醘 CreateHandler(bool active);
+    internal abstract PointerState CreateHandler(bool active);
 
     /// <summary>
     /// The area where the splitter's handles take the pointer.

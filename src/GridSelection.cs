@@ -2,7 +2,7 @@ using CanvasBrush = 巾;
 using CellRect = PixelRect;
 using EditOptions = InvalidationState;
 using GridCanvas = Canvas;
-using GridHandler = 醘;
+using GridHandler = PointerState;
 using LineKind = PenKind;
 using SheetDescriptor = ViewHost;
 using SheetWindow = CellFormat;
@@ -100,7 +100,7 @@ internal abstract partial class GridSelection : GridElement
     this.pendingChanges = false;
   }
 
-  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob job, 唶 point)
+  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob job, PointerInput point)
   {
     // A read-only sheet offers no handler at all, whatever the context.
     if (!this.Commands().GetActiveTarget().IsEditable())
@@ -109,11 +109,11 @@ internal abstract partial class GridSelection : GridElement
     // constructor.
     if (point.IsActive)
     {
-      if (await AsyncBridge.Wrap<bool>(job, this.activeHandler.瑭(job, point)))
+      if (await AsyncBridge.Wrap<bool>(job, this.activeHandler.AcceptsAsync(job, point)))
         return this.activeHandler;
       return (GridHandler) null;
     }
-    if (await AsyncBridge.Wrap<bool>(job, this.inactiveHandler.瑭(job, point)))
+    if (await AsyncBridge.Wrap<bool>(job, this.inactiveHandler.AcceptsAsync(job, point)))
       return this.inactiveHandler;
     return (GridHandler) null;
   }

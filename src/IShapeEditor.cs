@@ -12,9 +12,9 @@ internal interface IShapeEditor
 {
     Task ActivateAsync(UiJob job);
 
-    Task BeginDragAsync(UiJob job, 唶 frame);
+    Task BeginDragAsync(UiJob job, PointerInput frame);
 
-    Task EndDragAsync(UiJob job, 唶 frame);
+    Task EndDragAsync(UiJob job, PointerInput frame);
 
     Task<Tuple<ShapeItem, Pane>> GetPairAsync(UiJob job, Canvas area, IShape shape, bool exact);
 
@@ -42,11 +42,11 @@ internal interface IShapeEditor
 
     Task ActivateShapeAsync(UiJob job, IShape shape);
 
-    唶 AdjustFrame(唶 frame);
+    PointerInput AdjustFrame(PointerInput frame);
 
     Task UpdateAsync(UiJob job, RefreshArea update);
 
-    bool HitsFrame(唶 frame);
+    bool HitsFrame(PointerInput frame);
 }
 
 /// <summary>

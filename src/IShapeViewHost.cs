@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
-using EditTarget = 唶;
+using EditTarget = PointerInput;
 
 /// <summary>
 /// What the editing of shapes asks of the view that shows them (also named ShapeSheet): the view of

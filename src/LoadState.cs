@@ -3,7 +3,7 @@
 /// starts in pixels, how many rows or columns it runs past the touched one, and whether the measure
 /// came out complete. Until a measure it stands at -1, incomplete.
 /// </summary>
-internal class LoadState : 醘
+internal class LoadState : PointerState
 {
     private int index = -1;
     private bool complete;

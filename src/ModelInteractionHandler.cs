@@ -1,5 +1,5 @@
 using InteractionHandler = ShapeTarget;
-using UiElement = 唶;
+using UiElement = PointerInput;
 
 internal abstract class ModelInteractionHandler : InteractionHandler
 {

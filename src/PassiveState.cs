@@ -1,21 +1,21 @@
-internal class PassiveState : 醘
+internal class PassiveState : PointerState
 {
 	private bool active;
 
-	public PassiveState(GridInteraction A_0, bool A_1) : base(A_0)
+	public PassiveState(GridInteraction host, bool exclusive) : base(host)
 	{
-		active = A_1;
+		active = exclusive;
 	}
 
 	/// <summary>
 	/// Returns the flag given to the constructor; nothing here changes it afterwards.
 	/// </summary>
-	internal override bool 砂()
+	internal override bool IsExclusive()
 	{
 		return active;
 	}
 
-	internal override System.Threading.Tasks.Task<bool> 瑭(UiJob A_0, 唶 A_1)
+	internal override System.Threading.Tasks.Task<bool> AcceptsAsync(UiJob job, PointerInput point)
 	{
 		return AsyncBridge.FromResult(false);
 	}

@@ -7,7 +7,7 @@ internal partial class ResultLoader
     /// A state measures the rows (or columns) of the region the last draw placed the handles on,
     /// from a row (or column) inside it.
     /// </summary>
-    private bool CanLoad(int row, int column, bool columns, 醘 handler)
+    private bool CanLoad(int row, int column, bool columns, PointerState handler)
     {
         CellRange region = this.Region();
         if (handler == null || region == null)

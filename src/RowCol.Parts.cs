@@ -17,12 +17,12 @@ internal abstract partial class RowCol
     /// A point on a header within three pixels of the far edge of a column (or row): that column is
     /// measured and will be resized; none elsewhere.
     /// </summary>
-    private Task<RenderResult> RenderAsync(UiJob job, 唶 point)
+    private Task<RenderResult> RenderAsync(UiJob job, PointerInput point)
     {
         Pane pane = Parent;
         PixelRect cells = pane.Bounds();
-        int along = isColumn ? point.EndRow : point.EndColumn;
-        int across = isColumn ? point.EndColumn : point.EndRow;
+        int along = isColumn ? point.PixelX : point.PixelY;
+        int across = isColumn ? point.PixelY : point.PixelX;
         int start = isColumn ? cells.Top() : cells.Left();
         int depth = isColumn ? pane.GetTextMetrics().ScaleY(300) : pane.GetTextMetrics().ScaleX(960);
         if (across >= start || across < start - depth)

@@ -3,8 +3,8 @@
 using System.Threading.Tasks;
 using AbstractAction = DocumentCommandItem;
 using AbstractManager = GridInteraction;
-using IUiState = 醘;
-using UiTransition = 唶;
+using IUiState = PointerState;
+using UiTransition = PointerInput;
 
 internal abstract partial class RowCol : AbstractAction
 {
@@ -12,10 +12,10 @@ internal abstract partial class RowCol : AbstractAction
 		: base(manager, document)
 	{ this.isColumn = isColumn; }
 
-	internal bool UpdateUndoRange
+	internal bool Dragging
 	{
-		get => updateUndoRange; 
-		set => updateUndoRange = value;
+		get => dragging; 
+		set => dragging = value;
 	}
 
 	internal bool SaveState
@@ -30,7 +30,7 @@ internal abstract partial class RowCol : AbstractAction
 		set => calcWidthHeightCanFreeze = value;
 	}
 
-	internal override async Task<bool> 瑭(UiJob job, UiTransition transition)
+	internal override async Task<bool> AcceptsAsync(UiJob job, UiTransition transition)
 	{
 		renderResult = CanFormat
 			? await AsyncBridge.Run(job, RenderAsync(job, transition))
@@ -39,36 +39,36 @@ internal abstract partial class RowCol : AbstractAction
 		return renderResult is not null;
 	}
 
-	internal override async Task<IUiState> 瓰(UiJob job, UiTransition transition)
+	internal override async Task<IUiState> PressAsync(UiJob job, UiTransition transition)
 	{
-		IUiState next = await AsyncBridge.Run(job, base.瓰(job, transition));
-		UpdateUndoRange = false;
+		IUiState next = await AsyncBridge.Run(job, base.PressAsync(job, transition));
+		Dragging = false;
 
 		if (IsActive && CanFormat)
 		{
 			// A double-click sizes to fit at once and returns without starting a drag, so
 			// UpdateUndoRange stays false.
-			if (transition.Index == 2)
+			if (transition.ClickCount == 2)
 			{
 				await AsyncBridge.Run(job, ResizeAsync(job, true));
 				return next;
 			}
 
-			UpdateUndoRange = true;
+			Dragging = true;
 			UpdateMarks();
 			RepaintMarks();
 		}
 
 		// No drag started, so control goes back to the host's default state.
-		if (!UpdateUndoRange)
+		if (!Dragging)
 			next = Host().DefaultState();
 
 		return next;
 	}
 
-	internal override Task 窑(UiJob job, UiTransition transition)
+	internal override Task MoveAsync(UiJob job, UiTransition transition)
 	{
-		if (UpdateUndoRange)
+		if (Dragging)
 		{
 			HeaderMark oldFirst = firstMark;
 			HeaderMark oldSecond = secondMark;
@@ -85,18 +85,18 @@ internal abstract partial class RowCol : AbstractAction
 
 	internal override bool CanSkip(UiTransition transition)
 	{
-		return !UpdateUndoRange || Document.GetSelection().Areas().Count == 0;
+		return !Dragging || Document.GetSelection().Areas().Count == 0;
 	}
 
-	internal override async Task<IUiState> 畳(UiJob job, UiTransition transition)
+	internal override async Task<IUiState> ReleaseAsync(UiJob job, UiTransition transition)
 	{
-		IUiState next = await AsyncBridge.Run(job, base.畳(job, transition));
+		IUiState next = await AsyncBridge.Run(job, base.ReleaseAsync(job, transition));
 
-		if (UpdateUndoRange)
+		if (Dragging)
 		{
 			// Cleared before RepaintMarks so that call clears the guide marks instead of painting
 			// them again.
-			UpdateUndoRange = false;
+			Dragging = false;
 			RepaintMarks();
 			transition.Handled = true;
 			if (CanFormat)
@@ -106,11 +106,11 @@ internal abstract partial class RowCol : AbstractAction
 		return next;
 	}
 
-	internal override Task 痶(UiJob job, bool keep)
+	internal override Task LeaveAsync(UiJob job, bool keep)
 	{
 		if (!keep)
 		{
-			UpdateUndoRange = false;
+			Dragging = false;
 		}
 		// Marks are cleared whether or not the state is kept.
 		ClearMarks();
@@ -141,7 +141,7 @@ internal abstract partial class RowCol : AbstractAction
 	void RepaintMarks(HeaderMark first, HeaderMark second)
 	{
 		// Marks are painted only while a drag is active; otherwise the overlay is cleared.
-		if (UpdateUndoRange)
+		if (Dragging)
 		{
 			PaintMarks(first, second);
 			return;
@@ -171,7 +171,7 @@ internal abstract partial class RowCol : AbstractAction
 	HeaderMark firstMark;
 	HeaderMark secondMark;
 	bool isColumn;
-	bool updateUndoRange;
+	bool dragging;
 	bool saveState;
 	int calcWidthHeightCanFreeze;
 

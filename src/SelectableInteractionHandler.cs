@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using System;
 using InteractionHandler = ShapeTarget;
-using UiElement = 唶;
+using UiElement = PointerInput;
 
 internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 {
@@ -51,7 +51,7 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		}
 		// Kind 2 elements are never resolved or selected. They can only open the chart explorer,
 		// and only when the options also allow it.
-		if (element.Index == 2)
+		if (element.ClickCount == 2)
 		{
 			if (this.OpensExplorer() && this.GetOptions().AllowChartExplorer)
 			{
@@ -62,7 +62,7 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		ResolveScope scope = ResolveScope.Local;
 		ResolveMode mode = ResolveMode.Update;
 		ResolveOptions options = ResolveOptions.All;
-		await AsyncBridge.WrapResult(job, this.Model.ResolveAsync(job, info, element.EndRow, element.EndColumn, scope, mode, options));
+		await AsyncBridge.WrapResult(job, this.Model.ResolveAsync(job, info, element.PixelX, element.PixelY, scope, mode, options));
 		if (this.SelectsElement())
 		{
 			await AsyncBridge.WrapResult(job, this.Model.SelectAsync(job, info));

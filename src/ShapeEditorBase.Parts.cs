@@ -9,7 +9,7 @@ internal abstract partial class ShapeEditorBase
     private readonly SheetCommandBase host;
     private readonly IShapeViewHost sheet;
     private readonly HitResult emptyResult;
-    private readonly 醘 defaultOptions;
+    private readonly PointerState defaultOptions;
     private EditLock lockState;
     private LockMode lockMode;
     private ShapeSelectionController shapeCache;
@@ -35,7 +35,7 @@ internal abstract partial class ShapeEditorBase
     /// <summary>
     /// The default state of the layer's selection controller.
     /// </summary>
-    internal 醘 CreateDefaultOptions(ResultKind kind)
+    internal PointerState CreateDefaultOptions(ResultKind kind)
     {
         return GetShapeCache().GetDefaultState();
     }

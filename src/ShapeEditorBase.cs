@@ -1,14 +1,14 @@
 using DocumentInfo = WorkbookInternals.DocumentInfo;
-using DragResult = 鐧;
-using EditResult = 醘;
+using DragResult = ShapeDragState;
+using EditResult = PointerState;
 using EditorContext = CellFormat;
-using LockResult = 鐧;
+using LockResult = ShapeDragState;
 using PixelConverter = DeviceContext;
 using RefreshFlags = RepaintFlags;
 using ShapeArea = Canvas;
 using ShapeCache = ShapeSelectionController;
 using ShapeExtra = Pane;
-using ShapeFrame = 唶;
+using ShapeFrame = PointerInput;
 using ShapeMetrics = DeviceScale;
 using ShapeRenderer = RenderDevice;
 using ShapeSheet = IShapeViewHost;
@@ -171,7 +171,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 				return result;
 			}
 		}
-		if (await AsyncBridge.Await<bool>(job, this.defaultOptions.瑭(job, frame)))
+		if (await AsyncBridge.Await<bool>(job, this.defaultOptions.AcceptsAsync(job, frame)))
 		{
 			return this.defaultOptions;
 		}
@@ -284,7 +284,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		ShapeFrame result;
 		if (this.offsetX != 0 || this.offsetY != 0)
 		{
-			result = new ShapeFrame(frame.Frame2, frame.CurrentMode2, frame.Justify, frame.Index, frame.Row + this.offsetX, frame.Column + this.offsetY, frame.EndRow + this.offsetX, frame.EndColumn + this.offsetY, frame.Extent, frame.Visible2, frame.Ready2, frame.Selected2, frame.Expanded2);
+			result = new ShapeFrame(frame.Button, frame.Mode, frame.Kind, frame.ClickCount, frame.Row + this.offsetX, frame.Column + this.offsetY, frame.PixelX + this.offsetX, frame.PixelY + this.offsetY, frame.Extent, frame.Visible, frame.ControlDown, frame.AltDown, frame.ShiftDown);
 		}
 		else
 		{

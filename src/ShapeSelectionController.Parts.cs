@@ -116,21 +116,21 @@ internal abstract partial class ShapeSelectionController
     /// The state that takes a press at the frame's point of the layer: the resize state on a corner
     /// of the one shape selected, the drag state on a shape, else none.
     /// </summary>
-    internal Task<醘> CollectAsync(UiJob job, ShapeItem.Layer layer, 唶 frame)
+    internal Task<PointerState> CollectAsync(UiJob job, ShapeItem.Layer layer, PointerInput frame)
     {
-        int x = frame.EndRow;
-        int y = frame.EndColumn;
+        int x = frame.PixelX;
+        int y = frame.PixelY;
         IShapeRange selection = GetShapeRange2();
         ShapeItem selected = selection != null && selection.Count == 1 ? layer.FindItem(selection[0]) : null;
         DragInfo handle = selected == null ? null : HandleAt(selected.GetBounds(), x, y);
         if (handle != null)
         {
-            ((鐧)resizeState).Prepare(selected, handle);
+            ((ShapeDragState)resizeState).Prepare(selected, handle);
             return Task.FromResult(resizeState);
         }
         ShapeItem item = layer.HitTest(x, y);
         if (item == null)
-            return Task.FromResult<醘>(null);
+            return Task.FromResult<PointerState>(null);
         GetDragState().Prepare(item, DragInfo.Move);
         return Task.FromResult(dragState);
     }
@@ -178,7 +178,7 @@ internal abstract partial class ShapeSelectionController
 
     // ---- What the view's editing of shapes asks that the visible half leaves.
 
-    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, 唶 target, ShapeTarget current, bool force)
+    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, PointerInput target, ShapeTarget current, bool force)
     {
         return Task.FromResult(new Tuple<bool, ShapeTarget>(false, current));
     }

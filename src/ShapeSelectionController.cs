@@ -11,7 +11,7 @@ using 蕥 = ShapeItem;
 using 衢 = CellFormat;
 using 觫 = Client;
 using 豺 = WindowController.InputState;
-using 锭 = 鐧;
+using 锭 = ShapeDragState;
 using 雋 = ChartView;
 using 驋 = ScrollLayoutHost;
 using 곡 = RefreshArea;
@@ -62,13 +62,13 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal 驋 GetViewLayout() => this.GetSheetView().GetScrollLayout();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 醘 GetDefaultState() => defaultState;
+    internal PointerState GetDefaultState() => defaultState;
     [System.Runtime.CompilerServices.SpecialName]
     internal 觫 GetShapeState() => shapeState;
     [System.Runtime.CompilerServices.SpecialName]
     internal 锭 GetLockedState() => lockedState as 锭;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 鐧 GetDragState() => (鐧)this.dragState;
+    internal ShapeDragState GetDragState() => (ShapeDragState)this.dragState;
     [System.Runtime.CompilerServices.SpecialName]
     internal 蕥.鯾 GetPendingAction() => pendingAction;
     [System.Runtime.CompilerServices.SpecialName]
@@ -196,8 +196,8 @@ internal abstract partial class ShapeSelectionController : 缬 {
     System.Threading.Tasks.Task<bool> 缬.TryEditAsync(UiJob job) {
         return this.SetShapeVisibilityAsync(job, null, 檴.鸊, 樱.鴄, (곡)0);
     }
-    System.Threading.Tasks.Task 缬.EndEditAsync(UiJob job) => AsyncBridge.鲁<bool>(job, this.ValidateAndApplyAsync(job));
-    System.Threading.Tasks.Task 缬.CancelEditAsync(UiJob job) => AsyncBridge.鴄(job, this.RunUpdateAsync(job));
+    System.Threading.Tasks.Task 缬.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.ValidateAndApplyAsync(job));
+    System.Threading.Tasks.Task 缬.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.RunUpdateAsync(job));
     衷 缬.GetChartView(UiJob job, int index) {
         蕥 shape = this.GetOwner().GetItem(job, index);
         // The cast is made only after checking the shape type is Chart; any other shape gives
@@ -210,16 +210,16 @@ internal abstract partial class ShapeSelectionController : 缬 {
     void 缬.SetShapeSelection(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().SelectShapes(shapeRange);
     浘 缬.AcquireDeviceContext() => this.GetShapeLayer();
     void 缬.ReleaseDeviceContext() => this.RefreshOwner();
-    唶 缬.Normalize(唶 target) => this.GetOwner().AdjustFrame(target);
+    PointerInput 缬.Normalize(PointerInput target) => this.GetOwner().AdjustFrame(target);
     System.Threading.Tasks.Task 缬.ApplyAsync(UiJob job, 곡 mode) => this.GetOwner().UpdateAsync(job, mode);
-    bool 缬.CanEdit(唶 target) => this.GetOwner().HitsFrame(target);
+    bool 缬.CanEdit(PointerInput target) => this.GetOwner().HitsFrame(target);
     private readonly SheetCommandBase context;
     private 觫 shapeState;
-    private 醘 defaultState;
-    private 醘 lockedState;
-    private 醘 hoverState;
-    private 醘 dragState;
-    private 醘 resizeState;
+    private PointerState defaultState;
+    private PointerState lockedState;
+    private PointerState hoverState;
+    private PointerState dragState;
+    private PointerState resizeState;
     private 蕥.鯾 pendingAction;
     private 菜 selectionRecord;
     private 檴 dragKind;
@@ -227,5 +227,5 @@ internal abstract partial class ShapeSelectionController : 缬 {
     private System.Collections.Generic.List<蓢> selectedShapes;
     private SpreadsheetGear.Shapes.IShapeRange lastShapeRange;
     internal abstract 觫 CreateShapeState();
-    internal abstract 醘 CreateState(榮 kind);
+    internal abstract PointerState CreateState(榮 kind);
 }

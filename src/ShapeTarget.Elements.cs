@@ -21,15 +21,15 @@ internal abstract partial class ShapeTarget
 
     internal virtual bool CanResolve => false;
 
-    internal virtual 唶 TranslateElement(唶 element) { return element; }
+    internal virtual PointerInput TranslateElement(PointerInput element) { return element; }
 
-    internal virtual bool OwnsElement(唶 element) { return true; }
+    internal virtual bool OwnsElement(PointerInput element) { return true; }
 
-    internal virtual HitBehavior GetHitBehavior(唶 element) { return HitBehavior.Default; }
+    internal virtual HitBehavior GetHitBehavior(PointerInput element) { return HitBehavior.Default; }
 
-    internal virtual Task<ShapeTarget> ResolveElement(UiJob job, 唶 element) { return Task.FromResult<ShapeTarget>(null); }
+    internal virtual Task<ShapeTarget> ResolveElement(UiJob job, PointerInput element) { return Task.FromResult<ShapeTarget>(null); }
 
-    internal virtual Task<ShapeTarget> ResolveFallback(UiJob job, 唶 element) { return Task.FromResult<ShapeTarget>(null); }
+    internal virtual Task<ShapeTarget> ResolveFallback(UiJob job, PointerInput element) { return Task.FromResult<ShapeTarget>(null); }
 
     internal virtual Task NotifyChanged(UiJob job, bool handled) { return Task.CompletedTask; }
 

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using EditTarget = 唶;
+using EditTarget = PointerInput;
 
 /// <summary>
 /// What handles a pointer interaction with a view's shapes (also named ValueProvider).

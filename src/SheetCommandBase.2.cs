@@ -6,15 +6,15 @@ internal abstract partial class SheetCommandBase
   /// Does nothing unless an edit is pending; the pending flag is cleared only after the workbook
   /// has applied it, so a failed apply leaves it set.
   /// </summary>
-  protected virtual async System.Threading.Tasks.Task ApplyEditAsync(UiJob A_0)
+  protected virtual async System.Threading.Tasks.Task ApplyEditAsync(UiJob job)
   {
     if (!this.GetOptions().HasPendingEdit())
       return;
-    await AsyncBridge.Wrap(A_0, this.GetWorkbook().ApplyPendingAsync(A_0));
+    await AsyncBridge.Wrap(job, this.GetWorkbook().ApplyPendingAsync(job));
     this.GetOptions().Clear(EditState.Applied);
   }
 
-  private async System.Threading.Tasks.Task RunEditSequenceAsync(UiJob A_0)
+  private async System.Threading.Tasks.Task RunEditSequenceAsync(UiJob job)
   {
     // Runs only in selection-only mode, and always leaves that mode afterwards.
     if (!this.IsSelectionOnly())
@@ -24,49 +24,49 @@ internal abstract partial class SheetCommandBase
       // With ranges present, the first range becomes the selection; with none, the selection is
       // cleared. Both pass SelectionChange.None so no change event is raised here.
       if (this.GetWorkbookTarget().HasRanges())
-        await AsyncBridge.Wrap(A_0, this.GetWorkbookTarget().SelectAsync(A_0, this.GetWorkbookTarget().Ranges()[0], SelectionChange.None));
+        await AsyncBridge.Wrap(job, this.GetWorkbookTarget().SelectAsync(job, this.GetWorkbookTarget().Ranges()[0], SelectionChange.None));
       else
-        await AsyncBridge.Wrap(A_0, this.GetWorkbookTarget().ClearAsync(A_0, SelectionChange.None));
+        await AsyncBridge.Wrap(job, this.GetWorkbookTarget().ClearAsync(job, SelectionChange.None));
     }
     this.ClearSelectionOnly();
   }
 
   internal async System.Threading.Tasks.Task<bool> CheckFlagAsync(
-    UiJob A_0,
-    System.Threading.CancellationToken A_1,
-    bool A_2)
+    UiJob job,
+    System.Threading.CancellationToken cancellationToken,
+    bool raiseChanged)
   {
-    bool result = await AsyncBridge.Wrap<bool>(A_0, this.GetContext().ConfirmAsync(A_0, A_1));
+    bool result = await AsyncBridge.Wrap<bool>(job, this.GetContext().ConfirmAsync(job, cancellationToken));
     // The full-change event is raised only when confirmation succeeded and the caller asked for
     // it.
-    if (result && A_2)
+    if (result && raiseChanged)
       this.RaiseChanged(SelectionChange.Full);
     return result;
   }
 
   internal async System.Threading.Tasks.Task CommitChangesAsync(
-    UiJob A_0,
-    SheetChange A_1,
-    ChangeSet.Entry A_2,
-    bool A_3)
+    UiJob job,
+    SheetChange change,
+    ChangeSet.Entry entry,
+    bool relayout)
   {
     // Begin and End bracket the whole commit. A throw from ApplyAsync still runs the index map
     // clear, AfterCommit and End.
-    A_0.Batch().Begin();
-    this.BeforeCommit(A_1);
+    job.Batch().Begin();
+    this.BeforeCommit(change);
     try
     {
       // The index map is built from the change and entry, handed to the target, then cleared
       // once the apply has finished, so it holds data only during one commit.
-      this.indexMap.Build(A_1, A_2);
+      this.indexMap.Build(change, entry);
       this.GetActiveTarget().Attach(this.indexMap);
-      await AsyncBridge.Wrap(A_0, this.GetActiveTarget().ApplyAsync(A_0, this.indexMap, A_3));
+      await AsyncBridge.Wrap(job, this.GetActiveTarget().ApplyAsync(job, this.indexMap, relayout));
     }
     finally
     {
       this.indexMap.Clear();
-      this.AfterCommit(A_1);
-      A_0.Batch().End();
+      this.AfterCommit(change);
+      job.Batch().End();
     }
   }
 }

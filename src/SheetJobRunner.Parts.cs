@@ -17,10 +17,10 @@ internal partial class SheetJobRunner
     /// view's selection stretches from its active cell to the cell under the point in the pane,
     /// after the areas kept (their address and a list separator, or none).
     /// </summary>
-    internal Task RunAsync(唶 point, Pane pane, string kept = "")
+    internal Task RunAsync(PointerInput point, Pane pane, string kept = "")
     {
         IWorksheetWindowInfo info = server.WindowInfo();
-        CellPosition cell = pane.GetLayout().HitTestCell(point.EndRow, point.EndColumn, out PixelRect bounds);
+        CellPosition cell = pane.GetLayout().HitTestCell(point.PixelX, point.PixelY, out PixelRect bounds);
         IRange active = info.ActiveCell;
         int row = Math.Clamp(cell.Row(), 0, CellRange.MaxRow);
         int column = Math.Clamp(cell.Column(), 0, CellRange.MaxColumn);

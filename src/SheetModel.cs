@@ -16,11 +16,11 @@ internal sealed class SheetModel
     /// <summary>
     /// The sheet's points are the view's.
     /// </summary>
-    internal 唶 Resolve(唶 element) { return element; }
+    internal PointerInput Resolve(PointerInput element) { return element; }
 
-    internal bool Contains(唶 element) { return model.ElementAt(element.EndRow, element.EndColumn) != null; }
+    internal bool Contains(PointerInput element) { return model.ElementAt(element.PixelX, element.PixelY) != null; }
 
-    internal Task<System.Tuple<bool, ShapeTarget>> TryResolveAsync(UiJob job, ElementInfo info, 唶 element, ShapeTarget handler, bool confirmed)
+    internal Task<System.Tuple<bool, ShapeTarget>> TryResolveAsync(UiJob job, ElementInfo info, PointerInput element, ShapeTarget handler, bool confirmed)
     {
         return Task.FromResult(System.Tuple.Create(confirmed && handler != null, handler));
     }

@@ -360,9 +360,9 @@ internal abstract class SheetView : ViewTree.Node
     /// <summary>
     /// The pointer state that takes a press at the point, none by default.
     /// </summary>
-    internal virtual System.Threading.Tasks.Task<醘> GetHandlerAsync(UiJob job, 唶 point)
+    internal virtual System.Threading.Tasks.Task<PointerState> GetHandlerAsync(UiJob job, PointerInput point)
     {
-        return System.Threading.Tasks.Task.FromResult<醘>(null);
+        return System.Threading.Tasks.Task.FromResult<PointerState>(null);
     }
 
     /// <summary>

@@ -1,8 +1,8 @@
 using 巩 = TrackerCursor;
 
-internal abstract class SplitterDragState : 醘
+internal abstract class SplitterDragState : PointerState
 {
-	internal SplitterDragState(GridInteraction A_0) : base(A_0)
+	internal SplitterDragState(GridInteraction host) : base(host)
 	{
 	}
 
@@ -13,7 +13,7 @@ internal abstract class SplitterDragState : 醘
 
 	internal GridSelection Selection()
 	{
-		return base.鯾().__n08480ab8f3de50c4f25a2960();
+		return base.GetHost().EditingPanel();
 	}
 
 	internal EditingPanel.SecondaryHandle Secondary()
@@ -25,59 +25,59 @@ internal abstract class SplitterDragState : 醘
 	/// The primary handle is checked first, so where both handles match the point, SplitHandle
 	/// wins; a miss on both gives the default value.
 	/// </summary>
-	internal override 巩 珪(唶 A_0)
+	internal override 巩 GetCursor(PointerInput point)
 	{
-		if (Primary().Contains(A_0.EndRow, A_0.EndColumn))
+		if (Primary().Contains(point.PixelX, point.PixelY))
 		{
 			return 巩.SplitHandle;
 		}
-		if (Secondary().Contains(A_0.EndRow, A_0.EndColumn))
+		if (Secondary().Contains(point.PixelX, point.PixelY))
 		{
-			return 巩.ꐮ;
+			return 巩.SecondaryHandle;
 		}
-		return 巩.鴄;
+		return 巩.Default;
 	}
 
-	internal override System.Threading.Tasks.Task<bool> 瑭(UiJob A_0, 唶 A_1)
+	internal override System.Threading.Tasks.Task<bool> AcceptsAsync(UiJob job, PointerInput point)
 	{
-		return AsyncBridge.FromResult(Selection().IsEditing() && Selection().HandleZone().Contains(A_1.EndRow, A_1.EndColumn));
+		return AsyncBridge.FromResult(Selection().IsEditing() && Selection().HandleZone().Contains(point.PixelX, point.PixelY));
 	}
 
-	internal override System.Threading.Tasks.Task 碅(UiJob A_0, 唶 A_1, int A_2)
+	internal override System.Threading.Tasks.Task TickAsync(UiJob job, PointerInput point, int ticks)
 	{
 		// The primary handle only follows the point once A_2 reaches 5; smaller values leave it in
 		// place.
-		if (A_2 >= 5)
+		if (ticks >= 5)
 		{
-			Primary().MoveTo(A_1.EndRow, A_1.EndColumn);
+			Primary().MoveTo(point.PixelX, point.PixelY);
 		}
 		return AsyncBridge.CompletedTask;
 	}
 
-	internal override void 税(System.EventArgs A_0)
+	internal override void OnCaptureLost(System.EventArgs e)
 	{
-		base.税(A_0);
+		base.OnCaptureLost(e);
 		Primary().ClearHot();
 	}
 
-	internal override System.Threading.Tasks.Task 窑(UiJob A_0, 唶 A_1)
+	internal override System.Threading.Tasks.Task MoveAsync(UiJob job, PointerInput point)
 	{
-		Primary().UpdateHot(A_1.EndRow, A_1.EndColumn);
+		Primary().UpdateHot(point.PixelX, point.PixelY);
 		return AsyncBridge.CompletedTask;
 	}
 
-	internal override System.Threading.Tasks.Task<醘> 畳(UiJob A_0, 唶 A_1)
+	internal override System.Threading.Tasks.Task<PointerState> ReleaseAsync(UiJob job, PointerInput point)
 	{
 		// The base result is taken before the primary is reset and moved to the final point, and
 		// the point is flagged only after that.
-		System.Threading.Tasks.Task<醘> e = AsyncBridge.Detach<醘>(base.畳(A_0, A_1));
+		System.Threading.Tasks.Task<PointerState> next = AsyncBridge.Detach<PointerState>(base.ReleaseAsync(job, point));
 		Primary().ClearHot();
-		Primary().UpdateHot(A_1.EndRow, A_1.EndColumn);
-		A_1.Handled = true;
-		return e;
+		Primary().UpdateHot(point.PixelX, point.PixelY);
+		point.Handled = true;
+		return next;
 	}
 
-	internal override System.Threading.Tasks.Task 痶(UiJob A_0, bool A_1)
+	internal override System.Threading.Tasks.Task LeaveAsync(UiJob job, bool keep)
 	{
 		Primary().ClearHot();
 		return AsyncBridge.CompletedTask;
@@ -85,41 +85,41 @@ internal abstract class SplitterDragState : 醘
 
 	internal abstract class GuardedTransitionState : SplitterDragState
 	{
-		internal GuardedTransitionState(GridInteraction A_0) : base(A_0)
+		internal GuardedTransitionState(GridInteraction host) : base(host)
 		{
 		}
 
-		internal override 巩 珪(唶 A_0)
+		internal override 巩 GetCursor(PointerInput point)
 		{
-			return 巩.鴄;
+			return 巩.Default;
 		}
 
 		/// <summary>
 		/// Only Confirm jobs reach the base handling; every other job ends with 醘.ass.
 		/// </summary>
-		internal override System.Threading.Tasks.Task<醘> 瓰(UiJob A_0, 唶 A_1)
+		internal override System.Threading.Tasks.Task<PointerState> PressAsync(UiJob job, PointerInput point)
 		{
-			if (A_1.Justify == UiJob.鯾.Confirm)
+			if (point.Kind == UiJob.PointerKind.Confirm)
 			{
-				return base.瓰(A_0, A_1);
+				return base.PressAsync(job, point);
 			}
-			return 醘.ass;
+			return PointerState.noNextState;
 		}
 
-		internal override System.Threading.Tasks.Task<醘> 畳(UiJob A_0, 唶 A_1)
+		internal override System.Threading.Tasks.Task<PointerState> ReleaseAsync(UiJob job, PointerInput point)
 		{
-			System.Threading.Tasks.Task<醘> e;
-			if (A_1.Justify == UiJob.鯾.Confirm)
+			System.Threading.Tasks.Task<PointerState> next;
+			if (point.Kind == UiJob.PointerKind.Confirm)
 			{
-				e = base.畳(A_0, A_1);
+				next = base.ReleaseAsync(job, point);
 			}
 			else
 			{
-				e = 醘.ass;
+				next = PointerState.noNextState;
 			}
 			// The primary is reset on both branches, so a cancelled drag leaves nothing pending.
 			Primary().ClearHot();
-			return e;
+			return next;
 		}
 	}
 }

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using CheckListItem = IMenuItem;
-using DialogLayout = 唶;
+using DialogLayout = PointerInput;
 using FilterTreeNode = ITreeNode;
 using RefreshFlags = RepaintFlags;
 using ScrollCommand = SpreadsheetGear.Commands.Command;
@@ -287,7 +287,7 @@ internal partial class UiUtility
 		int scaledHeight = metrics.ScaleY(height);
 		if (!layout.Matches(width, height, scaledWidth, scaledHeight))
 		{
-			return new DialogLayout(layout.Frame2, layout.CurrentMode2, layout.Justify, layout.Index, width, height, scaledWidth, scaledHeight, layout.Extent, layout.Visible2, layout.Ready2, layout.Selected2, layout.Expanded2);
+			return new DialogLayout(layout.Button, layout.Mode, layout.Kind, layout.ClickCount, width, height, scaledWidth, scaledHeight, layout.Extent, layout.Visible, layout.ControlDown, layout.AltDown, layout.ShiftDown);
 		}
 		return layout;
 	}

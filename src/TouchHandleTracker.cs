@@ -9,8 +9,8 @@ internal sealed class TouchHandleTracker : AsyncCommandItem
     {
     }
 
-    internal override Task<bool> 瑭(UiJob job, 唶 point)
+    internal override Task<bool> AcceptsAsync(UiJob job, PointerInput point)
     {
-        return Task.FromResult(Host().Mode() == InteractionMode.Touch && Loader.HitTestHandles(point.EndRow, point.EndColumn) != TouchHandle.None);
+        return Task.FromResult(Host().Mode() == InteractionMode.Touch && Loader.HitTestHandles(point.PixelX, point.PixelY) != TouchHandle.None);
     }
 }

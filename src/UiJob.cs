@@ -144,7 +144,7 @@ internal class UiJob
     /// <summary>
     /// How a pointer event is handed to the window's jobs.
     /// </summary>
-    internal enum 鯾 { Dispatch, Post, Raise, React, UpdateCache, Refresh, Confirm, 姙 }
+    internal enum PointerKind { Dispatch, Post, Raise, React, UpdateCache, Refresh, Confirm, None }
 
     /// <summary>
     /// How urgent the work a job queues or enters is; input comes before other work.

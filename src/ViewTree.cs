@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using EditTarget = 唶;
+using EditTarget = PointerInput;
 
 /// <summary>
 /// The tree of views the host lays out and paints.

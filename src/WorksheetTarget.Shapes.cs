@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
-using EditTarget = 唶;
+using EditTarget = PointerInput;
 
 /// <summary>
 /// The shapes of the worksheet shown (the rest of WorksheetTarget.cs): the view shows the sheet's
@@ -53,7 +53,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
     /// A press on the worksheet's shapes, in the layer's pixels (the window's shapes layer lies at
     /// its offset in the view), else on the handles and header edges of its cells.
     /// </summary>
-    internal override async Task<醘> GetHandlerAsync(UiJob job, EditTarget point)
+    internal override async Task<PointerState> GetHandlerAsync(UiJob job, EditTarget point)
     {
         return await GetShapeEditor().CollectShapesAsync(job, ((IShapeViewHost)this).GetChartView(job, 0), 0, point, -Shapes().GetOffsetX(), -Shapes().GetOffsetY())
             ?? await base.GetHandlerAsync(job, point);

@@ -5,38 +5,38 @@ using SpreadsheetGear;
 /// Edit state of one cell or range: the position fields are fixed at construction, while mode and
 /// flags stay settable afterwards.
 /// </summary>
-class 唶
+class PointerInput
 {
 	/// <summary>
 	/// Shortest form always starts visible, with mode 埅.鯾 and justification UiJob.鯾.姙.
 	/// </summary>
-	internal 唶(枢 frame, int index, int row, int column, int extent, bool ready, bool selected, bool expanded)
-		: this(frame, 埅.鯾, UiJob.鯾.姙, index, row, column, extent, true, ready, selected, expanded)
+	internal PointerInput(PointerButton button, int clickCount, int row, int column, int extent, bool controlDown, bool altDown, bool shiftDown)
+		: this(button, PointerMode.Inactive, UiJob.PointerKind.None, clickCount, row, column, extent, true, controlDown, altDown, shiftDown)
 	{
 	}
 	/// <summary>
 	/// Single-cell form: the end position is set to the start, so Matches succeeds only when row
 	/// equals endRow and column equals endColumn.
 	/// </summary>
-	internal 唶(枢 frame, 埅 mode, UiJob.鯾 justify, int index, int row, int column, int extent, bool visible, bool ready, bool selected, bool expanded)
-		: this(frame, mode, justify, index, row, column, row, column, extent, visible, ready, selected, expanded)
+	internal PointerInput(PointerButton button, PointerMode mode, UiJob.PointerKind kind, int clickCount, int row, int column, int extent, bool visible, bool controlDown, bool altDown, bool shiftDown)
+		: this(button, mode, kind, clickCount, row, column, row, column, extent, visible, controlDown, altDown, shiftDown)
 	{
 	}
-	internal 唶(枢 frame, 埅 mode, UiJob.鯾 justify, int index, int row, int column, int endRow, int endColumn, int extent, bool visible, bool ready, bool selected, bool expanded)
+	internal PointerInput(PointerButton button, PointerMode mode, UiJob.PointerKind kind, int clickCount, int row, int column, int pixelX, int pixelY, int extent, bool visible, bool controlDown, bool altDown, bool shiftDown)
 	{
-		this.Frame2 = frame;
-		this.CurrentMode2 = mode;
-		this.Justify = justify;
-		this.Index = index;
+		this.Button = button;
+		this.Mode = mode;
+		this.Kind = kind;
+		this.ClickCount = clickCount;
 		this.Row = row;
 		this.Column = column;
-		this.EndRow = endRow;
-		this.EndColumn = endColumn;
+		this.PixelX = pixelX;
+		this.PixelY = pixelY;
 		this.Extent = extent;
-		this.Visible2 = visible;
-		this.Ready2 = ready;
-		this.Selected2 = selected;
-		this.Expanded2 = expanded;
+		this.Visible = visible;
+		this.ControlDown = controlDown;
+		this.AltDown = altDown;
+		this.ShiftDown = shiftDown;
 	}
 
 	/// <summary>
@@ -44,55 +44,55 @@ class 唶
 	/// </summary>
 	internal bool IsActive
 	{
-		get { return this.CurrentMode2 == 埅.鲁; }
+		get { return this.Mode == PointerMode.Active; }
 	}
 
-	internal object Payload2
+	internal object Payload
 	{
 		get; set;
 	}
 
-	internal 埅 CurrentMode2
+	internal PointerMode Mode
 	{
 		get; set;
 	}
 
-	internal bool Visible2
+	internal bool Visible
 	{
 		get; set;
 	}
 
-	internal bool Enabled2
+	internal bool Enabled
 	{
 		get; set;
 	}
 
-	internal bool Locked2
+	internal bool Locked
 	{
 		get; set;
 	}
 
-	internal bool Ready2
+	internal bool ControlDown
 	{
 		get; set;
 	}
 
-	internal bool Selected2
+	internal bool AltDown
 	{
 		get; set;
 	}
 
-	internal bool Expanded2
+	internal bool ShiftDown
 	{
 		get; set;
 	}
 
-	internal 枢 Frame2
+	internal PointerButton Button
 	{
 		get; set;
 	}
 
-	internal int Index
+	internal int ClickCount
 	{
 		get; set;
 	}
@@ -102,7 +102,7 @@ class 唶
 		get; set;
 	}
 
-	internal UiJob.鯾 Justify
+	internal UiJob.PointerKind Kind
 	{
 		get; set;
 	}
@@ -112,12 +112,12 @@ class 唶
 		get; set;
 	}
 
-	internal int EndRow
+	internal int PixelX
 	{
 		get; private set;
 	}
 
-	internal int EndColumn
+	internal int PixelY
 	{
 		get; private set;
 	}
@@ -136,18 +136,18 @@ class 唶
 	/// All four coordinates must agree, so a range that merely contains the position does not
 	/// match.
 	/// </summary>
-	internal bool Matches(int row, int column, int endRow, int endColumn)
+	internal bool Matches(int row, int column, int pixelX, int pixelY)
 	{
-		return Row == row && Column == column && EndRow == endRow && EndColumn == endColumn;
+		return Row == row && Column == column && PixelX == pixelX && PixelY == pixelY;
 	}
 }
 
 /// <summary>
 /// The status of a pointer event (its frame).
 /// </summary>
-internal enum 枢 { 鯾, 鲁, 鴄 }
+internal enum PointerButton { None, Left, Right }
 
 /// <summary>
 /// The mode of a pointer event; 鲁 is the active one.
 /// </summary>
-internal enum 埅 { 鯾, 鲁 }
+internal enum PointerMode { Inactive, Active }

@@ -21,10 +21,10 @@ internal abstract partial class 譴 : 觫
 	{
 		// The first step is awaited before the condition is read, so the check sees the state
 		// after that step has run.
-		await AsyncBridge.鲁<bool>(context, 鼐().鴄(context));
+		await AsyncBridge.Join<bool>(context, 鼐().鴄(context));
 		if (腍.ꀖ(鯾()[0]))
 		{
-			await AsyncBridge.鴄(context, 鲁(context));
+			await AsyncBridge.Join(context, 鲁(context));
 		}
 	}
 
@@ -158,11 +158,11 @@ internal abstract partial class 譴 : 觫
 	{
 		if (鼐().侕())
 		{
-			await AsyncBridge.鴄(context, 鯾(context));
+			await AsyncBridge.Join(context, 鯾(context));
 		}
 		else
 		{
-			await AsyncBridge.鴄(context, 鲁(context));
+			await AsyncBridge.Join(context, 鲁(context));
 		}
 		return true;
 	}
@@ -261,7 +261,7 @@ internal abstract partial class 譴 : 觫
 	internal async Task RunSequentialCommandAsync(AsyncContext context, int firstValue, int secondValue, bool option)
 	{
 		// The follow-up command always runs after the first one, whatever the first one returns.
-		await AsyncBridge.鲁<bool>(context, GetView().GetShapeController().SelectAtAsync(context, firstValue, secondValue, option, 곡.All));
-		await AsyncBridge.鲁<bool>(context, GetView().GetShapeController().ValidateAndApplyAsync(context));
+		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().SelectAtAsync(context, firstValue, secondValue, option, 곡.All));
+		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().ValidateAndApplyAsync(context));
 	}
 }

@@ -8,16 +8,16 @@ using System.Threading.Tasks;
 /// state that takes it the current one; its release goes back to the host's default state (a next
 /// state of null).
 /// </summary>
-internal abstract class 醘
+internal abstract class PointerState
 {
     /// <summary>
     /// No next state: the host goes back to its default state.
     /// </summary>
-    internal static readonly Task<醘> ass = Task.FromResult<醘>(null);
+    internal static readonly Task<PointerState> noNextState = Task.FromResult<PointerState>(null);
 
     private readonly GridInteraction host;
 
-    internal 醘(GridInteraction host)
+    internal PointerState(GridInteraction host)
     {
         this.host = host;
     }
@@ -25,56 +25,56 @@ internal abstract class 醘
     /// <summary>
     /// The pointer host the state belongs to.
     /// </summary>
-    internal GridInteraction 鯾() { return host; }
+    internal GridInteraction GetHost() { return host; }
 
     /// <summary>
     /// Whether the state keeps every press to itself, so the views under the pointer offer no state
     /// of their own.
     /// </summary>
-    internal virtual bool 砂() { return false; }
+    internal virtual bool IsExclusive() { return false; }
 
     /// <summary>
     /// The cursor over the point, and the cursor when the modifier keys change there.
     /// </summary>
-    internal virtual TrackerCursor 珪(唶 point) { return TrackerCursor.鴄; }
+    internal virtual TrackerCursor GetCursor(PointerInput point) { return TrackerCursor.Default; }
 
-    internal virtual TrackerCursor 笔(唶 point, TrackerKeys keys) { return 珪(point); }
+    internal virtual TrackerCursor GetCursor(PointerInput point, TrackerKeys keys) { return GetCursor(point); }
 
     /// <summary>
     /// Whether the state takes the point.
     /// </summary>
-    internal virtual Task<bool> 瑭(UiJob job, 唶 point) { return Task.FromResult(true); }
+    internal virtual Task<bool> AcceptsAsync(UiJob job, PointerInput point) { return Task.FromResult(true); }
 
     /// <summary>
     /// A press: the state that tracks it, this one unless a subclass says otherwise.
     /// </summary>
-    internal virtual Task<醘> 瓰(UiJob job, 唶 point) { return Task.FromResult(this); }
+    internal virtual Task<PointerState> PressAsync(UiJob job, PointerInput point) { return Task.FromResult(this); }
 
     /// <summary>
     /// A tick of the host's timer while the pointer is held, with the number of ticks since the
     /// press.
     /// </summary>
-    internal virtual Task 碅(UiJob job, 唶 point, int ticks) { return Task.CompletedTask; }
+    internal virtual Task TickAsync(UiJob job, PointerInput point, int ticks) { return Task.CompletedTask; }
 
     /// <summary>
     /// A move of the pointer.
     /// </summary>
-    internal virtual Task 窑(UiJob job, 唶 point) { return Task.CompletedTask; }
+    internal virtual Task MoveAsync(UiJob job, PointerInput point) { return Task.CompletedTask; }
 
     /// <summary>
     /// A release: the state that follows.
     /// </summary>
-    internal virtual Task<醘> 畳(UiJob job, 唶 point) { return ass; }
+    internal virtual Task<PointerState> ReleaseAsync(UiJob job, PointerInput point) { return noNextState; }
 
     /// <summary>
     /// The state is left; keep says whether what it tracks stays.
     /// </summary>
-    internal virtual Task 痶(UiJob job, bool keep) { return Task.CompletedTask; }
+    internal virtual Task LeaveAsync(UiJob job, bool keep) { return Task.CompletedTask; }
 
     /// <summary>
     /// The interaction is cancelled (the pointer's capture is lost): the press is over.
     /// </summary>
-    internal virtual void 税(EventArgs e)
+    internal virtual void OnCaptureLost(EventArgs e)
     {
         host.ClearStatus();
     }
@@ -84,9 +84,9 @@ internal abstract class 醘
 
     internal virtual bool IsEnabled => true;
 
-    internal virtual bool CanHandle(唶 point) { return true; }
+    internal virtual bool CanHandle(PointerInput point) { return true; }
 
-    internal virtual 唶 GetState(唶 point) { return point; }
+    internal virtual PointerInput GetState(PointerInput point) { return point; }
 }
 
 /// <summary>
@@ -94,9 +94,9 @@ internal abstract class 醘
 /// splitter's handle, ꐮ the one over its secondary handle; the fill handle's, and its cursors
 /// while it inserts rows or columns.
 /// </summary>
-internal enum TrackerCursor { 鴄, SplitHandle, ꐮ, FillHandle, InsertRows, InsertColumns }
+internal enum TrackerCursor { Default, SplitHandle, SecondaryHandle, FillHandle, InsertRows, InsertColumns }
 
 /// <summary>
 /// What of the keys a pointer state is told: 鯾 is a change of the modifier keys.
 /// </summary>
-internal enum TrackerKeys { 鯾 }
+internal enum TrackerKeys { ModifiersChanged }

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// on the shape (or the handle) they were prepared with, select it and drag it, moving or resizing
 /// the selected shapes by the pointer's move since the press.
 /// </summary>
-internal sealed class 鐧 : 醘
+internal sealed class ShapeDragState : PointerState
 {
     private readonly ShapeSelectionController controller;
     private readonly 榮 kind;
@@ -17,7 +17,7 @@ internal sealed class 鐧 : 醘
     private int startY;
     private bool dragging;
 
-    internal 鐧(ShapeSelectionController controller, 榮 kind) : base(controller.GetSheetView().GetInteraction())
+    internal ShapeDragState(ShapeSelectionController controller, 榮 kind) : base(controller.GetSheetView().GetInteraction())
     {
         this.controller = controller;
         this.kind = kind;
@@ -60,12 +60,12 @@ internal sealed class 鐧 : 醘
         return true;
     }
 
-    internal override Task<bool> 瑭(UiJob job, 唶 point)
+    internal override Task<bool> AcceptsAsync(UiJob job, PointerInput point)
     {
         return Task.FromResult(kind == 榮.鯾 ? controller.GetShapeRange2() != null : item != null || drag != null);
     }
 
-    internal override async Task<醘> 瓰(UiJob job, 唶 point)
+    internal override async Task<PointerState> PressAsync(UiJob job, PointerInput point)
     {
         if (kind == 榮.鯾)
         {
@@ -74,18 +74,18 @@ internal sealed class 鐧 : 醘
         }
         if (item != null && !controller.ContainsShape(item.GetShape()))
             await controller.SetShapeVisibilityAsync(job, item.GetShape(), 檴.鶇, 樱.鲁 | 樱.鴄, RefreshArea.All);
-        startX = point.EndRow;
-        startY = point.EndColumn;
+        startX = point.PixelX;
+        startY = point.PixelY;
         controller.BeginShapeDrag();
         dragging = true;
         return this;
     }
 
-    internal override Task 窑(UiJob job, 唶 point)
+    internal override Task MoveAsync(UiJob job, PointerInput point)
     {
         if (dragging)
         {
-            drag.GetDeltas(point.EndRow - startX, point.EndColumn - startY, out int left, out int top, out int right, out int bottom);
+            drag.GetDeltas(point.PixelX - startX, point.PixelY - startY, out int left, out int top, out int right, out int bottom);
             controller.UpdateShapeDrag(left, top, right, bottom, drag);
         }
         return Task.CompletedTask;
@@ -95,9 +95,9 @@ internal sealed class 鐧 : 醘
     /// The release ends the drag where the pointer is; the view shows the shapes and their record
     /// again.
     /// </summary>
-    internal override async Task<醘> 畳(UiJob job, 唶 point)
+    internal override async Task<PointerState> ReleaseAsync(UiJob job, PointerInput point)
     {
-        await 窑(job, point);
+        await MoveAsync(job, point);
         dragging = false;
         item = null;
         drag = null;

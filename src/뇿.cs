@@ -23,7 +23,7 @@ internal sealed class EditingPanel : GridSelection
 
     internal override IHandle HandleZone() { return zone; }
 
-    internal override 醘 CreateHandler(bool active)
+    internal override PointerState CreateHandler(bool active)
     {
         GridInteraction host = Owner().GetInteraction();
         return active ? new DragState(host) : new GuardedState(host);

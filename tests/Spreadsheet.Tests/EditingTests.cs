@@ -114,10 +114,10 @@ public class EditingTests
         host.Session["D3"].Select();
 
         await TypeAsync(host, "=SUM(");
-        await pointer.Dispatch(PointerTests.Point(UiJob.鯾.Dispatch, 100, 30));
+        await pointer.Dispatch(PointerTests.Point(UiJob.PointerKind.Dispatch, 100, 30));
         Assert.Equal("=SUM(B2", box.Text);
-        await pointer.Post(PointerTests.Point(UiJob.鯾.Post, 100, 70));
-        await pointer.Raise(PointerTests.Point(UiJob.鯾.Raise, 100, 70));
+        await pointer.Post(PointerTests.Point(UiJob.PointerKind.Post, 100, 70));
+        await pointer.Raise(PointerTests.Point(UiJob.PointerKind.Raise, 100, 70));
         Assert.Equal("=SUM(B2:B4", box.Text);
         Assert.True(host.Session.Closer.Editor().IsEditing());
     }

@@ -47,7 +47,7 @@ public class PointerTests
         }
     }
 
-    internal static 唶 Point(UiJob.鯾 kind, int x, int y) => new 唶(枢.鲁, 埅.鲁, kind, 0, x, y, 0, true, false, false, false);
+    internal static PointerInput Point(UiJob.PointerKind kind, int x, int y) => new PointerInput(PointerButton.Left, PointerMode.Active, kind, 0, x, y, 0, true, false, false, false);
 
     private static int Divider(EditingPanel panel) => panel.Layout().Bounds().Right();
 
@@ -58,37 +58,37 @@ public class PointerTests
         EditingPanel panel = host.EditPanel();
 
         // A press beside the panel and the view is taken by no state.
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 900, 50));
+        await host.Pointer.Dispatch(Point(UiJob.PointerKind.Dispatch, 900, 50));
         Assert.False(host.Pointer.IsActive());
 
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 100, 150));
+        await host.Pointer.Dispatch(Point(UiJob.PointerKind.Dispatch, 100, 150));
         Assert.IsAssignableFrom<SplitterDragState>(host.Pointer.CurrentState());
         Assert.True(host.Pointer.IsMouseCaptured());
         Assert.Equal(1, host.Pointer.Begun);
 
-        await host.Pointer.Post(Point(UiJob.鯾.Post, 101, 150));
+        await host.Pointer.Post(Point(UiJob.PointerKind.Post, 101, 150));
         Assert.True(panel.GetPrimaryHandle().IsHot());
 
-        唶 release = Point(UiJob.鯾.Raise, 102, 150);
+        PointerInput release = Point(UiJob.PointerKind.Raise, 102, 150);
         await host.Pointer.Raise(release);
         Assert.True(release.Handled);
         Assert.IsType<PassiveState>(host.Pointer.CurrentState());
         Assert.False(host.Pointer.IsMouseCaptured());
         Assert.Equal(1, host.Pointer.Committed);
-        Assert.Equal(TrackerCursor.鴄, host.Pointer.Cursor);
+        Assert.Equal(TrackerCursor.Default, host.Pointer.Cursor);
     }
 
     [Fact]
     public async Task PressOnACellSelectsItAndADragSelectsTheRange()
     {
         Host host = await Host.OpenAsync();
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 30, 10));
-        await host.Pointer.Post(Point(UiJob.鯾.Post, 150, 50));
-        await host.Pointer.Raise(Point(UiJob.鯾.Raise, 150, 50));
+        await host.Pointer.Dispatch(Point(UiJob.PointerKind.Dispatch, 30, 10));
+        await host.Pointer.Post(Point(UiJob.PointerKind.Post, 150, 50));
+        await host.Pointer.Raise(Point(UiJob.PointerKind.Raise, 150, 50));
         Assert.Equal("$A$1:$C$3", host.Sheet.WindowInfo.RangeSelection.Address);
 
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, 220, 90));
-        await host.Pointer.Raise(Point(UiJob.鯾.Raise, 220, 90));
+        await host.Pointer.Dispatch(Point(UiJob.PointerKind.Dispatch, 220, 90));
+        await host.Pointer.Raise(Point(UiJob.PointerKind.Raise, 220, 90));
         Assert.Equal("$D$5", host.Sheet.WindowInfo.RangeSelection.Address);
     }
 
@@ -98,7 +98,7 @@ public class PointerTests
         Host host = await Host.OpenAsync();
         EditingPanel panel = host.EditPanel();
 
-        await host.Pointer.Post(Point(UiJob.鯾.Post, 101, 150));
+        await host.Pointer.Post(Point(UiJob.PointerKind.Post, 101, 150));
         Assert.Equal(TrackerCursor.SplitHandle, host.Pointer.Cursor);
 
         await Drag(host, 4);
@@ -110,10 +110,10 @@ public class PointerTests
 
     private static async Task Drag(Host host, int ticks)
     {
-        await host.Pointer.Dispatch(Point(UiJob.鯾.Dispatch, Divider((EditingPanel)host.Window.Window.GetEditingPanel()), 150));
+        await host.Pointer.Dispatch(Point(UiJob.PointerKind.Dispatch, Divider((EditingPanel)host.Window.Window.GetEditingPanel()), 150));
         for (int i = 0; i < ticks; i++)
-            await host.Pointer.React(Point(UiJob.鯾.React, 250, 150));
-        await host.Pointer.Raise(Point(UiJob.鯾.Raise, 250, 150));
+            await host.Pointer.React(Point(UiJob.PointerKind.React, 250, 150));
+        await host.Pointer.Raise(Point(UiJob.PointerKind.Raise, 250, 150));
     }
 
     [Fact]

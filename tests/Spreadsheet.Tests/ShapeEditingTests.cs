@@ -11,9 +11,9 @@ public class ShapeEditingTests
     /// </summary>
     private static async Task DragAsync(PointerTests.Host host, int x, int y, int toX, int toY)
     {
-        await host.Pointer.Dispatch(PointerTests.Point(UiJob.鯾.Dispatch, x, y));
-        await host.Pointer.Post(PointerTests.Point(UiJob.鯾.Post, (x + toX) / 2, (y + toY) / 2));
-        await host.Pointer.Raise(PointerTests.Point(UiJob.鯾.Raise, toX, toY));
+        await host.Pointer.Dispatch(PointerTests.Point(UiJob.PointerKind.Dispatch, x, y));
+        await host.Pointer.Post(PointerTests.Point(UiJob.PointerKind.Post, (x + toX) / 2, (y + toY) / 2));
+        await host.Pointer.Raise(PointerTests.Point(UiJob.PointerKind.Raise, toX, toY));
     }
 
     private static WorksheetTarget View(PointerTests.Host host) => (WorksheetTarget)host.Window.Views.GetActiveTarget();
@@ -141,7 +141,7 @@ internal sealed class TestShapeController : ShapeSelectionController
     internal TestShapeController(SheetCommandBase context, IShapeEditor owner) : base(context, owner) { }
     internal override Client CreateShapeState() => GetContext().GetActiveTarget() is TestSheetView { WorksheetShapeKeys: true }
         ? new KeyboardTests.WorksheetShapeKeys(GetSheetView()) : new KeyboardTests.ShapeKeys(GetSheetView());
-    internal override 醘 CreateState(榮 kind) => new 鐧(this, kind);
+    internal override PointerState CreateState(榮 kind) => new ShapeDragState(this, kind);
     internal override ShapeEditorBase __n9f1952de93d6589b13e54d89() => new TestShapeEditor(GetContext(), this);
 }
 

@@ -11,16 +11,16 @@ public class TrackerTests
     /// </summary>
     private static async Task DragAsync(Host host, int x1, int y1, int x2, int y2, bool ctrl = false, bool shift = false)
     {
-        await host.Pointer.Dispatch(At(UiJob.鯾.Dispatch, x1, y1, ctrl, shift));
-        await host.Pointer.Post(At(UiJob.鯾.Post, x2, y2, ctrl, shift));
-        await host.Pointer.Raise(At(UiJob.鯾.Raise, x2, y2, ctrl, shift));
+        await host.Pointer.Dispatch(At(UiJob.PointerKind.Dispatch, x1, y1, ctrl, shift));
+        await host.Pointer.Post(At(UiJob.PointerKind.Post, x2, y2, ctrl, shift));
+        await host.Pointer.Raise(At(UiJob.PointerKind.Raise, x2, y2, ctrl, shift));
     }
 
     /// <summary>
     /// A pointer event as the host sends it: device-independent twips and the view's pixels.
     /// </summary>
-    private static 唶 At(UiJob.鯾 kind, int x, int y, bool ctrl = false, bool shift = false, int clicks = 1, 埅 mode = 埅.鲁) =>
-        new 唶(枢.鲁, mode, kind, clicks, x * 15, y * 15, x, y, 0, true, ctrl, false, shift);
+    private static PointerInput At(UiJob.PointerKind kind, int x, int y, bool ctrl = false, bool shift = false, int clicks = 1, PointerMode mode = PointerMode.Active) =>
+        new PointerInput(PointerButton.Left, mode, kind, clicks, x * 15, y * 15, x, y, 0, true, ctrl, false, shift);
 
     private static async Task<Host> NumbersAsync()
     {
@@ -39,7 +39,7 @@ public class TrackerTests
     {
         Host host = await NumbersAsync();
         // The handle is the bottom right corner of A1:A2, at 64,40; the drag ends in A5.
-        await host.Pointer.Post(At(UiJob.鯾.Post, 63, 39));
+        await host.Pointer.Post(At(UiJob.PointerKind.Post, 63, 39));
         Assert.Equal(TrackerCursor.FillHandle, host.Pointer.Cursor);
         await DragAsync(host, 63, 39, 30, 95);
         Assert.Equal(new object[] { 3.0, 4.0, 5.0, null }, Column(host));
@@ -55,10 +55,10 @@ public class TrackerTests
     public async Task DraggingTheFillHandleWithShiftInsertsCells()
     {
         Host host = await NumbersAsync();
-        await host.Pointer.Dispatch(At(UiJob.鯾.Dispatch, 63, 39, shift: true));
-        await host.Pointer.Post(At(UiJob.鯾.Post, 30, 95, shift: true));
+        await host.Pointer.Dispatch(At(UiJob.PointerKind.Dispatch, 63, 39, shift: true));
+        await host.Pointer.Post(At(UiJob.PointerKind.Post, 30, 95, shift: true));
         Assert.Equal(TrackerCursor.InsertRows, host.Pointer.Cursor);
-        await host.Pointer.Raise(At(UiJob.鯾.Raise, 30, 95, shift: true));
+        await host.Pointer.Raise(At(UiJob.PointerKind.Raise, 30, 95, shift: true));
         Assert.Equal(new object[] { null, null, null, "x" }, Column(host));
     }
 
@@ -83,8 +83,8 @@ public class TrackerTests
         Assert.Equal(100, System.Math.Round(a.ColumnWidth * 7 + 5));
 
         a.Value = "a text much wider than the column";
-        await host.Pointer.Dispatch(At(UiJob.鯾.Dispatch, 100, -10, clicks: 2));
-        await host.Pointer.Raise(At(UiJob.鯾.Raise, 100, -10, clicks: 2));
+        await host.Pointer.Dispatch(At(UiJob.PointerKind.Dispatch, 100, -10, clicks: 2));
+        await host.Pointer.Raise(At(UiJob.PointerKind.Raise, 100, -10, clicks: 2));
         Assert.True(a.ColumnWidth > 20);
     }
 
@@ -123,8 +123,8 @@ public class TrackerTests
 
     private static async Task Click(Host host, int x, int y, int clicks)
     {
-        await host.Pointer.Dispatch(At(UiJob.鯾.Dispatch, x, y, clicks: clicks, mode: 埅.鯾));
-        await host.Pointer.Raise(At(UiJob.鯾.Raise, x, y, clicks: clicks, mode: 埅.鯾));
+        await host.Pointer.Dispatch(At(UiJob.PointerKind.Dispatch, x, y, clicks: clicks, mode: PointerMode.Inactive));
+        await host.Pointer.Raise(At(UiJob.PointerKind.Raise, x, y, clicks: clicks, mode: PointerMode.Inactive));
     }
 
     [Fact]
@@ -200,9 +200,9 @@ public class TrackerTests
 
         // The first handle is centred on the region's bottom right corner, 192,60 grown by 5; five
         // ticks of the timer stretch the selection to the cell under the finger, E7.
-        await host.Pointer.Dispatch(At(UiJob.鯾.Dispatch, 197, 65));
+        await host.Pointer.Dispatch(At(UiJob.PointerKind.Dispatch, 197, 65));
         for (int i = 0; i < 5; i++)
-            await host.Pointer.React(At(UiJob.鯾.React, 300, 130));
+            await host.Pointer.React(At(UiJob.PointerKind.React, 300, 130));
         Assert.Equal("$B$2:$E$7", host.Sheet.WindowInfo.RangeSelection.Address);
     }
 }

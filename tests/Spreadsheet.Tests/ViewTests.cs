@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
-using EditTarget = 唶;
+using EditTarget = PointerInput;
 using RenderContext = Canvas;
 
 public class ViewTests
@@ -231,7 +231,7 @@ internal sealed class TestPlaceholder : AsyncValueReader
 {
     internal TestPlaceholder(SheetCommandBase host) : base(host) { }
     internal override Client CreateDefaultResult() => new KeyboardTests.SimpleKeys(Host().GetContext());
-    internal override 醘 CreateDefaultState() => null;
+    internal override PointerState CreateDefaultState() => null;
     internal override void Render(RenderContext context) { }
     internal override ScrollBarManager CreateHitTester() => new EmptyScrollLayout(Host().GetContext().GetScrollLayout());
     internal override void Refresh() => InvalidateAll();

@@ -490,10 +490,10 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     System.Threading.Tasks.Task IShapeViewHost.CancelEditAsync(UiJob job) {
         return AsyncBridge.CompletedTask;
     }
-    System.Threading.Tasks.Task<System.Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, EditTarget target, ShapeTarget current, bool force) {
+    System.Threading.Tasks.Task<System.Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force) {
         return AsyncBridge.FromResult<System.Tuple<bool, ShapeTarget>>(new System.Tuple<bool, ShapeTarget>(false, (ShapeTarget)null));
     }
-    衷 IShapeViewHost.GetChartView(UiJob job, int position) {
+    ShapeLayerView IShapeViewHost.GetChartView(UiJob job, int position) {
         // Negative positions give null. Any other position returns the single chart view, which is
         // still null before first use.
         if (position < 0) {
@@ -516,7 +516,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     EditTarget IShapeViewHost.Normalize(EditTarget target) {
         return target;
     }
-    System.Threading.Tasks.Task<bool> IShapeViewHost.CanEditAsync(UiJob job, 衷 view) {
+    System.Threading.Tasks.Task<bool> IShapeViewHost.CanEditAsync(UiJob job, ShapeLayerView view) {
         ChartSheetView.CanEditStateMachine stateMachine = default;
         stateMachine.builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder<bool>.Create();
         stateMachine.owner = this;

@@ -2,7 +2,7 @@
 /// Shows one chart for the view that hosts it: draws it at its size and tracks what changed. As the
 /// view of the chart's layer of shapes, its pixels are the chart's.
 /// </summary>
-internal sealed class ChartView : 衷, IRenderable
+internal sealed class ChartView : ShapeLayerView, IRenderable
 {
     private readonly IChartViewHost host;
     private readonly ChangeTracker tracker = new ChangeTracker();

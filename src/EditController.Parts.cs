@@ -8,7 +8,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal sealed partial class EditController
 {
-	internal override IFont aly()
+	internal override IFont EditFont()
 	{
 		return IsActive() ? Font() : null;
 	}
@@ -71,9 +71,9 @@ internal sealed partial class EditController
 	/// <summary>
 	/// Whether an edit is open (侕), and its commit (鴄), as the keys of selected shapes call them.
 	/// </summary>
-	internal bool 侕() { return IsActive(); }
+	internal bool IsEditOpen() { return IsActive(); }
 
-	internal Task<bool> 鴄(UiJob job) { return CommitAsync(job); }
+	internal Task<bool> CommitEditAsync(UiJob job) { return CommitAsync(job); }
 
 	/// <summary>
 	/// Ends the edit as the controller was told to end it when it is ended from outside.

@@ -157,7 +157,7 @@ internal sealed partial class EditController : SelectionEditorBase
 	/// <summary>
 	/// True only for Shape and Comment modes; Cell mode and no session (None) both give false.
 	/// </summary>
-	internal bool IsEditing()
+	internal bool IsEditingShapeText()
 	{
 		EditMode mode = Mode();
 		if (mode != EditMode.Shape && mode != EditMode.Comment)

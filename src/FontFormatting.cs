@@ -254,7 +254,7 @@ internal abstract partial class FontFormatting
 				{
 					return this.GetRange().Font;
 				}
-				return base.GetEditor().aly();
+				return base.GetEditor().EditFont();
 			}
 
 			[SpecialName]
@@ -270,7 +270,7 @@ internal abstract partial class FontFormatting
 				// font so the change lands on the text being typed, not on the whole range.
 				if (base.IsEditing())
 				{
-					匪.鲁 e = new 匪.鲁(base.GetEditor().aly());
+					匪.鲁 e = new 匪.鲁(base.GetEditor().EditFont());
 					A_0 = e;
 					A_1 = e.鯾();
 					return;
@@ -340,14 +340,14 @@ internal abstract partial class FontFormatting
 				{
 					return this.GetShapes().TextFrame.Characters.Font;
 				}
-				return base.GetEditor().aly();
+				return base.GetEditor().EditFont();
 			}
 
 			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
 			{
 				if (base.IsEditing())
 				{
-					匪.鲁 e = new 匪.鲁(base.GetEditor().aly());
+					匪.鲁 e = new 匪.鲁(base.GetEditor().EditFont());
 					A_0 = e;
 					A_1 = e.鯾();
 					return;

@@ -18,9 +18,9 @@ internal interface IShapeViewHost
 
     Task CancelEditAsync(UiJob job);
 
-    Task<Tuple<bool, ShapeTarget>> ResolveTargetAsync(UiJob job, 衷 view, EditTarget target, ShapeTarget current, bool force);
+    Task<Tuple<bool, ShapeTarget>> ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force);
 
-    衷 GetChartView(UiJob job, int position);
+    ShapeLayerView GetChartView(UiJob job, int position);
 
     IShapeRange GetShapeSelection();
 
@@ -32,7 +32,7 @@ internal interface IShapeViewHost
 
     EditTarget Normalize(EditTarget target);
 
-    Task<bool> CanEditAsync(UiJob job, 衷 view);
+    Task<bool> CanEditAsync(UiJob job, ShapeLayerView view);
 
     Task ApplyAsync(UiJob job, RefreshArea area);
 

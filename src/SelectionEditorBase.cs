@@ -22,7 +22,7 @@ internal class SelectionEditorBase
     /// <summary>
     /// The font of the text being edited; none when nothing is edited.
     /// </summary>
-    internal virtual SpreadsheetGear.IFont aly() { return null; }
+    internal virtual SpreadsheetGear.IFont EditFont() { return null; }
 
     /// <summary>
     /// The session of the text being edited; none when nothing is edited.

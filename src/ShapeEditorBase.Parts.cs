@@ -9,7 +9,7 @@ internal abstract partial class ShapeEditorBase
     private readonly SheetCommandBase host;
     private readonly IShapeViewHost sheet;
     private readonly HitResult emptyResult;
-    private readonly PointerState defaultOptions;
+    private readonly PointerState defaultState;
     private EditLock lockState;
     private LockMode lockMode;
     private ShapeSelectionController shapeCache;
@@ -35,7 +35,7 @@ internal abstract partial class ShapeEditorBase
     /// <summary>
     /// The default state of the layer's selection controller.
     /// </summary>
-    internal PointerState CreateDefaultOptions(ResultKind kind)
+    internal PointerState CreateDefaultState(ResultKind kind)
     {
         return GetShapeCache().GetDefaultState();
     }

@@ -22,7 +22,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		this.host = host;
 		this.sheet = sheet;
 		this.emptyResult = this.CreateEmptyResult();
-		this.defaultOptions = this.CreateDefaultOptions(ResultKind.Default);
+		this.defaultState = this.CreateDefaultState(ResultKind.Default);
 		this.lockState = EditLock.None;
 		this.lockMode = LockMode.None;
 	}
@@ -112,7 +112,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		}
 	}
 
-	internal 衷 GetTarget(UiJob job)
+	internal ShapeLayerView GetTarget(UiJob job)
 	{
 		// -1 means no active shape, and it is set on sync and layout.
 		if (this.shapeIndex == -1)
@@ -124,7 +124,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	internal TargetInfo GetTargetInfo(UiJob job)
 	{
-		衷 target = this.GetTarget(job);
+		ShapeLayerView target = this.GetTarget(job);
 		if (target == null)
 		{
 			return null;
@@ -138,7 +138,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return this.emptyResult;
 	}
 
-	internal async System.Threading.Tasks.Task<HitResult> ResolveShapeAsync(UiJob job, 衷 target, int index)
+	internal async System.Threading.Tasks.Task<HitResult> ResolveShapeAsync(UiJob job, ShapeLayerView target, int index)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -157,7 +157,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// Offsets are stored before ApplyOffset, which reads these fields. Falls back to the default
 	/// options when the cache yields no result or the target has no shapes.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<EditResult> CollectShapesAsync(UiJob job, 衷 target, int index, ShapeFrame frame, int offsetX, int offsetY)
+	internal async System.Threading.Tasks.Task<EditResult> CollectShapesAsync(UiJob job, ShapeLayerView target, int index, ShapeFrame frame, int offsetX, int offsetY)
 	{
 		this.shapeIndex = index;
 		this.offsetX = offsetX;
@@ -171,14 +171,14 @@ internal abstract partial class ShapeEditorBase : IShapeController
 				return result;
 			}
 		}
-		if (await AsyncBridge.Await<bool>(job, this.defaultOptions.AcceptsAsync(job, frame)))
+		if (await AsyncBridge.Await<bool>(job, this.defaultState.AcceptsAsync(job, frame)))
 		{
-			return this.defaultOptions;
+			return this.defaultState;
 		}
 		return null;
 	}
 
-	internal async System.Threading.Tasks.Task<EditResult> ReadNamedAsync(UiJob job, 衷 target, int index, DragInfo drag)
+	internal async System.Threading.Tasks.Task<EditResult> BeginSelectionDragAsync(UiJob job, ShapeLayerView target, int index, DragInfo drag)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -193,7 +193,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return null;
 	}
 
-	internal async System.Threading.Tasks.Task<EditResult> ReadSheetAsync(UiJob job, 衷 target, int index, ShapeItem item)
+	internal async System.Threading.Tasks.Task<EditResult> BeginItemDragAsync(UiJob job, ShapeLayerView target, int index, ShapeItem item)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -213,7 +213,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// cleared instead of placed at the column and row. The sheet is updated only when selection or
 	/// lock actually changed.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<bool> ComputeStateAsync(UiJob job, 衷 target, int column, int row, EditLock lockState, LockMode lockMode, ShapeUpdate update)
+	internal async System.Threading.Tasks.Task<bool> ComputeStateAsync(UiJob job, ShapeLayerView target, int column, int row, EditLock lockState, LockMode lockMode, ShapeUpdate update)
 	{
 		if (target.GetModel().IsProtected())
 		{
@@ -243,7 +243,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// state was set, it unlocks, returns to idle, and restores the selection style, using None
 	/// when the sheet protects selection.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<bool> SyncSelectionAsync(UiJob job, 衷 target)
+	internal async System.Threading.Tasks.Task<bool> SyncSelectionAsync(UiJob job, ShapeLayerView target)
 	{
 		this.shapeIndex = -1;
 		if (!this.HasStateChange())
@@ -265,7 +265,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// <summary>
 	/// Releases a held lock before clearing the active index, so the target is set back to idle.
 	/// </summary>
-	internal async System.Threading.Tasks.Task ApplyLayoutAsync(UiJob job, 衷 target)
+	internal async System.Threading.Tasks.Task ApplyLayoutAsync(UiJob job, ShapeLayerView target)
 	{
 		if (this.HasStateChange())
 		{
@@ -293,7 +293,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return result;
 	}
 
-	private 衷 FindTarget(UiJob job, SpreadsheetGear.Shapes.IShape shape)
+	private ShapeLayerView FindTarget(UiJob job, SpreadsheetGear.Shapes.IShape shape)
 	{
 		ShapeImpl shapeImpl = shape as ShapeImpl;
 		if (shapeImpl != null)
@@ -310,7 +310,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// <summary>
 	/// The target is idle exactly when no lock is held.
 	/// </summary>
-	private void SetState(衷 target, EditLock lockState, LockMode lockMode)
+	private void SetState(ShapeLayerView target, EditLock lockState, LockMode lockMode)
 	{
 		this.lockState = lockState;
 		this.lockMode = lockMode;
@@ -352,7 +352,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	private async System.Threading.Tasks.Task<ShapeItem.Layer> FindShapeAsync(UiJob job, ShapeArea area, SpreadsheetGear.Shapes.IShape shape)
 	{
-		衷 target = this.FindTarget(job, shape);
+		ShapeLayerView target = this.FindTarget(job, shape);
 		if (target == null)
 		{
 			return null;
@@ -386,7 +386,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// </summary>
 	void IShapeEditor.AdjustPosition(ShapeItem item, int index, ref int x, ref int y)
 	{
-		衷 target = this.GetTarget((UiJob)null);
+		ShapeLayerView target = this.GetTarget((UiJob)null);
 		if (target == null)
 		{
 			target = this.FindTarget((UiJob)null, item.GetShape());
@@ -410,7 +410,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	System.Collections.Generic.List<ShapeBounds> IShapeEditor.MeasureShapes(SpreadsheetGear.Shapes.IShapeRange shapes)
 	{
 		System.Collections.Generic.List<ShapeBounds> list = new System.Collections.Generic.List<ShapeBounds>(shapes.Count);
-		PixelConverter x = this.GetSheet().AcquireDeviceContext();
+		PixelConverter device = this.GetSheet().AcquireDeviceContext();
 		System.Collections.Generic.List<ShapeBounds> result;
 		// BeginMeasure is paired with EndMeasure in finally, so the measure scope is closed even
 		// when a conversion throws.
@@ -423,11 +423,11 @@ internal abstract partial class ShapeEditorBase : IShapeController
 				double top = shapeImpl.GetTop();
 				double width = shapeImpl.GetWidth();
 				double height = shapeImpl.GetHeight();
-				int left2 = x.PointsToPixelsX(left);
-				int top2 = x.PointsToPixelsY(top);
-				int right2 = x.PointsToPixelsX(left + width);
-				int bottom = x.PointsToPixelsY(top + height);
-				list.Add(new ShapeBounds(shapeImpl, left2, top2, right2, bottom));
+				int leftPixel = device.PointsToPixelsX(left);
+				int topPixel = device.PointsToPixelsY(top);
+				int rightPixel = device.PointsToPixelsX(left + width);
+				int bottomPixel = device.PointsToPixelsY(top + height);
+				list.Add(new ShapeBounds(shapeImpl, leftPixel, topPixel, rightPixel, bottomPixel));
 			}
 			result = list;
 		}
@@ -445,7 +445,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	SpreadsheetGear.Shapes.IShapes IShapeEditor.GetShapes()
 	{
-		衷 target = this.GetTarget((UiJob)null);
+		ShapeLayerView target = this.GetTarget((UiJob)null);
 		if (target == null)
 		{
 			return null;
@@ -455,7 +455,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	ShapeItem IShapeEditor.GetItem(UiJob job, int index)
 	{
-		衷 target = this.GetTarget(job);
+		ShapeLayerView target = this.GetTarget(job);
 		if (target == null || !target.HasShapes())
 		{
 			return null;
@@ -489,7 +489,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 			ShapeRecord record = (shapes as ShapeRangeImpl).GetRecord();
 			if (record == null || !record.IsLocked())
 			{
-				PixelConverter x = this.GetSheet().AcquireDeviceContext();
+				PixelConverter device = this.GetSheet().AcquireDeviceContext();
 				try
 				{
 					ShapeItem.Layer layer = this.GetTarget((UiJob)null).GetLayer();
@@ -592,8 +592,8 @@ internal abstract partial class ShapeEditorBase : IShapeController
 						ShapeBounds item = bounds[i];
 						bool canFlip = ShapeRules.CanFlip(shapeImpl);
 						bool flipVertical = item.IsFlippedVertical();
-						double top = (double)((topDelta == 0) ? item.GetTop() : x.FromPixelY(item.GetTopPixel() + topDelta));
-						double bottom = (double)((bottomDelta == 0) ? item.GetBottom() : x.FromPixelY(item.GetBottomPixel() + bottomDelta));
+						double top = (double)((topDelta == 0) ? item.GetTop() : device.FromPixelY(item.GetTopPixel() + topDelta));
+						double bottom = (double)((bottomDelta == 0) ? item.GetBottom() : device.FromPixelY(item.GetBottomPixel() + bottomDelta));
 						// Dragging one edge past its opposite inverts the box. The edges are
 						// swapped so height stays non-negative, and the shape is mirrored only
 						// when it allows flipping.
@@ -603,23 +603,23 @@ internal abstract partial class ShapeEditorBase : IShapeController
 							{
 								flipVertical = !flipVertical;
 							}
-							double swap = top;
+							double oldTop = top;
 							top = bottom;
-							bottom = swap;
+							bottom = oldTop;
 						}
 						double height = bottom - top;
 						bool flipHorizontal = item.IsFlippedHorizontal();
-						double left = (double)((leftDelta == 0) ? item.GetLeft() : x.FromPixelX(item.GetLeftPixel() + leftDelta));
-						double right = (double)((rightDelta == 0) ? item.GetRight() : x.FromPixelX(item.GetRightPixel() + rightDelta));
+						double left = (double)((leftDelta == 0) ? item.GetLeft() : device.FromPixelX(item.GetLeftPixel() + leftDelta));
+						double right = (double)((rightDelta == 0) ? item.GetRight() : device.FromPixelX(item.GetRightPixel() + rightDelta));
 						if (right < left)
 						{
 							if (canFlip)
 							{
 								flipHorizontal = !flipHorizontal;
 							}
-							double swap2 = left;
+							double oldLeft = left;
 							left = right;
-							right = swap2;
+							right = oldLeft;
 						}
 						double width = right - left;
 						// The last flag tells SetBounds whether this was a resize, since move-only

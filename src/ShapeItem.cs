@@ -39,12 +39,12 @@ internal class ShapeItem
     /// <summary>
     /// The view of what the shape holds: none but a chart's (翄).
     /// </summary>
-    internal virtual 衷 GetView() { return null; }
+    internal virtual ShapeLayerView GetView() { return null; }
 
     /// <summary>
     /// What an interaction is about to do with the item.
     /// </summary>
-    internal enum 鯾 { None, Move, Resize, Text }
+    internal enum PendingAction { None, Move, Resize, Text }
 
     /// <summary>
     /// The items of a layer's shapes in z-order, and the layer's bounds, which shapes are kept
@@ -52,14 +52,14 @@ internal class ShapeItem
     /// </summary>
     internal sealed class Layer
     {
-        private readonly 衷 view;
+        private readonly ShapeLayerView view;
         private readonly List<ShapeItem> items = new List<ShapeItem>();
         private readonly PixelRect bounds;
 
         /// <summary>
         /// Lays the view's shapes out with the device's pixels.
         /// </summary>
-        internal Layer(衷 view, DeviceContext device)
+        internal Layer(ShapeLayerView view, DeviceContext device)
         {
             this.view = view;
             IDrawingLayer model = view.GetModel();
@@ -68,11 +68,11 @@ internal class ShapeItem
             {
                 IShape shape = model.Shapes[index];
                 PixelRect rect = PixelRect.FromLTRB(device.PointsToPixelsX(shape.Left), device.PointsToPixelsY(shape.Top), device.PointsToPixelsX(shape.Left + shape.Width), device.PointsToPixelsY(shape.Top + shape.Height));
-                items.Add(shape.HasChart ? new 翄(this, index, shape, rect) : new ShapeItem(this, index, shape, rect));
+                items.Add(shape.HasChart ? new ChartShapeItem(this, index, shape, rect) : new ShapeItem(this, index, shape, rect));
             }
         }
 
-        internal 衷 GetView() { return view; }
+        internal ShapeLayerView GetView() { return view; }
 
         internal int GetLeft() { return bounds.Left(); }
 

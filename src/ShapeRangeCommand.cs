@@ -1135,7 +1135,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
                     // requires the picture format to be that implementation.
                     if (this.HasUnusedFlag())
                     {
-                        ((ShapeHelpers.PictureFormatImpl)pf).鼐();
+                        ((ShapeHelpers.PictureFormatImpl)pf).Reset();
                     }
                 }
             }

@@ -15,31 +15,31 @@ internal abstract partial class ShapeSelectionController
     /// </summary>
     private const int HandleSize = 4;
 
-    private readonly IShapeEditor azr;
+    private readonly IShapeEditor editor;
     private ShapeEditorBase dataCache;
 
     /// <summary>
     /// Makes the editor of the layer of shapes below this one (the shapes of a chart in this layer),
     /// whose sheet is this controller.
     /// </summary>
-    internal abstract ShapeEditorBase __n9f1952de93d6589b13e54d89();
+    internal abstract ShapeEditorBase CreateChartShapeEditor();
 
     /// <summary>
     /// Selects the shape, or no shape, for the kind of interaction that selects it (which the record
     /// of the selection is kept for until it ends), and shows the change with the update; whether the
     /// selection changed.
     /// </summary>
-    internal async Task<bool> SetShapeVisibilityAsync(UiJob job, IShape shape, 檴 kind, 樱 flags, RefreshArea update)
+    internal async Task<bool> SetShapeVisibilityAsync(UiJob job, IShape shape, SelectionSource kind, ShapeActions flags, RefreshArea update)
     {
-        IShapeRange before = GetShapeRange2();
+        IShapeRange before = GetSelectedShapes();
         bool changed = shape == null ? before != null : before == null || before.Count != 1 || before[0] != shape;
         if (changed)
         {
             IShapeRange range = shape == null ? null : GetShapes().GetShapeRange(new[] { shape });
             GetOwner().SelectShapes(range);
-            selectionRecord.鯾(false);
+            selectionRecord.Clear(false);
             if (range != null)
-                selectionRecord.鯾(range);
+                selectionRecord.Add(range);
         }
         dragKind = kind;
         selectionFlags = flags;
@@ -55,11 +55,11 @@ internal abstract partial class ShapeSelectionController
     internal async Task<bool> SelectAtAsync(UiJob job, int x, int y, bool extend, RefreshArea update)
     {
         ShapeItem item = FindLayer()?.HitTest(x, y);
-        if (item == null || !extend || GetShapeRange2() == null)
-            return await SetShapeVisibilityAsync(job, item?.GetShape(), 檴.鴄, item == null ? 樱.鯾 : 樱.鲁 | 樱.鴄, update);
+        if (item == null || !extend || GetSelectedShapes() == null)
+            return await SetShapeVisibilityAsync(job, item?.GetShape(), SelectionSource.Pointer, item == null ? ShapeActions.None : ShapeActions.Move | ShapeActions.Resize, update);
         if (ContainsShape(item.GetShape()))
             return false;
-        GetSelectionRecord().鯾(new ShapeRangeImpl(new[] { (ShapeImpl)item.GetShape() }));
+        GetSelectionRecord().Add(new ShapeRangeImpl(new[] { (ShapeImpl)item.GetShape() }));
         GetOwner().SelectShapes(GetSelectedShapeRange());
         await GetOwner().UpdateAsync(job, update);
         return true;
@@ -109,7 +109,7 @@ internal abstract partial class ShapeSelectionController
     /// </summary>
     internal Task<HitResult> ResolveAsync(UiJob job, ShapeItem.Layer layer)
     {
-        return Task.FromResult(GetSelectionRecord().ꈢ() > 0 ? HitResult.Shape : null);
+        return Task.FromResult(GetSelectionRecord().Count() > 0 ? HitResult.Shape : null);
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ internal abstract partial class ShapeSelectionController
     {
         int x = frame.PixelX;
         int y = frame.PixelY;
-        IShapeRange selection = GetShapeRange2();
+        IShapeRange selection = GetSelectedShapes();
         ShapeItem selected = selection != null && selection.Count == 1 ? layer.FindItem(selection[0]) : null;
         DragInfo handle = selected == null ? null : HandleAt(selected.GetBounds(), x, y);
         if (handle != null)
@@ -174,11 +174,11 @@ internal abstract partial class ShapeSelectionController
     /// <summary>
     /// The shapes the record holds.
     /// </summary>
-    internal ShapeList GetShapeList() { return new ShapeList(GetSelectionRecord().鸊().ConvertAll(shape => (ShapeImpl)shape).ToArray()); }
+    internal ShapeList GetShapeList() { return new ShapeList(GetSelectionRecord().GetShapes().ConvertAll(shape => (ShapeImpl)shape).ToArray()); }
 
     // ---- What the view's editing of shapes asks that the visible half leaves.
 
-    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, PointerInput target, ShapeTarget current, bool force)
+    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, PointerInput target, ShapeTarget current, bool force)
     {
         return Task.FromResult(new Tuple<bool, ShapeTarget>(false, current));
     }
@@ -186,7 +186,7 @@ internal abstract partial class ShapeSelectionController
     /// <summary>
     /// The view of a chart of this layer may be edited while the chart's shape may be.
     /// </summary>
-    Task<bool> IShapeViewHost.CanEditAsync(UiJob job, 衷 view)
+    Task<bool> IShapeViewHost.CanEditAsync(UiJob job, ShapeLayerView view)
     {
         return Task.FromResult(view.GetItem() != null && ShapeRules.IsEditable(view.GetItem().GetShape()));
     }
@@ -196,16 +196,16 @@ internal abstract partial class ShapeSelectionController
 /// The pointer states of a layer of shapes: the default one, the one of a locked layer, hovering, a
 /// drag and a resize.
 /// </summary>
-internal enum 榮 { 鯾, 鲁, 鴄, 鶇, 鸊 }
+internal enum ShapeStateKind { Default, Locked, Hover, Drag, Resize }
 
 /// <summary>
 /// The interaction that selected the shapes: none (鯾), the keys (鲁), the pointer (鴄), a drag
 /// (鶇), leaving the layer (鸊). While it is not none, the record of the selection waits.
 /// </summary>
-internal enum 檴 { 鯾, 鲁, 鴄, 鶇, 鸊 }
+internal enum SelectionSource { None, Keys, Pointer, Drag, Leave }
 
 /// <summary>
 /// What may be done with the selected shapes: move them (鲁), resize them (鴄).
 /// </summary>
 [Flags]
-internal enum 樱 { 鯾 = 0, 鲁 = 1, 鴄 = 2 }
+internal enum ShapeActions { None = 0, Move = 1, Resize = 2 }

@@ -20,25 +20,25 @@ using 깪 = InvalidateFlags;
 internal abstract partial class ShapeSelectionController : 缬 {
     internal ShapeSelectionController(SheetCommandBase context, 蓍 owner) {
         this.context = context;
-        azr = owner;
+        editor = owner;
         shapeState = this.CreateShapeState();
-        defaultState = this.CreateState(榮.鯾);
-        lockedState = this.CreateState(榮.鲁);
-        hoverState = this.CreateState(榮.鴄);
-        dragState = this.CreateState(榮.鶇);
-        resizeState = this.CreateState(榮.鸊);
-        selectionRecord = new 菜();
-        dragKind = 檴.鯾;
-        selectionFlags = 樱.鯾;
+        defaultState = this.CreateState(ShapeStateKind.Default);
+        lockedState = this.CreateState(ShapeStateKind.Locked);
+        hoverState = this.CreateState(ShapeStateKind.Hover);
+        dragState = this.CreateState(ShapeStateKind.Drag);
+        resizeState = this.CreateState(ShapeStateKind.Resize);
+        selectionRecord = new ShapeSelectionRecord();
+        dragKind = SelectionSource.None;
+        selectionFlags = ShapeActions.None;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal 䴆 GetCache() {
         if (dataCache == null)
-            dataCache = this.__n9f1952de93d6589b13e54d89();
+            dataCache = this.CreateChartShapeEditor();
         return dataCache;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal 菜 GetSelectionRecord() {
+    internal ShapeSelectionRecord GetSelectionRecord() {
         this.SyncSelection();
         return selectionRecord;
     }
@@ -49,14 +49,14 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasCache() => null != dataCache;
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool IsMoveable() => (selectionFlags & 樱.鲁) != 0;
+    internal bool IsMoveable() => (selectionFlags & ShapeActions.Move) != 0;
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool IsResizable() => (selectionFlags & 樱.鴄) != 0;
+    internal bool IsResizable() => (selectionFlags & ShapeActions.Resize) != 0;
     /// <summary>
     /// A refresh is due while a drag is in progress, or when the cache has pending changes.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool NeedsRefresh() => dragKind != 檴.鯾 || (this.HasCache() && this.GetCache().NeedsRefresh());
+    internal bool NeedsRefresh() => dragKind != SelectionSource.None || (this.HasCache() && this.GetCache().NeedsRefresh());
     [System.Runtime.CompilerServices.SpecialName]
     internal 豺 GetViewSettings() => this.GetSheetView().GetController().GetInputState();
     [System.Runtime.CompilerServices.SpecialName]
@@ -70,14 +70,14 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal ShapeDragState GetDragState() => (ShapeDragState)this.dragState;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 蕥.鯾 GetPendingAction() => pendingAction;
+    internal 蕥.PendingAction GetPendingAction() => pendingAction;
     [System.Runtime.CompilerServices.SpecialName]
     internal string GetDisplayText() {
         // While the cache has pending changes, the text comes back empty so stale record text is
         // not shown.
         if (this.HasCache() && this.GetCache().HasStateChange())
             return "";
-        return this.GetSelectionRecord().鼐();
+        return this.GetSelectionRecord().GetText();
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal string GetDisplayName() {
@@ -88,14 +88,14 @@ internal abstract partial class ShapeSelectionController : 缬 {
             if (null != item)
                 return TextFormatter.Format(item.GetSelection().GetElementId());
         }
-        return this.GetSelectionRecord().麍();
+        return this.GetSelectionRecord().GetName();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal 菜 GetRecordCopy() => selectionRecord;
+    internal ShapeSelectionRecord GetRecordCopy() => selectionRecord;
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetRecord(菜 record) => selectionRecord = record;
+    internal void SetRecord(ShapeSelectionRecord record) => selectionRecord = record;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 蓍 GetOwner() => azr;
+    internal 蓍 GetOwner() => editor;
     [System.Runtime.CompilerServices.SpecialName]
     internal SpreadsheetGear.Shapes.IShapes GetShapes() => this.GetOwner().GetShapes();
     [System.Runtime.CompilerServices.SpecialName]
@@ -103,7 +103,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
         return this.GetShapes() as ShapesImpl;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal SpreadsheetGear.Shapes.IShapeRange GetShapeRange2() => this.GetOwner().GetSelectedShapes();
+    internal SpreadsheetGear.Shapes.IShapeRange GetSelectedShapes() => this.GetOwner().GetSelectedShapes();
     [System.Runtime.CompilerServices.SpecialName]
     internal SheetCommandBase GetContext() => this.context;
     [System.Runtime.CompilerServices.SpecialName]
@@ -116,23 +116,23 @@ internal abstract partial class ShapeSelectionController : 缬 {
         // most one rebuild.
         if (this.GetContext().GetOptions().Has(InvalidateFlags.Selection)) {
             if (!this.NeedsRefresh()) {
-                this.selectionRecord.鯾(false);
-                SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetShapeRange2();
+                this.selectionRecord.Clear(false);
+                SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapes();
                 if (null != shapeRange)
-                    this.selectionRecord.鯾(shapeRange);
+                    this.selectionRecord.Add(shapeRange);
             }
             this.GetContext().GetOptions().Clear((깪)32);
         }
     }
-    internal System.Threading.Tasks.Task<System.Tuple<蕥, Pane>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool flag) {
+    internal System.Threading.Tasks.Task<System.Tuple<蕥, Pane>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool exact) {
         // The canvas is disposed as soon as the task has been created, so the owner has to be done
         // using it synchronously.
         using (满 canvas = this.GetContext().CreateAction())
-            return this.GetOwner().GetPairAsync(job, canvas, shape, flag);
+            return this.GetOwner().GetPairAsync(job, canvas, shape, exact);
     }
     internal void ResetDragState() {
-        this.dragKind = 檴.鯾;
-        this.selectionFlags = 樱.鯾;
+        this.dragKind = SelectionSource.None;
+        this.selectionFlags = ShapeActions.None;
     }
     /// <summary>
     /// Both rectangles keep their size; only their top-left corners are moved by the owner, using
@@ -150,15 +150,15 @@ internal abstract partial class ShapeSelectionController : 缬 {
         this.GetOwner().AdjustPosition(shape, index, ref x, ref y);
         innerBounds.MoveTo(x, y);
     }
-    internal 浘 GetShapeLayer() => this.GetOwner().BeginMeasure();
-    internal void RefreshOwner() => this.GetOwner().EndMeasure();
-    internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape) => this.GetSelectionRecord().鲁(shape);
+    internal 浘 BeginMeasure() => this.GetOwner().BeginMeasure();
+    internal void EndMeasure() => this.GetOwner().EndMeasure();
+    internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape) => this.GetSelectionRecord().Contains(shape);
     /// <summary>
     /// This is true only when a drag has begun and it tracks exactly as many shapes as the record
     /// holds.
     /// </summary>
-    internal bool AllShapesTracked() => this.selectedShapes != null && this.selectedShapes.Count == this.GetSelectionRecord().ꈢ();
-    internal bool IsOwnerSelected() => this.GetSelectionRecord().鯾(this.GetOwner());
+    internal bool AllShapesTracked() => this.selectedShapes != null && this.selectedShapes.Count == this.GetSelectionRecord().Count();
+    internal bool IsOwnerSelected() => this.GetSelectionRecord().IsLayerSelected(this.GetOwner());
     /// <summary>
     /// The shapes captured here are the starting point that UpdateShapeDrag compares against, so
     /// this has to run before any update.
@@ -167,7 +167,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
         SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
         this.selectedShapes = this.GetOwner().MeasureShapes(shapeRange);
         this.lastShapeRange = null;
-        this.GetShapeImpl().鼐();
+        this.GetShapeImpl().BeginDrag();
     }
     internal void UpdateShapeDrag(int startX, int startY, int endX, int endY, 稣 mode) {
         SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
@@ -177,16 +177,16 @@ internal abstract partial class ShapeSelectionController : 缬 {
             this.GetSheetView().InvalidateShapes((곡)2);
         }
     }
-    private bool TryGetChartShape(蕥 shape, out 衷 view, out 翄 chart) {
+    private bool TryGetChartShape(蕥 shape, out ShapeLayerView view, out ChartShapeItem chart) {
         // A chart is returned only when the shape has a view of the right type and that view holds
         // a chart.
-        view = shape != null ? shape.GetView() as 衷 : null;
-        chart = view != null ? view.GetItem() as 翄 : null;
+        view = shape != null ? shape.GetView() as ShapeLayerView : null;
+        chart = view != null ? view.GetItem() as ChartShapeItem : null;
         return view != null && chart != null;
     }
     [System.Runtime.CompilerServices.SpecialName]
     private SpreadsheetGear.Shapes.IShapeRange GetSelectedShapeRange() {
-        System.Collections.Generic.List<SpreadsheetGear.Shapes.IShape> list = this.GetSelectionRecord().鸊();
+        System.Collections.Generic.List<SpreadsheetGear.Shapes.IShape> list = this.GetSelectionRecord().GetShapes();
         // With no shapes selected this returns null, and an empty range is never built.
         if (list.Count > 0)
             return this.GetShapes().GetShapeRange(list.ToArray());
@@ -194,22 +194,22 @@ internal abstract partial class ShapeSelectionController : 缬 {
     }
     System.Threading.Tasks.Task 缬.BeginEditAsync(UiJob job) => this.GetOwner().ActivateAsync(job);
     System.Threading.Tasks.Task<bool> 缬.TryEditAsync(UiJob job) {
-        return this.SetShapeVisibilityAsync(job, null, 檴.鸊, 樱.鴄, (곡)0);
+        return this.SetShapeVisibilityAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, (곡)0);
     }
     System.Threading.Tasks.Task 缬.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.ValidateAndApplyAsync(job));
     System.Threading.Tasks.Task 缬.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.RunUpdateAsync(job));
-    衷 缬.GetChartView(UiJob job, int index) {
+    ShapeLayerView 缬.GetChartView(UiJob job, int index) {
         蕥 shape = this.GetOwner().GetItem(job, index);
         // The cast is made only after checking the shape type is Chart; any other shape gives
         // null.
         if (shape != null && shape.GetShape().ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart)
-            return (shape as 翄).GetChartView();
+            return (shape as ChartShapeItem).GetChartView();
         return null;
     }
-    SpreadsheetGear.Shapes.IShapeRange 缬.GetShapeSelection() => this.GetShapeRange2();
+    SpreadsheetGear.Shapes.IShapeRange 缬.GetShapeSelection() => this.GetSelectedShapes();
     void 缬.SetShapeSelection(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().SelectShapes(shapeRange);
-    浘 缬.AcquireDeviceContext() => this.GetShapeLayer();
-    void 缬.ReleaseDeviceContext() => this.RefreshOwner();
+    浘 缬.AcquireDeviceContext() => this.BeginMeasure();
+    void 缬.ReleaseDeviceContext() => this.EndMeasure();
     PointerInput 缬.Normalize(PointerInput target) => this.GetOwner().AdjustFrame(target);
     System.Threading.Tasks.Task 缬.ApplyAsync(UiJob job, 곡 mode) => this.GetOwner().UpdateAsync(job, mode);
     bool 缬.CanEdit(PointerInput target) => this.GetOwner().HitsFrame(target);
@@ -220,12 +220,12 @@ internal abstract partial class ShapeSelectionController : 缬 {
     private PointerState hoverState;
     private PointerState dragState;
     private PointerState resizeState;
-    private 蕥.鯾 pendingAction;
-    private 菜 selectionRecord;
-    private 檴 dragKind;
-    private 樱 selectionFlags;
+    private 蕥.PendingAction pendingAction;
+    private ShapeSelectionRecord selectionRecord;
+    private SelectionSource dragKind;
+    private ShapeActions selectionFlags;
     private System.Collections.Generic.List<蓢> selectedShapes;
     private SpreadsheetGear.Shapes.IShapeRange lastShapeRange;
     internal abstract 觫 CreateShapeState();
-    internal abstract PointerState CreateState(榮 kind);
+    internal abstract PointerState CreateState(ShapeStateKind kind);
 }

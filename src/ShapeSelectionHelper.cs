@@ -11,7 +11,7 @@ internal static class ShapeSelectionHelper
         for (int index = 0; index < shapes.Count; index++)
         {
             kind |= shapes[index].HasChart ? ShapeSelectionKind.Chart : ShapeSelectionKind.Lined;
-            if (ꀖ(shapes[index]))
+            if (HoldsText(shapes[index]))
                 kind |= ShapeSelectionKind.Text;
             if (!shapes[index].HasChart && shapes[index].ShapeType != ShapeType.Line)
                 kind |= ShapeSelectionKind.Filled;
@@ -22,7 +22,7 @@ internal static class ShapeSelectionHelper
     /// <summary>
     /// Whether the shape holds text: an AutoShape or a text box.
     /// </summary>
-    internal static bool ꀖ(IShape shape)
+    internal static bool HoldsText(IShape shape)
     {
         return shape.ShapeType == ShapeType.AutoShape || shape.ShapeType == ShapeType.TextBox;
     }

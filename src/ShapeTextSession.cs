@@ -104,7 +104,7 @@ internal abstract class ShapeTextSession : EditSession
 		/// </summary>
 		internal IShape Shape()
 		{
-			IShapeRange range = Source().GetShapeRange2();
+			IShapeRange range = Source().GetSelectedShapes();
 			if (range == null)
 			{
 				return null;

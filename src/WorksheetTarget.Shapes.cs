@@ -15,7 +15,7 @@ using EditTarget = PointerInput;
 internal abstract partial class WorksheetTarget : IShapeViewHost
 {
     private ShapeEditorBase shapeEditor;
-    private 衷 layer;
+    private ShapeLayerView layer;
 
     internal abstract ShapeEditorBase CreateShapeEditor();
 
@@ -80,7 +80,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
 
     Task IShapeViewHost.CancelEditAsync(UiJob job) { return Task.CompletedTask; }
 
-    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, 衷 view, EditTarget target, ShapeTarget current, bool force)
+    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force)
     {
         return Task.FromResult(new Tuple<bool, ShapeTarget>(false, null));
     }
@@ -88,12 +88,12 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
     /// <summary>
     /// The worksheet has the one layer of shapes, at position 0.
     /// </summary>
-    衷 IShapeViewHost.GetChartView(UiJob job, int position)
+    ShapeLayerView IShapeViewHost.GetChartView(UiJob job, int position)
     {
         if (position != 0)
             return null;
         if (layer == null || layer.GetModel() != ActiveSheet())
-            layer = new 衷(this, (IDrawingLayer)ActiveSheet(), null, Shapes());
+            layer = new ShapeLayerView(this, (IDrawingLayer)ActiveSheet(), null, Shapes());
         return layer;
     }
 
@@ -107,7 +107,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
 
     EditTarget IShapeViewHost.Normalize(EditTarget target) { return target; }
 
-    Task<bool> IShapeViewHost.CanEditAsync(UiJob job, 衷 view) { return Task.FromResult(CanEditShapes()); }
+    Task<bool> IShapeViewHost.CanEditAsync(UiJob job, ShapeLayerView view) { return Task.FromResult(CanEditShapes()); }
 
     Task IShapeViewHost.ApplyAsync(UiJob job, RefreshArea area)
     {

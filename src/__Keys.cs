@@ -12,7 +12,7 @@ using 곡 = RefreshArea;
 /// <summary>
 /// The asynchronous methods which are used for the KeyDown events on navigating and shapes.
 /// </summary>
-internal abstract partial class 譴 : 觫
+internal abstract partial class WorksheetShapeKeyHandler : 觫
 {
 	/// <summary>
 	/// Runs the first step and, when the first item allows it, the second step.
@@ -21,10 +21,10 @@ internal abstract partial class 譴 : 觫
 	{
 		// The first step is awaited before the condition is read, so the check sees the state
 		// after that step has run.
-		await AsyncBridge.Join<bool>(context, 鼐().鴄(context));
-		if (腍.ꀖ(鯾()[0]))
+		await AsyncBridge.Join<bool>(context, GetEditor().CommitEditAsync(context));
+		if (腍.HoldsText(GetSelectedShapes()[0]))
 		{
-			await AsyncBridge.Join(context, 鲁(context));
+			await AsyncBridge.Join(context, BeginTextEditAsync(context));
 		}
 	}
 
@@ -154,15 +154,15 @@ internal abstract partial class 譴 : 觫
 	/// <summary>
 	/// Runs one of two navigation steps, depending on the current state.
 	/// </summary>
-	internal async Task<bool> NavigateAsync(AsyncContext context)
+	internal async Task<bool> ToggleTextEditAsync(AsyncContext context)
 	{
-		if (鼐().侕())
+		if (GetEditor().IsEditOpen())
 		{
-			await AsyncBridge.Join(context, 鯾(context));
+			await AsyncBridge.Join(context, ConfirmEditAsync(context));
 		}
 		else
 		{
-			await AsyncBridge.Join(context, 鲁(context));
+			await AsyncBridge.Join(context, BeginTextEditAsync(context));
 		}
 		return true;
 	}
@@ -258,10 +258,10 @@ internal abstract partial class 譴 : 觫
 	/// <summary>
 	/// Runs a command with the given values and then the follow-up command.
 	/// </summary>
-	internal async Task RunSequentialCommandAsync(AsyncContext context, int firstValue, int secondValue, bool option)
+	internal async Task SelectAndEndEditAsync(AsyncContext context, int x, int y, bool extend)
 	{
 		// The follow-up command always runs after the first one, whatever the first one returns.
-		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().SelectAtAsync(context, firstValue, secondValue, option, 곡.All));
+		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().SelectAtAsync(context, x, y, extend, 곡.All));
 		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().ValidateAndApplyAsync(context));
 	}
 }

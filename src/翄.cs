@@ -4,11 +4,11 @@ using SpreadsheetGear.Shapes;
 /// <summary>
 /// The item of a chart's shape: it hosts the view of its chart, in the item's bounds.
 /// </summary>
-internal sealed class 翄 : ShapeItem, IChartViewHost
+internal sealed class ChartShapeItem : ShapeItem, IChartViewHost
 {
     private ChartView chartView;
 
-    internal 翄(Layer layer, int id, IShape shape, PixelRect bounds) : base(layer, id, shape, bounds)
+    internal ChartShapeItem(Layer layer, int id, IShape shape, PixelRect bounds) : base(layer, id, shape, bounds)
     {
     }
 
@@ -17,7 +17,7 @@ internal sealed class 翄 : ShapeItem, IChartViewHost
         return chartView ??= new ChartView(this, GetLayer().GetView().GetHost(), this);
     }
 
-    internal override 衷 GetView() { return GetChartView(); }
+    internal override ShapeLayerView GetView() { return GetChartView(); }
 
     IChart IChartViewHost.GetChart() { return GetShape().Chart; }
 

@@ -4,14 +4,14 @@ using SpreadsheetGear.Shapes;
 /// <summary>
 /// The record of the shapes selected in a layer, as the name box and the formula bar show them.
 /// </summary>
-internal sealed class 菜
+internal sealed class ShapeSelectionRecord
 {
     private readonly List<IShape> shapes = new List<IShape>();
 
     /// <summary>
     /// Clears the record; with true, of the shapes that are no longer in their sheet only.
     /// </summary>
-    internal void 鯾(bool keepLive)
+    internal void Clear(bool keepLive)
     {
         shapes.RemoveAll(shape => !keepLive || ShapeSelectionHelper.IndexOf(((ShapeImpl)shape).Owner, shape) < 0);
     }
@@ -19,7 +19,7 @@ internal sealed class 菜
     /// <summary>
     /// Records the shapes of the range.
     /// </summary>
-    internal void 鯾(IShapeRange range)
+    internal void Add(IShapeRange range)
     {
         for (int index = 0; index < range.Count; index++)
             if (!shapes.Contains(range[index]))
@@ -29,21 +29,21 @@ internal sealed class 菜
     /// <summary>
     /// Whether the owner's layer itself is what is selected: it holds shapes and none is recorded.
     /// </summary>
-    internal bool 鯾(IShapeEditor owner)
+    internal bool IsLayerSelected(IShapeEditor owner)
     {
         return shapes.Count == 0 && owner.GetShapes() != null;
     }
 
-    internal bool 鲁(IShape shape) { return shapes.Contains(shape); }
+    internal bool Contains(IShape shape) { return shapes.Contains(shape); }
 
-    internal int ꈢ() { return shapes.Count; }
+    internal int Count() { return shapes.Count; }
 
-    internal List<IShape> 鸊() { return new List<IShape>(shapes); }
+    internal List<IShape> GetShapes() { return new List<IShape>(shapes); }
 
     /// <summary>
     /// The name of the one shape selected, for the name box; none for several.
     /// </summary>
-    internal string 麍()
+    internal string GetName()
     {
         return shapes.Count == 1 ? shapes[0].Name : "";
     }
@@ -51,7 +51,7 @@ internal sealed class 菜
     /// <summary>
     /// The text of the one shape selected, for the formula bar.
     /// </summary>
-    internal string 鼐()
+    internal string GetText()
     {
         return shapes.Count == 1 && shapes[0].TextFrame != null ? shapes[0].TextFrame.Characters.Text : "";
     }

@@ -6,7 +6,7 @@ using SpreadsheetGear.Shapes;
 /// (ChartView). It lays out the items of the layer's shapes, selects among them, and is idle while no
 /// edit holds it. Its pixels are the layer's, from the layer's top left.
 /// </summary>
-internal class 衷
+internal class ShapeLayerView
 {
     private readonly IShapeViewHost host;
     private readonly IDrawingLayer model;
@@ -18,7 +18,7 @@ internal class 衷
     /// The host shows the layer; the item is the shape whose view this is, none for a sheet's own
     /// layer; the scroll is where the window's shapes layer lies in its view.
     /// </summary>
-    internal 衷(IShapeViewHost host, IDrawingLayer model, ShapeItem item, ShapeCollection scroll)
+    internal ShapeLayerView(IShapeViewHost host, IDrawingLayer model, ShapeItem item, ShapeCollection scroll)
     {
         this.host = host;
         this.model = model;

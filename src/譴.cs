@@ -6,9 +6,9 @@ using SpreadsheetGear.Shapes;
 /// The keys while shapes are selected that the base handler does not know: Escape and the key of
 /// an input method.
 /// </summary>
-internal abstract partial class 譴
+internal abstract partial class WorksheetShapeKeyHandler
 {
-    internal 譴(CellFormat host) : base(host)
+    internal WorksheetShapeKeyHandler(CellFormat host) : base(host)
     {
     }
 
@@ -17,13 +17,13 @@ internal abstract partial class 譴
     /// steps of the keys that end the edit under way (鯾) or begin the edit of the first selected
     /// shape's text (鲁).
     /// </summary>
-    private EditController 鼐() { return (EditController)GetView().GetCloser().Editor(); }
+    private EditController GetEditor() { return (EditController)GetView().GetCloser().Editor(); }
 
-    private IShapeRange 鯾() { return GetView().ShapeRange(); }
+    private IShapeRange GetSelectedShapes() { return GetView().ShapeRange(); }
 
-    private Task<bool> 鯾(UiJob job) { return GetView().ConfirmAsync(job, CancellationToken.None); }
+    private Task<bool> ConfirmEditAsync(UiJob job) { return GetView().ConfirmAsync(job, CancellationToken.None); }
 
-    private Task<bool> 鲁(UiJob job) { return GetView().BeginEditAsync(job, EditTrigger.Key); }
+    private Task<bool> BeginTextEditAsync(UiJob job) { return GetView().BeginEditAsync(job, EditTrigger.Key); }
 
     /// <summary>
     /// Escape cancels an open text edit, then leaves the shapes: the window's cells are selected
@@ -31,8 +31,8 @@ internal abstract partial class 譴
     /// </summary>
     private async Task<bool> HandleEscapeAsync(UiJob job, KeyInput keys)
     {
-        if (鼐().侕())
-            await 鼐().CancelAsync(job);
+        if (GetEditor().IsEditOpen())
+            await GetEditor().CancelAsync(job);
         GetView().SelectShapes(null);
         await GetView().UpdateAsync(job, null);
         return true;

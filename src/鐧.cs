@@ -10,14 +10,14 @@ using SpreadsheetGear.Shapes;
 internal sealed class ShapeDragState : PointerState
 {
     private readonly ShapeSelectionController controller;
-    private readonly 榮 kind;
+    private readonly ShapeStateKind kind;
     private ShapeItem item;
     private DragInfo drag;
     private int startX;
     private int startY;
     private bool dragging;
 
-    internal ShapeDragState(ShapeSelectionController controller, 榮 kind) : base(controller.GetSheetView().GetInteraction())
+    internal ShapeDragState(ShapeSelectionController controller, ShapeStateKind kind) : base(controller.GetSheetView().GetInteraction())
     {
         this.controller = controller;
         this.kind = kind;
@@ -37,7 +37,7 @@ internal sealed class ShapeDragState : PointerState
     /// </summary>
     internal Task<bool> BeginAsync(UiJob job, DragInfo drag)
     {
-        IShapeRange selection = controller.GetShapeRange2();
+        IShapeRange selection = controller.GetSelectedShapes();
         if (selection == null)
             return Task.FromResult(false);
         this.drag = drag;
@@ -56,24 +56,24 @@ internal sealed class ShapeDragState : PointerState
             return false;
         Prepare(found, DragInfo.Move);
         if (select)
-            await controller.SetShapeVisibilityAsync(job, found.GetShape(), 檴.鴄, 樱.鲁 | 樱.鴄, RefreshArea.All);
+            await controller.SetShapeVisibilityAsync(job, found.GetShape(), SelectionSource.Pointer, ShapeActions.Move | ShapeActions.Resize, RefreshArea.All);
         return true;
     }
 
     internal override Task<bool> AcceptsAsync(UiJob job, PointerInput point)
     {
-        return Task.FromResult(kind == 榮.鯾 ? controller.GetShapeRange2() != null : item != null || drag != null);
+        return Task.FromResult(kind == ShapeStateKind.Default ? controller.GetSelectedShapes() != null : item != null || drag != null);
     }
 
     internal override async Task<PointerState> PressAsync(UiJob job, PointerInput point)
     {
-        if (kind == 榮.鯾)
+        if (kind == ShapeStateKind.Default)
         {
-            await controller.SetShapeVisibilityAsync(job, null, 檴.鯾, 樱.鯾, RefreshArea.All);
+            await controller.SetShapeVisibilityAsync(job, null, SelectionSource.None, ShapeActions.None, RefreshArea.All);
             return null;
         }
         if (item != null && !controller.ContainsShape(item.GetShape()))
-            await controller.SetShapeVisibilityAsync(job, item.GetShape(), 檴.鶇, 樱.鲁 | 樱.鴄, RefreshArea.All);
+            await controller.SetShapeVisibilityAsync(job, item.GetShape(), SelectionSource.Drag, ShapeActions.Move | ShapeActions.Resize, RefreshArea.All);
         startX = point.PixelX;
         startY = point.PixelY;
         controller.BeginShapeDrag();

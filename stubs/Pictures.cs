@@ -87,7 +87,7 @@ public static partial class ShapeHelpers
         public double CropRight { get; set; }
 
         // Resets the picture: no crop, and its image's own size.
-        public void 鼐()
+        public void Reset()
         {
             CropTop = CropBottom = CropLeft = CropRight = 0;
             shape.Width = shape.Picture.WidthInPoints;

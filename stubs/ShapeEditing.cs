@@ -87,7 +87,7 @@ public sealed partial class ShapesImpl
     public IShapeRange GetShapeRange(IShape[] shapes) => new ShapeRangeImpl(shapes.Cast<ShapeImpl>());
 
     // A drag of the shapes begins: the cell entry of their worksheet ends first.
-    public void 鼐() => (Sheet as RangeAdapter)?.SetEntryMode(false);
+    public void BeginDrag() => (Sheet as RangeAdapter)?.SetEntryMode(false);
 }
 
 public sealed partial class ShapeImpl

@@ -8,7 +8,7 @@ public class KeyboardTests
     // The host's key handlers: the cells', the two of selected shapes and the one of a view without cells.
     internal sealed class GridKeys : Client { internal GridKeys(CellFormat window) : base(window) { } }
     internal sealed class ShapeKeys : ShapeKeyHandler { internal ShapeKeys(CellFormat window) : base(window, window) { } }
-    internal sealed class WorksheetShapeKeys : 譴 { internal WorksheetShapeKeys(CellFormat window) : base(window) { } }
+    internal sealed class WorksheetShapeKeys : WorksheetShapeKeyHandler { internal WorksheetShapeKeys(CellFormat window) : base(window) { } }
     internal sealed class SimpleKeys : BasicKeyHandler { internal SimpleKeys(CellFormat window) : base(window) { } }
 
     /// <summary>

@@ -141,8 +141,8 @@ internal sealed class TestShapeController : ShapeSelectionController
     internal TestShapeController(SheetCommandBase context, IShapeEditor owner) : base(context, owner) { }
     internal override Client CreateShapeState() => GetContext().GetActiveTarget() is TestSheetView { WorksheetShapeKeys: true }
         ? new KeyboardTests.WorksheetShapeKeys(GetSheetView()) : new KeyboardTests.ShapeKeys(GetSheetView());
-    internal override PointerState CreateState(榮 kind) => new ShapeDragState(this, kind);
-    internal override ShapeEditorBase __n9f1952de93d6589b13e54d89() => new TestShapeEditor(GetContext(), this);
+    internal override PointerState CreateState(ShapeStateKind kind) => new ShapeDragState(this, kind);
+    internal override ShapeEditorBase CreateChartShapeEditor() => new TestShapeEditor(GetContext(), this);
 }
 
 /// <summary>

@@ -6,17 +6,17 @@ internal abstract partial class FillFormatting
 	{
 		internal partial class ChartFillTarget
 		{
-			private ChartElementRef anz;
+			private ChartElementRef element;
 		}
 	}
 
 	internal partial class FillChanges
 	{
-		private GradientData.鸊 aog;
+		private GradientData.GradientType gradientType;
 
-		private GradientData.麍 aoh;
+		private GradientData.GradientStyle gradientStyle;
 
-		private List<GradientData.龓> aoi;
+		private List<GradientData.GradientStop> gradientStops;
 
 		private ColorValue fillColor;
 	}
@@ -26,7 +26,7 @@ internal abstract partial class FillFormatting
 /// What FillChanges does to a fill: Unchanged (the start) applies nothing; Clear leaves a shape's
 /// fill as it is and sets a chart element's fill back to automatic.
 /// </summary>
-internal enum 㷁
+internal enum FillMode
 {
 	Clear,
 	NoFill,
@@ -39,7 +39,7 @@ internal enum 㷁
 /// Which of FillChanges' values are applied.
 /// </summary>
 [System.Flags]
-internal enum 㲻
+internal enum FillFlags
 {
 	None = 0,
 	Color = 1,
@@ -54,7 +54,7 @@ internal enum 㲻
 /// The gradient changes: the angle, style or type of the gradient in place, a default gradient, a
 /// whole gradient, a preset, and a stop inserted, deleted or changed.
 /// </summary>
-internal enum 㴾
+internal enum GradientChange
 {
 	Edit,
 	Default,

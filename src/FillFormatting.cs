@@ -28,17 +28,17 @@ internal abstract partial class FillFormatting
 		[SpecialName]
 		internal abstract bool CanApply();
 
-		internal abstract void CreateCommand(out Command A_0, out FillFormatting.FillChanges A_1);
+		internal abstract void CreateCommand(out Command command, out FillFormatting.FillChanges changes);
 
 		/// <summary>
 		/// Outputs the fill, a target-specific flag and whether the fill's type and visibility are
 		/// both defined; the third value is false when any of them is mixed.
 		/// </summary>
-		internal abstract void GetFill(out IFillFormat A_0, out bool A_1, out bool A_2);
+		internal abstract void GetFill(out IFillFormat fill, out bool allowsAutomatic, out bool fillDefined);
 
-		internal FillTarget(WorkbookCloser A_0)
+		internal FillTarget(WorkbookCloser controller)
 		{
-			context = A_0;
+			context = controller;
 		}
 
 		[SpecialName]
@@ -74,14 +74,14 @@ internal abstract partial class FillFormatting
 		internal partial class ChartFillTarget : FillFormatting.FillTarget
 		{
 
-			internal ChartFillTarget(WorkbookCloser A_0, __n206dffe318ff077032975b7b A_1) : 
-				base(A_0)
+			internal ChartFillTarget(WorkbookCloser controller, __n206dffe318ff077032975b7b elementRef) : 
+				base(controller)
 			{
-				anz = A_1;
+				element = elementRef;
 			}
 
-			internal ChartFillTarget(WorkbookCloser A_0, 펰 A_1) : 
-				this(A_0, __n206dffe318ff077032975b7b.FromId(A_1))
+			internal ChartFillTarget(WorkbookCloser controller, 펰 elementId) : 
+				this(controller, __n206dffe318ff077032975b7b.FromId(elementId))
 			{
 			}
 
@@ -111,31 +111,31 @@ internal abstract partial class FillFormatting
 				return true;
 			}
 
-			internal override void CreateCommand(out Command A_0, out FillFormatting.FillChanges A_1)
+			internal override void CreateCommand(out Command command, out FillFormatting.FillChanges changes)
 			{
-				伒.ChartFormatFillCommand e = new 伒.ChartFormatFillCommand(this.GetChart(), this.GetChartFormat());
-				A_0 = e;
-				A_1 = e.GetState();
+				伒.ChartFormatFillCommand fillCommand = new 伒.ChartFormatFillCommand(this.GetChart(), this.GetChartFormat());
+				command = fillCommand;
+				changes = fillCommand.GetState();
 			}
 
-			internal override void GetFill(out IFillFormat A_0, out bool A_1, out bool A_2)
+			internal override void GetFill(out IFillFormat fill, out bool allowsAutomatic, out bool fillDefined)
 			{
-				IChartFormat iChartFormat = this.GetChartFormat();
-				A_0 = iChartFormat.Fill;
-				if (iChartFormat is ChartFormatImpl.LineFormatImpl)
+				IChartFormat format = this.GetChartFormat();
+				fill = format.Fill;
+				if (format is ChartFormatImpl.LineFormatImpl)
 				{
-					ChartFormatImpl.LineFormatImpl e = (ChartFormatImpl.LineFormatImpl)(object)iChartFormat;
-					A_1 = e.AllowsAutomatic();
-					A_2 = e.AllowsVisibility();
+					ChartFormatImpl.LineFormatImpl lineFormat = (ChartFormatImpl.LineFormatImpl)(object)format;
+					allowsAutomatic = lineFormat.AllowsAutomatic();
+					fillDefined = lineFormat.AllowsVisibility();
 				}
 				else
 				{
-					A_1 = ((ChartFormatImpl)(object)iChartFormat).AllowsAutomatic();
-					A_2 = true;
+					allowsAutomatic = ((ChartFormatImpl)(object)format).AllowsAutomatic();
+					fillDefined = true;
 				}
 				// Even when the chart format itself reports true, an undefined fill type or
 				// visibility forces the result to false.
-				A_2 = (A_2 && A_0.TypeDefined && A_0.VisibleDefined);
+				fillDefined = (fillDefined && fill.TypeDefined && fill.VisibleDefined);
 			}
 
 			[SpecialName]
@@ -147,7 +147,7 @@ internal abstract partial class FillFormatting
 				{
 					return null;
 				}
-				return anz.GetFormat(this.GetChart());
+				return element.GetFormat(this.GetChart());
 			}
 
 			[SpecialName]
@@ -172,8 +172,8 @@ internal abstract partial class FillFormatting
 		internal class ShapeFillTarget : FillFormatting.FillTarget
 		{
 
-			internal ShapeFillTarget(WorkbookCloser A_0) : 
-				base(A_0)
+			internal ShapeFillTarget(WorkbookCloser controller) : 
+				base(controller)
 			{
 			}
 
@@ -211,19 +211,19 @@ internal abstract partial class FillFormatting
 				return false;
 			}
 
-			internal override void CreateCommand(out Command A_0, out FillFormatting.FillChanges A_1)
+			internal override void CreateCommand(out Command command, out FillFormatting.FillChanges changes)
 			{
-				儞.FormatFillCommand e = new 儞.FormatFillCommand(this.GetShapes());
-				A_0 = e;
-				A_1 = e.GetSettings();
+				儞.FormatFillCommand fillCommand = new 儞.FormatFillCommand(this.GetShapes());
+				command = fillCommand;
+				changes = fillCommand.GetSettings();
 			}
 
-			internal override void GetFill(out IFillFormat A_0, out bool A_1, out bool A_2)
+			internal override void GetFill(out IFillFormat fill, out bool allowsAutomatic, out bool fillDefined)
 			{
-				A_0 = this.GetShapes().Fill;
+				fill = this.GetShapes().Fill;
 				// Shapes always report false for the second output; only chart formats compute it.
-				A_1 = false;
-				A_2 = (A_0.TypeDefined && A_0.VisibleDefined);
+				allowsAutomatic = false;
+				fillDefined = (fill.TypeDefined && fill.VisibleDefined);
 			}
 
 			[SpecialName]
@@ -243,13 +243,13 @@ internal abstract partial class FillFormatting
 	internal partial class FillChanges
 	{
 
-		private 㷁 mode;
+		private FillMode mode;
 
-		private 㲻 flags;
+		private FillFlags flags;
 
 		private double transparency;
 
-		private 㴾 gradientChange;
+		private GradientChange gradientChange;
 
 		private PresetGradientType presetGradient;
 
@@ -263,7 +263,7 @@ internal abstract partial class FillFormatting
 		{
 			// Starts in mode 4, which ApplyTo has no case for, so a fresh instance applies nothing
 			// until a setter runs.
-			mode = (㷁)4;
+			mode = (FillMode)4;
 			flags = 0;
 		}
 
@@ -276,61 +276,61 @@ internal abstract partial class FillFormatting
 		[SpecialName]
 		internal bool IsClear()
 		{
-			return mode == (㷁)0;
+			return mode == (FillMode)0;
 		}
 
 		/// <summary>
 		/// Casts the fill to FillFormatAdapter up front, so every fill passed in must be one, even
 		/// for modes that do not use the adapter.
 		/// </summary>
-		internal void ApplyTo(IFillFormat A_0)
+		internal void ApplyTo(IFillFormat fill)
 		{
-			FillFormatAdapter adapter = (FillFormatAdapter)(object)A_0;
+			FillFormatAdapter adapter = (FillFormatAdapter)(object)fill;
 			switch (mode)
 			{
-			case (㷁)1:
-				A_0.Visible = false;
+			case (FillMode)1:
+				fill.Visible = false;
 				return;
-			case (㷁)2:
+			case (FillMode)2:
 				switch (gradientChange)
 				{
-				case (㴾)0:
+				case (GradientChange)0:
 					// Gradient change 0 edits the existing gradient in place, touching only the
 					// angle, style and type whose flags are set.
 					if (this.IsAngleSet())
 					{
-						adapter.벩(gradientAngle);
+						adapter.SetGradientAngle(gradientAngle);
 					}
 					if (this.IsStyleSet())
 					{
-						adapter.뾻(aoh);
+						adapter.SetGradientStyle(gradientStyle);
 					}
 					if (this.IsTypeSet())
 					{
-						adapter.븲(aog);
+						adapter.SetGradientType(gradientType);
 					}
 					return;
-				case (㴾)1:
-					adapter.상();
+				case (GradientChange)1:
+					adapter.SetDefaultGradient();
 					return;
-				case (㴾)2:
-					adapter.쀾(aog, aoh, gradientAngle, aoi);
+				case (GradientChange)2:
+					adapter.SetGradient(gradientType, gradientStyle, gradientAngle, gradientStops);
 					return;
-				case (㴾)3:
-					adapter.셄(presetGradient);
+				case (GradientChange)3:
+					adapter.SetPresetGradient(presetGradient);
 					return;
-				case (㴾)5:
+				case (GradientChange)5:
 					// Deletes the stop at stopIndex; the index must already exist in the stop
 					// collection.
-					A_0.GradientStops.Delete(stopIndex);
+					fill.GradientStops.Delete(stopIndex);
 					return;
-				case (㴾)4:
-				case (㴾)6:
-					IGradientStops stops = A_0.GradientStops;
+				case (GradientChange)4:
+				case (GradientChange)6:
+					IGradientStops stops = fill.GradientStops;
 					// Change 4 inserts a new stop with a placeholder color, then falls through to
 					// the same edits as change 6, so the color, position and transparency flags
 					// decide what the new stop ends up with.
-					if (gradientChange == (㴾)4)
+					if (gradientChange == (GradientChange)4)
 					{
 						stops.InsertAt(stopIndex, SystemColors.Window, (float)stopPosition);
 					}
@@ -350,17 +350,17 @@ internal abstract partial class FillFormatting
 					return;
 				}
 				return;
-			case (㷁)3:
+			case (FillMode)3:
 				// Solid() is called even when neither color nor transparency is flagged, so
 				// choosing solid always switches the fill type.
-				A_0.Solid();
+				fill.Solid();
 				if (this.IsColorSet())
 				{
-					((ColorAdapter)(object)A_0.ForeColor).SetColor(fillColor);
+					((ColorAdapter)(object)fill.ForeColor).SetColor(fillColor);
 				}
 				if (this.IsTransparencySet())
 				{
-					A_0.Transparency = transparency;
+					fill.Transparency = transparency;
 				}
 				return;
 			}
@@ -368,64 +368,64 @@ internal abstract partial class FillFormatting
 
 		internal void Clear()
 		{
-			mode = (㷁)0;
+			mode = (FillMode)0;
 			flags = 0;
 		}
 
 		internal void SetNoFill()
 		{
-			mode = (㷁)1;
+			mode = (FillMode)1;
 			flags = 0;
 		}
 
-		internal void SetGradient(㴾 A_0)
+		internal void SetGradient(GradientChange change)
 		{
-			mode = (㷁)2;
+			mode = (FillMode)2;
 			// Every gradient overload goes through here, so flags start cleared and only the
 			// overloads that assign flags afterwards set any.
 			flags = 0;
-			gradientChange = A_0;
+			gradientChange = change;
 		}
 
-		internal void SetGradient(㴾 A_0, PresetGradientType A_1)
+		internal void SetGradient(GradientChange change, PresetGradientType preset)
 		{
-			this.SetGradient(A_0);
-			presetGradient = A_1;
+			this.SetGradient(change);
+			presetGradient = preset;
 		}
 
-		internal void SetGradient(㴾 A_0, 㲻 A_1, GradientData.鸊 A_2, GradientData.麍 A_3, double A_4)
+		internal void SetGradient(GradientChange change, FillFlags applied, GradientData.GradientType type, GradientData.GradientStyle style, double angle)
 		{
-			this.SetGradient(A_0);
-			flags = A_1;
-			aog = A_2;
-			aoh = A_3;
-			gradientAngle = A_4;
+			this.SetGradient(change);
+			flags = applied;
+			gradientType = type;
+			gradientStyle = style;
+			gradientAngle = angle;
 		}
 
-		internal void SetGradient(㴾 A_0, GradientData.鸊 A_1, GradientData.麍 A_2, double A_3, List<GradientData.龓> A_4)
+		internal void SetGradient(GradientChange change, GradientData.GradientType type, GradientData.GradientStyle style, double angle, List<GradientData.GradientStop> stops)
 		{
 			// Passes zero flags, so the later flag-gated edits in change 0 would apply nothing;
 			// this overload is meant for whole-gradient changes that ignore flags.
-			this.SetGradient(A_0, 0, A_1, A_2, A_3);
-			aoi = A_4;
+			this.SetGradient(change, 0, type, style, angle);
+			gradientStops = stops;
 		}
 
-		internal void SetGradientStop(㴾 A_0, 㲻 A_1, int A_2, double A_3, ColorValue A_4, double A_5)
+		internal void SetGradientStop(GradientChange change, FillFlags applied, int index, double position, ColorValue color, double newTransparency)
 		{
-			this.SetGradient(A_0);
-			flags = A_1;
-			stopIndex = A_2;
-			stopPosition = A_3;
-			fillColor = A_4;
-			transparency = A_5;
+			this.SetGradient(change);
+			flags = applied;
+			stopIndex = index;
+			stopPosition = position;
+			fillColor = color;
+			transparency = newTransparency;
 		}
 
-		internal void SetSolid(㲻 A_0, ColorValue A_1, double A_2)
+		internal void SetSolid(FillFlags applied, ColorValue color, double newTransparency)
 		{
-			mode = (㷁)3;
-			flags = A_0;
-			fillColor = A_1;
-			transparency = A_2;
+			mode = (FillMode)3;
+			flags = applied;
+			fillColor = color;
+			transparency = newTransparency;
 		}
 
 		[SpecialName]

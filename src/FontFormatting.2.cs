@@ -7,12 +7,12 @@ internal abstract partial class FontFormatting
 	{
 		internal partial class ChartFontTarget
 		{
-			private __n206dffe318ff077032975b7b aon;
+			private __n206dffe318ff077032975b7b element;
 		}
 	}
 
 	internal partial class FontChanges
 	{
-		private __nd4720985abfdcad77011e425 aow;
+		private __nd4720985abfdcad77011e425 color;
 	}
 }

@@ -32,11 +32,11 @@ internal abstract partial class FontFormatting
 		[SpecialName]
 		internal abstract IFont GetFont();
 
-		internal abstract void CreateCommand(out Command A_0, out FontChanges A_1);
+		internal abstract void CreateCommand(out Command command, out FontChanges changes);
 
-		internal FontTarget(WorkbookCloser A_0)
+		internal FontTarget(WorkbookCloser controller)
 		{
-			context = A_0;
+			context = controller;
 		}
 
 		[SpecialName]
@@ -98,14 +98,14 @@ internal abstract partial class FontFormatting
 		internal partial class ChartFontTarget : FontFormatting.FontTarget
 		{
 
-			internal ChartFontTarget(WorkbookCloser A_0, __n206dffe318ff077032975b7b A_1) : 
-				base(A_0)
+			internal ChartFontTarget(WorkbookCloser controller, __n206dffe318ff077032975b7b elementRef) : 
+				base(controller)
 			{
-				aon = A_1;
+				element = elementRef;
 			}
 
-			internal ChartFontTarget(WorkbookCloser A_0, 펰 A_1) : 
-				this(A_0, __n206dffe318ff077032975b7b.FromId(A_1))
+			internal ChartFontTarget(WorkbookCloser controller, 펰 elementId) : 
+				this(controller, __n206dffe318ff077032975b7b.FromId(elementId))
 			{
 			}
 
@@ -130,14 +130,14 @@ internal abstract partial class FontFormatting
 				{
 					return null;
 				}
-				return aon.GetFont(this.GetChart());
+				return element.GetFont(this.GetChart());
 			}
 
-			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
+			internal override void CreateCommand(out Command command, out FontFormatting.FontChanges changes)
 			{
-				ChartCommand.ChartFontCommand e = new ChartCommand.ChartFontCommand(this.GetChart(), this.GetFont());
-				A_0 = e;
-				A_1 = e.GetState();
+				ChartCommand.ChartFontCommand fontCommand = new ChartCommand.ChartFontCommand(this.GetChart(), this.GetFont());
+				command = fontCommand;
+				changes = fontCommand.GetState();
 			}
 
 			[SpecialName]
@@ -163,10 +163,10 @@ internal abstract partial class FontFormatting
 		{
 			private IFormatCondition condition;
 
-			internal ConditionFontTarget(WorkbookCloser A_0, IFormatCondition A_1) : 
-				base(A_0)
+			internal ConditionFontTarget(WorkbookCloser controller, IFormatCondition formatCondition) : 
+				base(controller)
 			{
-				condition = A_1;
+				condition = formatCondition;
 			}
 
 			[SpecialName]
@@ -203,11 +203,11 @@ internal abstract partial class FontFormatting
 				return false;
 			}
 
-			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
+			internal override void CreateCommand(out Command command, out FontFormatting.FontChanges changes)
 			{
-				倘.FormatConditionFontCommand e = new 倘.FormatConditionFontCommand(this.GetRange(), condition);
-				A_0 = e;
-				A_1 = e.Logic;
+				倘.FormatConditionFontCommand fontCommand = new 倘.FormatConditionFontCommand(this.GetRange(), condition);
+				command = fontCommand;
+				changes = fontCommand.Logic;
 			}
 
 			[SpecialName]
@@ -220,8 +220,8 @@ internal abstract partial class FontFormatting
 		internal class CellFontTarget : FontFormatting.FontTarget
 		{
 
-			internal CellFontTarget(WorkbookCloser A_0) : 
-				base(A_0)
+			internal CellFontTarget(WorkbookCloser controller) : 
+				base(controller)
 			{
 			}
 
@@ -264,20 +264,20 @@ internal abstract partial class FontFormatting
 				return UiUtility.UnderlineStyles;
 			}
 
-			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
+			internal override void CreateCommand(out Command command, out FontFormatting.FontChanges changes)
 			{
 				// The editing check must come first: while editing, the command wraps the editor's
 				// font so the change lands on the text being typed, not on the whole range.
 				if (base.IsEditing())
 				{
-					匪.鲁 e = new 匪.鲁(base.GetEditor().EditFont());
-					A_0 = e;
-					A_1 = e.鯾();
+					EditedTextCommands.FontCommand textCommand = new EditedTextCommands.FontCommand(base.GetEditor().EditFont());
+					command = textCommand;
+					changes = textCommand.GetChanges();
 					return;
 				}
-				倘.FormatFormatConditionFont e2 = new 倘.FormatFormatConditionFont(this.GetRange());
-				A_0 = e2;
-				A_1 = e2.Logic;
+				倘.FormatFormatConditionFont fontCommand = new 倘.FormatFormatConditionFont(this.GetRange());
+				command = fontCommand;
+				changes = fontCommand.Logic;
 			}
 
 			[SpecialName]
@@ -308,8 +308,8 @@ internal abstract partial class FontFormatting
 		internal class ShapeFontTarget : FontFormatting.FontTarget
 		{
 
-			internal ShapeFontTarget(WorkbookCloser A_0) : 
-				base(A_0)
+			internal ShapeFontTarget(WorkbookCloser controller) : 
+				base(controller)
 			{
 			}
 
@@ -343,18 +343,18 @@ internal abstract partial class FontFormatting
 				return base.GetEditor().EditFont();
 			}
 
-			internal override void CreateCommand(out Command A_0, out FontFormatting.FontChanges A_1)
+			internal override void CreateCommand(out Command command, out FontFormatting.FontChanges changes)
 			{
 				if (base.IsEditing())
 				{
-					匪.鲁 e = new 匪.鲁(base.GetEditor().EditFont());
-					A_0 = e;
-					A_1 = e.鯾();
+					EditedTextCommands.FontCommand textCommand = new EditedTextCommands.FontCommand(base.GetEditor().EditFont());
+					command = textCommand;
+					changes = textCommand.GetChanges();
 					return;
 				}
-				ShapeRangeCommand.FormatFontCommand e2 = new ShapeRangeCommand.FormatFontCommand(this.GetShapes());
-				A_0 = e2;
-				A_1 = e2.GetSettings();
+				ShapeRangeCommand.FormatFontCommand fontCommand = new ShapeRangeCommand.FormatFontCommand(this.GetShapes());
+				command = fontCommand;
+				changes = fontCommand.GetSettings();
 			}
 
 			[SpecialName]
@@ -420,106 +420,106 @@ internal abstract partial class FontFormatting
 		/// <summary>
 		/// Properties are written in a fixed order: name, size, styles, color, then underline.
 		/// </summary>
-		internal void ApplyTo(IFont A_0)
+		internal void ApplyTo(IFont font)
 		{
 			if (this.IsNameSet())
 			{
-				A_0.Name = fontName;
+				font.Name = fontName;
 			}
 			if (this.IsSizeSet())
 			{
-				A_0.Size = fontSize;
+				font.Size = fontSize;
 			}
 			if (this.IsBoldSet())
 			{
-				A_0.Bold = bold;
+				font.Bold = bold;
 			}
 			if (this.IsItalicSet())
 			{
-				A_0.Italic = italic;
+				font.Italic = italic;
 			}
 			if (this.IsStrikethroughSet())
 			{
-				A_0.Strikethrough = strikethrough;
+				font.Strikethrough = strikethrough;
 			}
 			if (this.IsSuperscriptSet())
 			{
-				A_0.Superscript = superscript;
+				font.Superscript = superscript;
 			}
 			if (this.IsSubscriptSet())
 			{
-				A_0.Subscript = subscript;
+				font.Subscript = subscript;
 			}
 			if (this.IsColorSet())
 			{
-				((㨬)(object)A_0).SetColor(aow);
+				((㨬)(object)font).SetColor(color);
 			}
 			if (this.IsUnderlineSet())
 			{
-				A_0.Underline = underline;
+				font.Underline = underline;
 			}
 		}
 
 		[SpecialName]
-		internal void SetName(string A_0)
+		internal void SetName(string value)
 		{
-			fontName = A_0;
+			fontName = value;
 			setFlags |= FontChanges.FontFlags.NameSet;
 		}
 
 		[SpecialName]
-		internal void SetSize(double A_0)
+		internal void SetSize(double value)
 		{
-			fontSize = A_0;
+			fontSize = value;
 			setFlags |= FontChanges.FontFlags.SizeSet;
 		}
 
 		[SpecialName]
-		internal void SetBold(bool A_0)
+		internal void SetBold(bool value)
 		{
-			bold = A_0;
+			bold = value;
 			setFlags |= FontChanges.FontFlags.BoldSet;
 		}
 
 		[SpecialName]
-		internal void SetItalic(bool A_0)
+		internal void SetItalic(bool value)
 		{
-			italic = A_0;
+			italic = value;
 			setFlags |= FontChanges.FontFlags.ItalicSet;
 		}
 
 		[SpecialName]
-		internal void SetStrikethrough(bool A_0)
+		internal void SetStrikethrough(bool value)
 		{
-			strikethrough = A_0;
+			strikethrough = value;
 			setFlags |= FontChanges.FontFlags.StrikethroughSet;
 		}
 
 		[SpecialName]
-		internal void SetSuperscript(bool A_0)
+		internal void SetSuperscript(bool value)
 		{
-			superscript = A_0;
+			superscript = value;
 			setFlags |= FontChanges.FontFlags.SuperscriptSet;
 		}
 
 		[SpecialName]
-		internal void SetSubscript(bool A_0)
+		internal void SetSubscript(bool value)
 		{
-			subscript = A_0;
+			subscript = value;
 			setFlags |= FontChanges.FontFlags.SubscriptSet;
 		}
 
 		[SpecialName]
-		internal void SetColor(__nd4720985abfdcad77011e425 A_0)
+		internal void SetColor(__nd4720985abfdcad77011e425 value)
 		{
-			aow = A_0;
+			color = value;
 			setFlags |= FontChanges.FontFlags.ColorSet;
 		}
 
 		[SpecialName]
-		internal void SetUnderline(UnderlineStyle A_0)
+		internal void SetUnderline(UnderlineStyle value)
 		{
-			underline = A_0;
+			underline = value;
 			setFlags |= FontChanges.FontFlags.UnderlineSet;
 		}
 

@@ -29,11 +29,11 @@ internal abstract class InteriorFormatting
 		[SpecialName]
 		internal abstract IInterior GetInterior();
 
-		internal abstract void CreateCommand(out Command A_0, out 㰸 A_1);
+		internal abstract void CreateCommand(out Command command, out InteriorChanges changes);
 
-		internal InteriorTarget(WorkbookCloser A_0)
+		internal InteriorTarget(WorkbookCloser controller)
 		{
-			context = A_0;
+			context = controller;
 		}
 
 		[SpecialName]
@@ -64,10 +64,10 @@ internal abstract class InteriorFormatting
 		{
 			private IFormatCondition condition;
 
-			internal ConditionInteriorTarget(WorkbookCloser A_0, IFormatCondition A_1) : 
-				base(A_0)
+			internal ConditionInteriorTarget(WorkbookCloser controller, IFormatCondition formatCondition) : 
+				base(controller)
 			{
-				condition = A_1;
+				condition = formatCondition;
 			}
 
 			[SpecialName]
@@ -90,11 +90,11 @@ internal abstract class InteriorFormatting
 				return condition.Interior;
 			}
 
-			internal override void CreateCommand(out Command A_0, out 㰸 A_1)
+			internal override void CreateCommand(out Command command, out InteriorChanges changes)
 			{
-				倘.FormatFormatConditionInteriorColor e = new 倘.FormatFormatConditionInteriorColor(this.GetRange(), condition);
-				A_0 = e;
-				A_1 = e.Logic;
+				倘.FormatFormatConditionInteriorColor interiorCommand = new 倘.FormatFormatConditionInteriorColor(this.GetRange(), condition);
+				command = interiorCommand;
+				changes = interiorCommand.Logic;
 			}
 
 			[SpecialName]
@@ -104,11 +104,11 @@ internal abstract class InteriorFormatting
 			}
 		}
 
-		internal class ShapeInteriorTarget : InteriorFormatting.InteriorTarget
+		internal class CellInteriorTarget : InteriorFormatting.InteriorTarget
 		{
 
-			internal ShapeInteriorTarget(WorkbookCloser A_0) : 
-				base(A_0)
+			internal CellInteriorTarget(WorkbookCloser controller) : 
+				base(controller)
 			{
 			}
 
@@ -132,11 +132,11 @@ internal abstract class InteriorFormatting
 				return this.GetRange().Interior;
 			}
 
-			internal override void CreateCommand(out Command A_0, out 㰸 A_1)
+			internal override void CreateCommand(out Command command, out InteriorChanges changes)
 			{
-				倘.FormatInterior e = new 倘.FormatInterior(this.GetRange());
-				A_0 = e;
-				A_1 = e.Logic;
+				倘.FormatInterior interiorCommand = new 倘.FormatInterior(this.GetRange());
+				command = interiorCommand;
+				changes = interiorCommand.Logic;
 			}
 
 			[SpecialName]

@@ -77,9 +77,9 @@ internal abstract partial class NumberFormatting {
                 return formatCode != null;
             }
         }
-        internal class CellNumberFormatSource : NumberFormatting.Source {
+        internal class ConditionNumberFormatSource : NumberFormatting.Source {
             private SpreadsheetGear.IFormatCondition condition;
-            internal CellNumberFormatSource(WorkbookCloser context, SpreadsheetGear.IFormatCondition condition) : base(context) {
+            internal ConditionNumberFormatSource(WorkbookCloser context, SpreadsheetGear.IFormatCondition condition) : base(context) {
                 this.condition = condition;
             }
             internal override bool IsAvailable() {

@@ -12,7 +12,7 @@ using FormatAlignmentPageLogic = FormatAlignment.Settings;
 using FormatBorderPageLogic = FormatBorders.Settings;
 using FormatFontPageLogic = FontFormatting.FontChanges;
 using FormatHyperlinkPageLogic = HyperlinkFormatting.HyperlinkState;
-using FormatInteriorPageLogic = 㰸;
+using FormatInteriorPageLogic = InteriorChanges;
 using FormatNumberPageLogic = NumberFormatting.Options;
 using FormatValidationPageLogic = DataValidation.Settings;
 using RangeAddress = CellRange;
@@ -2757,7 +2757,7 @@ abstract partial class RangeCommand : CommandRange
 		protected override bool Execute()
 		{
 			this.GetFormatCondition(ref this.formatCondition);
-			this.Logic.ApplyToFormatCondition(formatCondition.Interior);
+			this.Logic.ApplyTo(formatCondition.Interior);
 			return true;
 		}
 	}
@@ -2930,7 +2930,7 @@ abstract partial class RangeCommand : CommandRange
 		/// <returns>true if the command should be added to the undo manager; false otherwise</returns>
 		protected override bool Execute()
 		{
-			this.Logic.ApplyToFormatCondition(Range.Interior);
+			this.Logic.ApplyTo(Range.Interior);
 			return true;
 		}
 	}

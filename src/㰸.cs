@@ -4,7 +4,7 @@ using SpreadsheetGear;
 /// The interior (fill colour and pattern) a dialog chose for cells or a conditional format. Each
 /// setter also sets a flag, so only what was chosen is applied.
 /// </summary>
-internal class 㰸
+internal class InteriorChanges
 {
 	private int color;
 	private Pattern pattern;
@@ -30,7 +30,7 @@ internal class 㰸
 	/// <summary>
 	/// The pattern is written first, so a colour chosen with it lands on the new pattern.
 	/// </summary>
-	internal void ApplyToFormatCondition(IInterior interior)
+	internal void ApplyTo(IInterior interior)
 	{
 		if ((flags & InteriorFlags.Pattern) != 0)
 			interior.Pattern = pattern;

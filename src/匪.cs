@@ -4,18 +4,18 @@ using SpreadsheetGear.Commands;
 /// <summary>
 /// Commands on the text being edited in a cell or a shape.
 /// </summary>
-internal static class 匪
+internal static class EditedTextCommands
 {
 	/// <summary>
 	/// Applies the font changes to the font of the text being edited. The text is not in the
 	/// workbook until the edit ends, so the change is not kept for undo.
 	/// </summary>
-	internal sealed class 鲁 : Command
+	internal sealed class FontCommand : Command
 	{
 		private readonly IFont font;
 		private readonly FontFormatting.FontChanges changes = new FontFormatting.FontChanges();
 
-		internal 鲁(IFont font)
+		internal FontCommand(IFont font)
 		{
 			this.font = font;
 		}
@@ -30,7 +30,7 @@ internal static class 匪
 			get { return CommandUndoSupport.Ignore; }
 		}
 
-		internal FontFormatting.FontChanges 鯾()
+		internal FontFormatting.FontChanges GetChanges()
 		{
 			return changes;
 		}

@@ -104,17 +104,17 @@ namespace SpreadsheetGear.Charts
 // What a gradient is made of, as the fill dialog hands it on: its type (鸊), its direction (麍) and its stops (龓).
 public static class GradientData
 {
-    public enum 鸊 { Linear, Radial, Rectangular, Path }
-    public enum 麍 { Horizontal, Vertical, DiagonalUp, DiagonalDown, FromCorner, FromCenter }
+    public enum GradientType { Linear, Radial, Rectangular, Path }
+    public enum GradientStyle { Horizontal, Vertical, DiagonalUp, DiagonalDown, FromCorner, FromCenter }
 
     // A stop: where it sits from 0 to 1, its colour (ARGB) and its transparency.
-    public sealed class 龓
+    public sealed class GradientStop
     {
         public double Position;
         public int Color;
         public double Transparency;
 
-        public 龓(double position, ColorValue color, double transparency)
+        public GradientStop(double position, ColorValue color, double transparency)
         {
             Position = position;
             Color = color.ToArgb();
@@ -156,10 +156,10 @@ internal sealed class FillData
     internal FillType Type;
     internal int Color = unchecked((int)0xFFFFFFFF);
     internal double Transparency;
-    internal GradientData.鸊 GradientType;
-    internal GradientData.麍 GradientStyle;
+    internal GradientData.GradientType GradientType;
+    internal GradientData.GradientStyle GradientStyle;
     internal double GradientAngle;
-    internal List<GradientData.龓> Stops = new List<GradientData.龓>();
+    internal List<GradientData.GradientStop> Stops = new List<GradientData.GradientStop>();
 }
 
 // A fill. 벩, 뾻 and 븲 change the angle, direction and type of its gradient in place; 상 makes it the default
@@ -186,40 +186,40 @@ internal sealed class FillFormatAdapter : FormatList<FillData>, IFillFormat, IGr
 
     public void Solid() => Set(f => { f.Visible = true; f.Type = FillType.Solid; });
 
-    public void 벩(double angle) => Set(f => f.GradientAngle = angle);
-    public void 뾻(GradientData.麍 style) => Set(f => f.GradientStyle = style);
-    public void 븲(GradientData.鸊 type) => Set(f => f.GradientType = type);
+    public void SetGradientAngle(double angle) => Set(f => f.GradientAngle = angle);
+    public void SetGradientStyle(GradientData.GradientStyle style) => Set(f => f.GradientStyle = style);
+    public void SetGradientType(GradientData.GradientType type) => Set(f => f.GradientType = type);
 
     // The default gradient runs from the fill's colour to white.
-    public void 상() => Gradient(f => f.Stops = new List<GradientData.龓>
+    public void SetDefaultGradient() => Gradient(f => f.Stops = new List<GradientData.GradientStop>
     {
-        new GradientData.龓(0, new ColorValue(f.Color), 0), new GradientData.龓(1, new ColorValue(SystemColors.Window.ToArgb()), 0),
+        new GradientData.GradientStop(0, new ColorValue(f.Color), 0), new GradientData.GradientStop(1, new ColorValue(SystemColors.Window.ToArgb()), 0),
     });
 
-    public void 쀾(GradientData.鸊 type, GradientData.麍 style, double angle, List<GradientData.龓> stops) => Gradient(f =>
+    public void SetGradient(GradientData.GradientType type, GradientData.GradientStyle style, double angle, List<GradientData.GradientStop> stops) => Gradient(f =>
     {
         f.GradientType = type;
         f.GradientStyle = style;
         f.GradientAngle = angle;
-        f.Stops = stops.Select(s => new GradientData.龓(s.Position, new ColorValue(s.Color), s.Transparency)).ToList();
+        f.Stops = stops.Select(s => new GradientData.GradientStop(s.Position, new ColorValue(s.Color), s.Transparency)).ToList();
     });
 
-    public void 셄(PresetGradientType preset)
+    public void SetPresetGradient(PresetGradientType preset)
     {
         uint[] colors = Presets[preset];
-        Gradient(f => f.Stops = colors.Select((c, i) => new GradientData.龓((double)i / (colors.Length - 1), new ColorValue(unchecked((int)c)), 0)).ToList());
+        Gradient(f => f.Stops = colors.Select((c, i) => new GradientData.GradientStop((double)i / (colors.Length - 1), new ColorValue(unchecked((int)c)), 0)).ToList());
     }
 
     void Gradient(Action<FillData> set) => Set(f => { f.Visible = true; f.Type = FillType.Gradient; set(f); });
 
     int IGradientStops.Count => First.Stops.Count;
     IGradientStop IGradientStops.this[int index] => new GradientStopAdapter(Items.Select(f => f.Stops[index]).ToList(), Changed);
-    void IGradientStops.InsertAt(int index, Color color, float position) => Set(f => f.Stops.Insert(index, new GradientData.龓(position, new ColorValue(color.ToArgb()), 0)));
+    void IGradientStops.InsertAt(int index, Color color, float position) => Set(f => f.Stops.Insert(index, new GradientData.GradientStop(position, new ColorValue(color.ToArgb()), 0)));
     void IGradientStops.Delete(int index) => Set(f => f.Stops.RemoveAt(index));
 
-    sealed class GradientStopAdapter : FormatList<GradientData.龓>, IGradientStop
+    sealed class GradientStopAdapter : FormatList<GradientData.GradientStop>, IGradientStop
     {
-        internal GradientStopAdapter(List<GradientData.龓> stops, Action changed) : base(stops, changed) { }
+        internal GradientStopAdapter(List<GradientData.GradientStop> stops, Action changed) : base(stops, changed) { }
 
         public IColorFormat Color => new ColorAdapter(() => First.Color, argb => Set(s => s.Color = argb));
         public float Position { get => (float)First.Position; set => Set(s => s.Position = value); }

@@ -144,7 +144,7 @@ public class ChartCommandTests
         IChartFormat format = chart.SeriesCollection[0].Format;
         int automatic = format.Fill.ForeColor.Argb;
         var fill = new ChartCommand.ChartFormatFillCommand(chart, format);
-        fill.GetState().SetSolid(㲻.Color, new ColorValue(Red), 0);
+        fill.GetState().SetSolid(FillFlags.Color, new ColorValue(Red), 0);
         Assert.True(await s.Run(fill));
         Assert.Equal(Red, format.Fill.ForeColor.Argb);
         fill = new ChartCommand.ChartFormatFillCommand(chart, format);
@@ -200,7 +200,7 @@ public class ChartCommandTests
         Command SeriesFill()
         {
             var fill = new ChartCommand.ChartFormatFillCommand(chart, chart.SeriesCollection[0].Format);
-            fill.GetState().SetSolid(㲻.Color, new ColorValue(Red), 0);
+            fill.GetState().SetSolid(FillFlags.Color, new ColorValue(Red), 0);
             return fill;
         }
         var steps = new (Func<Command> Command, ChartParts Parts)[]

@@ -89,15 +89,15 @@ public class FormatDialogTests
         var shape = new FillFormatting.FillTarget.ShapeFillTarget(f.Closer);
         Assert.True(shape.HasTarget() && shape.CanApply() && shape.SupportsFillEffects());
         shape.CreateCommand(out Command command, out FillFormatting.FillChanges fill);
-        fill.SetSolid(㲻.Transparency, new ColorValue(Red), 0.4);
+        fill.SetSolid(FillFlags.Transparency, new ColorValue(Red), 0.4);
         Assert.True(await f.S.Run(command));
         Assert.Equal((FillType.Solid, 0.4, unchecked((int)0xFFFFFFFF)), (f.Shape(Rectangle).Fill.Type, f.Shape(Rectangle).Fill.Transparency, f.Shape(Rectangle).Fill.ForeColor.Argb));
 
         shape.CreateCommand(out command, out fill);
-        fill.SetGradient(㴾.Preset, PresetGradientType.Fire);
+        fill.SetGradient(GradientChange.Preset, PresetGradientType.Fire);
         await f.S.Run(command);
         shape.CreateCommand(out command, out fill);
-        fill.SetGradientStop(㴾.InsertStop, 㲻.Color | 㲻.Position, 1, 0.2, new ColorValue(Blue), 0);
+        fill.SetGradientStop(GradientChange.InsertStop, FillFlags.Color | FillFlags.Position, 1, 0.2, new ColorValue(Blue), 0);
         await f.S.Run(command);
         shape.GetFill(out IFillFormat current, out bool automatic, out bool defined);
         Assert.Equal((FillType.Gradient, 5, Blue, 0.2f, false, true), (current.Type, current.GradientStops.Count, current.GradientStops[1].Color.Argb, current.GradientStops[1].Position, automatic, defined));
@@ -108,7 +108,7 @@ public class FormatDialogTests
         f.Chart.HasTitle = true;
         Assert.True(title.HasTarget() && title.CanApply() && title.SupportsFillEffects());
         title.CreateCommand(out command, out fill);
-        fill.SetGradient(㴾.Whole, GradientData.鸊.Linear, GradientData.麍.Vertical, 90, new List<GradientData.龓> { new GradientData.龓(0, new ColorValue(Red), 0), new GradientData.龓(1, new ColorValue(Blue), 0.5) });
+        fill.SetGradient(GradientChange.Whole, GradientData.GradientType.Linear, GradientData.GradientStyle.Vertical, 90, new List<GradientData.GradientStop> { new GradientData.GradientStop(0, new ColorValue(Red), 0), new GradientData.GradientStop(1, new ColorValue(Blue), 0.5) });
         Assert.True(await f.S.Run(command));
         title.GetFill(out current, out automatic, out defined);
         Assert.Equal((FillType.Gradient, 2, 0.5f, true), (current.Type, current.GradientStops.Count, current.GradientStops[1].Transparency, automatic));
@@ -128,9 +128,9 @@ public class FormatDialogTests
     {
         Sheet f = await Sheet.CreateAsync();
         await f.Cells("B2:C3");
-        var cells = new InteriorFormatting.InteriorTarget.ShapeInteriorTarget(f.Closer);
+        var cells = new InteriorFormatting.InteriorTarget.CellInteriorTarget(f.Closer);
         Assert.True(cells.HasTarget() && cells.CanApply());
-        cells.CreateCommand(out Command command, out 㰸 interior);
+        cells.CreateCommand(out Command command, out InteriorChanges interior);
         interior.SetPattern(Pattern.Gray25);
         interior.SetColor(Red);
         Assert.True(await f.S.Run(command));
@@ -239,7 +239,7 @@ public class FormatDialogTests
         cells.GetCurrent(out string code, out bool linked, out bool defined);
         Assert.Equal(("#,##0.00", "#,##0.00", true), (f.S["C3"].NumberFormat, code, defined));
 
-        var condition = new NumberFormatting.Source.CellNumberFormatSource(f.Closer, f.Condition());
+        var condition = new NumberFormatting.Source.ConditionNumberFormatSource(f.Closer, f.Condition());
         await f.Cells("A1:B2");
         condition.GetCurrent(out code, out linked, out defined);
         Assert.Equal((null, false), (code, defined));

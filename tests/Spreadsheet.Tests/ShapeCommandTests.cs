@@ -75,7 +75,7 @@ public class ShapeCommandTests
         var fill = new FillFormatting.FillTarget.ShapeFillTarget(s.Closer);
         Assert.True(fill.HasTarget() && fill.CanApply());
         fill.CreateCommand(out Command command, out FillFormatting.FillChanges fillChanges);
-        fillChanges.SetSolid(㲻.Color, new ColorValue(Red), 0);
+        fillChanges.SetSolid(FillFlags.Color, new ColorValue(Red), 0);
         await s.Run(command);
         Assert.Equal(Red, shapes.Range(1).Fill.ForeColor.Argb);
 

@@ -40,19 +40,19 @@ internal abstract partial class AsyncValueReader : 鿬 {
         if (paintArgs.GetPhase() == DrawPhase.Background) {
             满 canvas = paintArgs.GetCanvas();
             // With no active sheet, a different background colour is used.
-            巾 background = this.ActiveSheet() == null ? canvas.__n566740bf94e7154d70afd76c((昮)6) : canvas.__n566740bf94e7154d70afd76c((昮)15);
+            CanvasBrush background = this.ActiveSheet() == null ? canvas.GetSystemBrush((SystemColor)6) : canvas.GetSystemBrush((SystemColor)15);
             // The painter and style are made once and then reused; the message and layout are set
             // again on every paint.
             if (this.placeholderPainter == null) {
-                canvas.艓();
-                this.placeholderPainter = new 걉.鸊();
-                this.placeholderPainter.鯾("Tahoma", 10.0, 愐.鯾, SpreadsheetGear.SystemColors.WindowText);
-                this.placeholderStyle = new 깕();
+                canvas.Prepare();
+                this.placeholderPainter = new TextPainter.CenteredLine();
+                this.placeholderPainter.SetFont("Tahoma", 10.0, TextFontStyle.Regular, SpreadsheetGear.SystemColors.WindowText);
+                this.placeholderStyle = new TextStyle();
             }
-            this.placeholderPainter.鯾(this.GetPlaceholderMessage());
-            this.placeholderPainter.鲁(this.ViewportOriginX(), this.ViewportTop(), this.ViewportWidth(), this.ViewportHeight());
-            this.placeholderPainter.鲁(canvas, this.placeholderStyle);
-            this.placeholderPainter.䍢(canvas, this.placeholderStyle, background, null);
+            this.placeholderPainter.SetText(this.GetPlaceholderMessage());
+            this.placeholderPainter.SetBounds(this.ViewportOriginX(), this.ViewportTop(), this.ViewportWidth(), this.ViewportHeight());
+            this.placeholderPainter.Layout(canvas, this.placeholderStyle);
+            this.placeholderPainter.Draw(canvas, this.placeholderStyle, background, null);
         }
         return AsyncBridge.CompletedTask;
     }
@@ -75,8 +75,8 @@ internal abstract partial class AsyncValueReader : 鿬 {
         return "Invalid Workbook or Display Reference";
     }
     private void InvalidateRange() => this.ActiveRange().Update((깪)50);
-    private 걉 placeholderPainter;
-    private 깕 placeholderStyle;
+    private TextPainter placeholderPainter;
+    private TextStyle placeholderStyle;
     private 觫 defaultResult;
     private PointerState defaultState;
     internal abstract 觫 CreateDefaultResult();

@@ -20,7 +20,7 @@ internal sealed class BackgroundRenderer : IRenderable
     /// </summary>
     void IRenderable.Render(Canvas canvas, CanvasState state, RenderOptions options)
     {
-        canvas.FillRectangle(bounds, canvas.__n566740bf94e7154d70afd76c((昮)SheetBackground));
+        canvas.FillRectangle(bounds, canvas.GetSystemBrush((SystemColor)SheetBackground));
         canvas.RestoreState(state);
     }
 }

@@ -22,21 +22,21 @@ internal abstract class Canvas : System.IDisposable
     /// <summary>
     /// The brush of a system color.
     /// </summary>
-    internal abstract 巾 __n566740bf94e7154d70afd76c(昮 color);
+    internal abstract CanvasBrush GetSystemBrush(SystemColor color);
 
     /// <summary>
     /// Readies the surface for painting text.
     /// </summary>
-    internal abstract void 艓();
+    internal abstract void Prepare();
 
-    internal abstract void FillRectangle(PixelRect bounds, 巾 brush);
+    internal abstract void FillRectangle(PixelRect bounds, CanvasBrush brush);
 
     /// <summary>
     /// The size of the text in the painter's font.
     /// </summary>
-    internal abstract PixelRect MeasureText(걉 painter);
+    internal abstract PixelRect MeasureText(TextPainter painter);
 
-    internal abstract void DrawText(걉 painter, int x, int y);
+    internal abstract void DrawText(TextPainter painter, int x, int y);
 
     internal abstract void DrawChart(IChart chart, PixelRect bounds);
 
@@ -69,9 +69,9 @@ internal abstract class Canvas : System.IDisposable
     /// <summary>
     /// The pen of a colour, and the brush of an accent colour.
     /// </summary>
-    internal abstract CanvasPen 珿(SpreadsheetGear.Color color);
+    internal abstract CanvasPen GetColorPen(SpreadsheetGear.Color color);
 
-    internal abstract 巾 ⱆ(斫 color);
+    internal abstract CanvasBrush GetAccentBrush(AccentColor color);
 
     internal abstract DrawingImage GetImage(ImageKind kind);
 
@@ -89,19 +89,19 @@ internal abstract class Canvas : System.IDisposable
     /// <summary>
     /// Frames a range in a brush, or in two brushes that alternate along the frame.
     /// </summary>
-    internal abstract void 鯾(PixelRect bounds, 巾 brush);
+    internal abstract void DrawFrame(PixelRect bounds, CanvasBrush brush);
 
-    internal abstract void 鯾(PixelRect bounds, 巾 brush, 巾 alternate);
+    internal abstract void DrawFrame(PixelRect bounds, CanvasBrush brush, CanvasBrush alternate);
 
     /// <summary>
     /// A new path, and the fill of one.
     /// </summary>
-    internal 湞 獼()
+    internal CanvasPath CreatePath()
     {
-        return new 湞();
+        return new CanvasPath();
     }
 
-    internal abstract void 箬(巾 brush, 湞 path);
+    internal abstract void FillPath(CanvasBrush brush, CanvasPath path);
 }
 
 /// <summary>
@@ -124,14 +124,14 @@ internal enum StateParts { All }
 /// <summary>
 /// A brush of the host's.
 /// </summary>
-internal abstract class 巾
+internal abstract class CanvasBrush
 {
 }
 
 /// <summary>
 /// The index of a system color.
 /// </summary>
-internal enum 昮
+internal enum SystemColor
 {
     Window = 5,
     ButtonFace = 15,
@@ -140,7 +140,7 @@ internal enum 昮
 /// <summary>
 /// The index of an accent color.
 /// </summary>
-internal enum 斫
+internal enum AccentColor
 {
 }
 

@@ -66,7 +66,7 @@ internal sealed class CellRangeInfo
     {
         if (!IsAnchored())
             return;
-        CanvasPen pen = canvas.珿(SpreadsheetGear.SystemColors.WindowText);
+        CanvasPen pen = canvas.GetColorPen(SpreadsheetGear.SystemColors.WindowText);
         if (HasVerticalBlock() && pane.GetBand(true) == pane.GetList().Rows()[0])
             canvas.DrawLine(pen, Left(), Bottom() - 1, Right(), Bottom() - 1);
         if (HasHorizontalBlock() && pane.GetBand(false) == pane.GetList().Columns()[0])

@@ -20,8 +20,8 @@ internal sealed class DValue
         RichRun font = text.Content.RichRunCount > 0 ? text.Content.GetRichRun(0) : null;
         using (Canvas canvas = window.GetSheetCommand().CreateAction())
         {
-            걉 painter = new 걉.鸊();
-            painter.鯾(font?.Name ?? "Calibri", font != null && font.Size > 0 ? font.Size : 11, 愐.鯾, SystemColors.WindowText);
+            TextPainter painter = new TextPainter.CenteredLine();
+            painter.SetFont(font?.Name ?? "Calibri", font != null && font.Size > 0 ? font.Size : 11, TextFontStyle.Regular, SystemColors.WindowText);
             int widest = 0, lineHeight = 0, lines = 0;
             foreach (string paragraph in text.Content.Text.Split('\n'))
             {
@@ -37,16 +37,16 @@ internal sealed class DValue
         }
     }
 
-    private static PixelRect Size(Canvas canvas, 걉 painter, string line)
+    private static PixelRect Size(Canvas canvas, TextPainter painter, string line)
     {
-        painter.鯾(line);
+        painter.SetText(line);
         return canvas.MeasureText(painter);
     }
 
     /// <summary>
     /// The lines of a paragraph: as many words as fit the width on each, at least one.
     /// </summary>
-    private static IEnumerable<string> Wrap(Canvas canvas, 걉 painter, string paragraph, float width)
+    private static IEnumerable<string> Wrap(Canvas canvas, TextPainter painter, string paragraph, float width)
     {
         string line = null;
         foreach (string word in paragraph.Split(' '))

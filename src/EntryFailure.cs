@@ -11,7 +11,7 @@ internal abstract class EntryFailure : Exception
 	/// <summary>
 	/// Stays null until SetTag is called.
 	/// </summary>
-	ꭘ tag = null;
+	FailureTag tag = null;
 
 	#endregion Member Variables
 
@@ -20,20 +20,20 @@ internal abstract class EntryFailure : Exception
 	[System.Runtime.CompilerServices.SpecialName]
 	internal abstract string GetTitle();
 	[System.Runtime.CompilerServices.SpecialName]
-	internal abstract 걞 GetIcon();
+	internal abstract FailureIcon GetIcon();
 	[System.Runtime.CompilerServices.SpecialName]
-	internal abstract 暜 GetButtons();
+	internal abstract FailureButtons GetButtons();
 	[System.Runtime.CompilerServices.SpecialName]
-	internal abstract 期 GetDefaultResult();
+	internal abstract FailureAnswer GetDefaultResult();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ꭘ GetTag()
+	internal FailureTag GetTag()
 	{
 		return tag;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetTag(ꭘ value)
+	internal void SetTag(FailureTag value)
 	{
 		tag = value;
 	}
@@ -95,48 +95,48 @@ internal abstract class EntryFailure : Exception
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override 걞 GetIcon()
+		internal override FailureIcon GetIcon()
 		{
 			switch (validation.AlertStyle)
 			{
 				case SpreadsheetGear.ValidationAlertStyle.Information:
-					return 걞.Information;
+					return FailureIcon.Information;
 				case SpreadsheetGear.ValidationAlertStyle.Warning:
-					return 걞.Warning;
+					return FailureIcon.Warning;
 				case SpreadsheetGear.ValidationAlertStyle.Stop:
 				// Any unlisted alert style is treated like Stop.
 				default:
-					return 걞.Error;
+					return FailureIcon.Error;
 			}
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override 暜 GetButtons()
+		internal override FailureButtons GetButtons()
 		{
 			switch (validation.AlertStyle)
 			{
 				// Warning alone gets different buttons, since it asks whether to continue.
 				case SpreadsheetGear.ValidationAlertStyle.Warning:
-					return 暜.鲁;
+					return FailureButtons.YesNoCancel;
 				case SpreadsheetGear.ValidationAlertStyle.Stop:
 				case SpreadsheetGear.ValidationAlertStyle.Information:
 				default:
-					return 暜.鯾;
+					return FailureButtons.OkCancel;
 			}
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal override 期 GetDefaultResult()
+		internal override FailureAnswer GetDefaultResult()
 		{
 			switch (validation.AlertStyle)
 			{
 				case SpreadsheetGear.ValidationAlertStyle.Information:
-					return 期.龓;
+					return FailureAnswer.Ok;
 				case SpreadsheetGear.ValidationAlertStyle.Warning:
-					return 期.麍;
+					return FailureAnswer.No;
 				case SpreadsheetGear.ValidationAlertStyle.Stop:
 				default:
-					return 期.鲁;
+					return FailureAnswer.Cancel;
 			}
 		}
 	}
@@ -145,7 +145,7 @@ internal abstract class EntryFailure : Exception
 /// <summary>
 /// The icon a failure is shown with.
 /// </summary>
-internal enum 걞
+internal enum FailureIcon
 {
 	Information,
 	Warning,
@@ -155,25 +155,25 @@ internal enum 걞
 /// <summary>
 /// The buttons a failure is shown with: 鲁 asks whether to continue, 鯾 only reports.
 /// </summary>
-internal enum 暜
+internal enum FailureButtons
 {
-	鲁,
-	鯾,
+	YesNoCancel,
+	OkCancel,
 }
 
 /// <summary>
 /// The answer a failure's message box starts on.
 /// </summary>
-internal enum 期
+internal enum FailureAnswer
 {
-	龓,
-	麍,
-	鲁,
+	Ok,
+	No,
+	Cancel,
 }
 
 /// <summary>
 /// What a failure is tagged with by whoever shows it.
 /// </summary>
-internal sealed class ꭘ
+internal sealed class FailureTag
 {
 }

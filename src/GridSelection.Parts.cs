@@ -38,12 +38,12 @@ internal abstract partial class GridSelection
 
     internal void DrawBackground(Canvas canvas)
     {
-        canvas.FillRectangle(GetSelectionRect(), canvas.__n566740bf94e7154d70afd76c(昮.Window));
+        canvas.FillRectangle(GetSelectionRect(), canvas.GetSystemBrush(SystemColor.Window));
     }
 
     internal void Prepare(Canvas canvas, RefreshKind kind)
     {
-        canvas.艓();
+        canvas.Prepare();
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ internal abstract partial class GridSelection
 
     internal interface IBackgroundPainter
     {
-        void FillBackground(Canvas canvas, 巾 brush, CanvasPen pen);
+        void FillBackground(Canvas canvas, CanvasBrush brush, CanvasPen pen);
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ internal abstract partial class GridSelection
 
         internal int Bottom() { return bounds.Bottom(); }
 
-        public void FillBackground(Canvas canvas, 巾 brush, CanvasPen pen)
+        public void FillBackground(Canvas canvas, CanvasBrush brush, CanvasPen pen)
         {
             canvas.FillRectangle(bounds, brush);
             if (pen != null)
@@ -152,7 +152,7 @@ internal abstract partial class GridSelection
 
         internal void Paint(Canvas canvas)
         {
-            canvas.FillRectangle(bounds, canvas.__n566740bf94e7154d70afd76c(昮.Window));
+            canvas.FillRectangle(bounds, canvas.GetSystemBrush(SystemColor.Window));
         }
 
         internal void PaintInactive(Canvas canvas)
@@ -180,13 +180,13 @@ internal abstract partial class GridSelection
 
         internal void PaintHeader(Canvas canvas)
         {
-            canvas.FillRectangle(HeaderBounds(), canvas.__n566740bf94e7154d70afd76c(昮.ButtonFace));
+            canvas.FillRectangle(HeaderBounds(), canvas.GetSystemBrush(SystemColor.ButtonFace));
         }
 
         internal void PaintBody(Canvas canvas)
         {
             PixelRect body = PixelRect.FromLTRB(bounds.Left(), HeaderBounds().Bottom(), bounds.Right(), bounds.Bottom());
-            canvas.FillRectangle(body, canvas.__n566740bf94e7154d70afd76c(昮.Window));
+            canvas.FillRectangle(body, canvas.GetSystemBrush(SystemColor.Window));
         }
 
         internal void PaintInactive(Canvas canvas)

@@ -1,4 +1,3 @@
-using CanvasBrush = 巾;
 using CellRect = PixelRect;
 using EditOptions = InvalidationState;
 using GridCanvas = Canvas;
@@ -149,7 +148,7 @@ internal abstract partial class GridSelection : GridElement
         canvas.PushClip(this.GetSelectionRect());
         if (!this.IsSimpleStyle())
         {
-          CanvasBrush brush = canvas.__n566740bf94e7154d70afd76c(昮.Window);
+          CanvasBrush brush = canvas.GetSystemBrush(SystemColor.Window);
           ((IBackgroundPainter) this.Model()).FillBackground(canvas, brush, (CanvasPen) null);
         }
         this.Panel().PaintHeader(canvas);

@@ -33,7 +33,7 @@ internal sealed class HeaderOverlay
         {
             if (!mark.IsShown())
                 continue;
-            CanvasPen pen = canvas.珿(SpreadsheetGear.SystemColors.WindowText);
+            CanvasPen pen = canvas.GetColorPen(SpreadsheetGear.SystemColors.WindowText);
             if (mark.IsVertical())
                 canvas.DrawLine(pen, mark.Position(), target.Top(), mark.Position(), target.Bottom());
             else

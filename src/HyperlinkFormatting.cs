@@ -22,7 +22,7 @@ internal abstract class HyperlinkFormatting
 
 		internal string TextToDisplay;
 
-		internal 損 LinkKind;
+		internal HyperlinkKind LinkKind;
 
 		internal bool CanEdit;
 
@@ -32,9 +32,9 @@ internal abstract class HyperlinkFormatting
 		/// Compares every field except the private captured flag; string.Equals treats two nulls as
 		/// equal.
 		/// </summary>
-		internal bool SameAs(HyperlinkFormatting.HyperlinkState A_0)
+		internal bool SameAs(HyperlinkFormatting.HyperlinkState other)
 		{
-			return this.LinkKind == A_0.LinkKind && this.CanEdit == A_0.CanEdit && string.Equals(this.Address, A_0.Address) && string.Equals(this.EmailSubject, A_0.EmailSubject) && string.Equals(this.SubAddress, A_0.SubAddress) && string.Equals(this.ScreenTip, A_0.ScreenTip) && string.Equals(this.TextToDisplay, A_0.TextToDisplay);
+			return this.LinkKind == other.LinkKind && this.CanEdit == other.CanEdit && string.Equals(this.Address, other.Address) && string.Equals(this.EmailSubject, other.EmailSubject) && string.Equals(this.SubAddress, other.SubAddress) && string.Equals(this.ScreenTip, other.ScreenTip) && string.Equals(this.TextToDisplay, other.TextToDisplay);
 		}
 
 		/// <summary>
@@ -42,16 +42,16 @@ internal abstract class HyperlinkFormatting
 		/// from what is stored or nothing was captured yet, so callers can skip refreshing on no
 		/// change.
 		/// </summary>
-		internal bool Capture(WorkbookCloser A_0)
+		internal bool Capture(WorkbookCloser controller)
 		{
-			bool storeFlag = false;
-			損 store = 損.鯾;
-			string text = null;
-			string text2 = null;
-			string text3 = null;
-			string text4 = null;
-			string text5 = null;
-			亏 activeValidator = A_0.GetCommandManager().ActiveValidator;
+			bool canEdit = false;
+			HyperlinkKind linkKind = HyperlinkKind.FileOrWebPage;
+			string address = null;
+			string emailSubject = null;
+			string subAddress = null;
+			string screenTip = null;
+			string textToDisplay = null;
+			亏 activeValidator = controller.GetCommandManager().ActiveValidator;
 			if (activeValidator.HasSelection())
 			{
 				IRange range = activeValidator.Selection();
@@ -62,37 +62,37 @@ internal abstract class HyperlinkFormatting
 				// selection; two or more leave CanEdit false and all text null.
 				if (count == 0)
 				{
-					storeFlag = true;
+					canEdit = true;
 				}
 				else if (count == 1)
 				{
-					倭 other = NameValidator.GetCellBlock(range);
-					storeFlag = NameValidator.GetCellBlock(hyperlink.Range).Equals(other);
+					倭 selectionBlock = NameValidator.GetCellBlock(range);
+					canEdit = NameValidator.GetCellBlock(hyperlink.Range).Equals(selectionBlock);
 				}
-				if (storeFlag)
+				if (canEdit)
 				{
 					// Runs with a null hyperlink when the count is zero, so LinkKind comes from
 					// null and the text fields stay null.
-					store = 縦.鯾(hyperlink);
+					linkKind = HyperlinkKinds.GetKind(hyperlink);
 					if (hyperlink != null)
 					{
-						text = UiUtility.EmptyToNull(hyperlink.Address, true);
-						text2 = UiUtility.EmptyToNull(hyperlink.EmailSubject, true);
-						text3 = UiUtility.EmptyToNull(hyperlink.SubAddress, true);
-						text4 = UiUtility.EmptyToNull(hyperlink.ScreenTip, true);
-						text5 = UiUtility.EmptyToNull(hyperlink.TextToDisplay, true);
+						address = UiUtility.EmptyToNull(hyperlink.Address, true);
+						emailSubject = UiUtility.EmptyToNull(hyperlink.EmailSubject, true);
+						subAddress = UiUtility.EmptyToNull(hyperlink.SubAddress, true);
+						screenTip = UiUtility.EmptyToNull(hyperlink.ScreenTip, true);
+						textToDisplay = UiUtility.EmptyToNull(hyperlink.TextToDisplay, true);
 					}
 				}
 			}
-			if (!this.captured || storeFlag != this.CanEdit || store != this.LinkKind || !string.Equals(text, this.Address) || !string.Equals(text2, this.EmailSubject) || !string.Equals(text3, this.SubAddress) || !string.Equals(text4, this.ScreenTip) || !string.Equals(text5, this.TextToDisplay))
+			if (!this.captured || canEdit != this.CanEdit || linkKind != this.LinkKind || !string.Equals(address, this.Address) || !string.Equals(emailSubject, this.EmailSubject) || !string.Equals(subAddress, this.SubAddress) || !string.Equals(screenTip, this.ScreenTip) || !string.Equals(textToDisplay, this.TextToDisplay))
 			{
-				this.CanEdit = storeFlag;
-				this.LinkKind = store;
-				this.Address = text;
-				this.EmailSubject = text2;
-				this.SubAddress = text3;
-				this.ScreenTip = text4;
-				this.TextToDisplay = text5;
+				this.CanEdit = canEdit;
+				this.LinkKind = linkKind;
+				this.Address = address;
+				this.EmailSubject = emailSubject;
+				this.SubAddress = subAddress;
+				this.ScreenTip = screenTip;
+				this.TextToDisplay = textToDisplay;
 				this.captured = true;
 				return true;
 			}
@@ -103,36 +103,36 @@ internal abstract class HyperlinkFormatting
 		/// Deletes every hyperlink overlapping the target, then adds one for the whole range;
 		/// overlapping links are walked from the end so deleting does not shift unvisited indexes.
 		/// </summary>
-		internal void ApplyTo(IRange A_0)
+		internal void ApplyTo(IRange target)
 		{
-			IHyperlinks hyperlinks = A_0.Hyperlinks;
-			倭 other = NameValidator.GetCellBlock(A_0);
-			IRange range = null;
-			int num = hyperlinks.Count;
-			while (num-- > 0)
+			IHyperlinks hyperlinks = target.Hyperlinks;
+			倭 targetBlock = NameValidator.GetCellBlock(target);
+			IRange scratch = null;
+			int index = hyperlinks.Count;
+			while (index-- > 0)
 			{
-				IHyperlink hyperlink = hyperlinks[num];
-				倭 other2 = NameValidator.GetCellBlock(hyperlink.Range);
-				if (other.Intersects(other2))
+				IHyperlink hyperlink = hyperlinks[index];
+				倭 linkBlock = NameValidator.GetCellBlock(hyperlink.Range);
+				if (targetBlock.Intersects(linkBlock))
 				{
-					if (range == null)
+					if (scratch == null)
 					{
 						// Before the first delete, the range's formats are copied to a scratch
 						// workbook, since removing a hyperlink can change cell formatting; they
 						// are copied back once all deletes are done.
-						range = NameValidator.RangeFor(Factory.GetWorkbook(A_0.WorkbookSet.Culture).Worksheets[0], other);
-						A_0.Copy(range, PasteType.Formats, PasteOperation.None, false, false);
+						scratch = NameValidator.RangeFor(Factory.GetWorkbook(target.WorkbookSet.Culture).Worksheets[0], targetBlock);
+						target.Copy(scratch, PasteType.Formats, PasteOperation.None, false, false);
 					}
 					hyperlink.Delete();
 				}
 			}
-			if (range != null)
+			if (scratch != null)
 			{
-				range.Copy(A_0, PasteType.Formats, PasteOperation.None, false, false);
+				scratch.Copy(target, PasteType.Formats, PasteOperation.None, false, false);
 			}
 			// EmailSubject and LinkKind are not passed here, so only the address, sub-address,
 			// screen tip and display text reach the new hyperlink.
-			A_0.Hyperlinks.Add(A_0, this.Address, this.SubAddress, this.ScreenTip, this.TextToDisplay);
+			target.Hyperlinks.Add(target, this.Address, this.SubAddress, this.ScreenTip, this.TextToDisplay);
 		}
 	}
 }

@@ -8,19 +8,19 @@ using 鿬 = SheetView;
 
 internal partial class SelectionRenderer : GridElement {
     private Pane owner;
-    private 䩷 painter;
+    private FillHandlePainter painter;
     private ResultLoader hitTester;
     private CellSet cellSet;
     internal SelectionRenderer(Pane owner) {
         this.owner = owner;
-        this.painter = new 䩷(this);
+        this.painter = new FillHandlePainter(this);
         this.hitTester = new ResultLoader(this);
         // The set is sized from the largest zero-based column and row indexes, 16383 and 1048575,
         // so it can hold any cell on the sheet.
         this.cellSet = new CellSet(16383, 1048575);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal 䩷 GetPainter() => this.painter;
+    internal FillHandlePainter GetPainter() => this.painter;
     [System.Runtime.CompilerServices.SpecialName]
     internal ResultLoader GetHitTester() => this.hitTester;
     [System.Runtime.CompilerServices.SpecialName]
@@ -76,8 +76,8 @@ internal partial class SelectionRenderer : GridElement {
         // The base call at the start and the one at the end wrap this paint in the same way, so
         // they have to stay paired.
         base.BeginPaint(canvas, true);
-        canvas.艓();
-        this.GetPainter().ꀖ();
+        canvas.Prepare();
+        this.GetPainter().Reset();
         Document document = this.GetDocument();
         __nd2f0282733347c9ca08715fb selection = document.GetSelection();
         bool showSelection = document.ShowsSelection() && this.IsSelectionAllowed(document.GetWorksheet(), document.GetWorksheetWindowInfo());
@@ -88,7 +88,7 @@ internal partial class SelectionRenderer : GridElement {
             canvas.PushClip(this.CalculateSelectionRect());
             if (showActive) {
                 this.DrawSelection(canvas, selection);
-                this.GetPainter().鯾(canvas);
+                this.GetPainter().Paint(canvas);
             }
             this.DrawSecondarySelection(canvas);
             canvas.PopClip();
@@ -114,9 +114,9 @@ internal partial class SelectionRenderer : GridElement {
             if (rect.IsEmpty())
                 continue;
             if (highlight)
-                canvas.鯾(rect, canvas.ⱆ((斫)5));
+                canvas.DrawFrame(rect, canvas.GetAccentBrush((AccentColor)5));
             else
-                canvas.鯾(rect, canvas.__n566740bf94e7154d70afd76c((昮)11), canvas.__n566740bf94e7154d70afd76c((昮)12));
+                canvas.DrawFrame(rect, canvas.GetSystemBrush((SystemColor)11), canvas.GetSystemBrush((SystemColor)12));
         }
     }
     private void DrawSecondarySelection(满 canvas) {
@@ -138,9 +138,9 @@ internal partial class SelectionRenderer : GridElement {
         // The active cell is cut out of the union here, so the shaded fill leaves it clear.
         if (excludeActive)
             this.cellSet.Remove(activeCell);
-        湞 path = canvas.獼();
+        CanvasPath path = canvas.CreatePath();
         try {
-            path.__n2336dd55f2249b13e196476f();
+            path.Reset();
             CellSet.Blocks blocks = new CellSet.Blocks(this.cellSet);
             while (blocks.HasNext()) {
                 blocks.Next(out 倭 block);
@@ -150,13 +150,13 @@ internal partial class SelectionRenderer : GridElement {
                     // touch and the path fills without gaps.
                     rect.SetWidth(rect.Width() + 1);
                     rect.SetHeight(rect.Height() + 1);
-                    path.__n67a84fddc709bbe64ee234d4(rect);
+                    path.AddRectangle(rect);
                 }
             }
-            canvas.箬(canvas.__n566740bf94e7154d70afd76c((昮)10), path);
+            canvas.FillPath(canvas.GetSystemBrush((SystemColor)10), path);
         } finally {
             // This runs in finally, so the path is released even when drawing throws.
-            path.__neb055dd7433c444cf0d63e3f();
+            path.Release();
         }
         // With one area, the highlight outline goes straight over that area; with more than one,
         // only the active cell gets its own frame.
@@ -170,7 +170,7 @@ internal partial class SelectionRenderer : GridElement {
                 // The active cell frame is pulled in by 2 pixels, so it sits inside the cell and
                 // not on the grid lines.
                 activeRect.Inflate(-2, -2);
-                canvas.DrawRectangle(canvas.珿(SpreadsheetGear.SystemColors.WindowText), activeRect);
+                canvas.DrawRectangle(canvas.GetColorPen(SpreadsheetGear.SystemColors.WindowText), activeRect);
             }
         }
     }

@@ -3,12 +3,12 @@
 /// single area, which the fill handle is dragged by. It is worked out again on each paint; touch
 /// mode shows touch handles in its place.
 /// </summary>
-internal sealed class 䩷
+internal sealed class FillHandlePainter
 {
     private readonly SelectionRenderer renderer;
     private PixelRect handle;
 
-    internal 䩷(SelectionRenderer renderer)
+    internal FillHandlePainter(SelectionRenderer renderer)
     {
         this.renderer = renderer;
     }
@@ -18,9 +18,9 @@ internal sealed class 䩷
     /// <summary>
     /// No handle until the next paint.
     /// </summary>
-    internal void ꀖ() { handle = PixelRect.Empty; }
+    internal void Reset() { handle = PixelRect.Empty; }
 
-    internal void 鯾(Canvas canvas)
+    internal void Paint(Canvas canvas)
     {
         var areas = renderer.GetDocument().GetSelection().Areas();
         if (areas.Count != 1 || renderer.GetAppContext().IsTouchMode())
@@ -29,6 +29,6 @@ internal sealed class 䩷
         if (area.IsEmpty())
             return;
         handle = PixelRect.FromLTRB(area.Right() - 3, area.Bottom() - 3, area.Right() + 3, area.Bottom() + 3);
-        canvas.FillRectangle(handle, canvas.ⱆ((斫)5));
+        canvas.FillRectangle(handle, canvas.GetAccentBrush((AccentColor)5));
     }
 }

@@ -4,27 +4,27 @@ using SpreadsheetGear;
 /// <summary>
 /// Tells what a hyperlink points at.
 /// </summary>
-internal static class 縦
+internal static class HyperlinkKinds
 {
 	/// <summary>
 	/// A missing link counts as a link to a file or web page, the dialog's first choice.
 	/// </summary>
-	internal static 損 鯾(IHyperlink hyperlink)
+	internal static HyperlinkKind GetKind(IHyperlink hyperlink)
 	{
 		if (hyperlink == null)
-			return 損.鯾;
+			return HyperlinkKind.FileOrWebPage;
 		if (hyperlink.Address != null && hyperlink.Address.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase))
-			return 損.EmailAddress;
-		return string.IsNullOrEmpty(hyperlink.Address) && !string.IsNullOrEmpty(hyperlink.SubAddress) ? 損.PlaceInDocument : 損.鯾;
+			return HyperlinkKind.EmailAddress;
+		return string.IsNullOrEmpty(hyperlink.Address) && !string.IsNullOrEmpty(hyperlink.SubAddress) ? HyperlinkKind.PlaceInDocument : HyperlinkKind.FileOrWebPage;
 	}
 }
 
 /// <summary>
 /// What a hyperlink points at: 鯾 is a file or web page.
 /// </summary>
-internal enum 損
+internal enum HyperlinkKind
 {
-	鯾,
+	FileOrWebPage,
 	PlaceInDocument,
 	EmailAddress,
 }

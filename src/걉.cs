@@ -2,11 +2,11 @@
 /// A text painter: a font, a text and the rectangle it is shown in. The canvas measures and draws
 /// it.
 /// </summary>
-internal abstract class 걉
+internal abstract class TextPainter
 {
     private string fontName;
     private double fontSize;
-    private 愐 fontStyle;
+    private TextFontStyle fontStyle;
     private SpreadsheetGear.Color color;
     private string text;
     private PixelRect bounds;
@@ -15,7 +15,7 @@ internal abstract class 걉
 
     internal double GetFontSize() { return fontSize; }
 
-    internal 愐 GetFontStyle() { return fontStyle; }
+    internal TextFontStyle GetFontStyle() { return fontStyle; }
 
     internal SpreadsheetGear.Color GetColor() { return color; }
 
@@ -26,7 +26,7 @@ internal abstract class 걉
     /// <summary>
     /// Sets the font and the color of the text.
     /// </summary>
-    internal void 鯾(string fontName, double fontSize, 愐 fontStyle, SpreadsheetGear.Color color)
+    internal void SetFont(string fontName, double fontSize, TextFontStyle fontStyle, SpreadsheetGear.Color color)
     {
         this.fontName = fontName;
         this.fontSize = fontSize;
@@ -34,7 +34,7 @@ internal abstract class 걉
         this.color = color;
     }
 
-    internal void 鯾(string text)
+    internal void SetText(string text)
     {
         this.text = text;
     }
@@ -42,7 +42,7 @@ internal abstract class 걉
     /// <summary>
     /// Sets the rectangle the text is shown in.
     /// </summary>
-    internal void 鲁(int left, int top, int width, int height)
+    internal void SetBounds(int left, int top, int width, int height)
     {
         bounds = new PixelRect(left, top, width, height);
     }
@@ -50,29 +50,29 @@ internal abstract class 걉
     /// <summary>
     /// Lays the text out on the canvas in the format.
     /// </summary>
-    internal abstract void 鲁(Canvas canvas, 깕 format);
+    internal abstract void Layout(Canvas canvas, TextStyle format);
 
     /// <summary>
     /// Fills the rectangle with the background and draws the text laid out last.
     /// </summary>
-    internal abstract void 䍢(Canvas canvas, 깕 format, 巾 background, PixelRect? clip);
+    internal abstract void Draw(Canvas canvas, TextStyle format, CanvasBrush background, PixelRect? clip);
 
     /// <summary>
     /// Shows the text on one line, centred in its rectangle.
     /// </summary>
-    internal sealed class 鸊 : 걉
+    internal sealed class CenteredLine : TextPainter
     {
         private int x;
         private int y;
 
-        internal override void 鲁(Canvas canvas, 깕 format)
+        internal override void Layout(Canvas canvas, TextStyle format)
         {
             PixelRect size = canvas.MeasureText(this);
             x = bounds.Left() + (bounds.Width() - size.Width()) / 2;
             y = bounds.Top() + (bounds.Height() - size.Height()) / 2;
         }
 
-        internal override void 䍢(Canvas canvas, 깕 format, 巾 background, PixelRect? clip)
+        internal override void Draw(Canvas canvas, TextStyle format, CanvasBrush background, PixelRect? clip)
         {
             canvas.FillRectangle(clip ?? bounds, background);
             canvas.DrawText(this, x, y);
@@ -83,11 +83,11 @@ internal abstract class 걉
 /// <summary>
 /// The format a text painter lays its text out in.
 /// </summary>
-internal sealed class 깕
+internal sealed class TextStyle
 {
 }
 
 /// <summary>
 /// The style of a font; 鯾 is the regular style.
 /// </summary>
-internal enum 愐 { 鯾 }
+internal enum TextFontStyle { Regular }

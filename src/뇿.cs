@@ -37,7 +37,7 @@ internal sealed class EditingPanel : GridSelection
     {
         base.Paint(canvas);
         if (IsEditing() && primary.IsHot())
-            canvas.FillRectangle(primary.Bounds(), canvas.ⱆ((斫)5));
+            canvas.FillRectangle(primary.Bounds(), canvas.GetAccentBrush((AccentColor)5));
     }
 
     private int Divider() { return Layout().Bounds().Right(); }

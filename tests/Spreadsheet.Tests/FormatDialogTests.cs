@@ -323,7 +323,7 @@ public class FormatDialogTests
         Assert.True(await f.S.Run(edit));
         Assert.Equal(("Edit Hyperlink", 1, "mailto:someone@example.com"), (edit.DisplayText, f.S["B2:C3"].Hyperlinks.Count, f.S["C3"].Hyperlinks[0].Address));
         Assert.True(link.Capture(f.Closer));
-        Assert.Equal((true, 損.EmailAddress), (link.CanEdit, link.LinkKind));
+        Assert.Equal((true, HyperlinkKind.EmailAddress), (link.CanEdit, link.LinkKind));
         await f.S.Commands.UndoAsync(f.S.Job);
         Assert.True(link.Capture(f.Closer));
         Assert.Equal((true, "https://example.com/"), (link.CanEdit, link.Address));

@@ -252,7 +252,7 @@ internal sealed class RecordingCanvas : Canvas
         internal override double DpiY() => 96;
     }
 
-    private sealed class Brush : 巾 { }
+    private sealed class Brush : CanvasBrush { }
 
     private sealed class Saved : CanvasState
     {
@@ -264,11 +264,11 @@ internal sealed class RecordingCanvas : Canvas
     internal override CanvasState SaveState(StateParts parts) => new Saved { X = x, Y = y };
     internal override void RestoreState(CanvasState state) { x = ((Saved)state).X; y = ((Saved)state).Y; }
     internal override void Translate(double dx, double dy) { x += dx; y += dy; }
-    internal override 巾 __n566740bf94e7154d70afd76c(昮 color) => new Brush();
-    internal override void 艓() { }
-    internal override void FillRectangle(PixelRect bounds, 巾 brush) { }
-    internal override PixelRect MeasureText(걉 painter) => new PixelRect(0, 0, painter.GetText().Length * 7, 16);
-    internal override void DrawText(걉 painter, int left, int top) => Texts.Add(painter.GetText());
+    internal override CanvasBrush GetSystemBrush(SystemColor color) => new Brush();
+    internal override void Prepare() { }
+    internal override void FillRectangle(PixelRect bounds, CanvasBrush brush) { }
+    internal override PixelRect MeasureText(TextPainter painter) => new PixelRect(0, 0, painter.GetText().Length * 7, 16);
+    internal override void DrawText(TextPainter painter, int left, int top) => Texts.Add(painter.GetText());
     internal override void DrawChart(IChart chart, PixelRect bounds) => Charts.Add(((int)x + bounds.Left(), (int)y + bounds.Top(), bounds.Width(), bounds.Height()));
 
     // ---- What the grid's elements paint, recorded by kind: shade, frame, dashed, rectangle, line, image.
@@ -285,13 +285,13 @@ internal sealed class RecordingCanvas : Canvas
     internal override void PushClip(PixelRect bounds) { }
     internal override void PopClip() { }
     internal override CanvasPen GetPen(PenKind kind) => new Pen();
-    internal override CanvasPen 珿(Color color) => new Pen();
-    internal override 巾 ⱆ(斫 color) => new Brush();
+    internal override CanvasPen GetColorPen(Color color) => new Pen();
+    internal override CanvasBrush GetAccentBrush(AccentColor color) => new Brush();
     internal override DrawingImage GetImage(ImageKind kind) => new Image();
     internal override void DrawRectangle(CanvasPen pen, PixelRect bounds) => Draw("rectangle", bounds);
     internal override void DrawLine(CanvasPen pen, int x1, int y1, int x2, int y2) => Draw("line", PixelRect.FromLTRB(x1, y1, x2, y2));
     internal override void DrawImage(DrawingImage image, CanvasPen pen, PixelRect bounds) => Draw("image", bounds);
-    internal override void 鯾(PixelRect bounds, 巾 brush) => Draw("frame", bounds);
-    internal override void 鯾(PixelRect bounds, 巾 brush, 巾 alternate) => Draw("dashed", bounds);
-    internal override void 箬(巾 brush, 湞 path) { foreach (PixelRect r in path.Rectangles()) Draw("shade", r); }
+    internal override void DrawFrame(PixelRect bounds, CanvasBrush brush) => Draw("frame", bounds);
+    internal override void DrawFrame(PixelRect bounds, CanvasBrush brush, CanvasBrush alternate) => Draw("dashed", bounds);
+    internal override void FillPath(CanvasBrush brush, CanvasPath path) { foreach (PixelRect r in path.Rectangles()) Draw("shade", r); }
 }

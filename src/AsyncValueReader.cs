@@ -1,12 +1,4 @@
-using 觫 = Client;
-using 鿬 = SheetView;
-using 髎 = RenderArgs;
-using 뎈 = ViewHost;
-using 眑 = PixelRect;
-using 깪 = RepaintFlags;
-using 满 = Canvas;
-
-internal abstract partial class AsyncValueReader : 鿬 {
+internal abstract partial class AsyncValueReader : SheetView {
     internal AsyncValueReader(SheetCommandBase context)
                  : base(context) {
         this.defaultResult = this.CreateDefaultResult();
@@ -16,29 +8,29 @@ internal abstract partial class AsyncValueReader : 鿬 {
     internal override SpreadsheetGear.IWorksheetWindowInfo GetWorksheetWindowInfo() => null;
     [System.Runtime.CompilerServices.SpecialName]
     internal override bool IsDirty() => false;
-    internal override void Layout(髎 paintArgs) => this.InvalidateRange();
+    internal override void Layout(RenderArgs paintArgs) => this.InvalidateRange();
     internal override void OnLayout() {
         base.OnLayout();
         // Dropping the painter makes the next paint build it again, with the new layout.
         this.placeholderPainter = null;
     }
-    internal override System.Threading.Tasks.Task<觫> GetKeyHandlerAsync(UiJob job) => AsyncBridge.FromResult<觫>(this.defaultResult);
-    internal override void Attach(뎈 target, 眑 bounds) {
+    internal override System.Threading.Tasks.Task<Client> GetKeyHandlerAsync(UiJob job) => AsyncBridge.FromResult<Client>(this.defaultResult);
+    internal override void Attach(ViewHost target, PixelRect bounds) {
         base.Attach(target, bounds);
         this.placeholderPainter = null;
     }
-    internal override void Invalidate(깪 flags) {
+    internal override void Invalidate(RepaintFlags flags) {
         this.ActiveRange().Invalidate(flags);
         this.InvalidateRange();
     }
-    internal override void InvalidateAll() => this.Invalidate((깪)64);
+    internal override void InvalidateAll() => this.Invalidate((RepaintFlags)64);
     internal override System.Threading.Tasks.Task CommitAsync(UiJob job) => this.Style().CommitAsync(job);
     internal override void OnDeactivated() { }
-    internal override System.Threading.Tasks.Task DrawAsync(UiJob job, 髎 paintArgs, bool flag) {
+    internal override System.Threading.Tasks.Task DrawAsync(UiJob job, RenderArgs paintArgs, bool flag) {
         // Only one paint pass draws the notice; every other pass does nothing and finishes at
         // once.
         if (paintArgs.GetPhase() == DrawPhase.Background) {
-            满 canvas = paintArgs.GetCanvas();
+            Canvas canvas = paintArgs.GetCanvas();
             // With no active sheet, a different background colour is used.
             CanvasBrush background = this.ActiveSheet() == null ? canvas.GetSystemBrush((SystemColor)6) : canvas.GetSystemBrush((SystemColor)15);
             // The painter and style are made once and then reused; the message and layout are set
@@ -74,11 +66,11 @@ internal abstract partial class AsyncValueReader : 鿬 {
         // general message.
         return "Invalid Workbook or Display Reference";
     }
-    private void InvalidateRange() => this.ActiveRange().Update((깪)50);
+    private void InvalidateRange() => this.ActiveRange().Update((RepaintFlags)50);
     private TextPainter placeholderPainter;
     private TextStyle placeholderStyle;
-    private 觫 defaultResult;
+    private Client defaultResult;
     private PointerState defaultState;
-    internal abstract 觫 CreateDefaultResult();
+    internal abstract Client CreateDefaultResult();
     internal abstract PointerState CreateDefaultState();
 }

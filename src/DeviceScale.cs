@@ -1,13 +1,10 @@
-using 欷 = DrawPhase;
-using 满 = Canvas;
-
 internal class DeviceScale
 {
 	private readonly SheetCommandBase command;
 
-	private 欷 mode;
+	private DrawPhase mode;
 
-	private 满 layout;
+	private Canvas layout;
 
 	private double scaleX;
 
@@ -16,17 +13,17 @@ internal class DeviceScale
 	internal DeviceScale(SheetCommandBase host)
 	{
 		command = host;
-		mode = 欷.None;
+		mode = DrawPhase.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 满 Layout()
+	internal Canvas Layout()
 	{
 		return layout;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 欷 Mode()
+	internal DrawPhase Mode()
 	{
 		return mode;
 	}
@@ -34,10 +31,10 @@ internal class DeviceScale
 	internal void Reset()
 	{
 		layout = null;
-		mode = 欷.None;
+		mode = DrawPhase.None;
 	}
 
-	internal void Set(满 canvas, 欷 phase)
+	internal void Set(Canvas canvas, DrawPhase phase)
 	{
 		layout = canvas;
 		mode = phase;

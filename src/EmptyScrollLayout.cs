@@ -1,11 +1,10 @@
 using System.Threading.Tasks;
-using 鱗 = ScrollBarManager;
 
 /// <summary>
 /// Layout used when the view has no sheet: every bar gets fixed geometry from the host metrics, and
 /// no pane data is read.
 /// </summary>
-internal class EmptyScrollLayout : 鱗 {
+internal class EmptyScrollLayout : ScrollBarManager {
     internal EmptyScrollLayout(ScrollLayoutHost host) : base(host) {
     }
     internal override void LayoutScrollBars(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox,

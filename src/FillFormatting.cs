@@ -1,8 +1,3 @@
-using __n206dffe318ff077032975b7b = ChartElementRef;
-using 亏 = CommandState;
-using 伒 = ChartCommand;
-using 儞 = ShapeRangeCommand;
-using 펰 = ChartElementId;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
@@ -42,7 +37,7 @@ internal abstract partial class FillFormatting
 		}
 
 		[SpecialName]
-		internal 亏 GetValidator()
+		internal CommandState GetValidator()
 		{
 			return this.GetCommandManager().ActiveValidator;
 		}
@@ -74,14 +69,14 @@ internal abstract partial class FillFormatting
 		internal partial class ChartFillTarget : FillFormatting.FillTarget
 		{
 
-			internal ChartFillTarget(WorkbookCloser controller, __n206dffe318ff077032975b7b elementRef) : 
+			internal ChartFillTarget(WorkbookCloser controller, ChartElementRef elementRef) : 
 				base(controller)
 			{
 				element = elementRef;
 			}
 
-			internal ChartFillTarget(WorkbookCloser controller, 펰 elementId) : 
-				this(controller, __n206dffe318ff077032975b7b.FromId(elementId))
+			internal ChartFillTarget(WorkbookCloser controller, ChartElementId elementId) : 
+				this(controller, ChartElementRef.FromId(elementId))
 			{
 			}
 
@@ -113,7 +108,7 @@ internal abstract partial class FillFormatting
 
 			internal override void CreateCommand(out Command command, out FillFormatting.FillChanges changes)
 			{
-				伒.ChartFormatFillCommand fillCommand = new 伒.ChartFormatFillCommand(this.GetChart(), this.GetChartFormat());
+				ChartCommand.ChartFormatFillCommand fillCommand = new ChartCommand.ChartFormatFillCommand(this.GetChart(), this.GetChartFormat());
 				command = fillCommand;
 				changes = fillCommand.GetState();
 			}
@@ -213,7 +208,7 @@ internal abstract partial class FillFormatting
 
 			internal override void CreateCommand(out Command command, out FillFormatting.FillChanges changes)
 			{
-				儞.FormatFillCommand fillCommand = new 儞.FormatFillCommand(this.GetShapes());
+				ShapeRangeCommand.FormatFillCommand fillCommand = new ShapeRangeCommand.FormatFillCommand(this.GetShapes());
 				command = fillCommand;
 				changes = fillCommand.GetSettings();
 			}

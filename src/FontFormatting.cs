@@ -1,11 +1,3 @@
-using __n206dffe318ff077032975b7b = ChartElementRef;
-using __nd4720985abfdcad77011e425 = ColorValue;
-using 亏 = CommandState;
-using 倘 = RangeCommand;
-using 늂 = IWorkbookLock;
-using 癹 = SelectionEditorBase;
-using 㨬 = FontImplBase;
-using 펰 = ChartElementId;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
@@ -40,7 +32,7 @@ internal abstract partial class FontFormatting
 		}
 
 		[SpecialName]
-		internal 亏 GetValidator()
+		internal CommandState GetValidator()
 		{
 			return this.GetCommandManager().ActiveValidator;
 		}
@@ -58,7 +50,7 @@ internal abstract partial class FontFormatting
 		}
 
 		[SpecialName]
-		internal 癹 GetEditor()
+		internal SelectionEditorBase GetEditor()
 		{
 			return this.GetContext().Editor();
 		}
@@ -80,7 +72,7 @@ internal abstract partial class FontFormatting
 		{
 			// True while in-place text editing is active; cell and shape targets then act on the
 			// editor's font instead of the selection.
-			return ((늂)this.GetContext()).IsEditing();
+			return ((IWorkbookLock)this.GetContext()).IsEditing();
 		}
 
 		[SpecialName]
@@ -98,14 +90,14 @@ internal abstract partial class FontFormatting
 		internal partial class ChartFontTarget : FontFormatting.FontTarget
 		{
 
-			internal ChartFontTarget(WorkbookCloser controller, __n206dffe318ff077032975b7b elementRef) : 
+			internal ChartFontTarget(WorkbookCloser controller, ChartElementRef elementRef) : 
 				base(controller)
 			{
 				element = elementRef;
 			}
 
-			internal ChartFontTarget(WorkbookCloser controller, 펰 elementId) : 
-				this(controller, __n206dffe318ff077032975b7b.FromId(elementId))
+			internal ChartFontTarget(WorkbookCloser controller, ChartElementId elementId) : 
+				this(controller, ChartElementRef.FromId(elementId))
 			{
 			}
 
@@ -205,7 +197,7 @@ internal abstract partial class FontFormatting
 
 			internal override void CreateCommand(out Command command, out FontFormatting.FontChanges changes)
 			{
-				倘.FormatConditionFontCommand fontCommand = new 倘.FormatConditionFontCommand(this.GetRange(), condition);
+				RangeCommand.FormatConditionFontCommand fontCommand = new RangeCommand.FormatConditionFontCommand(this.GetRange(), condition);
 				command = fontCommand;
 				changes = fontCommand.Logic;
 			}
@@ -275,7 +267,7 @@ internal abstract partial class FontFormatting
 					changes = textCommand.GetChanges();
 					return;
 				}
-				倘.FormatFormatConditionFont fontCommand = new 倘.FormatFormatConditionFont(this.GetRange());
+				RangeCommand.FormatFormatConditionFont fontCommand = new RangeCommand.FormatFormatConditionFont(this.GetRange());
 				command = fontCommand;
 				changes = fontCommand.Logic;
 			}
@@ -452,7 +444,7 @@ internal abstract partial class FontFormatting
 			}
 			if (this.IsColorSet())
 			{
-				((㨬)(object)font).SetColor(color);
+				((FontImplBase)(object)font).SetColor(color);
 			}
 			if (this.IsUnderlineSet())
 			{
@@ -510,7 +502,7 @@ internal abstract partial class FontFormatting
 		}
 
 		[SpecialName]
-		internal void SetColor(__nd4720985abfdcad77011e425 value)
+		internal void SetColor(ColorValue value)
 		{
 			color = value;
 			setFlags |= FontChanges.FontFlags.ColorSet;

@@ -1,12 +1,3 @@
-using 吰 = KeyInput;
-using 巩 = TrackerCursor;
-using 淆 = TrackerKeys;
-using 癹 = SelectionEditorBase;
-using 衢 = CellFormat;
-using 豺 = WindowController.InputState;
-using 鷠 = WindowController;
-using 鿬 = SheetView;
-
 internal abstract partial class GridInteraction
 {
 	private PointerState state;
@@ -41,7 +32,7 @@ internal abstract partial class GridInteraction
 
 	private int committedUpdate;
 
-	internal abstract void SetState(巩 cursor);
+	internal abstract void SetState(TrackerCursor cursor);
 
 	internal abstract void OnCommitBegin();
 
@@ -51,7 +42,7 @@ internal abstract partial class GridInteraction
 
 	internal abstract void OnUpdate();
 
-	internal GridInteraction(衢 window)
+	internal GridInteraction(CellFormat window)
 	{
 		owner = window;
 	}
@@ -92,7 +83,7 @@ internal abstract partial class GridInteraction
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 癹 Editor()
+	internal SelectionEditorBase Editor()
 	{
 		return Closer().Editor();
 	}
@@ -116,7 +107,7 @@ internal abstract partial class GridInteraction
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 豺 InputSnapshot()
+	internal WindowController.InputState InputSnapshot()
 	{
 		return Owner().GetController().GetInputState();
 	}
@@ -140,13 +131,13 @@ internal abstract partial class GridInteraction
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 鷠 Controller()
+	internal WindowController Controller()
 	{
 		return Owner().GetController();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 鿬 ActiveView()
+	internal SheetView ActiveView()
 	{
 		return SheetCommand().GetActiveTarget();
 	}
@@ -164,7 +155,7 @@ internal abstract partial class GridInteraction
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 衢 Owner()
+	internal CellFormat Owner()
 	{
 		return owner;
 	}
@@ -173,7 +164,7 @@ internal abstract partial class GridInteraction
 	{
 	}
 
-	internal void HandleModifiers(吰 key)
+	internal void HandleModifiers(KeyInput key)
 	{
 		// Acts only when one of these two flags is set and a state exists. The built point carries
 		// zero coordinates and buttons.
@@ -182,7 +173,7 @@ internal abstract partial class GridInteraction
 			if (HasCurrentState())
 			{
 				PointerInput point = new PointerInput(PointerButton.None, 0, 0, 0, 0, key.ControlDown(), key.AltDown(), key.ShiftDown());
-				UpdateCursorForKeys(point, 淆.ModifiersChanged);
+				UpdateCursorForKeys(point, TrackerKeys.ModifiersChanged);
 			}
 		}
 	}
@@ -277,7 +268,7 @@ internal abstract partial class GridInteraction
 		Update(true);
 	}
 
-	private void UpdateCursorForKeys(PointerInput point, 淆 keys)
+	private void UpdateCursorForKeys(PointerInput point, TrackerKeys keys)
 	{
 		// Requires a current state; the caller checks HasCurrentState first.
 		SetState(CurrentState().GetCursor(point, keys));

@@ -1,5 +1,3 @@
-using 亏 = CommandState;
-using 倭 = CellRange;
 using SpreadsheetGear;
 
 internal abstract class HyperlinkFormatting
@@ -51,7 +49,7 @@ internal abstract class HyperlinkFormatting
 			string subAddress = null;
 			string screenTip = null;
 			string textToDisplay = null;
-			亏 activeValidator = controller.GetCommandManager().ActiveValidator;
+			CommandState activeValidator = controller.GetCommandManager().ActiveValidator;
 			if (activeValidator.HasSelection())
 			{
 				IRange range = activeValidator.Selection();
@@ -66,7 +64,7 @@ internal abstract class HyperlinkFormatting
 				}
 				else if (count == 1)
 				{
-					倭 selectionBlock = NameValidator.GetCellBlock(range);
+					CellRange selectionBlock = NameValidator.GetCellBlock(range);
 					canEdit = NameValidator.GetCellBlock(hyperlink.Range).Equals(selectionBlock);
 				}
 				if (canEdit)
@@ -106,13 +104,13 @@ internal abstract class HyperlinkFormatting
 		internal void ApplyTo(IRange target)
 		{
 			IHyperlinks hyperlinks = target.Hyperlinks;
-			倭 targetBlock = NameValidator.GetCellBlock(target);
+			CellRange targetBlock = NameValidator.GetCellBlock(target);
 			IRange scratch = null;
 			int index = hyperlinks.Count;
 			while (index-- > 0)
 			{
 				IHyperlink hyperlink = hyperlinks[index];
-				倭 linkBlock = NameValidator.GetCellBlock(hyperlink.Range);
+				CellRange linkBlock = NameValidator.GetCellBlock(hyperlink.Range);
 				if (targetBlock.Intersects(linkBlock))
 				{
 					if (scratch == null)

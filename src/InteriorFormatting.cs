@@ -1,5 +1,3 @@
-using 亏 = CommandState;
-using 倘 = RangeCommand;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Commands;
@@ -37,7 +35,7 @@ internal abstract class InteriorFormatting
 		}
 
 		[SpecialName]
-		internal 亏 GetValidator()
+		internal CommandState GetValidator()
 		{
 			return this.GetCommandManager().ActiveValidator;
 		}
@@ -92,7 +90,7 @@ internal abstract class InteriorFormatting
 
 			internal override void CreateCommand(out Command command, out InteriorChanges changes)
 			{
-				倘.FormatFormatConditionInteriorColor interiorCommand = new 倘.FormatFormatConditionInteriorColor(this.GetRange(), condition);
+				RangeCommand.FormatFormatConditionInteriorColor interiorCommand = new RangeCommand.FormatFormatConditionInteriorColor(this.GetRange(), condition);
 				command = interiorCommand;
 				changes = interiorCommand.Logic;
 			}
@@ -134,7 +132,7 @@ internal abstract class InteriorFormatting
 
 			internal override void CreateCommand(out Command command, out InteriorChanges changes)
 			{
-				倘.FormatInterior interiorCommand = new 倘.FormatInterior(this.GetRange());
+				RangeCommand.FormatInterior interiorCommand = new RangeCommand.FormatInterior(this.GetRange());
 				command = interiorCommand;
 				changes = interiorCommand.Logic;
 			}

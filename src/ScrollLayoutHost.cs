@@ -1,17 +1,13 @@
 using System.Threading.Tasks;
-using 喹 = ScrollRequest;
-using 衢 = CellFormat;
-using 鱗 = ScrollBarManager;
-using 鿬 = SheetView;
 
 /// <summary>
 /// Sends every call to the layout of the active view, found again on each call, so a change of view
 /// takes effect with no re-registration.
 /// </summary>
 internal class ScrollLayoutHost {
-    private 衢 context;
+    private CellFormat context;
 
-    internal ScrollLayoutHost(衢 window) {
+    internal ScrollLayoutHost(CellFormat window) {
         context = window;
     }
 
@@ -31,11 +27,11 @@ internal class ScrollLayoutHost {
         ActiveLayout().Enabled(suspended);
     }
 
-    internal 鱗 ActiveLayout() {
+    internal ScrollBarManager ActiveLayout() {
         return ActiveView().HitTester();
     }
 
-    internal 鿬 ActiveView() {
+    internal SheetView ActiveView() {
         return Command().GetActiveTarget();
     }
 
@@ -43,7 +39,7 @@ internal class ScrollLayoutHost {
         return Context().GetSheetCommand();
     }
 
-    internal 衢 Context() {
+    internal CellFormat Context() {
         return context;
     }
 
@@ -51,7 +47,7 @@ internal class ScrollLayoutHost {
         ActiveLayout().RefreshIfNeeded();
     }
 
-    internal Task RunAsync(UiJob job, object sender, 喹 scroll, bool primary, bool vertical) {
+    internal Task RunAsync(UiJob job, object sender, ScrollRequest scroll, bool primary, bool vertical) {
         return AsyncBridge.Wrap(
             job, ActiveLayout().OnBarScrollAsync(job, sender, scroll, primary, vertical));
     }

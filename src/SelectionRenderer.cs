@@ -1,11 +1,3 @@
-using ꜫ = System.Collections.Generic.List<CellRange>;
-using __nd2f0282733347c9ca08715fb = CellSelection;
-using 倭 = CellRange;
-using 满 = Canvas;
-using 眑 = PixelRect;
-using 衢 = CellFormat;
-using 鿬 = SheetView;
-
 internal partial class SelectionRenderer : GridElement {
     private Pane owner;
     private FillHandlePainter painter;
@@ -24,12 +16,12 @@ internal partial class SelectionRenderer : GridElement {
     [System.Runtime.CompilerServices.SpecialName]
     internal ResultLoader GetHitTester() => this.hitTester;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 眑 CalculateSelectionRect() {
+    internal PixelRect CalculateSelectionRect() {
         Pane view = this.GetOwner();
         // The rectangle starts as the whole view, moved back by the scroll offsets so it lines up
         // with the cell coordinates.
-        眑 rect = new 眑(-view.OffsetX(), -view.OffsetY(), view.Width(), view.Height());
-        眑 clip = this.GetBorderStyle().ClientBounds();
+        PixelRect rect = new PixelRect(-view.OffsetX(), -view.OffsetY(), view.Width(), view.Height());
+        PixelRect clip = this.GetBorderStyle().ClientBounds();
         clip.MoveTo(-view.OffsetX(), -view.OffsetY());
         rect.Intersect(clip);
         // Each edge is pulled in by one pixel, so the outline stays inside the clipped area and
@@ -47,11 +39,11 @@ internal partial class SelectionRenderer : GridElement {
     [System.Runtime.CompilerServices.SpecialName]
     internal BorderStyle GetBorderStyle() => this.GetOwner().GetLayout();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 衢 GetAppContext() => ((鿬)this.GetDocument()).AppContext();
+    internal CellFormat GetAppContext() => ((SheetView)this.GetDocument()).AppContext();
     [System.Runtime.CompilerServices.SpecialName]
     internal Document GetDocument() => this.GetOwner().GetList().GetView();
-    internal 眑 GetCellRect(倭 cell, bool inflate) {
-        眑 rect = this.GetBorderStyle().GetCellRect(cell);
+    internal PixelRect GetCellRect(CellRange cell, bool inflate) {
+        PixelRect rect = this.GetBorderStyle().GetCellRect(cell);
         // The rectangle is grown by 5 on each side only when the app context asks for it and the
         // rectangle is not empty, so empty cells never turn into small visible boxes.
         if (inflate && this.GetAppContext().IsTouchMode() && !rect.IsEmpty())
@@ -72,14 +64,14 @@ internal partial class SelectionRenderer : GridElement {
             return false;
         return !windowInfo.RangeSelection.Locked;
     }
-    internal override void Paint(满 canvas) {
+    internal override void Paint(Canvas canvas) {
         // The base call at the start and the one at the end wrap this paint in the same way, so
         // they have to stay paired.
         base.BeginPaint(canvas, true);
         canvas.Prepare();
         this.GetPainter().Reset();
         Document document = this.GetDocument();
-        __nd2f0282733347c9ca08715fb selection = document.GetSelection();
+        CellSelection selection = document.GetSelection();
         bool showSelection = document.ShowsSelection() && this.IsSelectionAllowed(document.GetWorksheet(), document.GetWorksheetWindowInfo());
         bool showActive = showSelection && document.HasCellSelection();
         if (showSelection) {
@@ -97,20 +89,20 @@ internal partial class SelectionRenderer : GridElement {
         // the active outline was shown.
         selection.SetActiveShown(showActive);
         Pane view = this.GetOwner();
-        canvas.PushClip(new 眑(-view.OffsetX(), -view.OffsetY(), view.Width(), view.Height()));
+        canvas.PushClip(new PixelRect(-view.OffsetX(), -view.OffsetY(), view.Width(), view.Height()));
         this.GetRangeInfo().DrawFreezeLines(canvas);
         canvas.PopClip();
         base.EndPaint(canvas, true);
     }
-    internal void DrawOverlay(满 canvas) {
+    internal void DrawOverlay(Canvas canvas) {
         if (this.GetDocument().ShowsSelection())
             this.GetHitTester().Draw(canvas);
         this.GetInteractionState()?.Overlay().Draw(canvas);
     }
-    private void DrawRanges(满 canvas, __nd2f0282733347c9ca08715fb selection, bool highlight) {
-        ꜫ areas = selection.Areas();
+    private void DrawRanges(Canvas canvas, CellSelection selection, bool highlight) {
+        System.Collections.Generic.List<CellRange> areas = selection.Areas();
         for (int i = 0; i < areas.Count; i++) {
-            眑 rect = this.GetCellRect(areas[i], highlight);
+            PixelRect rect = this.GetCellRect(areas[i], highlight);
             if (rect.IsEmpty())
                 continue;
             if (highlight)
@@ -119,16 +111,16 @@ internal partial class SelectionRenderer : GridElement {
                 canvas.DrawFrame(rect, canvas.GetSystemBrush((SystemColor)11), canvas.GetSystemBrush((SystemColor)12));
         }
     }
-    private void DrawSecondarySelection(满 canvas) {
+    private void DrawSecondarySelection(Canvas canvas) {
         this.DrawRanges(canvas, this.GetDocument().GetCutSelection(), false);
     }
-    private void DrawSelection(满 canvas, __nd2f0282733347c9ca08715fb selection) {
+    private void DrawSelection(Canvas canvas, CellSelection selection) {
         if (this.GetAppContext().IsEditing()) {
             this.DrawRanges(canvas, selection, true);
             return;
         }
-        ꜫ areas = selection.Areas();
-        倭 activeCell = selection.ActiveCell();
+        System.Collections.Generic.List<CellRange> areas = selection.Areas();
+        CellRange activeCell = selection.ActiveCell();
         bool excludeActive = this.GetOwner().ShowsActiveCell();
         int areaCount = areas.Count;
         // The reused cell set is cleared first, so areas from the last paint do not carry over.
@@ -143,8 +135,8 @@ internal partial class SelectionRenderer : GridElement {
             path.Reset();
             CellSet.Blocks blocks = new CellSet.Blocks(this.cellSet);
             while (blocks.HasNext()) {
-                blocks.Next(out 倭 block);
-                眑 rect = this.GetCellRect(block, false);
+                blocks.Next(out CellRange block);
+                PixelRect rect = this.GetCellRect(block, false);
                 if (!rect.IsEmpty()) {
                     // Right and bottom are pushed out by one, so that blocks next to each other
                     // touch and the path fills without gaps.
@@ -165,7 +157,7 @@ internal partial class SelectionRenderer : GridElement {
             return;
         }
         if (areaCount > 1) {
-            眑 activeRect = this.GetCellRect(activeCell, false);
+            PixelRect activeRect = this.GetCellRect(activeCell, false);
             if (!activeRect.IsEmpty()) {
                 // The active cell frame is pulled in by 2 pixels, so it sits inside the cell and
                 // not on the grid lines.

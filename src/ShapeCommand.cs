@@ -1,7 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using 綸 = EditSession;
-using 戁 = ChangeKind;
-using 歌 = RichRun;
 
 /// <summary>
 /// Base class for SpreadsheetGear shape command classes.
@@ -53,7 +50,7 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
         /// <summary>
         /// The text format argument is stored but Execute reads only the shape text and its runs.
         /// </summary>
-        internal ShapeTextCommand(SpreadsheetGear.Shapes.IShape shape, 綸 shapeText, 戁 textFormat)
+        internal ShapeTextCommand(SpreadsheetGear.Shapes.IShape shape, EditSession shapeText, ChangeKind textFormat)
             : base(shape)
         {
             this.shapeText = shapeText;
@@ -94,7 +91,7 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
         {
             // Runs are read before the plain text is written so that each run can be placed at a
             // running character offset once the frame holds the full text.
-            歌.RichText runs = this.GetShapeText().Runs();
+            RichRun.RichText runs = this.GetShapeText().Runs();
             string text = this.GetShapeText().Text();
             // A null or empty text clears the frame's characters rather than setting an empty
             // string, so no stale text remains after the edit.
@@ -113,7 +110,7 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
             int start = 0;
             for (int i = 0; i < runs.RichRunCount; i++)
             {
-                歌 textData = runs.GetRichRun(i);
+                RichRun textData = runs.GetRichRun(i);
                 string ttext = textData.Text;
                 int len = (ttext == null) ? 0 : ttext.Length;
 
@@ -153,15 +150,15 @@ internal abstract class ShapeCommand : SpreadsheetGear.Commands.Command
         }
 
         [global::System.Runtime.CompilerServices.SpecialName]
-        private 綸 GetShapeText()
+        private EditSession GetShapeText()
         {
             return this.shapeText;
         }
 
         #region Private
 
-        private 綸 shapeText;
-        private 戁 textFormat;
+        private EditSession shapeText;
+        private ChangeKind textFormat;
 
         #endregion
 

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using 聇 = CommandState;
 
 /// <summary>
 /// Base class for SpreadsheetGear shape command classes.
@@ -28,7 +27,7 @@ internal abstract class ShapeRangeCommand : SpreadsheetGear.Commands.Command
     /// Get the ActiveValidator for the command
     /// </summary>
     [global::System.Runtime.CompilerServices.SpecialName]
-    protected 聇 GetValidator()
+    protected CommandState GetValidator()
     {
         // The validator is looked up on each call rather than stored, so it always reflects
         // whichever validator is active at that moment.

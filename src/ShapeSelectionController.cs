@@ -1,24 +1,5 @@
-using 䴆 = ShapeEditorBase;
-using 浘 = DeviceContext;
-using 满 = Canvas;
-using 癹 = SelectionEditorBase;
-using 眑 = PixelRect;
-using 稣 = DragInfo;
-using 缬 = IShapeViewHost;
-using 蓍 = IShapeEditor;
-using 蓢 = ShapeBounds;
-using 蕥 = ShapeItem;
-using 衢 = CellFormat;
-using 觫 = Client;
-using 豺 = WindowController.InputState;
-using 锭 = ShapeDragState;
-using 雋 = ChartView;
-using 驋 = ScrollLayoutHost;
-using 곡 = RefreshArea;
-using 깪 = InvalidateFlags;
-
-internal abstract partial class ShapeSelectionController : 缬 {
-    internal ShapeSelectionController(SheetCommandBase context, 蓍 owner) {
+internal abstract partial class ShapeSelectionController : IShapeViewHost {
+    internal ShapeSelectionController(SheetCommandBase context, IShapeEditor owner) {
         this.context = context;
         editor = owner;
         shapeState = this.CreateShapeState();
@@ -32,7 +13,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
         selectionFlags = ShapeActions.None;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal 䴆 GetCache() {
+    internal ShapeEditorBase GetCache() {
         if (dataCache == null)
             dataCache = this.CreateChartShapeEditor();
         return dataCache;
@@ -45,7 +26,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal SpreadsheetGear.Commands.CommandManager GetCommandManager() => this.GetWorkbookEnv().GetCommandManager();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 癹 GetActionPanel() => this.GetWorkbookEnv().Editor();
+    internal SelectionEditorBase GetActionPanel() => this.GetWorkbookEnv().Editor();
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasCache() => null != dataCache;
     [System.Runtime.CompilerServices.SpecialName]
@@ -58,19 +39,19 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal bool NeedsRefresh() => dragKind != SelectionSource.None || (this.HasCache() && this.GetCache().NeedsRefresh());
     [System.Runtime.CompilerServices.SpecialName]
-    internal 豺 GetViewSettings() => this.GetSheetView().GetController().GetInputState();
+    internal WindowController.InputState GetViewSettings() => this.GetSheetView().GetController().GetInputState();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 驋 GetViewLayout() => this.GetSheetView().GetScrollLayout();
+    internal ScrollLayoutHost GetViewLayout() => this.GetSheetView().GetScrollLayout();
     [System.Runtime.CompilerServices.SpecialName]
     internal PointerState GetDefaultState() => defaultState;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 觫 GetShapeState() => shapeState;
+    internal Client GetShapeState() => shapeState;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 锭 GetLockedState() => lockedState as 锭;
+    internal ShapeDragState GetLockedState() => lockedState as ShapeDragState;
     [System.Runtime.CompilerServices.SpecialName]
     internal ShapeDragState GetDragState() => (ShapeDragState)this.dragState;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 蕥.PendingAction GetPendingAction() => pendingAction;
+    internal ShapeItem.PendingAction GetPendingAction() => pendingAction;
     [System.Runtime.CompilerServices.SpecialName]
     internal string GetDisplayText() {
         // While the cache has pending changes, the text comes back empty so stale record text is
@@ -84,7 +65,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
         // The name comes from the cached item while changes are pending, and from the record
         // otherwise.
         if (this.HasCache() && this.GetCache().HasStateChange()) {
-            雋 item = this.GetCache().GetTarget(null) as 雋;
+            ChartView item = this.GetCache().GetTarget(null) as ChartView;
             if (null != item)
                 return TextFormatter.Format(item.GetSelection().GetElementId());
         }
@@ -95,7 +76,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal void SetRecord(ShapeSelectionRecord record) => selectionRecord = record;
     [System.Runtime.CompilerServices.SpecialName]
-    internal 蓍 GetOwner() => editor;
+    internal IShapeEditor GetOwner() => editor;
     [System.Runtime.CompilerServices.SpecialName]
     internal SpreadsheetGear.Shapes.IShapes GetShapes() => this.GetOwner().GetShapes();
     [System.Runtime.CompilerServices.SpecialName]
@@ -109,7 +90,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
     [System.Runtime.CompilerServices.SpecialName]
     internal WorkbookCloser GetWorkbookEnv() => this.GetContext().GetWorkbook();
     [System.Runtime.CompilerServices.SpecialName]
-    internal 衢 GetSheetView() => this.GetContext().GetContext();
+    internal CellFormat GetSheetView() => this.GetContext().GetContext();
     internal void SyncSelection() {
         // The record is rebuilt only when the sync flag is set, and never in the middle of a drag
         // or with pending changes; the flag is cleared in either case, so one request leads to at
@@ -121,13 +102,13 @@ internal abstract partial class ShapeSelectionController : 缬 {
                 if (null != shapeRange)
                     this.selectionRecord.Add(shapeRange);
             }
-            this.GetContext().GetOptions().Clear((깪)32);
+            this.GetContext().GetOptions().Clear((InvalidateFlags)32);
         }
     }
-    internal System.Threading.Tasks.Task<System.Tuple<蕥, Pane>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool exact) {
+    internal System.Threading.Tasks.Task<System.Tuple<ShapeItem, Pane>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool exact) {
         // The canvas is disposed as soon as the task has been created, so the owner has to be done
         // using it synchronously.
-        using (满 canvas = this.GetContext().CreateAction())
+        using (Canvas canvas = this.GetContext().CreateAction())
             return this.GetOwner().GetPairAsync(job, canvas, shape, exact);
     }
     internal void ResetDragState() {
@@ -138,7 +119,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
     /// Both rectangles keep their size; only their top-left corners are moved by the owner, using
     /// the shape index.
     /// </summary>
-    internal void GetShapeBounds(int index, 蕥 shape, out 眑 outerBounds, out 眑 innerBounds) {
+    internal void GetShapeBounds(int index, ShapeItem shape, out PixelRect outerBounds, out PixelRect innerBounds) {
         outerBounds = shape.GetBounds();
         innerBounds = shape.GetInnerBounds();
         int x = outerBounds.Left();
@@ -150,7 +131,7 @@ internal abstract partial class ShapeSelectionController : 缬 {
         this.GetOwner().AdjustPosition(shape, index, ref x, ref y);
         innerBounds.MoveTo(x, y);
     }
-    internal 浘 BeginMeasure() => this.GetOwner().BeginMeasure();
+    internal DeviceContext BeginMeasure() => this.GetOwner().BeginMeasure();
     internal void EndMeasure() => this.GetOwner().EndMeasure();
     internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape) => this.GetSelectionRecord().Contains(shape);
     /// <summary>
@@ -169,15 +150,15 @@ internal abstract partial class ShapeSelectionController : 缬 {
         this.lastShapeRange = null;
         this.GetShapeImpl().BeginDrag();
     }
-    internal void UpdateShapeDrag(int startX, int startY, int endX, int endY, 稣 mode) {
+    internal void UpdateShapeDrag(int startX, int startY, int endX, int endY, DragInfo mode) {
         SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapeRange();
         // The view is redrawn, and the range remembered, only when the owner reports a change.
         if (this.GetOwner().MoveShapes(shapeRange, this.selectedShapes, startX, startY, endX, endY, mode)) {
             this.lastShapeRange = shapeRange;
-            this.GetSheetView().InvalidateShapes((곡)2);
+            this.GetSheetView().InvalidateShapes((RefreshArea)2);
         }
     }
-    private bool TryGetChartShape(蕥 shape, out ShapeLayerView view, out ChartShapeItem chart) {
+    private bool TryGetChartShape(ShapeItem shape, out ShapeLayerView view, out ChartShapeItem chart) {
         // A chart is returned only when the shape has a view of the right type and that view holds
         // a chart.
         view = shape != null ? shape.GetView() as ShapeLayerView : null;
@@ -192,40 +173,40 @@ internal abstract partial class ShapeSelectionController : 缬 {
             return this.GetShapes().GetShapeRange(list.ToArray());
         return null;
     }
-    System.Threading.Tasks.Task 缬.BeginEditAsync(UiJob job) => this.GetOwner().ActivateAsync(job);
-    System.Threading.Tasks.Task<bool> 缬.TryEditAsync(UiJob job) {
-        return this.SetShapeVisibilityAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, (곡)0);
+    System.Threading.Tasks.Task IShapeViewHost.BeginEditAsync(UiJob job) => this.GetOwner().ActivateAsync(job);
+    System.Threading.Tasks.Task<bool> IShapeViewHost.TryEditAsync(UiJob job) {
+        return this.SetShapeVisibilityAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, (RefreshArea)0);
     }
-    System.Threading.Tasks.Task 缬.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.ValidateAndApplyAsync(job));
-    System.Threading.Tasks.Task 缬.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.RunUpdateAsync(job));
-    ShapeLayerView 缬.GetChartView(UiJob job, int index) {
-        蕥 shape = this.GetOwner().GetItem(job, index);
+    System.Threading.Tasks.Task IShapeViewHost.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.ValidateAndApplyAsync(job));
+    System.Threading.Tasks.Task IShapeViewHost.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.RunUpdateAsync(job));
+    ShapeLayerView IShapeViewHost.GetChartView(UiJob job, int index) {
+        ShapeItem shape = this.GetOwner().GetItem(job, index);
         // The cast is made only after checking the shape type is Chart; any other shape gives
         // null.
         if (shape != null && shape.GetShape().ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart)
             return (shape as ChartShapeItem).GetChartView();
         return null;
     }
-    SpreadsheetGear.Shapes.IShapeRange 缬.GetShapeSelection() => this.GetSelectedShapes();
-    void 缬.SetShapeSelection(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().SelectShapes(shapeRange);
-    浘 缬.AcquireDeviceContext() => this.BeginMeasure();
-    void 缬.ReleaseDeviceContext() => this.EndMeasure();
-    PointerInput 缬.Normalize(PointerInput target) => this.GetOwner().AdjustFrame(target);
-    System.Threading.Tasks.Task 缬.ApplyAsync(UiJob job, 곡 mode) => this.GetOwner().UpdateAsync(job, mode);
-    bool 缬.CanEdit(PointerInput target) => this.GetOwner().HitsFrame(target);
+    SpreadsheetGear.Shapes.IShapeRange IShapeViewHost.GetShapeSelection() => this.GetSelectedShapes();
+    void IShapeViewHost.SetShapeSelection(SpreadsheetGear.Shapes.IShapeRange shapeRange) => this.GetOwner().SelectShapes(shapeRange);
+    DeviceContext IShapeViewHost.AcquireDeviceContext() => this.BeginMeasure();
+    void IShapeViewHost.ReleaseDeviceContext() => this.EndMeasure();
+    PointerInput IShapeViewHost.Normalize(PointerInput target) => this.GetOwner().AdjustFrame(target);
+    System.Threading.Tasks.Task IShapeViewHost.ApplyAsync(UiJob job, RefreshArea mode) => this.GetOwner().UpdateAsync(job, mode);
+    bool IShapeViewHost.CanEdit(PointerInput target) => this.GetOwner().HitsFrame(target);
     private readonly SheetCommandBase context;
-    private 觫 shapeState;
+    private Client shapeState;
     private PointerState defaultState;
     private PointerState lockedState;
     private PointerState hoverState;
     private PointerState dragState;
     private PointerState resizeState;
-    private 蕥.PendingAction pendingAction;
+    private ShapeItem.PendingAction pendingAction;
     private ShapeSelectionRecord selectionRecord;
     private SelectionSource dragKind;
     private ShapeActions selectionFlags;
-    private System.Collections.Generic.List<蓢> selectedShapes;
+    private System.Collections.Generic.List<ShapeBounds> selectedShapes;
     private SpreadsheetGear.Shapes.IShapeRange lastShapeRange;
-    internal abstract 觫 CreateShapeState();
+    internal abstract Client CreateShapeState();
     internal abstract PointerState CreateState(ShapeStateKind kind);
 }

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using 浘 = DeviceContext;
-using 眑 = PixelRect;
-using 鱗 = ScrollBarManager;
-using 鿬 = SheetView;
 
-internal abstract partial class SheetScrollLayout : 鱗 {
+internal abstract partial class SheetScrollLayout : ScrollBarManager {
     /// <summary>
     /// Refresh reuses this one list; the pane set fills it before each refresh pass.
     /// </summary>
@@ -157,7 +153,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                 left = (int)(boxRatio * GetDocument().CellsWidth());
                 boxRight = left;
             } else {
-                left = ((鿬)GetDocument()).ViewportOriginX();
+                left = ((SheetView)GetDocument()).ViewportOriginX();
             }
             int alignLeft  = pane.Bounds().Height();
             int top = viewHeight;
@@ -241,7 +237,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                 int value;
                 if (lastShown < max)
                 {
-                    浘 measure = ((鿬)GetDocument()).AcquireDeviceContext();
+                    DeviceContext measure = ((SheetView)GetDocument()).AcquireDeviceContext();
                     try
                     {
                         // When the position is below the end, the large step becomes what fits on
@@ -256,7 +252,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
                     }
                     finally
                     {
-                        ((鿬)GetDocument()).ReleaseDeviceContext();
+                        ((SheetView)GetDocument()).ReleaseDeviceContext();
                     }
                 }
                 else
@@ -330,7 +326,7 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         /// Lays out one pane from its cell state, then trims both sizes by the larger overflow on
         /// each axis so that the sizes stay consistent.
         /// </summary>
-        internal void LayoutPane(Pane pane, 眑 size, 眑 position) {
+        internal void LayoutPane(Pane pane, PixelRect size, PixelRect position) {
             CellState state = pane.GetLayout().GetState();
             position.MoveTo(
                 state.Left(),
@@ -366,6 +362,6 @@ internal abstract partial class SheetScrollLayout : 鱗 {
         }
 
         internal abstract void UpdatePanes(bool layout);
-        internal abstract void ApplyPaneSizes(眑 size, 眑 position);
+        internal abstract void ApplyPaneSizes(PixelRect size, PixelRect position);
     }
 }

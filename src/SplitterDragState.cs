@@ -1,5 +1,3 @@
-using 巩 = TrackerCursor;
-
 internal abstract class SplitterDragState : PointerState
 {
 	internal SplitterDragState(GridInteraction host) : base(host)
@@ -25,17 +23,17 @@ internal abstract class SplitterDragState : PointerState
 	/// The primary handle is checked first, so where both handles match the point, SplitHandle
 	/// wins; a miss on both gives the default value.
 	/// </summary>
-	internal override 巩 GetCursor(PointerInput point)
+	internal override TrackerCursor GetCursor(PointerInput point)
 	{
 		if (Primary().Contains(point.PixelX, point.PixelY))
 		{
-			return 巩.SplitHandle;
+			return TrackerCursor.SplitHandle;
 		}
 		if (Secondary().Contains(point.PixelX, point.PixelY))
 		{
-			return 巩.SecondaryHandle;
+			return TrackerCursor.SecondaryHandle;
 		}
-		return 巩.Default;
+		return TrackerCursor.Default;
 	}
 
 	internal override System.Threading.Tasks.Task<bool> AcceptsAsync(UiJob job, PointerInput point)
@@ -89,9 +87,9 @@ internal abstract class SplitterDragState : PointerState
 		{
 		}
 
-		internal override 巩 GetCursor(PointerInput point)
+		internal override TrackerCursor GetCursor(PointerInput point)
 		{
-			return 巩.Default;
+			return TrackerCursor.Default;
 		}
 
 		/// <summary>

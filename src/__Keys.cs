@@ -2,17 +2,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using AsyncContext = UiJob;
 using KeyboardParameter = KeyInput;
-using 亏 = CommandState;
-using 儞 = ShapeRangeCommand;
-using 腍 = ShapeSelectionHelper;
-using 攓 = KeyCode;
-using 觫 = Client;
-using 곡 = RefreshArea;
 
 /// <summary>
 /// The asynchronous methods which are used for the KeyDown events on navigating and shapes.
 /// </summary>
-internal abstract partial class WorksheetShapeKeyHandler : 觫
+internal abstract partial class WorksheetShapeKeyHandler : Client
 {
 	/// <summary>
 	/// Runs the first step and, when the first item allows it, the second step.
@@ -22,7 +16,7 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 		// The first step is awaited before the condition is read, so the check sees the state
 		// after that step has run.
 		await AsyncBridge.Join<bool>(context, GetEditor().CommitEditAsync(context));
-		if (腍.HoldsText(GetSelectedShapes()[0]))
+		if (ShapeSelectionHelper.HoldsText(GetSelectedShapes()[0]))
 		{
 			await AsyncBridge.Join(context, BeginTextEditAsync(context));
 		}
@@ -46,16 +40,16 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 		// the row offset is 0.
 		switch (keys.Key())
 		{
-		case 攓.Left:
+		case KeyCode.Left:
 			columnOffset = -1;
 			break;
-		case 攓.Right:
+		case KeyCode.Right:
 			columnOffset = 1;
 			break;
-		case 攓.Up:
+		case KeyCode.Up:
 			rowOffset = -1;
 			break;
-		case 攓.Down:
+		case KeyCode.Down:
 			rowOffset = 1;
 			break;
 		}
@@ -78,17 +72,17 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 		{
 			return handled;
 		}
-		攓 key = keys.Key();
-		if (key == 攓.Back || key == 攓.Delete)
+		KeyCode key = keys.Key();
+		if (key == KeyCode.Back || key == KeyCode.Delete)
 		{
-			if ((await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).CanDeleteShapes())
+			if ((await AsyncBridge.Await<CommandState>(context, GetEditStateAsync(context))).CanDeleteShapes())
 			{
-				SpreadsheetGear.Commands.Command command = new 儞.ClearShapesCommand(GetView().ShapeRange());
+				SpreadsheetGear.Commands.Command command = new ShapeRangeCommand.ClearShapesCommand(GetView().ShapeRange());
 				await AsyncBridge.Await(context, ExecuteCommandAsync(context, command, true));
 				handled = true;
 			}
 		}
-		else if (key == 攓.D && keys.ControlDown() && !keys.ShiftDown() && (await AsyncBridge.Await<亏>(context, GetEditStateAsync(context))).CanDeleteShapes())
+		else if (key == KeyCode.D && keys.ControlDown() && !keys.ShiftDown() && (await AsyncBridge.Await<CommandState>(context, GetEditStateAsync(context))).CanDeleteShapes())
 		{
 			handled = true;
 		}
@@ -101,7 +95,7 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 	/// <returns>False for the Enter key, otherwise true.</returns>
 	private async Task<bool> CycleShapeAsync(AsyncContext context, KeyboardParameter keys)
 	{
-		if (keys.Key() == 攓.Enter)
+		if (keys.Key() == KeyCode.Enter)
 		{
 			return false;
 		}
@@ -176,7 +170,7 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 		bool handled = await AsyncBridge.Await(context, HandleFunctionKeyAsync(context, keys));
 		// F6 is claimed only with Shift alone, and only when the explorer is both allowed and
 		// found by name.
-		if (!handled && keys.Key() == 攓.F6 && !keys.AltDown() && !keys.ControlDown() && keys.ShiftDown() && GetView().AllowShapeExplorer && FindCommand("ShapeExplorer") != null)
+		if (!handled && keys.Key() == KeyCode.F6 && !keys.AltDown() && !keys.ControlDown() && keys.ShiftDown() && GetView().AllowShapeExplorer && FindCommand("ShapeExplorer") != null)
 		{
 			handled = true;
 		}
@@ -193,42 +187,42 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 		keys.SetHandled(true);
 		switch (keys.Key())
 		{
-		case 攓.Back:
-		case 攓.Delete:
-		case 攓.C:
-		case 攓.D:
-		case 攓.V:
-		case 攓.X:
-		case 攓.Y:
-		case 攓.Z:
+		case KeyCode.Back:
+		case KeyCode.Delete:
+		case KeyCode.C:
+		case KeyCode.D:
+		case KeyCode.V:
+		case KeyCode.X:
+		case KeyCode.Y:
+		case KeyCode.Z:
 			keys.SetHandled(await AsyncBridge.Await(context, EditKeyAsync(context, keys)));
 			break;
-		case 攓.Tab:
-		case 攓.Enter:
+		case KeyCode.Tab:
+		case KeyCode.Enter:
 			keys.SetHandled(await AsyncBridge.Await(context, CycleShapeAsync(context, keys)));
 			break;
-		case 攓.Escape:
+		case KeyCode.Escape:
 			keys.SetHandled(await AsyncBridge.Await(context, HandleEscapeAsync(context, keys)));
 			break;
-		case 攓.PageUp:
-		case 攓.PageDown:
+		case KeyCode.PageUp:
+		case KeyCode.PageDown:
 			keys.SetHandled(await AsyncBridge.Await(context, PageScrollAsync(context, keys)));
 			break;
-		case 攓.Left:
-		case 攓.Up:
-		case 攓.Right:
-		case 攓.Down:
+		case KeyCode.Left:
+		case KeyCode.Up:
+		case KeyCode.Right:
+		case KeyCode.Down:
 			keys.SetHandled(await AsyncBridge.Await(context, MoveSelectionAsync(context, keys)));
 			break;
-		case 攓.ProcessKey:
+		case KeyCode.ProcessKey:
 			keys.SetHandled(await AsyncBridge.Await(context, HandleProcessKeyAsync(context, keys)));
 			break;
-		case 攓.F2:
-		case 攓.F3:
-		case 攓.F5:
-		case 攓.F6:
-		case 攓.F9:
-		case 攓.F12:
+		case KeyCode.F2:
+		case KeyCode.F3:
+		case KeyCode.F5:
+		case KeyCode.F6:
+		case KeyCode.F9:
+		case KeyCode.F12:
 			keys.SetHandled(await AsyncBridge.Await(context, ShapeExplorerKeyAsync(context, keys)));
 			break;
 		default:
@@ -249,7 +243,7 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 			return true;
 		}
 		bool unmodified = !keys.AltDown();
-		bool pageDown = keys.Key() == 攓.PageDown;
+		bool pageDown = keys.Key() == KeyCode.PageDown;
 		// Each press scrolls one page, and the direction follows the key.
 		await AsyncBridge.Await(context, GetView().GetScrollLayout().ApplyAsync(context, unmodified, pageDown ? RefreshMode.Next : RefreshMode.Previous, true, 1));
 		return true;
@@ -261,7 +255,7 @@ internal abstract partial class WorksheetShapeKeyHandler : 觫
 	internal async Task SelectAndEndEditAsync(AsyncContext context, int x, int y, bool extend)
 	{
 		// The follow-up command always runs after the first one, whatever the first one returns.
-		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().SelectAtAsync(context, x, y, extend, 곡.All));
+		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().SelectAtAsync(context, x, y, extend, RefreshArea.All));
 		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().ValidateAndApplyAsync(context));
 	}
 }

@@ -11,18 +11,18 @@ internal sealed class ActionScope : UiJob
   internal static ActionScope FromJob(UiJob job) => (ActionScope) job;
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal SheetWindow GetSheetWindow() => (SheetWindow) this.Format;
+  internal SheetWindow GetSheetWindow() => this.Format;
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal WorkbookCloser GetCloser() => (WorkbookCloser) this.Manager();
+  internal WorkbookCloser GetCloser() => this.Manager();
 
   internal ActionScope(SheetWindow window)
-    : base(false, (CellFormat) window, (JobManager) null)
+    : base(false, window, null)
   {
   }
 
   internal ActionScope(WorkbookCloser closer)
-    : base(false, (CellFormat) null, (JobManager) closer)
+    : base(false, null, closer)
   {
   }
 
@@ -39,7 +39,7 @@ internal sealed class ActionScope : UiJob
     // depth 1; nested entries just count.
     if (mode != UiJob.EnterMode.Always && (this.Depth != 1 || mode != UiJob.EnterMode.Outermost))
       return;
-    TaskObserver.Observe(((JobManager) this.GetCloser()).RunAsync((UiJob) this));
+    TaskObserver.Observe(this.GetCloser().RunAsync(this));
   }
 
   internal void Run(
@@ -98,7 +98,7 @@ internal sealed class ActionScope : UiJob
     // Completion with the manager happens only when the outermost level ends, before the depth is
     // decremented.
     if (this.Depth == 1)
-      await this.Manager().CompleteAsync((UiJob) this, true, true);
+      await this.Manager().CompleteAsync(this, true, true);
     this.Leave(false);
   }
 }

@@ -23,7 +23,7 @@ abstract class AsyncCommandItem : UiCommandItem
         // Refresh waits for the command to finish and runs only when the loader check returns
         // true.
         if (await AsyncBridge.RunAsync<bool>(job, Loader.CheckAsync(job)))
-            ((UiCommandItem)this).Refresh();
+            this.Refresh();
         return result;
     }
 
@@ -32,7 +32,7 @@ abstract class AsyncCommandItem : UiCommandItem
         // Levels below 5 return without running anything or refreshing.
         if (level >= 5)
         {
-            await ((UiCommandItem)this).GetRunner().RunAsync(state, node);
+            await this.GetRunner().RunAsync(state, node);
             Refresh();
         }
     }

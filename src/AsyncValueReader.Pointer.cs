@@ -13,6 +13,6 @@ internal abstract partial class AsyncValueReader : ViewComponent
   {
     if (await AsyncBridge.Wrap<bool>(job, this.defaultState.AcceptsAsync(job, point)))
       return this.defaultState;
-    return (GridHandler) null;
+    return null;
   }
 }

@@ -23,7 +23,7 @@ internal abstract partial class AsyncValueReader : SheetView {
         this.ActiveRange().Invalidate(flags);
         this.InvalidateRange();
     }
-    internal override void InvalidateAll() => this.Invalidate((RepaintFlags)64);
+    internal override void InvalidateAll() => this.Invalidate(RepaintFlags.Frame);
     internal override System.Threading.Tasks.Task CommitAsync(UiJob job) => this.Style().CommitAsync(job);
     internal override void OnDeactivated() { }
     internal override System.Threading.Tasks.Task DrawAsync(UiJob job, RenderArgs paintArgs, bool flag) {
@@ -32,7 +32,7 @@ internal abstract partial class AsyncValueReader : SheetView {
         if (paintArgs.GetPhase() == DrawPhase.Background) {
             Canvas canvas = paintArgs.GetCanvas();
             // With no active sheet, a different background colour is used.
-            CanvasBrush background = this.ActiveSheet() == null ? canvas.GetSystemBrush((SystemColor)6) : canvas.GetSystemBrush((SystemColor)15);
+            CanvasBrush background = this.ActiveSheet() == null ? canvas.GetSystemBrush((SystemColor)6) : canvas.GetSystemBrush(SystemColor.ButtonFace);
             // The painter and style are made once and then reused; the message and layout are set
             // again on every paint.
             if (this.placeholderPainter == null) {
@@ -53,20 +53,20 @@ internal abstract partial class AsyncValueReader : SheetView {
         if (this.ActiveSheet() != null) {
             switch (this.ActiveSheet().Type) {
             case SpreadsheetGear.SheetType.XLMacrosheet:
-                return "Macro Sheet Not Supported";
+                return UiUtility.MacroSheetNotSupportedMessage;
             case SpreadsheetGear.SheetType.VBModule:
-                return "Visual Basic Module Sheet Not Supported";
+                return UiUtility.ModuleSheetNotSupportedMessage;
             case SpreadsheetGear.SheetType.DialogSheet:
-                return "Dialog Sheet Not Supported";
+                return UiUtility.DialogSheetNotSupportedMessage;
             default:
                 break;
             }
         }
         // Any sheet type not listed, and also the case with no active sheet, falls through to this
         // general message.
-        return "Invalid Workbook or Display Reference";
+        return UiUtility.InvalidReferenceMessage;
     }
-    private void InvalidateRange() => this.ActiveRange().Update((RepaintFlags)50);
+    private void InvalidateRange() => this.ActiveRange().Update(RepaintFlags.Selection | RepaintFlags.Status | RepaintFlags.ScrollBars);
     private TextPainter placeholderPainter;
     private TextStyle placeholderStyle;
     private Client defaultResult;

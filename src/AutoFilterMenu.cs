@@ -421,7 +421,7 @@ internal class AutoFilterMenu
 
 	internal WorkbookSetImpl CommandSource()
 	{
-		return (WorkbookSetImpl)((ControllerBase)Controller()).WorkbookSet;
+		return (WorkbookSetImpl)Controller().WorkbookSet;
 	}
 
 	internal RangeAdapter Sheet()
@@ -1398,7 +1398,7 @@ internal class AutoFilterMenu
 			if (Operator() == SpreadsheetGear.AutoFilterOperator.FontColor)
 			{
 				selected = new ColorEntry(null);
-				selected.Set((RangeAdapter)null, FilterFontColor(), Operator() == SpreadsheetGear.AutoFilterOperator.AutomaticFontColor, -1, -1, false);
+				selected.Set(null, FilterFontColor(), Operator() == SpreadsheetGear.AutoFilterOperator.AutomaticFontColor, -1, -1, false);
 			}
 		}
 		else
@@ -1413,7 +1413,7 @@ internal class AutoFilterMenu
 			if (Operator() == SpreadsheetGear.AutoFilterOperator.CellColor)
 			{
 				selected = new ColorEntry(null);
-				selected.Set((RangeAdapter)null, FilterFill(), -1, -1, false);
+				selected.Set(null, FilterFill(), -1, -1, false);
 			}
 		}
 		// The selected entry is built before this test, but nothing is added when the collection
@@ -1928,7 +1928,7 @@ internal class AutoFilterMenu
 			case SpreadsheetGear.AutoFilterOperator.Top10Percent:
 				// For the four top/bottom operators, Criteria() is cast to TopCriteria. Any other
 				// criteria type here would throw.
-				topItemCount = (int)((RangeAdapter.AutoFilterNode.FilterImpl.TopCriteria)filterImpl.Criteria()).Count();
+				topItemCount = ((RangeAdapter.AutoFilterNode.FilterImpl.TopCriteria)filterImpl.Criteria()).Count();
 				break;
 			case SpreadsheetGear.AutoFilterOperator.CellColor:
 				filterFill = criteria1 as CellFill;
@@ -2212,19 +2212,19 @@ internal class AutoFilterMenu
 		DialogFirstCondition(first);
 		DialogSecondCondition(second);
 		SkipRefresh(skip);
-		ShowDialog("AutoFilterCustomDialog", this);
+		ShowDialog(UiUtility.AutoFilterCustomDialogName, this);
 	}
 
 	private void ShowTop10Dialog(SpreadsheetGear.AutoFilterOperator topOperator, int count)
 	{
 		DialogOperator(topOperator);
 		DialogTopCount(count);
-		ShowDialog("AutoFilterTop10Dialog", this);
+		ShowDialog(UiUtility.AutoFilterTop10DialogName, this);
 	}
 
 	private void ShowDateDialog()
 	{
-		ShowDialog("AutoFilterDateDialog", this);
+		ShowDialog(UiUtility.AutoFilterDateDialogName, this);
 	}
 
 	private DialogHandle ShowDialog(string name)
@@ -2245,7 +2245,7 @@ internal class AutoFilterMenu
 		// The data range is selected first, so the sort dialog opens on the filter's data without
 		// its header.
 		DataRange().Select();
-		ShowDialog("SortExplorer");
+		ShowDialog(UiUtility.SortExplorerName);
 	}
 }
 

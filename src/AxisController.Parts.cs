@@ -2,9 +2,9 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 /// <summary>
-/// The rest of AxisController (also named InteractionHandler in SpreadsheetGear.Windows.r6.cs):
-/// the window it runs in, the item of the active view a manipulation moves, and the state machines
-/// its Reset, RefreshAxes and ApplyItems stubs start, which run the bodies of AxisController.cs.
+/// The window an AxisController runs in, the item of the active view a manipulation moves, and the
+/// state machines its Reset, RefreshAxes and ApplyItems stubs start, which run the bodies of
+/// AxisController.cs.
 /// </summary>
 internal abstract partial class AxisController
 {

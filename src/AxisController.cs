@@ -27,9 +27,9 @@ internal abstract partial class AxisController
 			// accepts either one. The first match is applied and the search stops.
 			while (true)
 			{
-				for (int i = 0; i < ((UiCollections.UIList<AxisItem>)this.GetLayout().GetItems()).Count; i++)
+				for (int i = 0; i < this.GetLayout().GetItems().Count; i++)
 				{
-					AxisItem item = ((UiCollections.UIList<AxisItem>)this.GetLayout().GetItems())[i];
+					AxisItem item = this.GetLayout().GetItems()[i];
 					bool visible = item.IsVisible();
 					bool enabled = item.IsEnabled();
 					if (strict ? visible & enabled : visible | enabled)

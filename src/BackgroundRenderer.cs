@@ -6,7 +6,7 @@ internal sealed class BackgroundRenderer : IRenderable
     /// <summary>
     /// The system color of a sheet's background, as the placeholder view paints it too.
     /// </summary>
-    private const int SheetBackground = 15;
+    private const SystemColor SheetBackground = SystemColor.ButtonFace;
 
     private PixelRect bounds;
 
@@ -20,7 +20,7 @@ internal sealed class BackgroundRenderer : IRenderable
     /// </summary>
     void IRenderable.Render(Canvas canvas, CanvasState state, RenderOptions options)
     {
-        canvas.FillRectangle(bounds, canvas.GetSystemBrush((SystemColor)SheetBackground));
+        canvas.FillRectangle(bounds, canvas.GetSystemBrush(SheetBackground));
         canvas.RestoreState(state);
     }
 }

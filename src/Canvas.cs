@@ -1,7 +1,7 @@
 using SpreadsheetGear.Charts;
 
 /// <summary>
-/// The host's drawing surface (also named 满): the host implements it and paints what the views ask
+/// The host's drawing surface: the host implements it and paints what the views ask
 /// for. It is disposed when a surface made for measuring is no longer needed.
 /// </summary>
 internal abstract class Canvas : System.IDisposable

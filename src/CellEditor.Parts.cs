@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 
 /// <summary>
-/// The rest of the cell editor: its mode, what it asks of its window and controller, pointing at
+/// The cell editor's mode, what it asks of its window and controller, pointing at
 /// cells for a formula, and the keys it hands back as navigation once the key that came with them
 /// is done.
 /// </summary>
@@ -107,7 +107,7 @@ internal abstract partial class CellEditor
 			return true;
 		}
 		_DoExitEditor();
-		return await ExecuteEditAsync(job, EntryType.Normal, 0) != EditResult.Rejected;
+		return await ExecuteEditAsync(job, EntryType.Normal, EditFlags.None) != EditResult.Rejected;
 	}
 
 	/// <summary>

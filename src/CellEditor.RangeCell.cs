@@ -302,16 +302,16 @@ abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
                         ((ITextLayout)CurrentDetails).SetWrapped(false);
                         // The single-line height is used to tell whether the text would need more
                         // than one line when wrapping is off.
-                        value.Measure((IMeasurable)CurrentDetails);
+                        value.Measure(CurrentDetails);
                         int singleLineHeight = (int)((ITextLayout)CurrentDetails).Height;
                         double singleLineWidth = ((ITextLayout)CurrentDetails).Width;
 
                         ((ILayoutBounds)CurrentDetails).Reset();
-                        ((ITextLayout)CurrentDetails).SetWrapWidth((float)columns);
+                        ((ITextLayout)CurrentDetails).SetWrapWidth(columns);
                         ((ITextLayout)CurrentDetails).SetWrapped(true);
                         // The wrapped pass measures against columns, the width the alignment
                         // allows. Its width and height drive the growth steps below.
-                        value.Measure((IMeasurable)CurrentDetails);
+                        value.Measure(CurrentDetails);
                         int wrappedWidth = (int)((ITextLayout)CurrentDetails).ContentWidth;
                         int wrappedHeight = (int)((ITextLayout)CurrentDetails).Height;
                         ((ITextLayout)CurrentDetails).SetWrapped(((ITextLayout)CurrentDetails).Width > singleLineWidth);
@@ -482,7 +482,7 @@ abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
 
         internal DValue GetValue()
         {
-            return ((CellFormat)base.ValuesObject).GetMeasurer();
+            return base.ValuesObject.GetMeasurer();
         }
 
         internal void _ResumeEvents()
@@ -516,7 +516,7 @@ abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
                         UpdateCellDetails withPercent = new UpdateCellDetails();
                         withPercent.CopyFrom(details);
                         TextRun run = ((ITextLayout)withPercent).Content.LastRun;
-                        run.SetText(String.Concat(run.Text, "%"));
+                        run.SetText(run.Text + "%");
                         withPercent.MoveCaret(length);
                         details = withPercent;
                         // The flag is cleared, so % is appended at most once for each edit.
@@ -570,7 +570,7 @@ abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
             return false;
         }
 
-        await AsyncBridge.Run(job, Messages.InfoAsync(job, "Locked cells cannot be modified when protection is enabled."));
+        await AsyncBridge.Run(job, Messages.InfoAsync(job, UiUtility.LockedCellsMessage));
         return false;
     }
 

@@ -21,7 +21,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
         _ReferenceEditorState = new CellEditorFormulaBarInternal(this);
     }
 
-    internal RangeCell _RangeCell => (RangeCell)Cell;
+    internal RangeCell _RangeCell => Cell;
     internal override CellType _CellType { get { return CellType.Editor; } }
     /// <summary>
     /// True after the last outcome, or while suspended with the caret directly after a formula
@@ -227,7 +227,7 @@ internal abstract partial class CellEditor : EditorPart, CellEditorFormulaBarInt
         handlers.Queue = Workbook;
         if (handlers.Queue != null)
         {
-            AsyncBridge._Observe(false, handlers.Queue._Enqueue(UiJob.Priority.Input, new Func<UiJob, Task>(handlers.ReplayKeyAsync)));
+            AsyncBridge._Observe(false, handlers.Queue._Enqueue(UiJob.Priority.Input, handlers.ReplayKeyAsync));
         }
     }
 

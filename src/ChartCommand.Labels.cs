@@ -16,12 +16,12 @@ internal abstract partial class ChartCommand : Command
         /// </summary>
         internal async Task<bool> ConfirmDeleteAsync(UiJob job)
         {
-            ConfirmationResult answer = await AsyncBridge.Await(job, ShowConfirmationWithEventAsync(job, "This series will be permanently deleted from the chart.", ConfirmationButtons.OKCancel));
+            ConfirmationResult answer = await AsyncBridge.Await(job, ShowConfirmationWithEventAsync(job, UiUtility.DeleteSeriesWarning, ConfirmationButtons.OKCancel));
             if (answer != ConfirmationResult.OK)
             {
                 return false;
             }
-            await AsyncBridge.Await(job, WorkbookSet.RunAsync(job, new Action(DeleteSeries)));
+            await AsyncBridge.Await(job, WorkbookSet.RunAsync(job, DeleteSeries));
             return true;
         }
     }

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 
 /// <summary>
-/// The elements of a chart sheet's chart (the rest of ChartSheetView.cs): the chart view that holds
+/// The elements of a chart sheet's chart: the chart view that holds
 /// the selected one, where the chart is drawn, and the pointer states: a press on the chart's shapes
 /// goes to the state the view's shape editor finds for it (in the chart's pixels), any other to the
 /// state that hands clicks to the handler the view resolves for them.

@@ -68,7 +68,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
             return this.Style().GetDisplayName();
         }
         ElementId elementId;
-        if (this.ViewportFirstColumn().HasStateChange() && (object)chartView != null) {
+        if (this.ViewportFirstColumn().HasStateChange() && chartView != null) {
             elementId = chartView.GetSelection().GetElementId();
         } else {
             elementId = GetChartElement().GetElementId();
@@ -197,8 +197,8 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     internal virtual void OnChartChanged(object args) {
     }
     internal override void CancelEdit() {
-        if ((object)chartView != null) {
-            chartView.EndEdit((Canvas)null);
+        if (chartView != null) {
+            chartView.EndEdit(null);
         }
     }
     internal override System.Threading.Tasks.Task<ResolvedValue> ResolveValueAsync(UiJob job) {
@@ -269,7 +269,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         ZoomToFit();
     }
     internal override void ReleaseCapture() {
-        ((WindowController)base.Window().GetController()).GetInputState().SetCaptured(false);
+        base.Window().GetController().GetInputState().SetCaptured(false);
     }
     internal override void UpdateCommands() {
         ChartView view = EnsureChartView();
@@ -293,14 +293,14 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     /// </summary>
     internal override System.Threading.Tasks.Task DrawAsync(UiJob job, RenderArgs args, bool fullRedraw) {
         Canvas canvas = args.GetCanvas();
-        canvas.SetBackground((IRenderable)background);
+        canvas.SetBackground(background);
         ((IRenderable.IBounded)frame).Prepare(canvas);
         PixelRect bounds;
         int offsetX, offsetY;
         if (args.GetPhase() == DrawPhase.Background) {
             CanvasState state = canvas.SaveState(StateParts.All);
             background.SetBounds(base.ViewportOriginX(), ViewportTop(), ViewportWidth(), base.ViewportHeight());
-            ((IRenderable)background).Render(canvas, state, (RenderOptions)null);
+            ((IRenderable)background).Render(canvas, state, null);
         }
         ((IRenderable.IBounded)frame).BeginDraw(canvas, true);
         bounds = this.GetFrameBounds();
@@ -308,22 +308,22 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         offsetY = bounds.Top();
         switch (args.GetPhase()) {
         case DrawPhase.Background:
-            canvas.Translate((double)offsetX, (double)offsetY);
+            canvas.Translate(offsetX, offsetY);
             ((IRenderable)EnsureChartView()).DrawUnder(canvas);
-            canvas.Translate((double)(-offsetX), (double)(-offsetY));
+            canvas.Translate(-offsetX, -offsetY);
             break;
         case DrawPhase.Content:
-            canvas.Translate((double)offsetX, (double)offsetY);
+            canvas.Translate(offsetX, offsetY);
             EnsureChartView().Draw(canvas);
-            canvas.Translate((double)(-offsetX), (double)(-offsetY));
+            canvas.Translate(-offsetX, -offsetY);
             break;
         case DrawPhase.Overlay:
             ChartView view = EnsureChartView();
             if (view.IsEditing()) {
                 TextEditor editor = view.GetEditor().GetTextEditor();
-                canvas.Translate((double)offsetX, (double)offsetY);
+                canvas.Translate(offsetX, offsetY);
                 AsyncBridge.Wait(job, ((IRenderable)editor).DrawAsync(job, canvas));
-                canvas.Translate((double)(-offsetX), (double)(-offsetY));
+                canvas.Translate(-offsetX, -offsetY);
             }
             break;
         }
@@ -336,7 +336,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     private ChartImpl GetChartImpl() {
-        return (ChartImpl)(object)this.GetChart();
+        return (ChartImpl)this.GetChart();
     }
     [System.Runtime.CompilerServices.SpecialName]
     private PixelRect GetFrameBounds() {
@@ -352,7 +352,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     private ChartWindowHost.WindowInfo GetChartWindow() {
-        return (object)GetChartSheetWindowInfo() as ChartWindowHost.WindowInfo;
+        return GetChartSheetWindowInfo() as ChartWindowHost.WindowInfo;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool ShowsScrollBars() {
@@ -360,7 +360,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool ActiveSheet() {
-        return (object)AppContext() != null;
+        return AppContext() != null;
     }
     [System.Runtime.CompilerServices.SpecialName]
     private bool IsChartSelected() {
@@ -382,8 +382,8 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         ActiveRange().Update(RepaintFlags.Status | RepaintFlags.ScrollBars);
     }
     private ChartView EnsureChartView() {
-        if ((object)chartView == null) {
-            chartView = new ChartView((IChartViewHost)this);
+        if (chartView == null) {
+            chartView = new ChartView(this);
         }
         return chartView;
     }
@@ -491,7 +491,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         return AsyncBridge.CompletedTask;
     }
     System.Threading.Tasks.Task<System.Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force) {
-        return AsyncBridge.FromResult<System.Tuple<bool, ShapeTarget>>(new System.Tuple<bool, ShapeTarget>(false, (ShapeTarget)null));
+        return AsyncBridge.FromResult<System.Tuple<bool, ShapeTarget>>(new System.Tuple<bool, ShapeTarget>(false, null));
     }
     ShapeLayerView IShapeViewHost.GetChartView(UiJob job, int position) {
         // Negative positions give null. Any other position returns the single chart view, which is
@@ -505,7 +505,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         return AppContext();
     }
     void IShapeViewHost.SetShapeSelection(SpreadsheetGear.Shapes.IShapeRange shapes) {
-        WindowInfo().SetShapeSelection((ShapeRangeImpl)(object)shapes);
+        WindowInfo().SetShapeSelection((ShapeRangeImpl)shapes);
     }
     DeviceContext IShapeViewHost.AcquireDeviceContext() {
         return base.AcquireDeviceContext();

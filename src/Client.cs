@@ -172,7 +172,7 @@ internal abstract partial class Client
 }
 
 /// <summary>
-/// The key handler of a window (also named 觫 and KeyHandler): the grid's keys here, a mode's keys
+/// The key handler of a window: the grid's keys here, a mode's keys
 /// in the subclasses. The window routes the host's key events to the handler of its active view.
 /// </summary>
 internal abstract partial class Client

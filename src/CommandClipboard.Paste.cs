@@ -38,7 +38,7 @@ internal partial class CommandClipboard
                     {
                         // Each paste variant runs through the workbook set so the change happens
                         // on the workbook's own execution context.
-                        await AsyncBridge.Await(job, context.View.WorkbookSet.RunAsync(job, new Action(context.PasteRange)));
+                        await AsyncBridge.Await(job, context.View.WorkbookSet.RunAsync(job, context.PasteRange));
                     }
                     else
                     {
@@ -50,7 +50,7 @@ internal partial class CommandClipboard
                         streamContext.Stream = data as Stream;
                         if (streamContext.Stream != null)
                         {
-                            await AsyncBridge.Await(job, streamContext.Parent.View.WorkbookSet.RunAsync(job, new Action(streamContext.PasteStream)));
+                            await AsyncBridge.Await(job, streamContext.Parent.View.WorkbookSet.RunAsync(job, streamContext.PasteStream));
                         }
                         else
                         {
@@ -61,7 +61,7 @@ internal partial class CommandClipboard
                             // no exception follows because pasted is already true.
                             if (textContext.Text != null)
                             {
-                                await AsyncBridge.Await(job, textContext.Parent.Parent.View.WorkbookSet.RunAsync(job, new Action(textContext.PasteText)));
+                                await AsyncBridge.Await(job, textContext.Parent.Parent.View.WorkbookSet.RunAsync(job, textContext.PasteText));
                             }
                         }
                     }

@@ -124,10 +124,10 @@ internal partial class CommandClipboard
         {
             // The end of the text is read as char.MinValue, which doubles as the final separator.
             char ch = textIndex2 < clipboardText.Length ? clipboardText[textIndex2] : char.MinValue;
-            bool isSeparator = ch == char.MinValue || ch == '\t' || ch == '\n' || ch == '\r';
+            bool isSeparator = ch == '\0' || ch == '\t' || ch == '\n' || ch == '\r';
             // A field is capped at short.MaxValue characters; the rest goes on as a new field on
             // the next row.
-            if (!isSeparator && textIndex2 - textIndex1 != (int)short.MaxValue)
+            if (!isSeparator && textIndex2 - textIndex1 != short.MaxValue)
             {
                 ++textIndex2;
                 continue;
@@ -250,11 +250,11 @@ internal partial class CommandClipboard
         // used once, then forgotten.
         if (pasteType != PasteType.All || operation != PasteOperation.None || (skipBlanks || transpose) || CommandClipboard.CutRange != null)
         {
-          EscWorksheetEventsSuppress.Get(sourceRange).PasteSpecial((IRange)destinationArea, pasteType, operation, skipBlanks, transpose, EscWorksheetEventsSuppress.Get(CommandClipboard.CutRange));
-          CommandClipboard.cutRange = (IRange)null;
+          EscWorksheetEventsSuppress.Get(sourceRange).PasteSpecial(destinationArea, pasteType, operation, skipBlanks, transpose, EscWorksheetEventsSuppress.Get(CommandClipboard.CutRange));
+          CommandClipboard.cutRange = null;
         }
         else
-          sourceRange.Copy((IRange)destinationArea);
+          sourceRange.Copy(destinationArea);
       }
       // Afterwards the full pasted area becomes the selection, with the active cell at its
       // top-left.
@@ -366,9 +366,9 @@ internal partial class CommandClipboard
     {
       if (clipboardRange != null)
       {
-        ((IDisposable)clipboardRange.WorkbookSet).Dispose();
-        CommandClipboard.cutRange = (IRange)null;
-        CommandClipboard.clipboardRange = (IRange)null;
+        clipboardRange.WorkbookSet.Dispose();
+        CommandClipboard.cutRange = null;
+        CommandClipboard.clipboardRange = null;
         CommandClipboard.clipboardToken = null;
       }
     }

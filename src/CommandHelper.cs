@@ -592,11 +592,11 @@ internal partial class CommandHelper
 			}
 			else if (this.IsChart(validator))
 			{
-				ShowExplorer(parent, "ChartExplorer");
+				ShowExplorer(parent, UiUtility.ChartExplorerName);
 			}
 			else
 			{
-				ShowExplorer(parent, "ShapeExplorer");
+				ShowExplorer(parent, UiUtility.ShapeExplorerName);
 			}
 		}
 		else if (this.IsEditingCell(validator))
@@ -605,7 +605,7 @@ internal partial class CommandHelper
 		}
 		else
 		{
-			ShowExplorer(parent, "RangeExplorer");
+			ShowExplorer(parent, UiUtility.RangeExplorerName);
 		}
 	}
 

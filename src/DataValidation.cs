@@ -53,7 +53,7 @@ internal abstract class DataValidation {
                 errorTitle = UiUtility.EmptyToNull(validation.ErrorTitle, true);
                 errorMessage = UiUtility.EmptyToNull(validation.ErrorMessage, true);
             } else {
-                type = default(SpreadsheetGear.ValidationType);
+                type = SpreadsheetGear.ValidationType.Any;
                 validationOperator = default(SpreadsheetGear.ValidationOperator);
                 alertStyle = default(SpreadsheetGear.ValidationAlertStyle);
                 ignoreBlank = true;

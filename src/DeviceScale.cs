@@ -48,11 +48,11 @@ internal class DeviceScale
 	{
 		// Math.Round uses banker's rounding, so halves go to the even value. Before any Set the
 		// factor is 0, so every result is 0; Reset does not clear it.
-		return (int)System.Math.Round((double)twips * scaleX);
+		return (int)System.Math.Round(twips * scaleX);
 	}
 
 	internal int ScaleY(int twips)
 	{
-		return (int)System.Math.Round((double)twips * scaleY);
+		return (int)System.Math.Round(twips * scaleY);
 	}
 }

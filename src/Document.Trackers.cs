@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 
 /// <summary>
-/// The pointer states a worksheet view offers (the rest of Document.cs): its touch handles, its fill
+/// The pointer states a worksheet view offers: its touch handles, its fill
 /// handle, the edges of its column and row headers and then its cells, each when it is enabled and
 /// takes the point; and the pane under the pointer, which they work in.
 /// </summary>

@@ -48,8 +48,7 @@ internal abstract partial class Document : SheetView
     }
 
     /// <summary>
-    /// Whether the panes are frozen, and whether the window is split across columns (Ꝁ) or rows
-    /// (ꚽ).
+    /// Whether the panes are frozen, and whether the window is split across columns or rows.
     /// </summary>
     internal bool IsFrozen() { return panes.IsFrozen(); }
 
@@ -65,7 +64,7 @@ internal abstract partial class Document : SheetView
     internal int CellsWidth() { return Viewport().Width(); }
 
     /// <summary>
-    /// The shown row (or column) nearest a hidden one: before it (ꂙ, ꄜ) or after it (龓, ꀖ), the
+    /// The shown row (or column) nearest a hidden one: before it or after it, the
     /// other way when there is none that way.
     /// </summary>
     internal int PreviousShownRow(int row) { return Shown(true, row, -1); }

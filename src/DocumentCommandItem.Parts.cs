@@ -2,8 +2,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear.Commands;
 
 /// <summary>
-/// The rest of DocumentCommandItem (also named SelectionTracker, MouseTracker and AbstractAction):
-/// the pointer state bound to a worksheet view that the view offers under the pointer. It asks the
+/// The pointer state bound to a worksheet view that the view offers under the pointer. It asks the
 /// view's window whether cells may be dragged, ends its edit, runs its commands and has it redrawn.
 /// </summary>
 abstract partial class DocumentCommandItem

@@ -24,7 +24,7 @@ abstract partial class DocumentCommandItem : UiItem
     override async internal Task<UiItem> PressAsync(UiJob job, PointerInput state)
     {
         UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.PressAsync(job, state));
-        // Recorded only after the base command completes; if it throws, the previously cached cell
+        // Recorded only after the base command completes; if it throws, the previously pressed pane
         // stays.
         _pressedPane = Parent;
         return result;
@@ -42,7 +42,7 @@ abstract partial class DocumentCommandItem : UiItem
         Document.Supports(state);
 
     /// <summary>
-    /// Each getter queries the document again on every access; only CachedCell is stored.
+    /// Each getter queries the document again on every access; only PressedPane is stored.
     /// </summary>
     internal FormulaInfo Formula { get => Document.AppContext().ActiveCell()?.Formula; }
     internal CellRangeInfo Target { get => Parent.GetRangeInfo(); }

@@ -1,5 +1,5 @@
 /// <summary>
-/// What a drag of shapes does: moves them (鶇), or resizes them by the edges of one of their
+/// What a drag of shapes does: moves them (Move), or resizes them by the edges of one of their
 /// handles.
 /// </summary>
 internal sealed class DragInfo

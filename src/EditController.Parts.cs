@@ -69,7 +69,7 @@ internal sealed partial class EditController
 	}
 
 	/// <summary>
-	/// Whether an edit is open (侕), and its commit (鴄), as the keys of selected shapes call them.
+	/// Whether an edit is open, and its commit, as the keys of selected shapes call them.
 	/// </summary>
 	internal bool IsEditOpen() { return IsActive(); }
 

@@ -203,7 +203,7 @@ internal sealed partial class EditController : SelectionEditorBase
 
 	internal EditOutcome LastOutcome()
 	{
-		return ((EditorHost)Host()).LastOutcome();
+		return Host().LastOutcome();
 	}
 
 	internal bool IsAttached()
@@ -291,12 +291,12 @@ internal sealed partial class EditController : SelectionEditorBase
 
 	internal void BeginUpdate()
 	{
-		((EditorHost)Host()).BeginUpdate();
+		Host().BeginUpdate();
 	}
 
 	internal void EndUpdate()
 	{
-		((EditorHost)Host()).EndUpdate();
+		Host().EndUpdate();
 	}
 
 	/// <summary>

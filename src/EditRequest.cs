@@ -128,9 +128,9 @@ internal class EditRequest : EditEventArgs
 	/// </summary>
 	internal void CopyStateFrom(EditRequest other)
 	{
-		CopyFrom((CommandArgs)other);
+		CopyFrom(other);
 		SetEndAnchor(other.EndAnchor());
-		SetSelected(((RequestBase)other).IsSelected());
+		SetSelected(other.IsSelected());
 		SetHasCaretPosition(other.HasCaretPosition());
 		SetCaretPosition(other.CaretPosition());
 		SetSelectionLength(other.SelectionLength());

@@ -9,7 +9,7 @@ using UpdateCellDetails = EditRequest;
 /// An edit of a cell's, shape's or comment's text: the text it holds and that text's runs, which a shape
 /// entry writes into the shape.
 /// </summary>
-internal partial class EditSession
+internal class EditSession
 {
 	private readonly string text;
 	private readonly RichRun.RichText runs;
@@ -32,15 +32,11 @@ internal partial class EditSession
 	{
 		return flusher != null ? flusher.EditedRuns() : runs;
 	}
-}
 
-/// <summary>
-/// The session of an edit in a window: its target (the flusher), the host's edit box that shows the
-/// text, and the keys and typed text the controller hands it. The text is typed into the box here,
-/// and every change is shown again as the target rewrites it.
-/// </summary>
-internal partial class EditSession
-{
+	// ---- The session of an edit in a window: its target (the flusher), the host's edit box that shows the
+	// text, and the keys and typed text the controller hands it. The text is typed into the box here,
+	// and every change is shown again as the target rewrites it.
+
 	private readonly EditController controller;
 	private Flusher flusher;
 	private EditSelection window;

@@ -77,7 +77,7 @@ internal sealed class EditingPanel : GridSelection
         }
 
         /// <summary>
-        /// The handle is hot while the pointer is over it (鯾 at a point), and no longer after 鯾().
+        /// The handle is hot while the pointer is over it (UpdateHot at a point), and no longer after ClearHot().
         /// </summary>
         internal void UpdateHot(int x, int y) { SetHot(Contains(x, y)); }
 

@@ -33,16 +33,12 @@ internal class EmptyScrollLayout : ScrollBarManager {
         int boxRight;
         if (showVertical)
         {
-            int left = viewRight;
-            int top = viewTop;
-            int width = verticalBarWidth;
-            int height = viewBottom;
             ScrollBars().Configure(
                 true, true,
                 true, false,
-                left,    left,
-                top,    top,
-                width,   height);
+                viewRight, viewRight,
+                viewTop, viewTop,
+                verticalBarWidth, viewBottom);
         }
         else
         {
@@ -54,7 +50,7 @@ internal class EmptyScrollLayout : ScrollBarManager {
                 0,0);
         }
 
-        // R ends as the right edge of the split box; it starts at BL, grows by A_1 when the
+        // boxRight ends as the right edge of the split box; it starts at viewRight, grows by verticalBarWidth when the
         // vertical bar is shown, and is replaced by the scaled width when the box is shown.
         boxRight = viewRight;
         if (showVertical)
@@ -68,7 +64,7 @@ internal class EmptyScrollLayout : ScrollBarManager {
 
             if (showBox)
             {
-                // A_0 scales TL; with A_0 = 0.5 and TL = 400 the bar starts at 200, and the split
+                // boxRatio scales viewWidth; with boxRatio = 0.5 and viewWidth = 400 the bar starts at 200, and the split
                 // box ends there too.
                 left = (int)(boxRatio * viewWidth);
                 boxRight = left;
@@ -77,17 +73,15 @@ internal class EmptyScrollLayout : ScrollBarManager {
             {
                 left = viewLeft;
             }
-            int top = viewHeight;
-            // The width is BL minus the start, so it is negative whenever the start passes BL.
+            // The width is viewRight minus the start, so it is negative whenever the start passes viewRight.
             int width = viewRight - left;
-            int height = horizontalBarHeight;
 
             ScrollBars().Configure(
                 true, false,
                 true, false,
                 left, left,
-                top, top,
-                width, height);
+                viewHeight, viewHeight,
+                width, horizontalBarHeight);
         }
         else
         {
@@ -100,15 +94,12 @@ internal class EmptyScrollLayout : ScrollBarManager {
 
         if (showBox)
         {
-            int left  = viewLeft;
-            int top = viewHeight;
-            int width = boxRight - left;
-            int height = horizontalBarHeight;
+            int width = boxRight - viewLeft;
             ScrollBars().Configure(
                 true,
-                left,
-                top,
-                width, height);
+                viewLeft,
+                viewHeight,
+                width, horizontalBarHeight);
         }
         else
         {

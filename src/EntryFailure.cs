@@ -76,7 +76,7 @@ internal abstract class EntryFailure : Exception
 			// An empty rule title falls back to the fixed product name.
 			if (text.Length > 0)
 				return text;
-			return "SpreadsheetGear";
+			return UiUtility.ProductName;
 		}
 		public override string Message
 		{
@@ -153,7 +153,7 @@ internal enum FailureIcon
 }
 
 /// <summary>
-/// The buttons a failure is shown with: 鲁 asks whether to continue, 鯾 only reports.
+/// The buttons a failure is shown with: YesNoCancel asks whether to continue, OkCancel only reports.
 /// </summary>
 internal enum FailureButtons
 {

@@ -119,13 +119,13 @@ internal abstract partial class FillFormatting
 				fill = format.Fill;
 				if (format is ChartFormatImpl.LineFormatImpl)
 				{
-					ChartFormatImpl.LineFormatImpl lineFormat = (ChartFormatImpl.LineFormatImpl)(object)format;
+					ChartFormatImpl.LineFormatImpl lineFormat = (ChartFormatImpl.LineFormatImpl)format;
 					allowsAutomatic = lineFormat.AllowsAutomatic();
 					fillDefined = lineFormat.AllowsVisibility();
 				}
 				else
 				{
-					allowsAutomatic = ((ChartFormatImpl)(object)format).AllowsAutomatic();
+					allowsAutomatic = ((ChartFormatImpl)format).AllowsAutomatic();
 					fillDefined = true;
 				}
 				// Even when the chart format itself reports true, an undefined fill type or
@@ -177,7 +177,7 @@ internal abstract partial class FillFormatting
 			{
 				// A shape selection alone is not enough; bit 512 of the selection's flags must
 				// also be set.
-				return this.IsShapeSelected() && ((int)this.GetValidator().SelectionKind() & 512) != 0;
+				return this.IsShapeSelected() && (this.GetValidator().SelectionKind() & ShapeSelectionKind.Filled) != 0;
 			}
 
 			[SpecialName]
@@ -256,10 +256,10 @@ internal abstract partial class FillFormatting
 
 		internal FillChanges()
 		{
-			// Starts in mode 4, which ApplyTo has no case for, so a fresh instance applies nothing
+			// Starts as Unchanged, which ApplyTo has no case for, so a fresh instance applies nothing
 			// until a setter runs.
-			mode = (FillMode)4;
-			flags = 0;
+			mode = FillMode.Unchanged;
+			flags = FillFlags.None;
 		}
 
 		[SpecialName]
@@ -271,7 +271,7 @@ internal abstract partial class FillFormatting
 		[SpecialName]
 		internal bool IsClear()
 		{
-			return mode == (FillMode)0;
+			return mode == FillMode.Clear;
 		}
 
 		/// <summary>
@@ -280,17 +280,17 @@ internal abstract partial class FillFormatting
 		/// </summary>
 		internal void ApplyTo(IFillFormat fill)
 		{
-			FillFormatAdapter adapter = (FillFormatAdapter)(object)fill;
+			FillFormatAdapter adapter = (FillFormatAdapter)fill;
 			switch (mode)
 			{
-			case (FillMode)1:
+			case FillMode.NoFill:
 				fill.Visible = false;
 				return;
-			case (FillMode)2:
+			case FillMode.Gradient:
 				switch (gradientChange)
 				{
-				case (GradientChange)0:
-					// Gradient change 0 edits the existing gradient in place, touching only the
+				case GradientChange.Edit:
+					// An Edit change edits the existing gradient in place, touching only the
 					// angle, style and type whose flags are set.
 					if (this.IsAngleSet())
 					{
@@ -305,27 +305,27 @@ internal abstract partial class FillFormatting
 						adapter.SetGradientType(gradientType);
 					}
 					return;
-				case (GradientChange)1:
+				case GradientChange.Default:
 					adapter.SetDefaultGradient();
 					return;
-				case (GradientChange)2:
+				case GradientChange.Whole:
 					adapter.SetGradient(gradientType, gradientStyle, gradientAngle, gradientStops);
 					return;
-				case (GradientChange)3:
+				case GradientChange.Preset:
 					adapter.SetPresetGradient(presetGradient);
 					return;
-				case (GradientChange)5:
+				case GradientChange.DeleteStop:
 					// Deletes the stop at stopIndex; the index must already exist in the stop
 					// collection.
 					fill.GradientStops.Delete(stopIndex);
 					return;
-				case (GradientChange)4:
-				case (GradientChange)6:
+				case GradientChange.InsertStop:
+				case GradientChange.EditStop:
 					IGradientStops stops = fill.GradientStops;
-					// Change 4 inserts a new stop with a placeholder color, then falls through to
-					// the same edits as change 6, so the color, position and transparency flags
+					// InsertStop inserts a new stop with a placeholder color, then falls through to
+					// the same edits as EditStop, so the color, position and transparency flags
 					// decide what the new stop ends up with.
-					if (gradientChange == (GradientChange)4)
+					if (gradientChange == GradientChange.InsertStop)
 					{
 						stops.InsertAt(stopIndex, SystemColors.Window, (float)stopPosition);
 					}
@@ -336,7 +336,7 @@ internal abstract partial class FillFormatting
 					}
 					if (this.IsColorSet())
 					{
-						((ColorAdapter)(object)stop.Color).SetColor(fillColor);
+						((ColorAdapter)stop.Color).SetColor(fillColor);
 					}
 					if (this.IsTransparencySet())
 					{
@@ -345,13 +345,13 @@ internal abstract partial class FillFormatting
 					return;
 				}
 				return;
-			case (FillMode)3:
+			case FillMode.Solid:
 				// Solid() is called even when neither color nor transparency is flagged, so
 				// choosing solid always switches the fill type.
 				fill.Solid();
 				if (this.IsColorSet())
 				{
-					((ColorAdapter)(object)fill.ForeColor).SetColor(fillColor);
+					((ColorAdapter)fill.ForeColor).SetColor(fillColor);
 				}
 				if (this.IsTransparencySet())
 				{
@@ -363,22 +363,22 @@ internal abstract partial class FillFormatting
 
 		internal void Clear()
 		{
-			mode = (FillMode)0;
-			flags = 0;
+			mode = FillMode.Clear;
+			flags = FillFlags.None;
 		}
 
 		internal void SetNoFill()
 		{
-			mode = (FillMode)1;
-			flags = 0;
+			mode = FillMode.NoFill;
+			flags = FillFlags.None;
 		}
 
 		internal void SetGradient(GradientChange change)
 		{
-			mode = (FillMode)2;
+			mode = FillMode.Gradient;
 			// Every gradient overload goes through here, so flags start cleared and only the
 			// overloads that assign flags afterwards set any.
-			flags = 0;
+			flags = FillFlags.None;
 			gradientChange = change;
 		}
 
@@ -399,9 +399,9 @@ internal abstract partial class FillFormatting
 
 		internal void SetGradient(GradientChange change, GradientData.GradientType type, GradientData.GradientStyle style, double angle, List<GradientData.GradientStop> stops)
 		{
-			// Passes zero flags, so the later flag-gated edits in change 0 would apply nothing;
+			// Passes zero flags, so the later flag-gated edits of an Edit change would apply nothing;
 			// this overload is meant for whole-gradient changes that ignore flags.
-			this.SetGradient(change, 0, type, style, angle);
+			this.SetGradient(change, FillFlags.None, type, style, angle);
 			gradientStops = stops;
 		}
 
@@ -417,7 +417,7 @@ internal abstract partial class FillFormatting
 
 		internal void SetSolid(FillFlags applied, ColorValue color, double newTransparency)
 		{
-			mode = (FillMode)3;
+			mode = FillMode.Solid;
 			flags = applied;
 			fillColor = color;
 			transparency = newTransparency;
@@ -426,37 +426,37 @@ internal abstract partial class FillFormatting
 		[SpecialName]
 		private bool IsColorSet()
 		{
-			return ((int)flags & 1) != 0;
+			return (flags & FillFlags.Color) != 0;
 		}
 
 		[SpecialName]
 		private bool IsAngleSet()
 		{
-			return ((int)flags & 2) != 0;
+			return (flags & FillFlags.Angle) != 0;
 		}
 
 		[SpecialName]
 		private bool IsStyleSet()
 		{
-			return ((int)flags & 4) != 0;
+			return (flags & FillFlags.Style) != 0;
 		}
 
 		[SpecialName]
 		private bool IsPositionSet()
 		{
-			return ((int)flags & 8) != 0;
+			return (flags & FillFlags.Position) != 0;
 		}
 
 		[SpecialName]
 		private bool IsTypeSet()
 		{
-			return ((int)flags & 16) != 0;
+			return (flags & FillFlags.Type) != 0;
 		}
 
 		[SpecialName]
 		private bool IsTransparencySet()
 		{
-			return ((int)flags & 32) != 0;
+			return (flags & FillFlags.Transparency) != 0;
 		}
 	}
 }

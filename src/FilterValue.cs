@@ -109,12 +109,12 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
     /// printed with "00", so 5 becomes "05".
     /// </summary>
     internal void FormatTime(SpreadsheetGear.IRange cell, out string hour, out string minute, out string second) {
-        cell.Value = (object)GetNumber();
+        cell.Value = GetNumber();
         cell.NumberFormat = "HH AM/PM";
         hour = cell.Text;
         cell.NumberFormat = "SS";
         second = cell.Text;
-        cell.Value = (object)GetMinute();
+        cell.Value = GetMinute();
         cell.NumberFormat = "00";
         minute = cell.Text;
     }
@@ -123,7 +123,7 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
     /// result means something only for values loaded as dates.
     /// </summary>
     internal void FormatDate(SpreadsheetGear.IRange cell, out string year, out string month, out string day) {
-        cell.Value = (object)GetNumber();
+        cell.Value = GetNumber();
         cell.NumberFormat = "YYYY";
         year = cell.Text;
         cell.NumberFormat = "MMMM";
@@ -137,13 +137,12 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
     /// </summary>
     internal void Load(SpreadsheetGear.IRange cell, SpreadsheetGear.Advanced.Cells.IValue value) {
         valueType = value.Type;
-        RangeAdapter worksheet = (RangeAdapter)(object)cell.Worksheet;
+        RangeAdapter worksheet = (RangeAdapter)cell.Worksheet;
         CellText cellText;
         worksheet.GetCellText(cell.Row, cell.Column, out cellText);
         cellText.Normalize();
         text = cellText.ToString();
-        SpreadsheetGear.Advanced.Cells.ValueType type = valueType;
-        switch (type) {
+        switch (valueType) {
         default:
             return;
         // Errors are kept as text for matching, with the error code stored for ordering.
@@ -232,7 +231,6 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
         }
         return 0;
     }
-    [System.Reflection.DefaultMember("Item")]
     internal class ValueSet {
         private readonly System.Collections.Generic.List<FilterValue> items;
         private readonly System.Collections.Generic.Dictionary<FilterValue, FilterValue> lookup;
@@ -306,7 +304,7 @@ internal class FilterValue : System.IComparable, System.IEquatable<FilterValue> 
         /// as items.
         /// </summary>
         internal void Add(SpreadsheetGear.IRange cell, SpreadsheetGear.Advanced.Cells.IValue value) {
-            if ((object)value != null) {
+            if (value != null) {
                 FilterValue item = new FilterValue(this);
                 item.Load(cell, value);
                 bool isNew = true;

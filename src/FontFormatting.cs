@@ -366,7 +366,7 @@ internal abstract partial class FontFormatting
 			{
 				// Needs a shape selection with bit 2048 of the selection flags set; other shape
 				// selections have no text target.
-				return this.GetValidator().HasShapes() && ((int)this.GetValidator().SelectionKind() & 2048) != 0;
+				return this.GetValidator().HasShapes() && (this.GetValidator().SelectionKind() & ShapeSelectionKind.Text) != 0;
 			}
 
 			[SpecialName]
@@ -444,7 +444,7 @@ internal abstract partial class FontFormatting
 			}
 			if (this.IsColorSet())
 			{
-				((FontImplBase)(object)font).SetColor(color);
+				((FontImplBase)font).SetColor(color);
 			}
 			if (this.IsUnderlineSet())
 			{

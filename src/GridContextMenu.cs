@@ -61,7 +61,7 @@ internal abstract partial class GridContextMenu
 	/// </summary>
 	protected void RegisterHandlers()
 	{
-		AsyncBridge.Observe(false, _Window.RegisterJobHandler(UiJob.Kind.MenuUpdate, new Func<UiJob, Task>(RefreshMenuItemsAsync)));
+		AsyncBridge.Observe(false, _Window.RegisterJobHandler(UiJob.Kind.MenuUpdate, RefreshMenuItemsAsync));
 	}
 
 	private bool IsInitialized
@@ -151,7 +151,7 @@ internal abstract partial class GridContextMenu
 		DispatchState state = new DispatchState();
 		state.payload = payload;
 		state.owner = this;
-		return WorkbookCloser.RunJob(_Window, UiJob.Kind.MenuUpdate, new Func<UiJob, Task>(state.RunAsync));
+		return WorkbookCloser.RunJob(_Window, UiJob.Kind.MenuUpdate, state.RunAsync);
 	}
 
 	/// <summary>
@@ -227,14 +227,11 @@ internal abstract partial class GridContextMenu
 		return CommandManager.GetActiveValidatorAsync(job);
 	}
 
-	/// <summary>
-	/// Requires the host to also be a CellFormat; otherwise the cast throws InvalidCastException.
-	/// </summary>
 	internal bool inEditingMode
 	{
 		get
 		{
-			return ((CellFormat)_Window).IsEditing();
+			return _Window.IsEditing();
 		}
 	}
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// An element drawn over a window's grid (also named 纾.鯾): the editing panel of a window, the
+/// An element drawn over a window's grid: the editing panel of a window, the
 /// selection of a pane. It paints between a BeginPaint and an EndPaint that save and restore the
 /// canvas's state.
 /// </summary>

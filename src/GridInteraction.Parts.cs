@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 
 /// <summary>
-/// The pointer host's work (the rest of GridInteraction.cs). Each press, move, release and tick of
+/// The pointer host's work. Each press, move, release and tick of
 /// the host's timer runs in a job of the window and reaches the current pointer state. A press goes
 /// to the state that takes the point (the current one when it keeps every press, else the editing
 /// panel's handler, else the active view's (its shapes'), else the default state when it takes it); the state the press returns tracks

@@ -59,7 +59,7 @@ internal abstract partial class GridInteraction
 		// Both a current state and a nonzero status are required.
 		if (HasCurrentState())
 		{
-			return status != 0;
+			return status != PointerButton.None;
 		}
 		return false;
 	}
@@ -211,7 +211,7 @@ internal abstract partial class GridInteraction
 
 	internal void ResetStatusIfReleased(PointerInput point)
 	{
-		// Status is cleared when the point's frame differs from it or the mouse is no longer
+		// Status is cleared when the point's button differs from it or the mouse is no longer
 		// captured.
 		if (point.Button != Status() || !IsMouseCaptured())
 		{

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 /// <summary>
-/// The rest of the editing panel (GridSelection.cs): its frame (the model), the layout area at its
+/// The parts of the editing panel: its frame (the model), the layout area at its
 /// left, whose width the splitter sets, and the panel to its right, with a header above its body
 /// and the input targets Tab moves between; the handlers it offers the pointer, and the area where
 /// its splitter takes the pointer.
@@ -95,9 +95,7 @@ internal abstract partial class GridSelection
     }
 
     /// <summary>
-    /// The frame of the editing panel in the view's pixels; its accessors are named for the cells it
-    /// covers: StartRow is its left, EndRow its top, EndColumn its width, StartColumn its height,
-    /// TotalRows its right and SheetColumnCount its bottom.
+    /// The frame of the editing panel in the view's pixels.
     /// </summary>
     internal sealed class Frame : IBackgroundPainter
     {

@@ -9,7 +9,7 @@ using SheetWindow = CellFormat;
 internal abstract partial class GridSelection : GridElement
 {
   internal GridSelection(SheetWindow window)
-    : base((CellFormat) window)
+    : base(window)
   {
     this.inactiveHandler = this.CreateHandler(false);
     this.activeHandler = this.CreateHandler(true);
@@ -36,15 +36,15 @@ internal abstract partial class GridSelection : GridElement
     }
     else
     {
-      // In the non-simple style the row, first column and count are taken one, two and one less
-      // than StartColumn; with StartColumn 5 that gives 4, 3 and 4.
+      // In the non-simple style the area, inner and panel heights are taken one, two and one less
+      // than FrameHeight; with FrameHeight 5 that gives 4, 3 and 4.
       areaHeight = this.FrameHeight() - 1;
       innerHeight = this.FrameHeight() - 2;
       panelHeight = this.FrameHeight() - 1;
     }
     int panelLeft = this.Layout().Arrange(this.FrameLeft(), this.FrameTop(), areaHeight, innerHeight);
-    // The panel gets the rows the layout did not use: with 20 total rows and 6 arranged, it spans
-    // 14.
+    // The panel gets the width the layout did not use: with FrameRight 20 and the layout ending at
+    // 6, it spans 14.
     int panelWidth = this.FrameRight() - panelLeft;
     this.Panel().SetBounds(new CellRect(panelLeft, this.FrameTop(), panelWidth, panelHeight));
   }
@@ -83,7 +83,7 @@ internal abstract partial class GridSelection : GridElement
   internal void SetEditing(bool value) => this.editing = value;
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal SheetWindow ActiveSheet() => (SheetWindow) this.Owner();
+  internal SheetWindow ActiveSheet() => this.Owner();
 
   [System.Runtime.CompilerServices.SpecialName]
   internal bool HasPendingChanges() => this.pendingChanges;
@@ -103,18 +103,18 @@ internal abstract partial class GridSelection : GridElement
   {
     // A read-only sheet offers no handler at all, whatever the context.
     if (!this.Commands().GetActiveTarget().IsEditable())
-      return (GridHandler) null;
+      return null;
     // Active and inactive contexts each consult their own handler, created once in the
     // constructor.
     if (point.IsActive)
     {
       if (await AsyncBridge.Wrap<bool>(job, this.activeHandler.AcceptsAsync(job, point)))
         return this.activeHandler;
-      return (GridHandler) null;
+      return null;
     }
     if (await AsyncBridge.Wrap<bool>(job, this.inactiveHandler.AcceptsAsync(job, point)))
       return this.inactiveHandler;
-    return (GridHandler) null;
+    return null;
   }
 
   internal void MarkPending() => this.pendingChanges = true;
@@ -149,7 +149,7 @@ internal abstract partial class GridSelection : GridElement
         if (!this.IsSimpleStyle())
         {
           CanvasBrush brush = canvas.GetSystemBrush(SystemColor.Window);
-          ((IBackgroundPainter) this.Model()).FillBackground(canvas, brush, (CanvasPen) null);
+          this.Model().FillBackground(canvas, brush, null);
         }
         this.Panel().PaintHeader(canvas);
         if (!this.IsSimpleStyle())

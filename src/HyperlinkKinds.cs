@@ -20,7 +20,7 @@ internal static class HyperlinkKinds
 }
 
 /// <summary>
-/// What a hyperlink points at: 鯾 is a file or web page.
+/// What a hyperlink points at.
 /// </summary>
 internal enum HyperlinkKind
 {

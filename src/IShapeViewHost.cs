@@ -4,8 +4,8 @@ using SpreadsheetGear.Shapes;
 using EditTarget = PointerInput;
 
 /// <summary>
-/// What the editing of shapes asks of the view that shows them (also named ShapeSheet): the view of
-/// the layer of shapes at a position (衷), the selected shapes and the device they are
+/// What the editing of shapes asks of the view that shows them: the view of
+/// the layer of shapes at a position, the selected shapes and the device they are
 /// measured on.
 /// </summary>
 internal interface IShapeViewHost
@@ -40,7 +40,7 @@ internal interface IShapeViewHost
 }
 
 /// <summary>
-/// What of a view an applied edit refreshes (also named ShapeUpdate): all of it, or the shapes a drag
+/// What of a view an applied edit refreshes: all of it, or the shapes a drag
 /// moves.
 /// </summary>
 [Flags]

@@ -113,7 +113,7 @@ internal abstract class InteriorFormatting
 			[SpecialName]
 			internal override bool HasTarget()
 			{
-				// Despite the shape name, this target reads and writes the selected range's
+				// This target reads and writes the selected range's
 				// interior and depends on a range being selected.
 				return this.GetValidator().HasSelection();
 			}

@@ -108,7 +108,7 @@ internal abstract partial class LineFormatting {
             internal override bool IsAvailable() {
                 // Requires a shape selection and bit 4096 in the selection kind; either alone is
                 // not enough.
-                return GetValidator().HasShapes() && ((int)GetValidator().SelectionKind() & 4096) != 0;
+                return GetValidator().HasShapes() && (GetValidator().SelectionKind() & ShapeSelectionKind.Lined) != 0;
             }
             internal override bool CanEdit() {
                 return GetValidator().CanFormatShapes();
@@ -126,7 +126,7 @@ internal abstract partial class LineFormatting {
                 allowsAutomatic = false;
                 visibilityDefined = line.VisibleDefined;
                 // Arrowheads are offered only when the selection's shape type is 10.
-                hasArrowheads = this.GetShapeRange().ShapeType == (SpreadsheetGear.Shapes.ShapeType)10;
+                hasArrowheads = this.GetShapeRange().ShapeType == SpreadsheetGear.Shapes.ShapeType.Line;
             }
             private SpreadsheetGear.Shapes.IShapeRange GetShapeRange() {
                 return GetValidator().ShapeRange();

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 
 /// <summary>
-/// One pane of a worksheet view (also named Pane, PaneLayout and, in the pane layout's code,
-/// WorksheetView): the cells where one band of rows meets one band of columns. A window split or
-/// frozen across rows has two bands of rows, across columns two bands of columns. Positions are
-/// the view's pixels.
+/// One pane of a worksheet view: the cells where one band of rows meets one band of columns. A
+/// window split or frozen across rows has two bands of rows, across columns two bands of columns.
+/// Positions are the view's pixels.
 /// </summary>
 internal sealed class Pane
 {
@@ -133,9 +132,9 @@ internal sealed class Pane
     }
 
     /// <summary>
-    /// The panes of a worksheet view (also named Pane.PaneList and ViewHost), worked out from the
-    /// view's rectangle and its window's scroll position, splits and freeze; the positions of both
-    /// bands are the window's, so each sheet keeps its own.
+    /// The panes of a worksheet view, worked out from the view's rectangle and its window's scroll
+    /// position, splits and freeze; the positions of both bands are the window's, so each sheet
+    /// keeps its own.
     /// </summary>
     internal sealed class PaneList : UIList<Pane>
     {

@@ -82,7 +82,7 @@ internal struct PixelRect
     }
 
     /// <summary>
-    /// Moves the left (麍) or the top (鸊) edge, keeping the right or the bottom.
+    /// Moves the left or the top edge, keeping the right or the bottom.
     /// </summary>
     internal void SetLeft(int newLeft)
     {

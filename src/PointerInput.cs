@@ -8,15 +8,15 @@ using SpreadsheetGear;
 class PointerInput
 {
 	/// <summary>
-	/// Shortest form always starts visible, with mode 埅.鯾 and justification UiJob.鯾.姙.
+	/// Shortest form always starts visible, with mode PointerMode.Inactive and kind UiJob.PointerKind.None.
 	/// </summary>
 	internal PointerInput(PointerButton button, int clickCount, int row, int column, int extent, bool controlDown, bool altDown, bool shiftDown)
 		: this(button, PointerMode.Inactive, UiJob.PointerKind.None, clickCount, row, column, extent, true, controlDown, altDown, shiftDown)
 	{
 	}
 	/// <summary>
-	/// Single-cell form: the end position is set to the start, so Matches succeeds only when row
-	/// equals endRow and column equals endColumn.
+	/// Single-cell form: the pixel position is set to the row and column, so Matches succeeds only
+	/// when row equals pixelX and column equals pixelY.
 	/// </summary>
 	internal PointerInput(PointerButton button, PointerMode mode, UiJob.PointerKind kind, int clickCount, int row, int column, int extent, bool visible, bool controlDown, bool altDown, bool shiftDown)
 		: this(button, mode, kind, clickCount, row, column, row, column, extent, visible, controlDown, altDown, shiftDown)
@@ -40,7 +40,7 @@ class PointerInput
 	}
 
 	/// <summary>
-	/// Active only in mode 埅.鲁; other flags such as Visible2 or Ready2 play no part.
+	/// Active only in mode PointerMode.Active; other flags such as Visible or ControlDown play no part.
 	/// </summary>
 	internal bool IsActive
 	{
@@ -143,11 +143,11 @@ class PointerInput
 }
 
 /// <summary>
-/// The status of a pointer event (its frame).
+/// The status of a pointer event (its button).
 /// </summary>
 internal enum PointerButton { None, Left, Right }
 
 /// <summary>
-/// The mode of a pointer event; 鲁 is the active one.
+/// The mode of a pointer event: inactive or active.
 /// </summary>
 internal enum PointerMode { Inactive, Active }

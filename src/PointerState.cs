@@ -2,11 +2,10 @@ using System;
 using System.Threading.Tasks;
 
 /// <summary>
-/// A state of the pointer interaction of a window (also named GridHandler, SelectionTracker,
-/// MouseTracker and AbstractAction): the pointer host hands each press, move, tick and release to
-/// its current state, which answers the cursor and the state that follows. A press makes the
-/// state that takes it the current one; its release goes back to the host's default state (a next
-/// state of null).
+/// A state of the pointer interaction of a window: the pointer host hands each press, move, tick
+/// and release to its current state, which answers the cursor and the state that follows. A press
+/// makes the state that takes it the current one; its release goes back to the host's default
+/// state (a next state of null).
 /// </summary>
 internal abstract class PointerState
 {
@@ -90,13 +89,13 @@ internal abstract class PointerState
 }
 
 /// <summary>
-/// The cursor a pointer state asks for: 鴄 is the default arrow, SplitHandle the cursor over a
-/// splitter's handle, ꐮ the one over its secondary handle; the fill handle's, and its cursors
-/// while it inserts rows or columns.
+/// The cursor a pointer state asks for: Default is the default arrow, SplitHandle the cursor over
+/// a splitter's handle, SecondaryHandle the one over its secondary handle; the fill handle's, and
+/// its cursors while it inserts rows or columns.
 /// </summary>
 internal enum TrackerCursor { Default, SplitHandle, SecondaryHandle, FillHandle, InsertRows, InsertColumns }
 
 /// <summary>
-/// What of the keys a pointer state is told: 鯾 is a change of the modifier keys.
+/// What of the keys a pointer state is told: ModifiersChanged is a change of the modifier keys.
 /// </summary>
 internal enum TrackerKeys { ModifiersChanged }

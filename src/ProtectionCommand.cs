@@ -36,7 +36,7 @@ internal abstract partial class ProtectionCommand : Command
       if (!failed)
         return true;
       // Returns true only when the dialog is accepted; TryUnprotect checks each password entered.
-      var result = await this.Prompts().ShowPasswordAsync(owner, this.protectionKey, new PasswordValidator(this.TryUnprotect), "&Password to unprotect sheet:", false);
+      var result = await this.Prompts().ShowPasswordAsync(owner, this.protectionKey, this.TryUnprotect, "&Password to unprotect sheet:", false);
       return result.Item1 == PromptResult.Accepted;
     }
   }

@@ -51,7 +51,7 @@ abstract partial class RangeCommand : CommandRange
 	/// </summary>
 	private void ResetBorder(IBorder border)
 	{
-		border.LineStyle = default(LineStyle);
+		border.LineStyle = LineStyle.None;
 	}
 
 
@@ -751,7 +751,7 @@ abstract partial class RangeCommand : CommandRange
 				return;
 			}
 
-			rangeState = new RangeAdapter.AreaCursor.RangeState((IRange)area, UndoFlagsToRangeStateFlags);
+			rangeState = new RangeAdapter.AreaCursor.RangeState(area, UndoFlagsToRangeStateFlags);
 		}
 
 		/// <summary>
@@ -840,7 +840,7 @@ abstract partial class RangeCommand : CommandRange
 
 			RangeAdapter ws = (RangeAdapter)this.targetRange.Worksheet;
 			CellStore.CellInfo info = default(CellStore.CellInfo);
-			if (!((WorksheetCells)ws).GetCellInfo(targetRange.Row, targetRange.Column, ref info))
+			if (!ws.GetCellInfo(targetRange.Row, targetRange.Column, ref info))
 				return;
 
 			if (RichText != null && RichText.IsRich)
@@ -1185,32 +1185,32 @@ abstract partial class RangeCommand : CommandRange
 
 					try
 					{
-						if (0 != (sideOperation & BorderSide.Top))
+						if ((sideOperation & BorderSide.Top) != 0)
 						{
 							// Row 0 has nothing above it, so no bottom edge is cleared there.
 							if (minRow > 0)
 								ResetBorder(allCells[minRow - 1, minColumn, minRow - 1, maxColumn].Borders[BordersIndex.EdgeBottom]);
 						}
 
-						if (0 != (sideOperation & BorderSide.Left))
+						if ((sideOperation & BorderSide.Left) != 0)
 						{
 							if (minColumn > 0)
 								ResetBorder(allCells[minRow, minColumn - 1, maxRow, minColumn - 1].Borders[BordersIndex.EdgeRight]);
 						}
 
-						if (0 != (sideOperation & BorderSide.Right))
+						if ((sideOperation & BorderSide.Right) != 0)
 						{
 							// 16383 is the last zero-based column index (16384 columns), so there
 							// is no column to the right of it.
-							if (maxColumn < 16383)
+							if (maxColumn < CellRange.MaxColumn)
 								ResetBorder(allCells[minRow, maxColumn + 1, maxRow, maxColumn + 1].Borders[BordersIndex.EdgeLeft]);
 						}
 
-						if (0 != (sideOperation & BorderSide.Bottom))
+						if ((sideOperation & BorderSide.Bottom) != 0)
 						{
 							// 1048575 is the last zero-based row index (1048576 rows), so there is
 							// no row below it.
-							if (maxRow < 1048575)
+							if (maxRow < CellRange.MaxRow)
 								ResetBorder(allCells[maxRow + 1, minColumn, maxRow + 1, maxColumn].Borders[BordersIndex.EdgeTop]);
 						}
 					}
@@ -1429,7 +1429,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = ModifyFlags.None;
 		}
 
 		/// <summary>
@@ -1449,7 +1449,7 @@ abstract partial class RangeCommand : CommandRange
 				// The address starts from the last column and row indices, and every affected area
 				// is unioned into it. Undo then covers the old applies-to range, the copied-from
 				// range and the new applies-to range together.
-				RangeAddress ra = new RangeAddress(16383, 1048575);
+				RangeAddress ra = new RangeAddress(RangeAddress.MaxColumn, RangeAddress.MaxRow);
 				ra.Union(RangeUtil.Get(range));
 				// The second condition is resolved again in the same way as the first, because it
 				// too may be a stale reference.
@@ -1580,7 +1580,7 @@ abstract partial class RangeCommand : CommandRange
 		{
 			this.formatCondition = formatCondition;
 			this.conditionType = type;
-			this.conditionOperator = 0;
+			this.conditionOperator = FormatConditionOperator.None;
 			this.containsOperator = 0;
 			this.timePeriod = 0;
 			this.formula1 = null;
@@ -1738,7 +1738,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = AboveAverageFlags.None;
 		}
 
 		internal override IRange ModifiedRange
@@ -1845,7 +1845,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = Top10Flags.None;
 		}
 
 		internal override IRange ModifiedRange
@@ -1941,7 +1941,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = DuplicateFlags.None;
 		}
 
 		internal override IRange ModifiedRange
@@ -2013,7 +2013,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = IconSetFlags.None;
 		}
 
 		internal override IRange ModifiedRange
@@ -2120,7 +2120,7 @@ abstract partial class RangeCommand : CommandRange
 		{
 			this.formatCondition = formatCondition;
 			userDefineIndex = userDefinedIndex;
-			this.flags = 0;
+			this.flags = IconCriterionFlags.None;
 		}
 
 		public override string DisplayText
@@ -2231,7 +2231,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = DataBarFlags.None;
 		}
 
 		public override string DisplayText
@@ -2347,7 +2347,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.changeFlags = 0;
+			this.changeFlags = DataBarColorFlags.None;
 		}
 
 		public override string DisplayText
@@ -2471,7 +2471,7 @@ abstract partial class RangeCommand : CommandRange
 			: base(range)
 		{
 			this.formatCondition = formatCondition;
-			this.flags = 0;
+			this.flags = ColorScaleFlags.None;
 		}
 
 		public override string DisplayText
@@ -2541,7 +2541,7 @@ abstract partial class RangeCommand : CommandRange
 		{
 			this.formatCondition = formatCondition;
 			this.criterionIndex = criterionIndex;
-			this.flags = 0;
+			this.flags = ColorScaleCriterionFlags.None;
 		}
 
 		public override string DisplayText
@@ -2641,7 +2641,7 @@ abstract partial class RangeCommand : CommandRange
 		{
 			this.formatCondition = formatCondition;
 			this.editingMax = max;
-			this.flags = 0;
+			this.flags = DataBarPointFlags.None;
 		}
 
 		/// <summary>
@@ -2802,8 +2802,7 @@ abstract partial class RangeCommand : CommandRange
 		{
 			this.GetFormatCondition(ref this.formatCondition);
 
-			FormatNumberPageLogic logic = (FormatNumberPageLogic)this.logic;
-			if (logic.HasFormatCode())
+			if (this.logic.HasFormatCode())
 				this.formatCondition.NumberFormat = this.logic.GetFormatCode();
 
 			return true;
@@ -3005,7 +3004,7 @@ abstract partial class RangeCommand : CommandRange
 		internal FormatProtection(IRange range)
 			: base(range)
 		{
-			this.flags = 0;
+			this.flags = ProtectionFlags.None;
 		}
 
 		/// <summary>

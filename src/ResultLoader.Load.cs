@@ -12,13 +12,13 @@ internal partial class ResultLoader
     // Index -1 and incomplete are the reported state whenever loading is refused (null result).
     state.SetIndex(-1);
     state.SetComplete(false);
-    RenderResult result = (RenderResult) null;
-    if (!this.CanLoad(row, column, columns, (GridHandler) state))
-      return result;
+    if (!this.CanLoad(row, column, columns, state))
+      return null;
     int count;
     CellSpan span;
-    // A_3 true measures columns: the offset runs from A_2 to the last column; false measures rows
-    // from A_1 to the last row.
+    RenderResult result;
+    // columns true measures columns: the offset runs from column to the last column; false measures
+    // rows from row to the last row.
     if (columns)
     {
       span = new CellSpan(this.Region().GetColumn1(), this.Region().GetColumn2());

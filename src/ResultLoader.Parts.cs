@@ -1,5 +1,5 @@
 /// <summary>
-/// Whether the touch handles may measure (the rest of ResultLoader.cs and ResultLoader.2.cs).
+/// Whether the touch handles may measure, and whether they must be drawn again.
 /// </summary>
 internal partial class ResultLoader
 {

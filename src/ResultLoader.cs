@@ -191,7 +191,7 @@ internal partial class ResultLoader
 
     private InteractionState GetInteractionState() => this.GetHost().GetInteractionState();
 
-    private RegionLayout GetRegionLayout() => ((ViewBase)this.GetDocument()).GetRegionLayout();
+    private RegionLayout GetRegionLayout() => this.GetDocument().GetRegionLayout();
 
     private Document GetDocument() => this.GetHost().GetDocument();
 
@@ -228,10 +228,10 @@ internal partial class ResultLoader
         // HitTestBar and Draw read whichever value is left.
         this.SetRightRect(this.GetRegionLayout().GetRightRect(this.Region()));
         this.SetBottomRect(this.GetRegionLayout().GetBottomRect(this.Region()));
-        // Used in place of the corner's X when swapped; the viewport row is halved before the
+        // Used in place of the corner's X when swapped; the viewport width is halved before the
         // pixel conversion, so this is not the plain viewport edge.
-        int swappedX = this.GetTextMetrics().ScaleX(((ViewBase)document).ViewportLeft() + document.ViewportWidth() / 2);
-        int mirroredY = this.GetTextMetrics().ScaleY(document.ViewportTop() + ((ViewBase)document).ViewportHeight() / 2);
+        int swappedX = this.GetTextMetrics().ScaleX(document.ViewportLeft() + document.ViewportWidth() / 2);
+        int mirroredY = this.GetTextMetrics().ScaleY(document.ViewportTop() + document.ViewportHeight() / 2);
         int x = this.IsSwapped() ? swappedX : cornerRight;
         int y = this.IsMirrored() ? mirroredY : cornerBottom;
         // A handle is placed only when its centre, shifted by one border, lies inside the border

@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Commands;
 
 /// <summary>
-/// The rest of RowCol: the edge of a column (or row) header under the pointer, the guide marks a drag
+/// The header work of RowCol: the edge of a column (or row) header under the pointer, the guide marks a drag
 /// of it shows, and the resize it ends with. Column headers lie above the view's cells, a standard
 /// row high (300 twips); row headers at their left, a standard column wide (960 twips).
 /// </summary>

@@ -47,7 +47,7 @@ internal abstract partial class RowCol : AbstractAction
 		if (IsActive && CanFormat)
 		{
 			// A double-click sizes to fit at once and returns without starting a drag, so
-			// UpdateUndoRange stays false.
+			// Dragging stays false.
 			if (transition.ClickCount == 2)
 			{
 				await AsyncBridge.Run(job, ResizeAsync(job, true));

@@ -571,8 +571,7 @@ namespace SpreadsheetGear.Commands
 				try { await AsyncBridge.AwaitJob(uiJob, CommandClipboard.PasteAsync(uiJob, this, Range, _pasteType, _pasteOperation, _skipBlanks, _transpose, await UIManager.GetWindowAsync(uiJob, Range.Worksheet.Workbook, true))); }
 				finally
 				{
-					WorkbookSet workbookSet = (WorkbookSet)Range.WorkbookSet;
-					((WorkbookSet)workbookSet)._SetRangeState(null);
+					((WorkbookSet)Range.WorkbookSet)._SetRangeState(null);
 				}
 				return true;
 			}
@@ -623,8 +622,7 @@ namespace SpreadsheetGear.Commands
 					_rangeState = new RangeState(pasteRange, UndoFlagsToRangeStateFlags);
 					_clipboardRange = clipboardRange;
 					_cutRange = cutRange;
-					WorkbookSet workbookSet = (WorkbookSet)Range.WorkbookSet;
-					((WorkbookSet)workbookSet)._SetRangeState(_rangeState);
+					((WorkbookSet)Range.WorkbookSet)._SetRangeState(_rangeState);
 				}
 			}
 

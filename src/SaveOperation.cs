@@ -15,7 +15,7 @@ internal partial class SaveOperation
             await AsyncBridge.Await(job, job.BeginAsync(UiJob.LockMode.Exclusive));
             try
             {
-                var document = ((ISaveSource)target).TakeDocument();
+                var document = target.TakeDocument();
                 if (document is not null)
                 {
                     await AsyncBridge.Await(job, document.WriteAsync(job));

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 /// <summary>
-/// The scroll layout of a view (also named 鱗 and HitTestProvider): it lays the window's scroll bars
-/// out for the view, gives them their ranges, and scrolls the view by keys and by the bars. This part
-/// holds the scrolling; the rest is in SpreadsheetGear.Internal.cs and ScrollablePaneBase.cs.
+/// The scroll layout of a view: it lays the window's scroll bars out for the view, gives them their
+/// ranges, and scrolls the view by keys and by the bars. This part holds the scrolling; the rest is
+/// in SpreadsheetGear.Internal.cs and ScrollBarManager.Scroll.cs.
 /// </summary>
 internal abstract partial class ScrollBarManager
 {

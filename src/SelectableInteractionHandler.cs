@@ -49,13 +49,13 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		{
 			return result;
 		}
-		// Kind 2 elements are never resolved or selected. They can only open the chart explorer,
+		// Elements with ClickCount 2 are never resolved or selected. They can only open the chart explorer,
 		// and only when the options also allow it.
 		if (element.ClickCount == 2)
 		{
 			if (this.OpensExplorer() && this.GetOptions().AllowChartExplorer)
 			{
-				this.OpenPanel("ChartExplorer");
+				this.OpenPanel(UiUtility.ChartExplorerName);
 			}
 			return result;
 		}

@@ -1,5 +1,5 @@
 /// <summary>
-/// What the touch handles of a pane's selection ask of it (the rest of SelectionRenderer.cs): the
+/// What the touch handles of a pane's selection ask of it: the
 /// device they are drawn and measured with, and the pointer's interaction, whose mode shows them.
 /// </summary>
 internal partial class SelectionRenderer

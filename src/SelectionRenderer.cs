@@ -9,7 +9,7 @@ internal partial class SelectionRenderer : GridElement {
         this.hitTester = new ResultLoader(this);
         // The set is sized from the largest zero-based column and row indexes, 16383 and 1048575,
         // so it can hold any cell on the sheet.
-        this.cellSet = new CellSet(16383, 1048575);
+        this.cellSet = new CellSet(CellRange.MaxColumn, CellRange.MaxRow);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal FillHandlePainter GetPainter() => this.painter;
@@ -39,7 +39,7 @@ internal partial class SelectionRenderer : GridElement {
     [System.Runtime.CompilerServices.SpecialName]
     internal BorderStyle GetBorderStyle() => this.GetOwner().GetLayout();
     [System.Runtime.CompilerServices.SpecialName]
-    internal CellFormat GetAppContext() => ((SheetView)this.GetDocument()).AppContext();
+    internal CellFormat GetAppContext() => this.GetDocument().AppContext();
     [System.Runtime.CompilerServices.SpecialName]
     internal Document GetDocument() => this.GetOwner().GetList().GetView();
     internal PixelRect GetCellRect(CellRange cell, bool inflate) {

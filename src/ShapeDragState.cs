@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// A pointer state of a layer of shapes (also named 锭 for the locked layer's): the default state
+/// A pointer state of a layer of shapes: the default state
 /// takes a press beside the shapes while some are selected and selects none; the others take a press
 /// on the shape (or the handle) they were prepared with, select it and drag it, moving or resizing
 /// the selected shapes by the pointer's move since the press.

@@ -1,5 +1,5 @@
 /// <summary>
-/// The rest of ShapeEditorBase.cs: the view and sheet it edits the shapes of, its lock, the active
+/// The state of a ShapeEditorBase: the view and sheet it edits the shapes of, its lock, the active
 /// layer (-1 for none) with the offset of the view's points, and what it makes: the result of no hit,
 /// the state that takes a press on no shape, and the selection controller of its layer (its shape
 /// cache), which the host makes.

@@ -155,7 +155,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	/// <summary>
 	/// Offsets are stored before ApplyOffset, which reads these fields. Falls back to the default
-	/// options when the cache yields no result or the target has no shapes.
+	/// state when the cache yields no result or the target has no shapes.
 	/// </summary>
 	internal async System.Threading.Tasks.Task<EditResult> CollectShapesAsync(UiJob job, ShapeLayerView target, int index, ShapeFrame frame, int offsetX, int offsetY)
 	{
@@ -386,10 +386,10 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// </summary>
 	void IShapeEditor.AdjustPosition(ShapeItem item, int index, ref int x, ref int y)
 	{
-		ShapeLayerView target = this.GetTarget((UiJob)null);
+		ShapeLayerView target = this.GetTarget(null);
 		if (target == null)
 		{
-			target = this.FindTarget((UiJob)null, item.GetShape());
+			target = this.FindTarget(null, item.GetShape());
 		}
 		if (target != null)
 		{
@@ -445,7 +445,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 
 	SpreadsheetGear.Shapes.IShapes IShapeEditor.GetShapes()
 	{
-		ShapeLayerView target = this.GetTarget((UiJob)null);
+		ShapeLayerView target = this.GetTarget(null);
 		if (target == null)
 		{
 			return null;
@@ -492,7 +492,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 				PixelConverter device = this.GetSheet().AcquireDeviceContext();
 				try
 				{
-					ShapeItem.Layer layer = this.GetTarget((UiJob)null).GetLayer();
+					ShapeItem.Layer layer = this.GetTarget(null).GetLayer();
 					int minLeft;
 					int maxLeft;
 					int minTop;

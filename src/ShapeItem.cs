@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// The item of one shape in a layer of shapes (also named ShapeViewData.Entry): the shape, its place in
+/// The item of one shape in a layer of shapes: the shape, its place in
 /// the layer and its bounds in the layer's pixels, from the layer's top left.
 /// </summary>
 internal class ShapeItem
@@ -37,7 +37,7 @@ internal class ShapeItem
     }
 
     /// <summary>
-    /// The view of what the shape holds: none but a chart's (翄).
+    /// The view of what the shape holds: none but a chart's (ChartShapeItem).
     /// </summary>
     internal virtual ShapeLayerView GetView() { return null; }
 

@@ -49,7 +49,7 @@ abstract class ShapeKeyHandler : KeyHandler
     bool handled = await AsyncBridge.Await(job, base.HandleFunctionKeyAsync(job, args));
     // Ctrl+F6 is claimed when the chart explorer option is on and FindCommand finds the
     // "ChartExplorer" tool window, which it activates.
-    if (!handled && args.Key() == KeyCode.F6 && !args.AltDown() && !args.ShiftDown() && args.ControlDown() && GetView().AllowChartExplorer && FindCommand("ChartExplorer") != null)
+    if (!handled && args.Key() == KeyCode.F6 && !args.AltDown() && !args.ShiftDown() && args.ControlDown() && GetView().AllowChartExplorer && FindCommand(UiUtility.ChartExplorerName) != null)
       handled = true;
     return handled;
   }

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// The view of a layer of shapes (also named ShapeTarget): a worksheet's shapes, or a chart's
+/// The view of a layer of shapes: a worksheet's shapes, or a chart's
 /// (ChartView). It lays out the items of the layer's shapes, selects among them, and is idle while no
 /// edit holds it. Its pixels are the layer's, from the layer's top left.
 /// </summary>

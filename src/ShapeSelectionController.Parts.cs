@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// The rest of ShapeSelectionController.cs: its owner, the editor of the layer below it (a chart's
+/// A ShapeSelectionController's owner, the editor of the layer below it (a chart's
 /// shapes) that it makes on first use, selecting a shape with the kind of interaction that selects
 /// it, ending and cancelling an edit of the layer, and finding the pointer state that takes a press
 /// on the layer: the resize state on a handle of the one selected shape, the drag state on a shape.
@@ -199,13 +199,13 @@ internal abstract partial class ShapeSelectionController
 internal enum ShapeStateKind { Default, Locked, Hover, Drag, Resize }
 
 /// <summary>
-/// The interaction that selected the shapes: none (鯾), the keys (鲁), the pointer (鴄), a drag
-/// (鶇), leaving the layer (鸊). While it is not none, the record of the selection waits.
+/// The interaction that selected the shapes: none, the keys, the pointer, a drag,
+/// leaving the layer. While it is not none, the record of the selection waits.
 /// </summary>
 internal enum SelectionSource { None, Keys, Pointer, Drag, Leave }
 
 /// <summary>
-/// What may be done with the selected shapes: move them (鲁), resize them (鴄).
+/// What may be done with the selected shapes: move them, resize them.
 /// </summary>
 [Flags]
 internal enum ShapeActions { None = 0, Move = 1, Resize = 2 }

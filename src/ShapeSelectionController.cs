@@ -28,7 +28,7 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
     [System.Runtime.CompilerServices.SpecialName]
     internal SelectionEditorBase GetActionPanel() => this.GetWorkbookEnv().Editor();
     [System.Runtime.CompilerServices.SpecialName]
-    internal bool HasCache() => null != dataCache;
+    internal bool HasCache() => dataCache != null;
     [System.Runtime.CompilerServices.SpecialName]
     internal bool IsMoveable() => (selectionFlags & ShapeActions.Move) != 0;
     [System.Runtime.CompilerServices.SpecialName]
@@ -66,7 +66,7 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
         // otherwise.
         if (this.HasCache() && this.GetCache().HasStateChange()) {
             ChartView item = this.GetCache().GetTarget(null) as ChartView;
-            if (null != item)
+            if (item != null)
                 return TextFormatter.Format(item.GetSelection().GetElementId());
         }
         return this.GetSelectionRecord().GetName();
@@ -99,10 +99,10 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
             if (!this.NeedsRefresh()) {
                 this.selectionRecord.Clear(false);
                 SpreadsheetGear.Shapes.IShapeRange shapeRange = this.GetSelectedShapes();
-                if (null != shapeRange)
+                if (shapeRange != null)
                     this.selectionRecord.Add(shapeRange);
             }
-            this.GetContext().GetOptions().Clear((InvalidateFlags)32);
+            this.GetContext().GetOptions().Clear(InvalidateFlags.Selection);
         }
     }
     internal System.Threading.Tasks.Task<System.Tuple<ShapeItem, Pane>> CreateShapeViewAsync(UiJob job, SpreadsheetGear.Shapes.IShape shape, bool exact) {
@@ -155,13 +155,13 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
         // The view is redrawn, and the range remembered, only when the owner reports a change.
         if (this.GetOwner().MoveShapes(shapeRange, this.selectedShapes, startX, startY, endX, endY, mode)) {
             this.lastShapeRange = shapeRange;
-            this.GetSheetView().InvalidateShapes((RefreshArea)2);
+            this.GetSheetView().InvalidateShapes(RefreshArea.Shapes);
         }
     }
     private bool TryGetChartShape(ShapeItem shape, out ShapeLayerView view, out ChartShapeItem chart) {
         // A chart is returned only when the shape has a view of the right type and that view holds
         // a chart.
-        view = shape != null ? shape.GetView() as ShapeLayerView : null;
+        view = shape != null ? shape.GetView() : null;
         chart = view != null ? view.GetItem() as ChartShapeItem : null;
         return view != null && chart != null;
     }
@@ -175,7 +175,7 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
     }
     System.Threading.Tasks.Task IShapeViewHost.BeginEditAsync(UiJob job) => this.GetOwner().ActivateAsync(job);
     System.Threading.Tasks.Task<bool> IShapeViewHost.TryEditAsync(UiJob job) {
-        return this.SetShapeVisibilityAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, (RefreshArea)0);
+        return this.SetShapeVisibilityAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, RefreshArea.None);
     }
     System.Threading.Tasks.Task IShapeViewHost.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.ValidateAndApplyAsync(job));
     System.Threading.Tasks.Task IShapeViewHost.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.RunUpdateAsync(job));

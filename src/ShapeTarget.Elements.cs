@@ -1,10 +1,9 @@
 using System.Threading.Tasks;
 
 /// <summary>
-/// The rest of ShapeTarget (also named InteractionHandler and ValueProvider): a handler bound to a
-/// window's view that resolves the element a click hits. A click goes through TranslateElement and
-/// OwnsElement; ResolveElement gives the handler that takes the element, ResolveFallback runs when
-/// none does, and NotifyChanged tells whether the click was handled.
+/// A ShapeTarget bound to a window's view resolves the element a click hits. A click goes through
+/// TranslateElement and OwnsElement; ResolveElement gives the handler that takes the element,
+/// ResolveFallback runs when none does, and NotifyChanged tells whether the click was handled.
 /// </summary>
 internal abstract partial class ShapeTarget
 {

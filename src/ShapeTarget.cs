@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using EditTarget = PointerInput;
 
 /// <summary>
-/// What handles a pointer interaction with a view's shapes (also named ValueProvider).
+/// What handles a pointer interaction with a view's shapes.
 /// </summary>
 internal abstract partial class ShapeTarget
 {

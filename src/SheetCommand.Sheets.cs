@@ -128,9 +128,9 @@ internal abstract partial class SheetCommand : Command
         /// Each flag tests one bit of the protection options; ProtectContents tests the sign bit
         /// through int.MinValue.
         /// </summary>
-        bool ProtectDrawingObjects { get { return ((int)protectionFlags & 0x40000000) != 0; } }
-        bool ProtectScenarios { get { return ((int)protectionFlags & 0x20000000) != 0; } }
-        bool ProtectContents { get { return ((int)protectionFlags & int.MinValue) != 0; } }
+        bool ProtectDrawingObjects { get { return (protectionFlags & ProtectionOptions.DrawingObjects) != 0; } }
+        bool ProtectScenarios { get { return (protectionFlags & ProtectionOptions.Scenarios) != 0; } }
+        bool ProtectContents { get { return (protectionFlags & ProtectionOptions.Contents) != 0; } }
         object protectionKey;
         ProtectionOptions protectionFlags;
         string password;

@@ -15,11 +15,11 @@ internal abstract partial class SheetCommand : Command
     internal async Task<bool> ExecuteAsync(object owner)
     {
       // Nothing is deleted unless the user accepts the warning; declining returns false.
-      if (await AsyncBridge.WithOwner(owner, this.ShowConfirmationWithEventAsync(owner, "This sheet will be permanently deleted from the workbook.", ConfirmationKind.Warning)) != PromptResult.Accepted)
+      if (await AsyncBridge.WithOwner(owner, this.ShowConfirmationWithEventAsync(owner, UiUtility.DeleteSheetWarning, ConfirmationKind.Warning)) != PromptResult.Accepted)
         return false;
       // The deletion runs through the workbook set's InvokeAsync rather than directly on this
       // thread.
-      await AsyncBridge.WithOwner(owner, this.WorkbookSet.InvokeAsync(owner, new Action(this.DeleteSheetCore)));
+      await AsyncBridge.WithOwner(owner, this.WorkbookSet.InvokeAsync(owner, this.DeleteSheetCore));
       return true;
     }
   }
@@ -64,7 +64,7 @@ internal abstract partial class SheetCommand : Command
       {
         // The first unprotect attempt passes a null password; if it throws, the user is asked for
         // one.
-        this.ChartSheet().Unprotect((string) null);
+        this.ChartSheet().Unprotect(null);
       }
       catch (Exception)
       {
@@ -72,7 +72,7 @@ internal abstract partial class SheetCommand : Command
       }
       if (!failed)
         return true;
-      var result = await this.Prompts().ShowPasswordAsync(owner, this.protectionKey, new PasswordValidator(this.TryUnprotect), "&Password to unprotect chart sheet:", false);
+      var result = await this.Prompts().ShowPasswordAsync(owner, this.protectionKey, this.TryUnprotect, "&Password to unprotect chart sheet:", false);
       return result.Item1 == PromptResult.Accepted;
     }
   }
@@ -85,10 +85,10 @@ internal abstract partial class SheetCommand : Command
       // user interface; other states apply at once.
       bool proceed = this.visibility != SheetVisibility.VeryHidden;
       if (!proceed)
-        proceed = await AsyncBridge.WithOwner(owner, this.ShowConfirmationWithEventAsync(owner, "Making the sheet very hidden will make it inaccessible from the user interface.", ConfirmationKind.Warning)) == PromptResult.Accepted;
+        proceed = await AsyncBridge.WithOwner(owner, this.ShowConfirmationWithEventAsync(owner, UiUtility.VeryHiddenWarning, ConfirmationKind.Warning)) == PromptResult.Accepted;
       if (!proceed)
         return false;
-      await AsyncBridge.WithOwner(owner, this.WorkbookSet.InvokeAsync(owner, new Func<SheetVisibility>(this.ApplyVisibility)));
+      await AsyncBridge.WithOwner(owner, this.WorkbookSet.InvokeAsync(owner, this.ApplyVisibility));
       return true;
     }
   }

@@ -87,7 +87,7 @@ internal abstract partial class SheetCommandBase
 	}
 
 	/// <summary>
-	/// Returns ViewportFirstRow of the active target (its width), which SetViewport also compares
+	/// Returns ViewportWidth of the active target, which SetViewport also compares
 	/// against the requested width.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
@@ -116,7 +116,7 @@ internal abstract partial class SheetCommandBase
 
 	internal SheetView GetSheetView()
 	{
-		return ((CellFormat)GetContext()).GetSheetView();
+		return GetContext().GetSheetView();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -507,7 +507,7 @@ internal abstract partial class SheetCommandBase
 				break;
 			case WindowChangeKind.ShapeSelection:
 			{
-				RangeAdapter.WindowInfo window = e.GetWindow() as RangeAdapter.WindowInfo;
+				RangeAdapter.WindowInfo window = e.GetWindow();
 				ISheet sheet = window.GetOwner().AsSheet();
 				// Shape selection on a sheet that is not shown is ignored.
 				if (GetActiveTarget().ActiveSheet() != sheet)
@@ -530,7 +530,7 @@ internal abstract partial class SheetCommandBase
 			}
 			case WindowChangeKind.SheetActivated:
 			{
-				ISheet sheet = (e.GetWindow() as RangeAdapter.WindowInfo).GetOwner().AsSheet();
+				ISheet sheet = e.GetWindow().GetOwner().AsSheet();
 				// An activated chart sheet goes through the target-changed path so the whole
 				// target is invalidated, not just its layers.
 				if (sheet.Type == SheetType.Chart)
@@ -946,7 +946,7 @@ internal abstract partial class SheetCommandBase
 			ViewTarget previous = GetActiveTarget();
 			ViewportInfo viewport = this.GetSelection();
 			activeTarget = workbookTarget;
-			ActiveSheetInfo info = ((CellFormat)GetContext()).GetActiveSheetInfo();
+			ActiveSheetInfo info = GetContext().GetActiveSheetInfo();
 			if (info != null)
 			{
 				switch (info.GetSheet().Type)
@@ -994,7 +994,7 @@ internal abstract partial class SheetCommandBase
 	{
 		if (pendingTarget != null)
 		{
-			((TargetBase)pendingTarget).Transfer(action, ActionMode.Restore);
+			pendingTarget.Transfer(action, ActionMode.Restore);
 			pendingTarget = null;
 		}
 		else
@@ -1011,7 +1011,7 @@ internal abstract partial class SheetCommandBase
 	{
 		if (!object.ReferenceEquals(GetActiveTarget(), target))
 		{
-			((TargetBase)target).Transfer(action, ActionMode.Detach);
+			target.Transfer(action, ActionMode.Detach);
 		}
 	}
 

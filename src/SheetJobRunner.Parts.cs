@@ -4,9 +4,8 @@ using System.Threading.Tasks;
 using SpreadsheetGear;
 
 /// <summary>
-/// The rest of SheetJobRunner (also named CommandRunner, whose file holds the bodies its stubs run):
-/// the window it runs for, the state machines of its stubs, and the stretch of the selection a drag
-/// of a touch handle asks of it.
+/// The window a SheetJobRunner runs for, the state machines of its stubs, and the stretch of the
+/// selection a drag of a touch handle asks of it.
 /// </summary>
 internal partial class SheetJobRunner
 {

@@ -42,7 +42,6 @@ internal partial class SheetJobRunner
 	internal void Reset()
 	{
 		// Intentionally does nothing; the runner holds no per-job state to clear.
-		return;
 	}
 
 	internal System.Threading.Tasks.Task RunAndCommitAsync(UiJob job, CommitRequest request)

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 /// <summary>
-/// The scrolling of a worksheet view's panes, and what its pane layout (SheetPaneBase.cs) asks of
-/// the view.
+/// The scrolling of a worksheet view's panes, and what its pane layout (SheetScrollLayout.Refresh.cs)
+/// asks of the view.
 /// </summary>
 internal abstract partial class SheetScrollLayout
 {

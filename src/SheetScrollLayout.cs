@@ -16,12 +16,12 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
     }
 
     internal Document GetDocument() {
-        return (Document)(object)ActiveSheet();
+        return (Document)ActiveSheet();
     }
 
     /// <summary>
-    /// If A_3 fails the check for its direction, it is replaced by a neighbouring index from the
-    /// document, the call chosen by A_1 and A_2; a valid index comes back unchanged.
+    /// If index fails the check for its direction, it is replaced by a neighbouring index from the
+    /// document, the call chosen by vertical and backward; a valid index comes back unchanged.
     /// </summary>
     internal override int AdjustScrollValue(
         bool primary, bool vertical, bool backward, int index) {
@@ -40,7 +40,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
         bool  frozen  = GetDocument().IsFrozen();
         bool  secondaryHorizontal  = showHorizontal && GetDocument().HasColumnSplit();
         bool  secondaryVertical  = showVertical && GetDocument().HasRowSplit();
-        // In shared mode only one of drop bar and button bar shows per direction; without it both
+        // In shared mode only one of primary bar and secondary bar shows per direction; without it both
         // may show.
         bool  primaryHorizontal = showHorizontal && (    !secondaryHorizontal || !frozen); 
         bool  primaryVertical = showVertical && (!secondaryVertical || !frozen); 
@@ -56,17 +56,14 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
         if (primaryVertical)
         {
             Pane pane = panes.GetBarPane(true, true);
-            int left  = viewRight;
-            int alignLeft  = left;
             int top = pane.Top();
             int alignTop = pane.Bounds().Right();
-            int width= verticalBarWidth;
             int height = pane.Height();
             UpdateBar(
                 true, true, true,
                 sharedVertical,
-                left,  alignLeft,
-                top, alignTop, width, height);
+                viewRight,  viewRight,
+                top, alignTop, verticalBarWidth, height);
         }
         else
         {
@@ -79,20 +76,17 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
         if (secondaryVertical)
         {
             Pane pane = panes.GetBarPane(false, true);
-            int left  = viewRight;
-            int alignLeft  = left;
-            // Next to a drop bar the button bar starts one past its end; alone it starts at the
+            // Next to a primary bar the secondary bar starts one past its end; alone it starts at the
             // document position.
             int top = primaryVertical ? pane.Top() + 1 : GetDocument().CellsTop();
             int alignTop = pane.Bounds().Right();
-            int width= verticalBarWidth;
             // Length is the pane end minus the start; UpdateBar clamps a negative result to zero.
             int height = pane.Bottom() - top;
             UpdateBar(
                 false, true, true,
                 sharedVertical,
-                left,  alignLeft,
-                top, alignTop, width, height);
+                viewRight,  viewRight,
+                top, alignTop, verticalBarWidth, height);
         }
         else
         {
@@ -124,15 +118,13 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
                 left = pane.Left();
             }
             int alignLeft  = pane.Bounds().Height();
-            int top = viewHeight;
             int alignTop = pane.Width();
             int width = pane.Right() - left;
-            int height= horizontalBarHeight;
             UpdateBar(
                 true, false, true,
                 sharedHorizontal,
                 left,  alignLeft,
-                top, alignTop, width, height);
+                viewHeight, alignTop, width, horizontalBarHeight);
         }
         else
         {
@@ -147,24 +139,22 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
             Pane pane = panes.GetBarPane(false, false);
             int left;
             if (primaryHorizontal) {
-                // Follows right after the drop bar, so the two never overlap.
+                // Follows right after the primary bar, so the two never overlap.
                 left = (pane.Left()) + 1;
             } else if (showBox) {
                 left = (int)(boxRatio * GetDocument().CellsWidth());
                 boxRight = left;
             } else {
-                left = ((SheetView)GetDocument()).ViewportOriginX();
+                left = GetDocument().ViewportOriginX();
             }
             int alignLeft  = pane.Bounds().Height();
-            int top = viewHeight;
             int alignTop = GetDocument().CellsWidth();
             int width = pane.Right() - left;
-            int height= horizontalBarHeight;
             UpdateBar(
                 false, false, true,
                 sharedHorizontal,
                 left,  alignLeft,
-                top, alignTop, width, height);
+                viewHeight, alignTop, width, horizontalBarHeight);
         }
         else
         {
@@ -176,14 +166,11 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
         }
         if (showBox)
         {
-            int left = viewLeft;
-            int top = viewHeight;
-            // Split box width runs from TW to R, where R is the last bar edge set above.
-            int width = boxRight-left;
-            int height= horizontalBarHeight;
+            // Split box width runs from viewLeft to boxRight, the last bar edge set above.
+            int width = boxRight-viewLeft;
             UpdateBox(
-                true, left,
-                top, width, height);
+                true, viewLeft,
+                viewHeight, width, horizontalBarHeight);
         }
         else
         {
@@ -237,7 +224,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
                 int value;
                 if (lastShown < max)
                 {
-                    DeviceContext measure = ((SheetView)GetDocument()).AcquireDeviceContext();
+                    DeviceContext measure = GetDocument().AcquireDeviceContext();
                     try
                     {
                         // When the position is below the end, the large step becomes what fits on
@@ -252,7 +239,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
                     }
                     finally
                     {
-                        ((SheetView)GetDocument()).ReleaseDeviceContext();
+                        GetDocument().ReleaseDeviceContext();
                     }
                 }
                 else

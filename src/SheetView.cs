@@ -40,9 +40,9 @@ internal abstract class SheetView : ViewTree.Node
     }
 
     /// <summary>
-    /// The viewport is the view's rectangle in pixels: ViewportTop and ViewportLeft are its left and
-    /// top, ViewportFirstRow and ViewportFirstColumn its width and height, ViewportVisibleColumns
-    /// and ViewportVisibleRows its right and bottom.
+    /// The viewport is the view's rectangle in pixels: ViewportLeft and ViewportTop are its left and
+    /// top, ViewportWidth and ViewportHeight its width and height, ViewportRight and ViewportBottom
+    /// its right and bottom.
     /// </summary>
     internal ViewportInfo Viewport() { return viewport; }
 
@@ -67,7 +67,7 @@ internal abstract class SheetView : ViewTree.Node
     /// <summary>
     /// Reference comparison: true only when the host's active target is this same view.
     /// </summary>
-    internal bool IsActive() { return (object)Host().GetActiveTarget() == this; }
+    internal bool IsActive() { return Host().GetActiveTarget() == this; }
 
     internal ShapeCollection Shapes() { return AppContext().GetShapes(); }
 
@@ -127,7 +127,7 @@ internal abstract class SheetView : ViewTree.Node
 
     internal FormatPalette GetFormatPalette()
     {
-        return ((CellFormat)AppContext()).GetPalette();
+        return AppContext().GetPalette();
     }
 
     internal void Suspend()

@@ -43,7 +43,7 @@ internal abstract class SplitterDragState : PointerState
 
 	internal override System.Threading.Tasks.Task TickAsync(UiJob job, PointerInput point, int ticks)
 	{
-		// The primary handle only follows the point once A_2 reaches 5; smaller values leave it in
+		// The primary handle only follows the point once ticks reaches 5; smaller values leave it in
 		// place.
 		if (ticks >= 5)
 		{
@@ -93,7 +93,7 @@ internal abstract class SplitterDragState : PointerState
 		}
 
 		/// <summary>
-		/// Only Confirm jobs reach the base handling; every other job ends with 醘.ass.
+		/// Only Confirm jobs reach the base handling; every other job ends with PointerState.noNextState.
 		/// </summary>
 		internal override System.Threading.Tasks.Task<PointerState> PressAsync(UiJob job, PointerInput point)
 		{

@@ -191,15 +191,14 @@ internal class ScrollBarLayout
 	}
 	internal void SetPrimary(bool visible, double topValue, double leftValue, double bottomValue, double rightValue, double extentValue)
 	{
-		double positionValue = rightValue;
-		leftValue = leftValue - positionValue + 1.0;
+		leftValue = leftValue - rightValue + 1.0;
 		IsPrimaryVisible(visible);
 		this.Top(topValue);
 		Left(leftValue);
 		Bottom(bottomValue);
 		this.Right(rightValue);
 		Extent(extentValue);
-		Position(positionValue);
+		Position(rightValue);
 	}
 }
 internal class TextCancelEventArgs : CancelEventArgs
@@ -729,11 +728,7 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		ScrollBars().Configure(false, false, false, false, 0, 0, 0, 0, 0, 0);
 		if (isFrozen)
 		{
-			int start = columnCount;
-			int minimum = firstColumn;
-			int size = frozenSize;
-			int maximum = rowCount;
-			ScrollBars().Configure(true, true, true, false, start, start, minimum, minimum, size, maximum);
+			ScrollBars().Configure(true, true, true, false, columnCount, columnCount, firstColumn, firstColumn, frozenSize, rowCount);
 		}
 		else
 		{
@@ -752,17 +747,15 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 				// The split position is the ratio applied to the last row and truncated toward
 				// zero. For example, a ratio of 0.25 with last row 40 gives 10. The later
 				// split-bar size then measures from this point.
-				start = (int)(splitRatio * (double)lastRow);
+				start = (int)(splitRatio * lastRow);
 				end = start;
 			}
 			else
 			{
 				start = firstRow;
 			}
-			int minimum = lastColumn;
 			int size = columnCount - start;
-			int maximum = extent;
-			ScrollBars().Configure(true, false, true, false, start, start, minimum, minimum, size, maximum);
+			ScrollBars().Configure(true, false, true, false, start, start, lastColumn, lastColumn, size, extent);
 		}
 		else
 		{
@@ -770,11 +763,8 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		}
 		if (isSplit)
 		{
-			int start = firstRow;
-			int minimum = lastColumn;
-			int size = end - start;
-			int maximum = extent;
-			ScrollBars().Configure(true, start, minimum, size, maximum);
+			int size = end - firstRow;
+			ScrollBars().Configure(true, firstRow, lastColumn, size, extent);
 		}
 		else
 		{
@@ -923,8 +913,8 @@ internal abstract partial class ScrollBarManager
 		this.context = context;
 		isEnabled = true;
 	}
-	internal abstract void LayoutScrollBars(double splitRatio, int frozenSize, int extent, bool isSplit, bool showSplitBar, bool isFrozen);
-	internal abstract void UpdateScrollBar(bool isPrimary, bool isHorizontal);
+	internal abstract void LayoutScrollBars(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox, bool showHorizontal, bool showVertical);
+	internal abstract void UpdateScrollBar(bool primary, bool vertical);
 	/// <summary>
 	/// The pending flag for scroll bars is cleared only after all four bars have been updated.
 	/// </summary>
@@ -936,16 +926,16 @@ internal abstract partial class ScrollBarManager
 			Options().ClearPending(RefreshFlags.ScrollBars);
 		}
 	}
-	internal virtual int AdjustScrollValue(bool isHorizontal, bool isPrimary, bool byPage, int value)
+	internal virtual int AdjustScrollValue(bool primary, bool vertical, bool backward, int index)
 	{
-		return value;
+		return index;
 	}
 	internal void RunCommand(ScrollCommand command)
 	{
 		this.Command().Execute(command);
 	}
 	/// <summary>
-	/// The fixed order covers both primary and secondary bars, first horizontal, then vertical.
+	/// The fixed order covers both primary and secondary bars, first vertical, then horizontal.
 	/// Once disposed, nothing is updated.
 	/// </summary>
 	internal void UpdateScrollBars()

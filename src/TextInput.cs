@@ -1,7 +1,7 @@
 /// <summary>
 /// Text the host's window received from typing, after its keys went down.
 /// </summary>
-internal partial class TextInput
+internal class TextInput
 {
     private readonly string text;
 
@@ -11,13 +11,10 @@ internal partial class TextInput
     }
 
     internal string Text() { return text; }
-}
 
-/// <summary>
-/// Whether a handler took the text, so it is not typed.
-/// </summary>
-internal partial class TextInput
-{
+    /// <summary>
+    /// Whether a handler took the text, so it is not typed.
+    /// </summary>
     private bool handled;
 
     internal bool Handled() { return handled; }

@@ -88,6 +88,6 @@ internal sealed class TextStyle
 }
 
 /// <summary>
-/// The style of a font; 鯾 is the regular style.
+/// The style of a font: Regular.
 /// </summary>
 internal enum TextFontStyle { Regular }

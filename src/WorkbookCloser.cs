@@ -32,7 +32,7 @@ internal sealed partial class WorkbookCloser : WorkbookControllerBase
                 {
                     if (Workbook.IsModified)
                     {
-                        string message = string.Concat("Do you want to save the changes to ", Workbook.FullName, "?");
+                        string message = "Do you want to save the changes to " + Workbook.FullName + "?";
                         MessageResult answer = await AsyncBridge.Run<MessageResult>(job, Owner.ShowMessageAsync(job, message, MessageButtons.YesNoCancel));
                         // Cancel stops the close. No does not save but still closes. Yes closes
                         // only if the save succeeds.
@@ -44,7 +44,7 @@ internal sealed partial class WorkbookCloser : WorkbookControllerBase
                 }
                 else if (Workbook.IsModified)
                 {
-                    string message = string.Concat("This workbook will be permanently removed from the workbook set.\r\nDo you want to save the changes to ", Workbook.FullName, "?");
+                    string message = UiUtility.RemoveWorkbookWarning + "\r\nDo you want to save the changes to " + Workbook.FullName + "?";
                     MessageResult answer = await AsyncBridge.Run<MessageResult>(job, Owner.ShowMessageAsync(job, message, MessageButtons.YesNoCancel));
                     if (answer == MessageResult.Cancel)
                         proceed = false;
@@ -53,7 +53,7 @@ internal sealed partial class WorkbookCloser : WorkbookControllerBase
                 }
                 else
                 {
-                    MessageResult answer = await AsyncBridge.Run<MessageResult>(job, Owner.ShowMessageAsync(job, "This workbook will be permanently removed from the workbook set.", MessageButtons.OkCancel));
+                    MessageResult answer = await AsyncBridge.Run<MessageResult>(job, Owner.ShowMessageAsync(job, UiUtility.RemoveWorkbookWarning, MessageButtons.OkCancel));
                     proceed = answer == MessageResult.Ok;
                 }
             }
@@ -295,8 +295,8 @@ internal sealed partial class WorkbookCloser : WorkbookControllerBase
             if (string.IsNullOrEmpty(displayName))
                 displayName = "protected workbook";
             else
-                displayName = string.Concat("'", displayName, "'");
-            Tuple<MessageResult, string> answer = await PromptForTextAsync(job, null, new PasswordValidator(ValidatePassword), string.Concat("&Password to open ", displayName, ":"), false);
+                displayName = "'" + displayName + "'";
+            Tuple<MessageResult, string> answer = await PromptForTextAsync(job, null, ValidatePassword, "&Password to open " + displayName + ":", false);
             // Any answer other than Ok, including cancel, returns null instead of a workbook.
             if (answer.Item1 != MessageResult.Ok)
                 return null;

@@ -126,10 +126,10 @@ internal class WorkbookSetSerializer : IDisposable
 			StreamingWorkbook workbook = (StreamingWorkbook)_workbookSet.Workbooks[workbookIndex];
 			BufferStream dataStream = new BufferStream();
 			StreamingWorkbook.ImageLockState lockImagesWhileSaving0 = workbook.ImagesLockedWhileSaving;
-			if (ImageLock.NotEquals(lockImagesWhileSaving0.ShallowAccessToImagesToLock, (ImageLock)null))
+			if (ImageLock.NotEquals(lockImagesWhileSaving0.ShallowAccessToImagesToLock, null))
 			{
 				workbook.LockImagesWhileSaving(ImageUtil.Empty);
-				workbook.LockImagesWhileSaving((ImageStore)null);
+				workbook.LockImagesWhileSaving(null);
 			}
 
 			try

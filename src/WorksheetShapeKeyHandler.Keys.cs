@@ -146,7 +146,7 @@ internal abstract partial class WorksheetShapeKeyHandler : Client
 	}
 
 	/// <summary>
-	/// Runs one of two navigation steps, depending on the current state.
+	/// Confirms the text edit that is open, else begins the edit of a shape's text.
 	/// </summary>
 	internal async Task<bool> ToggleTextEditAsync(AsyncContext context)
 	{
@@ -170,7 +170,7 @@ internal abstract partial class WorksheetShapeKeyHandler : Client
 		bool handled = await AsyncBridge.Await(context, HandleFunctionKeyAsync(context, keys));
 		// F6 is claimed only with Shift alone, and only when the explorer is both allowed and
 		// found by name.
-		if (!handled && keys.Key() == KeyCode.F6 && !keys.AltDown() && !keys.ControlDown() && keys.ShiftDown() && GetView().AllowShapeExplorer && FindCommand("ShapeExplorer") != null)
+		if (!handled && keys.Key() == KeyCode.F6 && !keys.AltDown() && !keys.ControlDown() && keys.ShiftDown() && GetView().AllowShapeExplorer && FindCommand(UiUtility.ShapeExplorerName) != null)
 		{
 			handled = true;
 		}
@@ -250,7 +250,7 @@ internal abstract partial class WorksheetShapeKeyHandler : Client
 	}
 
 	/// <summary>
-	/// Runs a command with the given values and then the follow-up command.
+	/// Selects the shape at the point (extending the selection when asked), then ends the layer edit.
 	/// </summary>
 	internal async Task SelectAndEndEditAsync(AsyncContext context, int x, int y, bool extend)
 	{

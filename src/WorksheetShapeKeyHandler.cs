@@ -13,9 +13,9 @@ internal abstract partial class WorksheetShapeKeyHandler
     }
 
     /// <summary>
-    /// The editor of the window's texts (鼐), the shapes the window has selected (鯾), and the two
-    /// steps of the keys that end the edit under way (鯾) or begin the edit of the first selected
-    /// shape's text (鲁).
+    /// The editor of the window's texts (GetEditor), the shapes the window has selected
+    /// (GetSelectedShapes), and the two steps of the keys that end the edit under way
+    /// (ConfirmEditAsync) or begin the edit of the first selected shape's text (BeginTextEditAsync).
     /// </summary>
     private EditController GetEditor() { return (EditController)GetView().GetCloser().Editor(); }
 

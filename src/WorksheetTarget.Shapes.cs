@@ -6,7 +6,7 @@ using SpreadsheetGear.Shapes;
 using EditTarget = PointerInput;
 
 /// <summary>
-/// The shapes of the worksheet shown (the rest of WorksheetTarget.cs): the view shows the sheet's
+/// The shapes of the worksheet shown: the view shows the sheet's
 /// layer of shapes to the editor of those shapes, which the host makes with the view as its sheet;
 /// a press on a shape goes to the state the editor's selection controller finds for it, the keys
 /// to that controller's handler while shapes are selected, the name box names the selected shape,

@@ -1,4 +1,4 @@
-// Stand-in for the workbook engine, which can't be had: a rectangular block of cells (also CellBlock, RangeAddress),
+// Stand-in for the workbook engine, which can't be had: a rectangular block of cells,
 // 0-based and inclusive, that can grow to include others.
 public sealed partial class CellRange
 {

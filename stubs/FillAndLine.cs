@@ -101,7 +101,8 @@ namespace SpreadsheetGear.Charts
     }
 }
 
-// What a gradient is made of, as the fill dialog hands it on: its type (鸊), its direction (麍) and its stops (龓).
+// What a gradient is made of, as the fill dialog hands it on: its type (GradientType), its direction (GradientStyle)
+// and its stops (GradientStop).
 public static class GradientData
 {
     public enum GradientType { Linear, Radial, Rectangular, Path }
@@ -162,8 +163,9 @@ internal sealed class FillData
     internal List<GradientData.GradientStop> Stops = new List<GradientData.GradientStop>();
 }
 
-// A fill. 벩, 뾻 and 븲 change the angle, direction and type of its gradient in place; 상 makes it the default
-// gradient, 쀾 a whole given gradient and 셄 a preset one.
+// A fill. SetGradientAngle, SetGradientStyle and SetGradientType change the angle, direction and type of its
+// gradient in place; SetDefaultGradient makes it the default gradient, SetGradient a whole given gradient and
+// SetPresetGradient a preset one.
 internal sealed class FillFormatAdapter : FormatList<FillData>, IFillFormat, IGradientStops
 {
     // Each preset's colours, spread evenly from the first stop to the last.

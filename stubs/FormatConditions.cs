@@ -450,7 +450,7 @@ public partial class RangeAdapter
     }
 }
 
-// A block of cells (also RangeAddress) that grows to take in the ranges put into it; it starts empty, at the last
+// A block of cells that grows to take in the ranges put into it; it starts empty, at the last
 // cell of the sheet.
 public sealed partial class CellRange
 {

@@ -7,7 +7,7 @@ public partial class RangeAdapter
     // The block of cells in use (A1 alone on an empty sheet).
     public IRange UsedRange => Cursor(GetUsedCellRange());
 
-    // Whether a row (鸊) or a column (鼐) is shown, that is not hidden.
+    // Whether a row (IsRowShown) or a column (IsColumnShown) is shown, that is not hidden.
     public bool IsRowShown(int row) => !Xl.Row(row + 1).IsHidden;
 
     public bool IsColumnShown(int column) => !Xl.Column(column + 1).IsHidden;

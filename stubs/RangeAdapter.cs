@@ -1,4 +1,4 @@
-// Stand-in for the workbook engine, which can't be had: the worksheet (also WorksheetCells, WorksheetAPI, TabImpl), over a ClosedXML sheet.
+// Stand-in for the workbook engine, which can't be had: the worksheet, over a ClosedXML sheet.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -8,7 +8,7 @@ using SpreadsheetGear.Shapes;
 using Xunit;
 
 /// <summary>
-/// The AutoFilter drop-down (J23) on a filtered table, with a host menu that maps the menu's item members as a
+/// The AutoFilter drop-down on a filtered table, with a host menu that maps the menu's item members as a
 /// platform menu does: Visible flags the active entry, IsChecked reads that flag back and sets the entry enabled,
 /// IsExpanded shows it, Data and Parent are the item's tag.
 /// </summary>

@@ -25,7 +25,7 @@ public class FormatDialogTests
         internal static async Task<Sheet> CreateAsync()
         {
             var f = new Sheet();
-            f.Window = (WorkbookWindow)await f.S.Closer.GetWindowAsync(f.S.Job, f.S.Workbook, true);
+            f.Window = await f.S.Closer.GetWindowAsync(f.S.Job, f.S.Workbook, true);
             IShapes shapes = f.S.Sheet.Shapes;
             shapes.AddShape(AutoShapeType.Rectangle, 0, 0, 50, 50);
             shapes.AddTextBox(60, 0, 50, 50);

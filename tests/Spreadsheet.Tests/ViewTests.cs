@@ -210,7 +210,7 @@ internal sealed class TestSheetView : WorksheetTarget
     internal override void Invalidate(RepaintFlags flags) => ActiveRange().Invalidate(flags);
     internal override Task CommitAsync(UiJob job) => Style().CommitAsync(job);
     internal override Client CreateDefaultResult() => new KeyboardTests.GridKeys(Host().GetContext());
-    // Whether the keys of selected shapes go to the worksheet's handler of them (譴), else ShapeKeyHandler.
+    // Whether the keys of selected shapes go to the worksheet's handler of them (WorksheetShapeKeyHandler), else ShapeKeyHandler.
     internal bool WorksheetShapeKeys;
     internal override ShapeEditorBase CreateShapeEditor() => new TestShapeEditor(Host(), this);
 }

@@ -1,4 +1,3 @@
-using JobManager = WorkbookCloser;
 using SheetWindow = CellFormat;
 using TaskObserver = AsyncBridge;
 

@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
-using SheetNode = Pane;
 using UiCommandItem = DocumentCommandItem;
-using UiItem = PointerState;
 
 abstract class AsyncCommandItem : UiCommandItem
 {
@@ -13,13 +11,13 @@ abstract class AsyncCommandItem : UiCommandItem
     /// A press runs the click handler, and the ticks of the host's timer while it is held the toggle
     /// handler, with the pane under the pointer.
     /// </summary>
-    internal override Task<UiItem> PressAsync(UiJob job, PointerInput state) => OnClickCommandAsync(job, state);
+    internal override Task<PointerState> PressAsync(UiJob job, PointerInput state) => OnClickCommandAsync(job, state);
 
     internal override Task TickAsync(UiJob job, PointerInput state, int ticks) => OnToggleCommandAsync(ticks, state, Parent);
 
-    async private Task<UiItem> OnClickCommandAsync(UiJob job, PointerInput state)
+    async private Task<PointerState> OnClickCommandAsync(UiJob job, PointerInput state)
     {
-        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.PressAsync(job, state));
+        PointerState result = await AsyncBridge.RunAsync<PointerState>(job, base.PressAsync(job, state));
         // Refresh waits for the command to finish and runs only when the loader check returns
         // true.
         if (await AsyncBridge.RunAsync<bool>(job, Loader.CheckAsync(job)))
@@ -27,7 +25,7 @@ abstract class AsyncCommandItem : UiCommandItem
         return result;
     }
 
-    async private Task OnToggleCommandAsync(int level, PointerInput state, SheetNode node)
+    async private Task OnToggleCommandAsync(int level, PointerInput state, Pane node)
     {
         // Levels below 5 return without running anything or refreshing.
         if (level >= 5)

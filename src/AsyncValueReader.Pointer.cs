@@ -1,4 +1,3 @@
-using GridHandler = PointerState;
 using ViewComponent = SheetView;
 
 internal abstract partial class AsyncValueReader : ViewComponent
@@ -7,7 +6,7 @@ internal abstract partial class AsyncValueReader : ViewComponent
   /// Returns the handler only when it agrees it can run in this context; otherwise null, so callers
   /// must treat null as "command not available".
   /// </summary>
-  internal override async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(
+  internal override async System.Threading.Tasks.Task<PointerState> GetHandlerAsync(
     UiJob job,
     PointerInput point)
   {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ColorPicker = IItemPicker;
-using ControllerBase = WorkbookControllerBase;
 using FilterComparison = CustomFilterOperator;
 using FilterTreeNode = ITreeNode;
 using IconPicker = IIconPicker;

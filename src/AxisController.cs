@@ -1,14 +1,12 @@
 using System.Threading.Tasks;
 using System;
 using AxisState = HandlerState;
-using ItemsContext = System.Object;
 using ItemsRequest = ItemsArgs;
 using ResetRequest = ResetArgs;
-using UiCollections = Pane;
 
 internal abstract partial class AxisController
 {
-	internal async Task ApplyItems(ItemsRequest request, UiJob job, ItemsContext context)
+	internal async Task ApplyItems(ItemsRequest request, UiJob job, object context)
 	{
 		// Only completed requests on a focused view are processed; anything else returns without
 		// marking the request handled.

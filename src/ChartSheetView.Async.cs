@@ -2,8 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
-using EditTarget = PointerInput;
-using InteractionState = PointerInput;
 using ResolvedValue = HitResult;
 using SheetState = ShapeEditorBase;
 using ValueProvider = ShapeTarget;
@@ -30,7 +28,7 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
     /// provider if it accepts the state, else null. The shapes of the chart come before both: the
     /// view offers the state of its shape editor first (GetHandlerAsync).
     /// </summary>
-    internal async Task<ValueProvider> ResolveOrFallbackAsync(InteractionState state, UiJob job)
+    internal async Task<ValueProvider> ResolveOrFallbackAsync(PointerInput state, UiJob job)
     {
         if (state.IsActive)
         {
@@ -97,7 +95,7 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
         internal AsyncTaskMethodBuilder<ShapeTarget> builder;
         internal ChartSheetView owner;
         internal UiJob job;
-        internal EditTarget target;
+        internal PointerInput target;
         internal int state;
         private TaskAwaiter<ShapeTarget> awaiter;
 
@@ -105,7 +103,7 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
         {
             ChartSheetView view = owner;
             UiJob run = job;
-            EditTarget aim = target;
+            PointerInput aim = target;
             Step(ref this, ref builder, ref awaiter, ref state, () => view.ResolveOrFallbackAsync(aim, run));
         }
 

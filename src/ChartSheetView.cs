@@ -1,5 +1,3 @@
-using EditAction = RefreshArea;
-using EditTarget = PointerInput;
 using LayoutChange = InvalidateFlags;
 using ResolvedValue = HitResult;
 using SelectionInfo = ShapeSelectionController;
@@ -210,7 +208,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         stateMachine.builder.Start<ChartSheetView.ResolveValueStateMachine>(ref stateMachine);
         return stateMachine.builder.Task;
     }
-    internal override System.Threading.Tasks.Task<ShapeTarget> ResolveOrFallbackAsync(UiJob job, EditTarget target) {
+    internal override System.Threading.Tasks.Task<ShapeTarget> ResolveOrFallbackAsync(UiJob job, PointerInput target) {
         ChartSheetView.ResolveOrFallbackStateMachine stateMachine = default;
         stateMachine.builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder<ShapeTarget>.Create();
         stateMachine.owner = this;
@@ -490,7 +488,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     System.Threading.Tasks.Task IShapeViewHost.CancelEditAsync(UiJob job) {
         return AsyncBridge.CompletedTask;
     }
-    System.Threading.Tasks.Task<System.Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force) {
+    System.Threading.Tasks.Task<System.Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, PointerInput target, ShapeTarget current, bool force) {
         return AsyncBridge.FromResult<System.Tuple<bool, ShapeTarget>>(new System.Tuple<bool, ShapeTarget>(false, null));
     }
     ShapeLayerView IShapeViewHost.GetChartView(UiJob job, int position) {
@@ -513,7 +511,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     void IShapeViewHost.ReleaseDeviceContext() {
         base.ReleaseDeviceContext();
     }
-    EditTarget IShapeViewHost.Normalize(EditTarget target) {
+    PointerInput IShapeViewHost.Normalize(PointerInput target) {
         return target;
     }
     System.Threading.Tasks.Task<bool> IShapeViewHost.CanEditAsync(UiJob job, ShapeLayerView view) {
@@ -525,7 +523,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         stateMachine.builder.Start<ChartSheetView.CanEditStateMachine>(ref stateMachine);
         return stateMachine.builder.Task;
     }
-    System.Threading.Tasks.Task IShapeViewHost.ApplyAsync(UiJob job, EditAction action) {
+    System.Threading.Tasks.Task IShapeViewHost.ApplyAsync(UiJob job, RefreshArea action) {
         ChartSheetView.ApplyStateMachine stateMachine = default;
         stateMachine.builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder.Create();
         stateMachine.owner = this;
@@ -535,7 +533,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         stateMachine.builder.Start<ChartSheetView.ApplyStateMachine>(ref stateMachine);
         return stateMachine.builder.Task;
     }
-    bool IShapeViewHost.CanEdit(EditTarget target) {
+    bool IShapeViewHost.CanEdit(PointerInput target) {
         return base.CanEditShapes();
     }
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using SpreadsheetGear.Commands;
-using EditState = CommandState;
 using KeyRequest = KeyInput;
 
 internal abstract partial class Client
@@ -27,7 +26,7 @@ internal abstract partial class Client
                     {
                         // Edit state is fetched only after the modifier check passes, so plain X,
                         // C or V keystrokes never trigger this query.
-                        EditState state = await AsyncBridge.Await(
+                        CommandState state = await AsyncBridge.Await(
                             job,
                             GetEditStateAsync(job));
                         canCut = state.CanCut();
@@ -47,7 +46,7 @@ internal abstract partial class Client
                     bool canCopy = request.ControlDown() && !request.ShiftDown();
                     if (canCopy)
                     {
-                        EditState state = await AsyncBridge.Await(
+                        CommandState state = await AsyncBridge.Await(
                             job,
                             GetEditStateAsync(job));
                         canCopy = state.CanCopy();
@@ -65,7 +64,7 @@ internal abstract partial class Client
                     bool canPaste = request.ControlDown() && !request.ShiftDown();
                     if (canPaste)
                     {
-                        EditState state = await AsyncBridge.Await(
+                        CommandState state = await AsyncBridge.Await(
                             job,
                             GetEditStateAsync(job));
                         // Paste availability is itself asynchronous, unlike cut and copy, so it
@@ -192,7 +191,7 @@ internal abstract partial class Client
 
     internal CommandManager GetUndoManager() { return host.GetCloser().GetCommandManager(); }
 
-    internal Task<EditState> GetEditStateAsync(UiJob job) { return GetUndoManager().GetActiveValidatorAsync(job); }
+    internal Task<CommandState> GetEditStateAsync(UiJob job) { return GetUndoManager().GetActiveValidatorAsync(job); }
 
     /// <summary>
     /// The tool window (explorer) of the name, which the host's tool factory makes and activates;

@@ -1,15 +1,12 @@
 using System.Threading.Tasks;
 using CommandRunner = SheetJobRunner;
-using FormulaInfo = System.String;
-using SheetNode = Pane;
 using TextMetrics = DeviceScale;
-using UiItem = PointerState;
 using WorkbookDocument = WorksheetTarget;
 
-abstract partial class DocumentCommandItem : UiItem
+abstract partial class DocumentCommandItem : PointerState
 {
     private Document _document;
-    private SheetNode _pressedPane;
+    private Pane _pressedPane;
 
     internal DocumentCommandItem(GridInteraction host, Document document) : base(host)
     {
@@ -21,9 +18,9 @@ abstract partial class DocumentCommandItem : UiItem
     /// </summary>
     override internal bool IsEnabled { get => !Document.IsReadOnly(); }
 
-    override async internal Task<UiItem> PressAsync(UiJob job, PointerInput state)
+    override async internal Task<PointerState> PressAsync(UiJob job, PointerInput state)
     {
-        UiItem result = await AsyncBridge.RunAsync<UiItem>(job, base.PressAsync(job, state));
+        PointerState result = await AsyncBridge.RunAsync<PointerState>(job, base.PressAsync(job, state));
         // Recorded only after the base command completes; if it throws, the previously pressed pane
         // stays.
         _pressedPane = Parent;
@@ -44,11 +41,11 @@ abstract partial class DocumentCommandItem : UiItem
     /// <summary>
     /// Each getter queries the document again on every access; only PressedPane is stored.
     /// </summary>
-    internal FormulaInfo Formula { get => Document.AppContext().ActiveCell()?.Formula; }
+    internal string Formula { get => Document.AppContext().ActiveCell()?.Formula; }
     internal CellRangeInfo Target { get => Parent.GetRangeInfo(); }
-    internal SheetNode PressedPane { get => _pressedPane; }
-    internal SheetNode Book { get => Document.GetParent(); }
-    internal SheetNode Parent { get => Document.GetParent(); }
+    internal Pane PressedPane { get => _pressedPane; }
+    internal Pane Book { get => Document.GetParent(); }
+    internal Pane Parent { get => Document.GetParent(); }
     internal PixelRect Area { get => Parent.Bounds(); }
     internal SpreadsheetGear.IRange Range { get => Document.AppContext().Selection(); }
     internal TextMetrics Metrics { get => Parent.GetTextMetrics(); }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using EditContext = CellFormat;
-using EditorHost = WorkbookCloser;
 using EditSelection = CellFormat;
 using KeyPressInput = TextInput;
 

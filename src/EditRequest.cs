@@ -1,4 +1,3 @@
-using RequestBase = EditRequest;
 using RichText = RichRun.RichText;
 
 internal class EditRequest : EditEventArgs

@@ -6,11 +6,7 @@ using SpreadsheetGear.Commands;
 using static SpreadsheetGear.Commands.CommandRange;
 using CellValueType = SpreadsheetGear.Advanced.Cells.ValueType;
 using GridCommands = RangeCommand;
-using MouseState = PointerInput;
-using MouseTracker = PointerState;
-using Numeric = System.Math;
 using SelectionTracker = DocumentCommandItem;
-using ViewContext = GridInteraction;
 using ViewSnapshot = WindowController.InputState;
 
 internal abstract class FillHandleTracker : SelectionTracker
@@ -18,13 +14,13 @@ internal abstract class FillHandleTracker : SelectionTracker
 	private bool isDragging;
 	private bool fillVertically;
 
-	internal FillHandleTracker(ViewContext context, Document document) : base(context, document)
+	internal FillHandleTracker(GridInteraction context, Document document) : base(context, document)
 	{
 	}
 
 	internal override bool IsExclusive() => false;
 
-	internal override TrackerCursor GetCursor(MouseState state)
+	internal override TrackerCursor GetCursor(PointerInput state)
 	{
 		if (state.ShiftDown)
 		{
@@ -35,19 +31,19 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return TrackerCursor.FillHandle;
 	}
 
-	internal override TrackerCursor GetCursor(MouseState state, TrackerKeys keys)
+	internal override TrackerCursor GetCursor(PointerInput state, TrackerKeys keys)
 	{
 		return GetCursor(state);
 	}
 
-	internal override Task<bool> AcceptsAsync(UiJob job, MouseState state)
+	internal override Task<bool> AcceptsAsync(UiJob job, PointerInput state)
 	{
 		return AsyncBridge.Wrap(Parent.FillTracker().HitTestAsync(state.PixelX, state.PixelY));
 	}
 
-	internal override async Task<MouseTracker> PressAsync(UiJob job, MouseState state)
+	internal override async Task<PointerState> PressAsync(UiJob job, PointerInput state)
 	{
-		MouseTracker result = await AsyncBridge.Track(job, base.PressAsync(job, state));
+		PointerState result = await AsyncBridge.Track(job, base.PressAsync(job, state));
 		if (!AllowsDragFill() && !AllowsCellDrag())
 			return result;
 		// Dragging starts only if any open cell edit can be ended. Otherwise isDragging stays
@@ -62,7 +58,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return result;
 	}
 
-	internal override async Task TickAsync(UiJob job, MouseState state, int ticks)
+	internal override async Task TickAsync(UiJob job, PointerInput state, int ticks)
 	{
 		if (!isDragging || ticks < 5)
 			return;
@@ -70,7 +66,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		UpdateFillRange(GetState(state));
 	}
 
-	internal override Task MoveAsync(UiJob job, MouseState state)
+	internal override Task MoveAsync(UiJob job, PointerInput state)
 	{
 		if (isDragging)
 		{
@@ -83,14 +79,14 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return AsyncBridge.Completed;
 	}
 
-	internal override bool CanStop(MouseState state)
+	internal override bool CanStop(PointerInput state)
 	{
 		return !isDragging || InputState().IsIdle();
 	}
 
-	internal override async Task<MouseTracker> ReleaseAsync(UiJob job, MouseState state)
+	internal override async Task<PointerState> ReleaseAsync(UiJob job, PointerInput state)
 	{
-		MouseTracker result = await AsyncBridge.Track(job, base.ReleaseAsync(job, state));
+		PointerState result = await AsyncBridge.Track(job, base.ReleaseAsync(job, state));
 		if (isDragging)
 		{
 			FillRangeTracker tracker = FillTracker;
@@ -119,7 +115,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return result;
 	}
 
-	internal override bool CanShowHint(MouseState state)
+	internal override bool CanShowHint(PointerInput state)
 	{
 		return !isDragging || FillTracker.IsTargetVisible();
 	}
@@ -250,7 +246,7 @@ internal abstract class FillHandleTracker : SelectionTracker
 		return await ExecuteCommandAsync(job, command, false);
 	}
 
-	private void UpdateFillRange(MouseState state)
+	private void UpdateFillRange(PointerInput state)
 	{
 		BorderStyle layout = Book.GetLayout();
 		FillRangeTracker tracker = FillTracker;
@@ -314,10 +310,10 @@ internal abstract class FillHandleTracker : SelectionTracker
 				// The pointer is diagonally outside the source, so the axis with the larger gap
 				// wins. Pointer 30px right and 10px below gives 10/30 < 1, which fills
 				// horizontally.
-				double dx = Numeric.Abs((x < left ? left : right) - x);
+				double dx = Math.Abs((x < left ? left : right) - x);
 				if (dx > 0d)
 				{
-					if (Numeric.Abs((y < top ? top : bottom) - y) / dx < 1d)
+					if (Math.Abs((y < top ? top : bottom) - y) / dx < 1d)
 						fillVertically = false;
 				}
 			}

@@ -1,5 +1,5 @@
-using FormatInfo = System.Globalization.NumberFormatInfo;
-using ListItems = System.Collections.Generic.List<string>;
+using System.Collections.Generic;
+using System.Globalization;
 using RangeCommands = RangeCommand;
 
 internal abstract class FormControlView : ShapeView {
@@ -66,7 +66,7 @@ internal abstract class FormControlView : ShapeView {
         }
         return AsyncBridge.Completed;
     }
-    internal FormatInfo GetFormatInfo() {
+    internal NumberFormatInfo GetFormatInfo() {
         return GetWorkbook().GetFormatInfo();
     }
     internal bool HasOwnerShape() {
@@ -135,8 +135,8 @@ internal abstract class FormControlView : ShapeView {
         }
         return AsyncBridge.Completed;
     }
-    internal ListItems GetListItems(bool expanded, out int topIndex) {
-        ListItems items = GetParent().GetOwner().GetControlItems(base.GetShapeInfo(), GetIndex(), expanded, out topIndex);
+    internal List<string> GetListItems(bool expanded, out int topIndex) {
+        List<string> items = GetParent().GetOwner().GetControlItems(base.GetShapeInfo(), GetIndex(), expanded, out topIndex);
         // Starts the visible list three items above the reported top, never below zero; for
         // example a reported top of 2 gives 0 and 10 gives 7.
         topIndex = System.Math.Max(topIndex - 3, 0);

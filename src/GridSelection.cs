@@ -1,7 +1,6 @@
 using CellRect = PixelRect;
 using EditOptions = InvalidationState;
 using GridCanvas = Canvas;
-using GridHandler = PointerState;
 using LineKind = PenKind;
 using SheetDescriptor = ViewHost;
 using SheetWindow = CellFormat;
@@ -99,7 +98,7 @@ internal abstract partial class GridSelection : GridElement
     this.pendingChanges = false;
   }
 
-  internal async System.Threading.Tasks.Task<GridHandler> GetHandlerAsync(UiJob job, PointerInput point)
+  internal async System.Threading.Tasks.Task<PointerState> GetHandlerAsync(UiJob job, PointerInput point)
   {
     // A read-only sheet offers no handler at all, whatever the context.
     if (!this.Commands().GetActiveTarget().IsEditable())

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using SpreadsheetGear.Shapes;
-using EditTarget = PointerInput;
 
 /// <summary>
 /// What the editing of shapes asks of the view that shows them: the view of
@@ -18,7 +17,7 @@ internal interface IShapeViewHost
 
     Task CancelEditAsync(UiJob job);
 
-    Task<Tuple<bool, ShapeTarget>> ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force);
+    Task<Tuple<bool, ShapeTarget>> ResolveTargetAsync(UiJob job, ShapeLayerView view, PointerInput target, ShapeTarget current, bool force);
 
     ShapeLayerView GetChartView(UiJob job, int position);
 
@@ -30,13 +29,13 @@ internal interface IShapeViewHost
 
     void ReleaseDeviceContext();
 
-    EditTarget Normalize(EditTarget target);
+    PointerInput Normalize(PointerInput target);
 
     Task<bool> CanEditAsync(UiJob job, ShapeLayerView view);
 
     Task ApplyAsync(UiJob job, RefreshArea area);
 
-    bool CanEdit(EditTarget target);
+    bool CanEdit(PointerInput target);
 }
 
 /// <summary>

@@ -1,6 +1,5 @@
 using ChartCommands = ChartCommand;
 using CommandValidator = CommandState;
-using ShapeCommands = ShapeRangeCommand;
 internal abstract partial class LineFormatting {
     internal abstract partial class Source {
         /// <summary>
@@ -114,7 +113,7 @@ internal abstract partial class LineFormatting {
                 return GetValidator().CanFormatShapes();
             }
             internal override void CreateCommand(out SpreadsheetGear.Commands.Command command, out LineFormatting.Options options) {
-                ShapeCommands.FormatLineCommand formatCommand = new ShapeCommands.FormatLineCommand(this.GetShapeRange());
+                ShapeRangeCommand.FormatLineCommand formatCommand = new ShapeRangeCommand.FormatLineCommand(this.GetShapeRange());
                 command = formatCommand;
                 options = formatCommand.GetSettings();
             }

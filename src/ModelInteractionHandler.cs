@@ -1,5 +1,4 @@
 using InteractionHandler = ShapeTarget;
-using UiElement = PointerInput;
 
 internal abstract class ModelInteractionHandler : InteractionHandler
 {
@@ -30,12 +29,12 @@ internal abstract class ModelInteractionHandler : InteractionHandler
 	/// <summary>
 	/// The element is mapped through the model first, then resolved against the sheet.
 	/// </summary>
-	internal override UiElement TranslateElement(UiElement element)
+	internal override PointerInput TranslateElement(PointerInput element)
 	{
 		return this.Sheet.Resolve(this.Model.MapElement(element));
 	}
 
-	internal override bool OwnsElement(UiElement element)
+	internal override bool OwnsElement(PointerInput element)
 	{
 		return this.Sheet.Contains(element);
 	}

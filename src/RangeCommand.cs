@@ -18,7 +18,6 @@ using FormatValidationPageLogic = DataValidation.Settings;
 using RangeAddress = CellRange;
 using RangeUtil = EscWorksheetEventsSuppress;
 using WorksheetAPI = RangeAdapter.ProtectionImpl;
-using WorksheetCells = RangeAdapter;
 
 abstract partial class RangeCommand : CommandRange
 {

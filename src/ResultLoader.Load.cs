@@ -1,5 +1,3 @@
-using GridHandler = PointerState;
-
 internal partial class ResultLoader
 {
   internal async System.Threading.Tasks.Task<RenderResult> LoadAsync(

@@ -1,15 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
-using AreaList = System.Collections.Generic.List<CellRange>;
 using CellRegion = CellRange;
 using DrawingPen = CanvasPen;
-using InteractionState = GridInteraction;
 using PixelScaler = DeviceScale;
-using Rectangle = PixelRect;
 using RenderContext = Canvas;
 using SelectionHost = SelectionRenderer;
 using TextMetrics = DeviceScale;
-using ViewBase = Document;
 
 /// <summary>
 /// Holds the touch handles and resize bars for one selected range; every rectangle is rebuilt by
@@ -21,11 +18,11 @@ internal partial class ResultLoader
     private bool isSwapped;
     private bool isMirrored;
     private CellRegion region;
-    private Rectangle cornerRect;
-    private Rectangle leftRect;
-    private Rectangle topRect;
-    private Rectangle rightRect;
-    private Rectangle bottomRect;
+    private PixelRect cornerRect;
+    private PixelRect leftRect;
+    private PixelRect topRect;
+    private PixelRect rightRect;
+    private PixelRect bottomRect;
 
     internal ResultLoader(SelectionHost host) => this.host = host;
 
@@ -52,7 +49,7 @@ internal partial class ResultLoader
     {
         if (this.HasLeftSlot())
         {
-            Rectangle leftHandleRect = this.LeftRect();
+            PixelRect leftHandleRect = this.LeftRect();
             // The target grows by 75% of the handle width on every side; a 20-pixel handle gains
             // 15 each way and becomes 50 pixels square, easier to hit with a finger.
             int inflate = leftHandleRect.Width() * 75 / 100;
@@ -62,7 +59,7 @@ internal partial class ResultLoader
         }
         if (this.HasTopSlot())
         {
-            Rectangle topHandleRect = this.TopRect();
+            PixelRect topHandleRect = this.TopRect();
             int inflate = topHandleRect.Width() * 75 / 100;
             topHandleRect.Inflate(inflate, inflate);
             if (topHandleRect.Contains(x, y))
@@ -74,7 +71,7 @@ internal partial class ResultLoader
 
     internal bool HitTestBar(int x, int y, bool useRight, PixelScaler scaler)
     {
-        Rectangle rect = useRight ? this.RightRect() : this.BottomRect();
+        PixelRect rect = useRight ? this.RightRect() : this.BottomRect();
         if (rect.IsEmpty())
             return false;
         // The bottom bar's target grows by 150 horizontally and 75 vertically in scaled units; for
@@ -111,7 +108,7 @@ internal partial class ResultLoader
         if (this.HasBottomSlot())
         {
             DrawingPen pen = context.GetPen(PenKind.TouchHandleBorder);
-            Rectangle rect = this.BottomRect();
+            PixelRect rect = this.BottomRect();
             // The outline is drawn one border height up from the stored rectangle; only its two
             // vertical edges are drawn.
             rect.Offset(0, -this.GetBorderHeight());
@@ -125,7 +122,7 @@ internal partial class ResultLoader
         if (this.HasRightSlot())
         {
             DrawingPen pen = context.GetPen(PenKind.TouchHandleBorder);
-            Rectangle rect = this.RightRect();
+            PixelRect rect = this.RightRect();
             // The outline is drawn one border width to the left; only its top and bottom edges are
             // drawn.
             rect.Offset(-this.GetBorderWidth(), 0);
@@ -140,7 +137,7 @@ internal partial class ResultLoader
 
     private void ResetScratch()
     {
-        Rectangle empty = Rectangle.Empty;
+        PixelRect empty = PixelRect.Empty;
         this.SetBottomRect(empty);
         this.SetRightRect(empty);
         this.SetTopRect(empty);
@@ -163,25 +160,25 @@ internal partial class ResultLoader
 
     private RenderDevice GetDevice() => this.GetHost().GetDevice();
 
-    private Rectangle CornerRect() => this.cornerRect;
+    private PixelRect CornerRect() => this.cornerRect;
 
-    private void SetCornerRect(Rectangle value) => this.cornerRect = value;
+    private void SetCornerRect(PixelRect value) => this.cornerRect = value;
 
-    private Rectangle LeftRect() => this.leftRect;
+    private PixelRect LeftRect() => this.leftRect;
 
-    private void SetLeftRect(Rectangle value) => this.leftRect = value;
+    private void SetLeftRect(PixelRect value) => this.leftRect = value;
 
-    private Rectangle TopRect() => this.topRect;
+    private PixelRect TopRect() => this.topRect;
 
-    private void SetTopRect(Rectangle value) => this.topRect = value;
+    private void SetTopRect(PixelRect value) => this.topRect = value;
 
-    private Rectangle RightRect() => this.rightRect;
+    private PixelRect RightRect() => this.rightRect;
 
-    private void SetRightRect(Rectangle value) => this.rightRect = value;
+    private void SetRightRect(PixelRect value) => this.rightRect = value;
 
-    private Rectangle BottomRect() => this.bottomRect;
+    private PixelRect BottomRect() => this.bottomRect;
 
-    private void SetBottomRect(Rectangle value) => this.bottomRect = value;
+    private void SetBottomRect(PixelRect value) => this.bottomRect = value;
 
     private BorderStyle GetBorderStyle() => this.GetHost().GetBorderStyle();
 
@@ -189,7 +186,7 @@ internal partial class ResultLoader
 
     private SelectionHost GetHost() => this.host;
 
-    private InteractionState GetInteractionState() => this.GetHost().GetInteractionState();
+    private GridInteraction GetInteractionState() => this.GetHost().GetInteractionState();
 
     private RegionLayout GetRegionLayout() => this.GetDocument().GetRegionLayout();
 
@@ -205,7 +202,7 @@ internal partial class ResultLoader
         if (this.GetInteractionState().Mode() != InteractionMode.Touch)
             return;
         Document document = this.GetDocument();
-        AreaList areas = document.GetSelection().Areas();
+        List<CellRange> areas = document.GetSelection().Areas();
         if (areas.Count() != 1)
             return;
         this.SetRegion(areas.First());
@@ -242,7 +239,7 @@ internal partial class ResultLoader
             int top = y - radius;
             int right = x + radius;
             int bottom = y + radius;
-            this.SetLeftRect(Rectangle.FromLTRB(left, top, right, bottom));
+            this.SetLeftRect(PixelRect.FromLTRB(left, top, right, bottom));
         }
         x = this.IsSwapped() ? swappedX : this.CornerRect().Left();
         y = this.IsMirrored() ? mirroredY : this.CornerRect().Top();
@@ -259,7 +256,7 @@ internal partial class ResultLoader
                 int top = y - radius;
                 int right = x + radius;
                 int bottom = y + radius;
-                this.SetTopRect(Rectangle.FromLTRB(left, top, right, bottom));
+                this.SetTopRect(PixelRect.FromLTRB(left, top, right, bottom));
             }
         }
         // The vertical bar depends on mirroring and the horizontal bar on swapping; with neither,
@@ -283,7 +280,7 @@ internal partial class ResultLoader
             int top = rangeTop + inset;
             int right = left + thickness;
             int bottom = rangeBottom - inset;
-            this.SetBottomRect(Rectangle.FromLTRB(left, top, right, bottom));
+            this.SetBottomRect(PixelRect.FromLTRB(left, top, right, bottom));
         }
         if (showHorizontalBar)
         {
@@ -294,7 +291,7 @@ internal partial class ResultLoader
             int top = cornerBottom + margin;
             int right = rangeRight - inset;
             int bottom = top + thickness;
-            this.SetRightRect(Rectangle.FromLTRB(left, top, right, bottom));
+            this.SetRightRect(PixelRect.FromLTRB(left, top, right, bottom));
         }
     }
 }

@@ -3,8 +3,6 @@
 using System.Threading.Tasks;
 using AbstractAction = DocumentCommandItem;
 using AbstractManager = GridInteraction;
-using IUiState = PointerState;
-using UiTransition = PointerInput;
 
 internal abstract partial class RowCol : AbstractAction
 {
@@ -30,7 +28,7 @@ internal abstract partial class RowCol : AbstractAction
 		set => calcWidthHeightCanFreeze = value;
 	}
 
-	internal override async Task<bool> AcceptsAsync(UiJob job, UiTransition transition)
+	internal override async Task<bool> AcceptsAsync(UiJob job, PointerInput transition)
 	{
 		renderResult = CanFormat
 			? await AsyncBridge.Run(job, RenderAsync(job, transition))
@@ -39,9 +37,9 @@ internal abstract partial class RowCol : AbstractAction
 		return renderResult is not null;
 	}
 
-	internal override async Task<IUiState> PressAsync(UiJob job, UiTransition transition)
+	internal override async Task<PointerState> PressAsync(UiJob job, PointerInput transition)
 	{
-		IUiState next = await AsyncBridge.Run(job, base.PressAsync(job, transition));
+		PointerState next = await AsyncBridge.Run(job, base.PressAsync(job, transition));
 		Dragging = false;
 
 		if (IsActive && CanFormat)
@@ -66,7 +64,7 @@ internal abstract partial class RowCol : AbstractAction
 		return next;
 	}
 
-	internal override Task MoveAsync(UiJob job, UiTransition transition)
+	internal override Task MoveAsync(UiJob job, PointerInput transition)
 	{
 		if (Dragging)
 		{
@@ -83,14 +81,14 @@ internal abstract partial class RowCol : AbstractAction
 		return AsyncBridge.Completed;
 	}
 
-	internal override bool CanSkip(UiTransition transition)
+	internal override bool CanSkip(PointerInput transition)
 	{
 		return !Dragging || Document.GetSelection().Areas().Count == 0;
 	}
 
-	internal override async Task<IUiState> ReleaseAsync(UiJob job, UiTransition transition)
+	internal override async Task<PointerState> ReleaseAsync(UiJob job, PointerInput transition)
 	{
-		IUiState next = await AsyncBridge.Run(job, base.ReleaseAsync(job, transition));
+		PointerState next = await AsyncBridge.Run(job, base.ReleaseAsync(job, transition));
 
 		if (Dragging)
 		{

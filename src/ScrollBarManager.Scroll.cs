@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using PaneLayout = Pane;
 using ScrollEventData = ScrollRequest;
 using ScrollEventKind = ScrollAction;
 
@@ -12,7 +11,7 @@ internal abstract partial class ScrollBarManager
   /// Turns one scroll-bar event into view scrolling; while the thumb is being dragged the flag
   /// isDisposed marks that a commit is still owed.
   /// </summary>
-  private async Task OnScrollAsync(bool isAsync, Pane.PaneList host, IList<PaneLayout> layouts, ScrollEventData scroll)
+  private async Task OnScrollAsync(bool isAsync, Pane.PaneList host, IList<Pane> layouts, ScrollEventData scroll)
   {
     // Rounds the bar value to the nearest whole step, so 3.5 becomes 4.
     int position = (int) Math.Round(scroll.Amount());

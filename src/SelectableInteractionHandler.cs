@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using System;
 using InteractionHandler = ShapeTarget;
-using UiElement = PointerInput;
 
 internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 {
@@ -18,17 +17,17 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		}
 	}
 
-	internal override HitBehavior GetHitBehavior(UiElement element)
+	internal override HitBehavior GetHitBehavior(PointerInput element)
 	{
 		return HitBehavior.Default;
 	}
 
-	internal override Task<bool> CanHandleAsync(UiJob job, UiElement element)
+	internal override Task<bool> CanHandleAsync(UiJob job, PointerInput element)
 	{
 		return AsyncBridge.FromResult(true);
 	}
 
-	internal override async Task<InteractionHandler> ResolveElement(UiJob job, UiElement element)
+	internal override async Task<InteractionHandler> ResolveElement(UiJob job, PointerInput element)
 	{
 		InteractionHandler result = await AsyncBridge.WrapResult(job, base.ResolveElement(job, element));
 		ElementInfo info = this.GetElementInfo(job);
@@ -73,7 +72,7 @@ internal abstract class SelectableInteractionHandler : ModelInteractionHandler
 		return result;
 	}
 
-	internal override async Task<InteractionHandler> ResolveFallback(UiJob job, UiElement element)
+	internal override async Task<InteractionHandler> ResolveFallback(UiJob job, PointerInput element)
 	{
 		InteractionHandler result = await AsyncBridge.WrapResult(job, base.ResolveFallback(job, element));
 		ElementInfo info = this.GetElementInfo(job);

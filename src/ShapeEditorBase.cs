@@ -1,14 +1,9 @@
 using DocumentInfo = WorkbookInternals.DocumentInfo;
-using DragResult = ShapeDragState;
-using EditResult = PointerState;
 using EditorContext = CellFormat;
-using LockResult = ShapeDragState;
 using PixelConverter = DeviceContext;
 using RefreshFlags = RepaintFlags;
 using ShapeArea = Canvas;
 using ShapeCache = ShapeSelectionController;
-using ShapeExtra = Pane;
-using ShapeFrame = PointerInput;
 using ShapeMetrics = DeviceScale;
 using ShapeRenderer = RenderDevice;
 using ShapeSheet = IShapeViewHost;
@@ -157,7 +152,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// Offsets are stored before ApplyOffset, which reads these fields. Falls back to the default
 	/// state when the cache yields no result or the target has no shapes.
 	/// </summary>
-	internal async System.Threading.Tasks.Task<EditResult> CollectShapesAsync(UiJob job, ShapeLayerView target, int index, ShapeFrame frame, int offsetX, int offsetY)
+	internal async System.Threading.Tasks.Task<PointerState> CollectShapesAsync(UiJob job, ShapeLayerView target, int index, PointerInput frame, int offsetX, int offsetY)
 	{
 		this.shapeIndex = index;
 		this.offsetX = offsetX;
@@ -165,7 +160,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		frame = this.ApplyOffset(frame);
 		if (target != null && target.HasShapes())
 		{
-			EditResult result = await AsyncBridge.Await<EditResult>(job, this.GetShapeCache().CollectAsync(job, target.GetLayer(), frame));
+			PointerState result = await AsyncBridge.Await<PointerState>(job, this.GetShapeCache().CollectAsync(job, target.GetLayer(), frame));
 			if (result != null)
 			{
 				return result;
@@ -178,7 +173,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return null;
 	}
 
-	internal async System.Threading.Tasks.Task<EditResult> BeginSelectionDragAsync(UiJob job, ShapeLayerView target, int index, DragInfo drag)
+	internal async System.Threading.Tasks.Task<PointerState> BeginSelectionDragAsync(UiJob job, ShapeLayerView target, int index, DragInfo drag)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -188,12 +183,12 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		var state = this.GetShapeCache().GetLockedState();
 		if (await AsyncBridge.Await<bool>(job, state.BeginAsync(job, drag)))
 		{
-			return await AsyncBridge.ResultOf<LockResult>(state);
+			return await AsyncBridge.ResultOf<ShapeDragState>(state);
 		}
 		return null;
 	}
 
-	internal async System.Threading.Tasks.Task<EditResult> BeginItemDragAsync(UiJob job, ShapeLayerView target, int index, ShapeItem item)
+	internal async System.Threading.Tasks.Task<PointerState> BeginItemDragAsync(UiJob job, ShapeLayerView target, int index, ShapeItem item)
 	{
 		this.shapeIndex = index;
 		if (target == null || !target.HasShapes())
@@ -203,7 +198,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		var state = this.GetShapeCache().GetDragState();
 		if (await AsyncBridge.Await<bool>(job, state.BeginAsync(job, item.GetId(), true)))
 		{
-			return await AsyncBridge.ResultOf<DragResult>(state);
+			return await AsyncBridge.ResultOf<ShapeDragState>(state);
 		}
 		return null;
 	}
@@ -279,12 +274,12 @@ internal abstract partial class ShapeEditorBase : IShapeController
 	/// Shifts all four edges by the stored offsets. The same frame is returned untouched when both
 	/// offsets are zero. Example: offset (3, -2) maps left 10 to 13 and top 10 to 8.
 	/// </summary>
-	internal ShapeFrame ApplyOffset(ShapeFrame frame)
+	internal PointerInput ApplyOffset(PointerInput frame)
 	{
-		ShapeFrame result;
+		PointerInput result;
 		if (this.offsetX != 0 || this.offsetY != 0)
 		{
-			result = new ShapeFrame(frame.Button, frame.Mode, frame.Kind, frame.ClickCount, frame.Row + this.offsetX, frame.Column + this.offsetY, frame.PixelX + this.offsetX, frame.PixelY + this.offsetY, frame.Extent, frame.Visible, frame.ControlDown, frame.AltDown, frame.ShiftDown);
+			result = new PointerInput(frame.Button, frame.Mode, frame.Kind, frame.ClickCount, frame.Row + this.offsetX, frame.Column + this.offsetY, frame.PixelX + this.offsetX, frame.PixelY + this.offsetY, frame.Extent, frame.Visible, frame.ControlDown, frame.AltDown, frame.ShiftDown);
 		}
 		else
 		{
@@ -325,19 +320,19 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return this.GetSheet().BeginEditAsync(job);
 	}
 
-	System.Threading.Tasks.Task IShapeEditor.BeginDragAsync(UiJob job, ShapeFrame frame)
+	System.Threading.Tasks.Task IShapeEditor.BeginDragAsync(UiJob job, PointerInput frame)
 	{
 		return AsyncBridge.CompletedTask;
 	}
 
-	System.Threading.Tasks.Task IShapeEditor.EndDragAsync(UiJob job, ShapeFrame frame)
+	System.Threading.Tasks.Task IShapeEditor.EndDragAsync(UiJob job, PointerInput frame)
 	{
 		return AsyncBridge.CompletedTask;
 	}
 
-	async System.Threading.Tasks.Task<System.Tuple<ShapeItem, ShapeExtra>> IShapeEditor.GetPairAsync(UiJob job, ShapeArea area, SpreadsheetGear.Shapes.IShape shape, bool exact)
+	async System.Threading.Tasks.Task<System.Tuple<ShapeItem, Pane>> IShapeEditor.GetPairAsync(UiJob job, ShapeArea area, SpreadsheetGear.Shapes.IShape shape, bool exact)
 	{
-		return new System.Tuple<ShapeItem, ShapeExtra>(await AsyncBridge.Await<ShapeItem>(job, this.GetShapeAsync(job, area, shape)), null);
+		return new System.Tuple<ShapeItem, Pane>(await AsyncBridge.Await<ShapeItem>(job, this.GetShapeAsync(job, area, shape)), null);
 	}
 
 	private async System.Threading.Tasks.Task<ShapeItem> GetShapeAsync(UiJob job, ShapeArea area, SpreadsheetGear.Shapes.IShape shape)
@@ -647,7 +642,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return AsyncBridge.CompletedTask;
 	}
 
-	ShapeFrame IShapeEditor.AdjustFrame(ShapeFrame frame)
+	PointerInput IShapeEditor.AdjustFrame(PointerInput frame)
 	{
 		return frame;
 	}
@@ -657,7 +652,7 @@ internal abstract partial class ShapeEditorBase : IShapeController
 		return this.GetSheet().ApplyAsync(job, update);
 	}
 
-	bool IShapeEditor.HitsFrame(ShapeFrame frame)
+	bool IShapeEditor.HitsFrame(PointerInput frame)
 	{
 		return this.GetSheet().CanEdit(frame);
 	}

@@ -1,12 +1,11 @@
 using System.Threading.Tasks;
-using EditTarget = PointerInput;
 
 /// <summary>
 /// What handles a pointer interaction with a view's shapes.
 /// </summary>
 internal abstract partial class ShapeTarget
 {
-    internal abstract Task<bool> CanHandleAsync(UiJob job, EditTarget state);
+    internal abstract Task<bool> CanHandleAsync(UiJob job, PointerInput state);
 }
 
 /// <summary>
@@ -24,7 +23,7 @@ internal sealed class ExecutionShapeTarget : ShapeTarget
         this.whenIdle = whenIdle;
     }
 
-    internal override Task<bool> CanHandleAsync(UiJob job, EditTarget state)
+    internal override Task<bool> CanHandleAsync(UiJob job, PointerInput state)
     {
         return Task.FromResult(whenIdle || execution.IsRunning());
     }

@@ -4,7 +4,6 @@ using CharactersImpl = ShapeCharacters;
 using EditKey = KeyCode;
 using EditSelection = CellFormat;
 using RichTextRuns = RichRun.RichText;
-using ShapeCommands = ShapeCommand;
 using ShapeSource = ShapeSelectionController;
 using TextMetrics = DeviceScale;
 
@@ -125,12 +124,12 @@ internal abstract class ShapeTextSession : EditSession
 		/// <summary>
 		/// Returns null once the shape can no longer be resolved.
 		/// </summary>
-		internal ShapeCommands.ShapeTextCommand CreateCommand(ChangeKind kind)
+		internal ShapeCommand.ShapeTextCommand CreateCommand(ChangeKind kind)
 		{
 			IShape shape = Shape();
 			if (shape != null)
 			{
-				return new ShapeCommands.ShapeTextCommand(shape, Session(), kind);
+				return new ShapeCommand.ShapeTextCommand(shape, Session(), kind);
 			}
 			return null;
 		}

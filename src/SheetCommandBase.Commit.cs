@@ -1,5 +1,3 @@
-using EditState = InvalidationState.EditState;
-
 internal abstract partial class SheetCommandBase
 {
   /// <summary>
@@ -11,7 +9,7 @@ internal abstract partial class SheetCommandBase
     if (!this.GetOptions().HasPendingEdit())
       return;
     await AsyncBridge.Wrap(job, this.GetWorkbook().ApplyPendingAsync(job));
-    this.GetOptions().Clear(EditState.Applied);
+    this.GetOptions().Clear(InvalidationState.EditState.Applied);
   }
 
   private async System.Threading.Tasks.Task RunEditSequenceAsync(UiJob job)

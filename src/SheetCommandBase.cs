@@ -3,7 +3,6 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using ActiveSheetInfo = ViewHost;
-using EditAction = Canvas;
 using EditorContext = CellFormat;
 using TargetBase = ViewTree.Node;
 using ViewTarget = SheetView;
@@ -44,7 +43,7 @@ internal abstract partial class SheetCommandBase
 
 	private bool dirty;
 
-	internal abstract EditAction CreateAction();
+	internal abstract Canvas CreateAction();
 
 	protected abstract ViewTarget CreateChartTarget();
 
@@ -980,7 +979,7 @@ internal abstract partial class SheetCommandBase
 		workbookTarget = CreateWorkbookTarget();
 	}
 
-	private void PrepareAction(EditAction action)
+	private void PrepareAction(Canvas action)
 	{
 		GetActiveTarget().Prepare(action, true);
 	}
@@ -990,7 +989,7 @@ internal abstract partial class SheetCommandBase
 	/// target detaches from the action, and the active one then applies it twice, once through each
 	/// interface.
 	/// </summary>
-	private void ApplyAction(EditAction action)
+	private void ApplyAction(Canvas action)
 	{
 		if (pendingTarget != null)
 		{
@@ -1007,7 +1006,7 @@ internal abstract partial class SheetCommandBase
 		((TargetBase.Editable)GetActiveTarget()).Apply(action, true);
 	}
 
-	private void DetachAction(EditAction action, ViewTarget target)
+	private void DetachAction(Canvas action, ViewTarget target)
 	{
 		if (!object.ReferenceEquals(GetActiveTarget(), target))
 		{

@@ -1,6 +1,5 @@
 using CommandTarget = SheetView;
 using CommitRequest = CommandContext;
-using EditState = SelectionEditorBase;
 using JobResult = Client;
 using RunRequest = CommandContext;
 using SheetServer = CellFormat;
@@ -14,7 +13,7 @@ internal partial class SheetJobRunner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal EditState get_Editor()
+	internal SelectionEditorBase get_Editor()
 	{
 		return get_Server().GetCloser().Editor();
 	}

@@ -2,10 +2,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using LayoutContext = DeviceContext;
-using PaneLayout = Pane;
-using PaneUI = Pane;
 using ViewportInfo = PixelRect;
-using WorksheetView = Pane;
 
 internal abstract partial class SheetScrollLayout : ScrollBarManager
 {
@@ -15,7 +12,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager
         /// Pushes each view's selection or block range through ApplyRange, then records freeze-pane
         /// changes for undo; refresh stays suspended until every view is handled.
         /// </summary>
-        private async Task ApplyRangesAsync(bool isAsync, bool selectionChanged, bool layoutChanged, PaneUI.UIList<WorksheetView> views, IList<WorksheetView> activeViews)
+        private async Task ApplyRangesAsync(bool isAsync, bool selectionChanged, bool layoutChanged, Pane.UIList<Pane> views, IList<Pane> activeViews)
         {
             this.SuspendRefresh(selectionChanged | layoutChanged);
             try
@@ -24,7 +21,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager
                 {
                     for (int index = 0; index < views.Count; index++)
                     {
-                        WorksheetView view = views[index];
+                        Pane view = views[index];
                         // Views outside the active set just reapply their own selection as both
                         // old and new range.
                         if (!activeViews.Contains(view))
@@ -65,7 +62,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager
                 // are still recorded.
                 for (int index = 0; index < activeViews.Count; index++)
                 {
-                    WorksheetView view = activeViews[index];
+                    Pane view = activeViews[index];
                     CellState state = view.GetLayout().GetState();
                     if (state.IsLayoutChanged() | state.IsSizeChanged())
                     {
@@ -134,7 +131,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager
     private async Task<bool> RefreshLayoutAsync(
         bool isAsync,
         Pane.PaneList host,
-        IList<PaneLayout> layouts,
+        IList<Pane> layouts,
         bool fullUpdate,
         LayoutContext context,
         ViewportInfo viewport,

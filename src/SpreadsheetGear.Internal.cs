@@ -7,15 +7,12 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using CheckListItem = IMenuItem;
-using DialogLayout = PointerInput;
 using FilterTreeNode = ITreeNode;
 using RefreshFlags = RepaintFlags;
 using ScrollCommand = SpreadsheetGear.Commands.Command;
 using TextMetrics = DeviceScale;
-using ViewContext = ScrollLayoutHost;
 using ViewSettings = InvalidationState;
 using WorkbookCloseState = CommandState;
-using WorksheetView = ChartSheetView;
 
 internal class ScrollRequest
 {
@@ -278,7 +275,7 @@ internal partial class UiUtility
 	internal const string PictureFileFilter = "All Files (*.*)|*.*|All Pictures (*.emf;*.wmf;*.jpg;*.jpeg;*.png;*.bmp;*.dib;*.rle;*.gif)|*.emf;*.wmf;*.jpg;*.jpeg;*.png;*.bmp;*.dib;*.rle;*.gif|Windows Metafile (*.emf;*.wmf)|*.emf;*.wmf|JPEG File Interchange Format (*.jpg;*.jpeg)|*.jpg;*.jpeg|Portable Network Graphics (*.png)|*.png|Windows Bitmap (*.bmp;*.dib;*.rle)|*.bmp;*.dib;*.rle|Graphics Interchange Format (*.gif)|*.gif";
 	internal static readonly CustomFilterOperator[] FilterOperators;
 	internal static readonly DynamicFilterCriteria[] DynamicFilters;
-	internal static DialogLayout ScaleLayout(TextMetrics metrics, DialogLayout layout)
+	internal static PointerInput ScaleLayout(TextMetrics metrics, PointerInput layout)
 	{
 		int width = layout.Row;
 		int height = layout.Column;
@@ -286,7 +283,7 @@ internal partial class UiUtility
 		int scaledHeight = metrics.ScaleY(height);
 		if (!layout.Matches(width, height, scaledWidth, scaledHeight))
 		{
-			return new DialogLayout(layout.Button, layout.Mode, layout.Kind, layout.ClickCount, width, height, scaledWidth, scaledHeight, layout.Extent, layout.Visible, layout.ControlDown, layout.AltDown, layout.ShiftDown);
+			return new PointerInput(layout.Button, layout.Mode, layout.Kind, layout.ClickCount, width, height, scaledWidth, scaledHeight, layout.Extent, layout.Visible, layout.ControlDown, layout.AltDown, layout.ShiftDown);
 		}
 		return layout;
 	}
@@ -706,11 +703,11 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 {
 	protected abstract void OnScrolled();
 	[SpecialName]
-	internal WorksheetView ActiveWorksheetView()
+	internal ChartSheetView ActiveWorksheetView()
 	{
-		return this.ActiveSheet() as WorksheetView;
+		return this.ActiveSheet() as ChartSheetView;
 	}
-	internal WorksheetScrollBarManager(ViewContext context)
+	internal WorksheetScrollBarManager(ScrollLayoutHost context)
 		: base(context)
 	{
 	}
@@ -782,7 +779,7 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		{
 			return;
 		}
-		WorksheetView.ScrollState scrollExtent = ActiveWorksheetView().GetScrollState();
+		ChartSheetView.ScrollState scrollExtent = ActiveWorksheetView().GetScrollState();
 		int position;
 		int range;
 		int first;
@@ -850,9 +847,9 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 }
 internal abstract partial class ScrollBarManager
 {
-	private ViewContext context;
+	private ScrollLayoutHost context;
 	[SpecialName]
-	internal ViewContext Context()
+	internal ScrollLayoutHost Context()
 	{
 		return context;
 	}
@@ -908,7 +905,7 @@ internal abstract partial class ScrollBarManager
 	{
 		return this.Command().GetActiveTarget();
 	}
-	internal ScrollBarManager(ViewContext context)
+	internal ScrollBarManager(ScrollLayoutHost context)
 	{
 		this.context = context;
 		isEnabled = true;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using EditTarget = PointerInput;
 
 /// <summary>
 /// The tree of views the host lays out and paints.
@@ -51,7 +50,7 @@ internal static class ViewTree
             return Task.FromResult<HitResult>(null);
         }
 
-        internal virtual Task<ShapeTarget> ResolveOrFallbackAsync(UiJob job, EditTarget target)
+        internal virtual Task<ShapeTarget> ResolveOrFallbackAsync(UiJob job, PointerInput target)
         {
             return Task.FromResult<ShapeTarget>(null);
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
-using EditTarget = PointerInput;
 
 /// <summary>
 /// The shapes of the worksheet shown: the view shows the sheet's
@@ -53,7 +52,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
     /// A press on the worksheet's shapes, in the layer's pixels (the window's shapes layer lies at
     /// its offset in the view), else on the handles and header edges of its cells.
     /// </summary>
-    internal override async Task<PointerState> GetHandlerAsync(UiJob job, EditTarget point)
+    internal override async Task<PointerState> GetHandlerAsync(UiJob job, PointerInput point)
     {
         return await GetShapeEditor().CollectShapesAsync(job, ((IShapeViewHost)this).GetChartView(job, 0), 0, point, -Shapes().GetOffsetX(), -Shapes().GetOffsetY())
             ?? await base.GetHandlerAsync(job, point);
@@ -80,7 +79,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
 
     Task IShapeViewHost.CancelEditAsync(UiJob job) { return Task.CompletedTask; }
 
-    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, EditTarget target, ShapeTarget current, bool force)
+    Task<Tuple<bool, ShapeTarget>> IShapeViewHost.ResolveTargetAsync(UiJob job, ShapeLayerView view, PointerInput target, ShapeTarget current, bool force)
     {
         return Task.FromResult(new Tuple<bool, ShapeTarget>(false, null));
     }
@@ -105,7 +104,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
 
     void IShapeViewHost.ReleaseDeviceContext() { ReleaseDeviceContext(); }
 
-    EditTarget IShapeViewHost.Normalize(EditTarget target) { return target; }
+    PointerInput IShapeViewHost.Normalize(PointerInput target) { return target; }
 
     Task<bool> IShapeViewHost.CanEditAsync(UiJob job, ShapeLayerView view) { return Task.FromResult(CanEditShapes()); }
 
@@ -114,7 +113,7 @@ internal abstract partial class WorksheetTarget : IShapeViewHost
         return area == RefreshArea.None ? Task.CompletedTask : Window().UpdateAsync(job, Window().ShapeRange());
     }
 
-    bool IShapeViewHost.CanEdit(EditTarget target) { return CanEditShapes(); }
+    bool IShapeViewHost.CanEdit(PointerInput target) { return CanEditShapes(); }
 
     /// <summary>
     /// The items of the list of a form control: the texts of its list fill range, all of them while

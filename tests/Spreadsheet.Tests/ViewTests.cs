@@ -4,7 +4,6 @@ using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
-using EditTarget = PointerInput;
 using RenderContext = Canvas;
 
 public class ViewTests

@@ -1,14 +1,16 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The items a manipulation of a view may end on.
 /// </summary>
 internal sealed class AxisLayout
 {
-    private readonly Pane.UIList<AxisItem> items = new Pane.UIList<AxisItem>();
+    private readonly List<AxisItem> items = new List<AxisItem>();
 
     internal AxisLayout(AxisItem primary)
     {
         items.Add(primary);
     }
 
-    internal Pane.UIList<AxisItem> GetItems() { return items; }
+    internal List<AxisItem> GetItems() { return items; }
 }

@@ -125,18 +125,11 @@ internal sealed class Pane
     internal DeviceScale GetTextMetrics() { return GetContent().GetDevice().GetTextMetrics(); }
 
     /// <summary>
-    /// A list of panes (or their views) as the pane layout hands them round.
-    /// </summary>
-    internal class UIList<T> : List<T>
-    {
-    }
-
-    /// <summary>
     /// The panes of a worksheet view, worked out from the view's rectangle and its window's scroll
     /// position, splits and freeze; the positions of both bands are the window's, so each sheet
     /// keeps its own.
     /// </summary>
-    internal sealed class PaneList : UIList<Pane>
+    internal sealed class PaneList : List<Pane>
     {
         private readonly Document view;
         private readonly ChangeTracker tracker = new ChangeTracker();

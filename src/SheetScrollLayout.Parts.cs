@@ -51,7 +51,7 @@ internal abstract partial class SheetScrollLayout
     /// <summary>
     /// The panes are drawn again, once, when paints were held.
     /// </summary>
-    internal Task ResumeRefreshAsync(bool isAsync, Pane.UIList<Pane> views)
+    internal Task ResumeRefreshAsync(bool isAsync, List<Pane> views)
     {
         if (refreshSuspended)
         {

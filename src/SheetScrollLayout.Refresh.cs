@@ -12,7 +12,7 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager
         /// Pushes each view's selection or block range through ApplyRange, then records freeze-pane
         /// changes for undo; refresh stays suspended until every view is handled.
         /// </summary>
-        private async Task ApplyRangesAsync(bool isAsync, bool selectionChanged, bool layoutChanged, Pane.UIList<Pane> views, IList<Pane> activeViews)
+        private async Task ApplyRangesAsync(bool isAsync, bool selectionChanged, bool layoutChanged, List<Pane> views, IList<Pane> activeViews)
         {
             this.SuspendRefresh(selectionChanged | layoutChanged);
             try

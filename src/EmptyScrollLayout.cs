@@ -9,13 +9,13 @@ internal class EmptyScrollLayout : ScrollBarManager {
     }
     internal override void LayoutScrollBars(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox,
         bool showHorizontal, bool showVertical) {
-        int viewLeft = Command().GetFirstRow();
-        int viewTop  = Command().GetFirstColumn();
-        int viewRight = Command().GetColumnCount();
-        int viewHeight = Command().GetLastColumn();
-        int viewWidth = Command().GetLastRow();
+        int viewLeft = Command().GetViewportLeft();
+        int viewTop  = Command().GetViewportTop();
+        int viewRight = Command().GetViewportRight();
+        int viewHeight = Command().GetViewportHeight();
+        int viewWidth = Command().GetViewportWidth();
 
-        int viewBottom = Command().GetRowCount();
+        int viewBottom = Command().GetViewportBottom();
 
         // Both bars of the second pane are first hidden with zeroed geometry, so nothing from an
         // earlier layout is left showing there.

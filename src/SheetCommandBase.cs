@@ -68,19 +68,19 @@ internal abstract partial class SheetCommandBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ViewportInfo GetSelection()
+	internal ViewportInfo GetViewport()
 	{
 		return GetActiveTarget().Viewport();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int GetFirstRow()
+	internal int GetViewportLeft()
 	{
 		return GetActiveTarget().ViewportLeft();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int GetFirstColumn()
+	internal int GetViewportTop()
 	{
 		return GetActiveTarget().ViewportTop();
 	}
@@ -90,25 +90,25 @@ internal abstract partial class SheetCommandBase
 	/// against the requested width.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int GetLastRow()
+	internal int GetViewportWidth()
 	{
 		return GetActiveTarget().ViewportWidth();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int GetLastColumn()
+	internal int GetViewportHeight()
 	{
 		return GetActiveTarget().ViewportHeight();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int GetRowCount()
+	internal int GetViewportBottom()
 	{
 		return GetActiveTarget().ViewportBottom();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int GetColumnCount()
+	internal int GetViewportRight()
 	{
 		return GetActiveTarget().ViewportRight();
 	}
@@ -224,7 +224,7 @@ internal abstract partial class SheetCommandBase
 
 	internal void RequestUpdate(UpdateKind kind)
 	{
-		GetContext().RequestUpdate(this.GetSelection(), UpdateReason.Viewport, kind);
+		GetContext().RequestUpdate(this.GetViewport(), UpdateReason.Viewport, kind);
 	}
 
 	internal void RequestUpdate(UpdateKind kind, InvalidateFlags flags)
@@ -943,7 +943,7 @@ internal abstract partial class SheetCommandBase
 		if (!GetOptions().IsSuspended())
 		{
 			ViewTarget previous = GetActiveTarget();
-			ViewportInfo viewport = this.GetSelection();
+			ViewportInfo viewport = this.GetViewport();
 			activeTarget = workbookTarget;
 			ActiveSheetInfo info = GetContext().GetActiveSheetInfo();
 			if (info != null)

@@ -48,10 +48,10 @@ internal abstract partial class SheetScrollLayout : ScrollBarManager {
         bool  sharedHorizontal = primaryHorizontal && secondaryHorizontal;
         bool  sharedVertical= primaryVertical && secondaryVertical;
 
-        int viewLeft = Command().GetFirstRow();
-        int viewTop  = Command().GetFirstColumn();
-        int viewRight = Command().GetColumnCount();
-        int viewHeight = Command().GetLastColumn();
+        int viewLeft = Command().GetViewportLeft();
+        int viewTop  = Command().GetViewportTop();
+        int viewRight = Command().GetViewportRight();
+        int viewHeight = Command().GetViewportHeight();
 
         if (primaryVertical)
         {

@@ -711,57 +711,57 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		: base(context)
 	{
 	}
-	internal override void LayoutScrollBars(double splitRatio, int frozenSize, int extent, bool isSplit, bool showSplitBar, bool isFrozen)
+	internal override void LayoutScrollBars(double boxRatio, int verticalBarWidth, int horizontalBarHeight, bool showBox, bool showHorizontal, bool showVertical)
 	{
-		int firstRow = Command().GetFirstRow();
-		int firstColumn = Command().GetFirstColumn();
-		int columnCount = Command().GetColumnCount();
-		int lastColumn = Command().GetLastColumn();
-		int lastRow = Command().GetLastRow();
-		int rowCount = Command().GetRowCount();
+		int viewLeft = Command().GetViewportLeft();
+		int viewTop = Command().GetViewportTop();
+		int viewRight = Command().GetViewportRight();
+		int viewHeight = Command().GetViewportHeight();
+		int viewWidth = Command().GetViewportWidth();
+		int viewBottom = Command().GetViewportBottom();
 		// Both primary scroll bars are first reset to hidden and zeroed, so no state from an
 		// earlier layout survives the branches below.
 		ScrollBars().Configure(false, true, false, false, 0, 0, 0, 0, 0, 0);
 		ScrollBars().Configure(false, false, false, false, 0, 0, 0, 0, 0, 0);
-		if (isFrozen)
+		if (showVertical)
 		{
-			ScrollBars().Configure(true, true, true, false, columnCount, columnCount, firstColumn, firstColumn, frozenSize, rowCount);
+			ScrollBars().Configure(true, true, true, false, viewRight, viewRight, viewTop, viewTop, verticalBarWidth, viewBottom);
 		}
 		else
 		{
 			ScrollBars().Configure(true, true, false, false, 0, 0, 0, 0, 0, 0);
 		}
-		int end = columnCount;
-		if (isFrozen)
+		int end = viewRight;
+		if (showVertical)
 		{
-			end += frozenSize;
+			end += verticalBarWidth;
 		}
-		if (showSplitBar)
+		if (showHorizontal)
 		{
 			int start;
-			if (isSplit)
+			if (showBox)
 			{
-				// The split position is the ratio applied to the last row and truncated toward
-				// zero. For example, a ratio of 0.25 with last row 40 gives 10. The later
-				// split-bar size then measures from this point.
-				start = (int)(splitRatio * lastRow);
+				// The box's position is the ratio applied to the view's width and truncated toward
+				// zero. For example, a ratio of 0.25 with width 400 gives 100. The box's size then
+				// measures from this point.
+				start = (int)(boxRatio * viewWidth);
 				end = start;
 			}
 			else
 			{
-				start = firstRow;
+				start = viewLeft;
 			}
-			int size = columnCount - start;
-			ScrollBars().Configure(true, false, true, false, start, start, lastColumn, lastColumn, size, extent);
+			int size = viewRight - start;
+			ScrollBars().Configure(true, false, true, false, start, start, viewHeight, viewHeight, size, horizontalBarHeight);
 		}
 		else
 		{
 			ScrollBars().Configure(true, false, false, false, 0, 0, 0, 0, 0, 0);
 		}
-		if (isSplit)
+		if (showBox)
 		{
-			int size = end - firstRow;
-			ScrollBars().Configure(true, firstRow, lastColumn, size, extent);
+			int size = end - viewLeft;
+			ScrollBars().Configure(true, viewLeft, viewHeight, size, horizontalBarHeight);
 		}
 		else
 		{
@@ -772,10 +772,10 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 	/// This reads the view's scroll extent for one bar. The maximum is the first visible index plus
 	/// the range, and a page step is at least 1. The value is clamped into [0, maximum].
 	/// </summary>
-	internal override void UpdateScrollBar(bool isPrimary, bool isHorizontal)
+	internal override void UpdateScrollBar(bool primary, bool vertical)
 	{
 		// This stops when the bar set does not accept this bar, and the view is not queried.
-		if (!ScrollBars().Configure(isPrimary, isHorizontal))
+		if (!ScrollBars().Configure(primary, vertical))
 		{
 			return;
 		}
@@ -783,7 +783,7 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 		int position;
 		int range;
 		int first;
-		if (isHorizontal)
+		if (vertical)
 		{
 			position = scrollExtent.GetVerticalOffset();
 			range = scrollExtent.GetVerticalMax();
@@ -813,7 +813,7 @@ internal abstract class WorksheetScrollBarManager : ScrollBarManager
 			maximum = one;
 			minimum = one;
 		}
-		ScrollBars().Configure(isPrimary, isHorizontal, minimum, maximum, smallChange, largeChange, value);
+		ScrollBars().Configure(primary, vertical, minimum, maximum, smallChange, largeChange, value);
 	}
 	/// <summary>
 	/// Scrolling runs synchronously. The job and animate arguments are ignored, and the result is

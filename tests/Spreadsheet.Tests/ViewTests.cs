@@ -102,7 +102,7 @@ public class ViewTests
         Host host = await Host.OpenAsync();
         host.Views.SetViewport(new PixelRect(10, 20, 640, 480));
 
-        Assert.Equal(new[] { 10, 20, 640, 480, 650, 500 }, new[] { host.Views.GetFirstRow(), host.Views.GetFirstColumn(), host.Views.GetLastRow(), host.Views.GetLastColumn(), host.Views.GetColumnCount(), host.Views.GetRowCount() });
+        Assert.Equal(new[] { 10, 20, 640, 480, 650, 500 }, new[] { host.Views.GetViewportLeft(), host.Views.GetViewportTop(), host.Views.GetViewportWidth(), host.Views.GetViewportHeight(), host.Views.GetViewportRight(), host.Views.GetViewportBottom() });
         Assert.Equal(RepaintFlags.All, host.Options.GetRepaint());
     }
 

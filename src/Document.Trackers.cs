@@ -30,7 +30,7 @@ internal abstract partial class Document
     /// <summary>
     /// The pane under the pointer, or the one nearest it when it lies beyond the panes.
     /// </summary>
-    internal Pane GetParent()
+    internal Pane GetPaneAtPointer()
     {
         GridInteraction host = AppContext().GetInteraction();
         Pane nearest = null;

@@ -44,8 +44,8 @@ abstract partial class DocumentCommandItem : PointerState
     internal string Formula { get => Document.AppContext().ActiveCell()?.Formula; }
     internal CellRangeInfo Target { get => Parent.GetRangeInfo(); }
     internal Pane PressedPane { get => _pressedPane; }
-    internal Pane Book { get => Document.GetParent(); }
-    internal Pane Parent { get => Document.GetParent(); }
+    internal Pane Book { get => Document.GetPaneAtPointer(); }
+    internal Pane Parent { get => Document.GetPaneAtPointer(); }
     internal PixelRect Area { get => Parent.Bounds(); }
     internal SpreadsheetGear.IRange Range { get => Document.AppContext().Selection(); }
     internal TextMetrics Metrics { get => Parent.GetTextMetrics(); }

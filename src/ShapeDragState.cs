@@ -56,7 +56,7 @@ internal sealed class ShapeDragState : PointerState
             return false;
         Prepare(found, DragInfo.Move);
         if (select)
-            await controller.SetShapeVisibilityAsync(job, found.GetShape(), SelectionSource.Pointer, ShapeActions.Move | ShapeActions.Resize, RefreshArea.All);
+            await controller.SelectShapeAsync(job, found.GetShape(), SelectionSource.Pointer, ShapeActions.Move | ShapeActions.Resize, RefreshArea.All);
         return true;
     }
 
@@ -69,11 +69,11 @@ internal sealed class ShapeDragState : PointerState
     {
         if (kind == ShapeStateKind.Default)
         {
-            await controller.SetShapeVisibilityAsync(job, null, SelectionSource.None, ShapeActions.None, RefreshArea.All);
+            await controller.SelectShapeAsync(job, null, SelectionSource.None, ShapeActions.None, RefreshArea.All);
             return null;
         }
         if (item != null && !controller.ContainsShape(item.GetShape()))
-            await controller.SetShapeVisibilityAsync(job, item.GetShape(), SelectionSource.Drag, ShapeActions.Move | ShapeActions.Resize, RefreshArea.All);
+            await controller.SelectShapeAsync(job, item.GetShape(), SelectionSource.Drag, ShapeActions.Move | ShapeActions.Resize, RefreshArea.All);
         startX = point.PixelX;
         startY = point.PixelY;
         controller.BeginShapeDrag();

@@ -29,7 +29,7 @@ internal abstract partial class ShapeSelectionController
     /// of the selection is kept for until it ends), and shows the change with the update; whether the
     /// selection changed.
     /// </summary>
-    internal async Task<bool> SetShapeVisibilityAsync(UiJob job, IShape shape, SelectionSource kind, ShapeActions flags, RefreshArea update)
+    internal async Task<bool> SelectShapeAsync(UiJob job, IShape shape, SelectionSource kind, ShapeActions flags, RefreshArea update)
     {
         IShapeRange before = GetSelectedShapes();
         bool changed = shape == null ? before != null : before == null || before.Count != 1 || before[0] != shape;
@@ -56,7 +56,7 @@ internal abstract partial class ShapeSelectionController
     {
         ShapeItem item = FindLayer()?.HitTest(x, y);
         if (item == null || !extend || GetSelectedShapes() == null)
-            return await SetShapeVisibilityAsync(job, item?.GetShape(), SelectionSource.Pointer, item == null ? ShapeActions.None : ShapeActions.Move | ShapeActions.Resize, update);
+            return await SelectShapeAsync(job, item?.GetShape(), SelectionSource.Pointer, item == null ? ShapeActions.None : ShapeActions.Move | ShapeActions.Resize, update);
         if (ContainsShape(item.GetShape()))
             return false;
         GetSelectionRecord().Add(new ShapeRangeImpl(new[] { (ShapeImpl)item.GetShape() }));
@@ -69,7 +69,7 @@ internal abstract partial class ShapeSelectionController
     /// Ends the edit of the layer: a drag under way and the edit of the layer below end, and the
     /// view shows the shapes where they are; whether an edit was under way.
     /// </summary>
-    internal async Task<bool> ValidateAndApplyAsync(UiJob job)
+    internal async Task<bool> EndLayerEditAsync(UiJob job)
     {
         bool pending = NeedsRefresh();
         if (HasCache())
@@ -82,7 +82,7 @@ internal abstract partial class ShapeSelectionController
     /// <summary>
     /// Cancels the edit of the layer: the shapes dragged go back to where the drag began.
     /// </summary>
-    internal async Task RunUpdateAsync(UiJob job)
+    internal async Task CancelLayerEditAsync(UiJob job)
     {
         // With no edge moved every shape takes back the place the drag began from.
         if (AllShapesTracked() && lastShapeRange != null)

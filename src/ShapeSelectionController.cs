@@ -26,7 +26,7 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
     [System.Runtime.CompilerServices.SpecialName]
     internal SpreadsheetGear.Commands.CommandManager GetCommandManager() => this.GetWorkbookEnv().GetCommandManager();
     [System.Runtime.CompilerServices.SpecialName]
-    internal SelectionEditorBase GetActionPanel() => this.GetWorkbookEnv().Editor();
+    internal SelectionEditorBase GetEditor() => this.GetWorkbookEnv().Editor();
     [System.Runtime.CompilerServices.SpecialName]
     internal bool HasCache() => dataCache != null;
     [System.Runtime.CompilerServices.SpecialName]
@@ -39,7 +39,7 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
     [System.Runtime.CompilerServices.SpecialName]
     internal bool NeedsRefresh() => dragKind != SelectionSource.None || (this.HasCache() && this.GetCache().NeedsRefresh());
     [System.Runtime.CompilerServices.SpecialName]
-    internal WindowController.InputState GetViewSettings() => this.GetSheetView().GetController().GetInputState();
+    internal WindowController.InputState GetInputState() => this.GetSheetView().GetController().GetInputState();
     [System.Runtime.CompilerServices.SpecialName]
     internal ScrollLayoutHost GetViewLayout() => this.GetSheetView().GetScrollLayout();
     [System.Runtime.CompilerServices.SpecialName]
@@ -175,10 +175,10 @@ internal abstract partial class ShapeSelectionController : IShapeViewHost {
     }
     System.Threading.Tasks.Task IShapeViewHost.BeginEditAsync(UiJob job) => this.GetOwner().ActivateAsync(job);
     System.Threading.Tasks.Task<bool> IShapeViewHost.TryEditAsync(UiJob job) {
-        return this.SetShapeVisibilityAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, RefreshArea.None);
+        return this.SelectShapeAsync(job, null, SelectionSource.Leave, ShapeActions.Resize, RefreshArea.None);
     }
-    System.Threading.Tasks.Task IShapeViewHost.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.ValidateAndApplyAsync(job));
-    System.Threading.Tasks.Task IShapeViewHost.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.RunUpdateAsync(job));
+    System.Threading.Tasks.Task IShapeViewHost.EndEditAsync(UiJob job) => AsyncBridge.Join<bool>(job, this.EndLayerEditAsync(job));
+    System.Threading.Tasks.Task IShapeViewHost.CancelEditAsync(UiJob job) => AsyncBridge.Join(job, this.CancelLayerEditAsync(job));
     ShapeLayerView IShapeViewHost.GetChartView(UiJob job, int index) {
         ShapeItem shape = this.GetOwner().GetItem(job, index);
         // The cast is made only after checking the shape type is Chart; any other shape gives

@@ -256,6 +256,6 @@ internal abstract partial class WorksheetShapeKeyHandler : Client
 	{
 		// The follow-up command always runs after the first one, whatever the first one returns.
 		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().SelectAtAsync(context, x, y, extend, RefreshArea.All));
-		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().ValidateAndApplyAsync(context));
+		await AsyncBridge.Join<bool>(context, GetView().GetShapeController().EndLayerEditAsync(context));
 	}
 }

@@ -14,7 +14,7 @@ internal sealed class CellData
 
     internal BorderStyle GetBorderStyle() { return layout; }
 
-    internal int GetLenAsNumber() { return indent; }
+    internal int GetIndent() { return indent; }
 }
 
 /// <summary>

@@ -207,7 +207,7 @@ abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
         {
             Document document = ValuesObject;
             IRange mergeArea = GetCellRange().MergeArea;
-            return document.GetCell(mergeArea.Row, mergeArea.Column, CellDataKind.Text, true).GetLenAsNumber();
+            return document.GetCell(mergeArea.Row, mergeArea.Column, CellDataKind.Text, true).GetIndent();
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ abstract partial class CellEditor : FormulaCellValue, IDefaultCellValue
                     CellData valFormat = document.GetCell(mergeCells.Row, mergeCells.Column, CellDataKind.Text, true);
                     BorderStyle borders = valFormat.GetBorderStyle();
                     CellBlock block = NameValidator.GetCellBlock(mergeCells);
-                    CurrentDetails.SetIndentationChars(valFormat.GetLenAsNumber());
+                    CurrentDetails.SetIndentationChars(valFormat.GetIndent());
                     // If Prepare returns false, no bounds are set and the details stay as they
                     // were after the reset.
                     if (borders.Prepare(block.Row, block.Column, block.Row, block.Column, BorderStyle.LoadMode.Layout))

@@ -15,12 +15,12 @@ internal abstract partial class ChartSheetView : ViewElement, IEditTarget, IValu
     /// </summary>
     internal async Task<ResolvedValue> ResolvePositionValueAsync(UiJob job)
     {
-        ResolvedValue value = await AsyncBridge.Await(job, ViewportFirstColumn().ResolveShapeAsync(job, chartView, position));
+        ResolvedValue value = await AsyncBridge.Await(job, GetSheetState().ResolveShapeAsync(job, chartView, position));
         if (value != null)
         {
             return value;
         }
-        return ViewportFirstColumn().SetShapeIndex(-1);
+        return GetSheetState().SetShapeIndex(-1);
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ internal abstract partial class ChartSheetView
 
     internal override async Task<PointerState> GetHandlerAsync(UiJob job, PointerInput point)
     {
-        PointerState shapes = point.IsActive ? null : await ViewportFirstColumn().CollectShapesAsync(job, EnsureChartView(), position, point, -GetFrameBounds().Left(), -GetFrameBounds().Top());
+        PointerState shapes = point.IsActive ? null : await GetSheetState().CollectShapesAsync(job, EnsureChartView(), position, point, -GetFrameBounds().Left(), -GetFrameBounds().Top());
         if (shapes != null)
             return shapes;
         clickState ??= new ChartClickState(Window().GetInteraction(), this);

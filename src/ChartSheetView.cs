@@ -33,7 +33,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
         executionTarget = new ExecutionShapeTarget(base.Execution(), false);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal SheetState ViewportFirstColumn() {
+    internal SheetState GetSheetState() {
         return sheetState;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -66,7 +66,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
             return this.Style().GetDisplayName();
         }
         ElementId elementId;
-        if (this.ViewportFirstColumn().HasStateChange() && chartView != null) {
+        if (this.GetSheetState().HasStateChange() && chartView != null) {
             elementId = chartView.GetSelection().GetElementId();
         } else {
             elementId = GetChartElement().GetElementId();
@@ -75,7 +75,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal SelectionInfo Style() {
-        return this.ViewportFirstColumn().GetShapeCache();
+        return this.GetSheetState().GetShapeCache();
     }
     /// <summary>
     /// Recomputes the chart frame only after it was reset. The chart size in points becomes pixels,
@@ -354,7 +354,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool ShowsScrollBars() {
-        return this.ViewportFirstColumn().HasShapeCache();
+        return this.GetSheetState().HasShapeCache();
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool ActiveSheet() {
@@ -362,7 +362,7 @@ internal abstract partial class ChartSheetView : SheetView, IChartViewHost, ISha
     }
     [System.Runtime.CompilerServices.SpecialName]
     private bool IsChartSelected() {
-        return this.ViewportFirstColumn().IsChartSelected();
+        return this.GetSheetState().IsChartSelected();
     }
     [System.Runtime.CompilerServices.SpecialName]
     private ChartImpl.ChartElement GetChartElement() {
